@@ -1,0 +1,15 @@
+using System;
+using Aladdin.ASN1;
+using Aladdin.ASN1.ISO;
+
+namespace Aladdin.CAPI
+{
+///////////////////////////////////////////////////////////////////////////
+// Открытый ключ
+///////////////////////////////////////////////////////////////////////////
+public interface IPublicKey : IDisposable
+{
+	// Метод получения параметров ключа
+	IKeyFactory KeyFactory {get;}
+}
+}

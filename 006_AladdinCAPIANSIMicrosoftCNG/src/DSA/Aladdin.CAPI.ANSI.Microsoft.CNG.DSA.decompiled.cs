@@ -1,0 +1,214 @@
+using System;
+using Aladdin.ASN1;
+using Aladdin.ASN1.ISO;
+using Aladdin.CAPI;
+using Aladdin.CAPI.ANSI.DSA;
+using Aladdin.CAPI.CNG;
+
+namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
+{
+	public class BKeyPairGenerator : Aladdin.CAPI.CNG.BKeyPairGenerator
+	{
+		public BKeyPairGenerator(BProviderHandle hProvider, IRand rand, IFactory factory, IKeyFactory keyFactory)
+			: base(hProvider, rand, factory, keyFactory)
+		{
+		}
+	}
+
+	public class NKeyPairGenerator : Aladdin.CAPI.CNG.NKeyPairGenerator
+	{
+		public NKeyPairGenerator(NProvider provider, IKeyFactory keyFactory)
+			: base(provider, keyFactory)
+		{
+		}
+	}
+
+	public class BSignHash : Aladdin.CAPI.CNG.BSignHash
+	{
+		public BSignHash(BProviderHandle hProvider)
+			: base(hProvider)
+		{
+		}
+
+		protected override byte[] Sign(IKeyFactory keyFactory, BKeyHandle hPrivateKey, AlgorithmIdentifier hashAgorithm, byte[] hash)
+		{
+			byte[] t = base.Sign(keyFactory, hPrivateKey, hashAgorithm, hash);
+			// The cast fails with InvalidCastException unless the key factory's parameters
+			// implement the DSA IParameters. The provider's signature goes through aak with those
+			// parameters before it is returned.
+			return global::Module1.aak((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
+		}
+	}
+
+	public class BVerifyHash : Aladdin.CAPI.CNG.BVerifyHash
+	{
+		public BVerifyHash(BProviderHandle hProvider)
+			: base(hProvider)
+		{
+		}
+
+		protected override void Verify(IKeyFactory keyFactory, BKeyHandle hPublicKey, AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
+		{
+			// The signature is rewritten by aal before the base check runs, so the base class only
+			// ever sees the converted value.
+			signature = global::Module1.aal((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
+			base.Verify(keyFactory, hPublicKey, hashAgorithm, hash, signature);
+		}
+	}
+
+	public class NSignHash : Aladdin.CAPI.CNG.NSignHash
+	{
+		protected override byte[] Sign(IKeyFactory keyFactory, Aladdin.CAPI.CNG.Container container, NKeyHandle hPrivateKey, AlgorithmIdentifier hashAgorithm, byte[] hash)
+		{
+			byte[] t = base.Sign(keyFactory, container, hPrivateKey, hashAgorithm, hash);
+			return global::Module1.aak((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
+		}
+	}
+
+	public class NVerifyHash : Aladdin.CAPI.CNG.NVerifyHash
+	{
+		public NVerifyHash(NProvider provider)
+			: base(provider)
+		{
+		}
+
+		protected override void Verify(IKeyFactory keyFactory, NKeyHandle hPublicKey, AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
+		{
+			signature = global::Module1.aal((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
+			base.Verify(keyFactory, hPublicKey, hashAgorithm, hash, signature);
+		}
+	}
+
+	/// <summary>
+	/// This object owns the provider handle passed to it. Disposing it destroys that handle for
+	/// every BSignHash created from it.
+	/// </summary>
+	public class BSignData : Aladdin.CAPI.ANSI.DSA.SignData, IDisposable
+	{
+		private BProviderHandle hProvider;
+
+		public BSignData(BProviderHandle hProvider, IFactory factory, AlgorithmIdentifier parameters)
+			: base(factory, parameters)
+		{
+			this.hProvider = hProvider;
+		}
+
+		private void ReleaseProvider()
+		{
+			hProvider.Destroy();
+		}
+
+		protected override ISignHash CreateSignAlgorithm()
+		{
+			// Each signer shares this handle, so none may be used after Dispose.
+			return new BSignHash(hProvider);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			// The handle is released only on an explicit Dispose. No finalizer here calls this
+			// method with false.
+			if (disposing)
+			{
+				ReleaseProvider();
+			}
+		}
+
+		public sealed override void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+
+	public class BVerifyData : Aladdin.CAPI.ANSI.DSA.VerifyData, IDisposable
+	{
+		private BProviderHandle hProvider;
+
+		public BVerifyData(BProviderHandle hProvider, IFactory factory, AlgorithmIdentifier parameters)
+			: base(factory, parameters)
+		{
+			this.hProvider = hProvider;
+		}
+
+		private void ReleaseProvider()
+		{
+			hProvider.Destroy();
+		}
+
+		protected override IVerifyHash CreateVerifyAlgorithm()
+		{
+			return new BVerifyHash(hProvider);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				ReleaseProvider();
+			}
+		}
+
+		public sealed override void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+
+	public class NSignData : Aladdin.CAPI.ANSI.DSA.SignData
+	{
+		public NSignData(IFactory factory, AlgorithmIdentifier parameters)
+			: base(factory, parameters)
+		{
+		}
+
+		protected override ISignHash CreateSignAlgorithm()
+		{
+			// Unlike NVerifyHash, this signer is built without a provider.
+			return new NSignHash();
+		}
+	}
+
+	public class NVerifyData : Aladdin.CAPI.ANSI.DSA.VerifyData
+	{
+		private NProvider provider;
+
+		/// <summary>
+		/// A null provider throws here, before the field is set.
+		/// </summary>
+		public NVerifyData(NProvider provider, AlgorithmIdentifier parameters)
+			: base(provider.Factory, parameters)
+		{
+			this.provider = provider;
+		}
+
+		protected override IVerifyHash CreateVerifyAlgorithm()
+		{
+			return new NVerifyHash(provider);
+		}
+	}
+
+	internal class ParamAction
+	{
+		private nint ptrBlob;
+
+		private uint cbBlob;
+
+		public ParamAction(nint ptrBlob, uint cbBlob)
+		{
+			this.ptrBlob = ptrBlob;
+			this.cbBlob = cbBlob;
+		}
+
+		/// <summary>
+		/// The blob pointer must still be valid when Invoke runs, because only the address and
+		/// length are stored.
+		/// </summary>
+		public void Invoke(IHandle hKey)
+		{
+			nint t = ptrBlob;
+			hKey.SetParam("DSAPRIVATEBLOB", t, cbBlob, 0u);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+namespace Aladdin.CAPI.PKCS11
+{
+	///////////////////////////////////////////////////////////////////////////
+    // Асимметричное шифрование
+	///////////////////////////////////////////////////////////////////////////
+    public abstract class AsymmetricEncryption : Algorithm, IAsymmetricEncryption
+    {
+        // установить параметры
+        protected AsymmetricEncryption(Token token, uint algID, byte[] parameters) 
+            
+            : base(token, algID, parameters) {}
+
+        // закодировать данные
+        protected virtual byte[] EncodeData(IKeyFactory keyFactory, byte[] data)
+        {   
+            // результат по умолчанию
+            return data;
+        }
+        // зашифровать данные
+        public abstract byte[] Encrypt(IKey key, byte[] data, int dataOff, int dataLen);
+    };
+}

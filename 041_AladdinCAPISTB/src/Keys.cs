@@ -1,0 +1,34 @@
+using Aladdin.Math;
+using Aladdin.ASN1;
+using Aladdin.ASN1.ISO;
+using Aladdin.CAPI.STB.ASN1.STB11762;
+
+namespace Aladdin.CAPI.STB
+{
+	namespace STB11762
+	{
+        /////////////////////////////////////////////////////////////////////////
+        // Закрытый ключ
+        /////////////////////////////////////////////////////////////////////////
+        public interface IPrivateKey : CAPI.IPrivateKey
+        {
+		    // секретное значение для ключа Диффи-Хеллмана или подписи
+		    BigInteger PrivateValue { get; }
+        }
+	}
+}
+
+namespace Aladdin.CAPI.STB
+{
+	namespace STB11762
+	{
+        /////////////////////////////////////////////////////////////////////////
+        // Открытый ключ
+        /////////////////////////////////////////////////////////////////////////
+        public interface IPublicKey : CAPI.IPublicKey
+        {
+		    // открытое значение для ключа Диффи-Хеллмана или подписи
+		    BigInteger PublicValue { get; }
+        }
+    }
+}

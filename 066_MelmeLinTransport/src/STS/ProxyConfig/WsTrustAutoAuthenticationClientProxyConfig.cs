@@ -1,0 +1,7 @@
+namespace MelmeLin.Transport.STS.ProxyConfig
+{
+  public class WsTrustAutoAuthenticationClientProxyConfig : WsTrustSilentReAuthClientProxyConfig
+  {
+    public EClientCredentialType PriorityCredentialType;
+  }//end WsTrustAutoAuthenticationClientProxyConfig
+}

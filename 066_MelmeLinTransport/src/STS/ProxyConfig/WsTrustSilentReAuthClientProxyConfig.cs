@@ -1,0 +1,6 @@
+namespace MelmeLin.Transport.STS.ProxyConfig
+{
+  public class WsTrustSilentReAuthClientProxyConfig:WsTrustBaseClientProxyConfig
+  {
+  }//end WsTrustSilentReAuthClientProxyConfig
+}

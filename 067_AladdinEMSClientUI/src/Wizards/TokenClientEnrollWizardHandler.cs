@@ -1,0 +1,24 @@
+using MelmeLin.Common.UI.Wizards.Tokens;
+
+namespace Aladdin.EMS.Client.UI.Wizards
+{
+    // обработчик команд
+    class TokenClientEnrollWizardHandler : ClientWizardHandler
+    {
+        // для взаимодействия со службой
+        public TokenClientEnrollWizardHandler(EAP.Transport.IClientManager client)
+            : base(client)
+        {
+        }
+        // для взаимодействия с компонентом управления
+        public TokenClientEnrollWizardHandler(EAP.Transport.IClientManager client, EAP.Client.Interfaces.IControlManager controlClient)
+            : base(client, controlClient)
+        {
+        }
+
+        // обработка команды
+        public override void Execute(TokenWizardContext context) {
+           
+        }
+    }
+}

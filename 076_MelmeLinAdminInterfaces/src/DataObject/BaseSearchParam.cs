@@ -1,0 +1,94 @@
+#region
+
+using System.Linq;
+using System.Runtime.Serialization;
+using MelmeLin.Common.SmartList;
+
+#endregion
+
+namespace MelmeLin.Admin.Interfaces.DataObject
+{
+	/// <summary>
+	/// Базовый класс для параметра поиска.
+	/// </summary>
+	[DataContract]
+	public class BaseSearchParam : IFilterSearchParam, IEmptySearchParam, IVisibleColumnsSearchParam, ISearchTextParam
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="BaseSearchParam"/> class.
+		/// </summary>
+		public BaseSearchParam()
+		{
+			// Empty arrays let Equals call OrderBy without a null check. A null assigned later
+			// makes Equals throw.
+			VisibleColumns = new string[0];
+			FilterParameter = new FilterParameter[0];
+		}
+
+		/// <summary>
+		/// Условия текстового поиска.
+		/// </summary>
+		[DataMember]
+		public string SearchString { get; set; }
+		/// <summary>
+		/// Массив имен свойств, которые нужно возвращать из Get-методов сервиса. Имена свойств должны быть согласованы с именами свойств в DataContract.
+		/// </summary>
+		[DataMember]
+		public string[] VisibleColumns { get; set; }
+		/// <summary>
+		/// Список свойств для фильтрации данных.
+		/// </summary>
+		[DataMember]
+		public FilterParameter[] FilterParameter { get; set; }
+
+		/// <summary>
+		/// Null-tolerant comparison: two nulls are equal, and exactly one null is not.
+		/// </summary>
+		public static bool Equals(BaseSearchParam first, BaseSearchParam second)
+		{
+			if (first == null && second == null)
+				return true;
+			if (first == null || second == null)
+				return false;
+			return first.Equals(second);
+		}
+
+		#region Private methods
+
+		protected bool Equals(BaseSearchParam other)
+		{
+			// Order is ignored because both sides are sorted first, so columns {"B","A"} equal
+			// {"A","B"}. Sorting filters with the default comparer requires FilterParameter to be
+			// comparable.
+			return string.Equals(SearchString, other.SearchString) &&
+				   VisibleColumns.OrderBy(x => x).SequenceEqual(other.VisibleColumns.OrderBy(x => x)) &&
+				   FilterParameter.OrderBy(x => x).SequenceEqual(other.FilterParameter.OrderBy(x => x));
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (ReferenceEquals(null, obj))
+				return false;
+			if (ReferenceEquals(this, obj))
+				return true;
+			// Types must match exactly, so a subclass instance never equals a plain
+			// BaseSearchParam with the same values.
+			if (obj.GetType() != GetType())
+				return false;
+			return Equals((BaseSearchParam)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			unchecked
+			{
+				var result = (SearchString != null ? SearchString.GetHashCode() : 0);
+				result = (result * 397) ^ (VisibleColumns != null ? VisibleColumns.GetHashCode() : 0);
+				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.GetHashCode() : 0);
+				return result;
+			}
+		}
+
+		#endregion
+	}
+}

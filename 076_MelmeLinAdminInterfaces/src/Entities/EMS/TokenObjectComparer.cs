@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+namespace MelmeLin.Admin.Interfaces.Entities.EMS
+{
+    /// <summary>
+    /// Compares tokens by ExternalId when both have one, otherwise by Id.
+    /// </summary>
+    public class TokenObjectComparer : IEqualityComparer<TokenObject>
+    {
+        #region IEqualityComparer<TokenObject> Members
+
+        /// <summary>
+        /// Neither argument may be null, because both are dereferenced without a check.
+        /// </summary>
+        public bool Equals(TokenObject x, TokenObject y)
+        {
+            // ExternalId is compared without regard to case. If either token lacks an ExternalId,
+            // both are compared by Id.
+            if (!String.IsNullOrEmpty(x.ExternalId) && !String.IsNullOrEmpty(y.ExternalId))
+                return x.ExternalId.Equals(y.ExternalId, StringComparison.InvariantCultureIgnoreCase);
+            else
+                return x.Id == y.Id;
+        }
+
+        /// <summary>
+        /// Tokens with an ExternalId hash by it, and tokens without one hash by Id.
+        /// </summary>
+        public int GetHashCode(TokenObject obj)
+        {
+            if (!String.IsNullOrEmpty(obj.ExternalId))
+                return obj.ExternalId.GetHashCode();
+            else
+                return obj.Id.GetHashCode();
+        }
+
+        #endregion
+    }
+}
