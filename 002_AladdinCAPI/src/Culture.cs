@@ -2,6 +2,7 @@ using System;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKCS;
+using String = System.String;
 using Aladdin.ASN1.ISO.PKCS.PKCS5;
 using Aladdin.ASN1.ISO.PKCS.PKCS7;
 using Aladdin.Logging;

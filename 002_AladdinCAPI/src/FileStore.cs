@@ -61,7 +61,7 @@ public class FileStore : SoftwareStore
         DirectoryInfo directory = new DirectoryInfo(((DirectoryScope)info.Scope).Name);
 
         // return stream
-        return File.Open(String.Format("{0}\\{1}", directory.FullName, info.Name), FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None);
+        return File.Open(Path.Combine(directory.FullName, info.Name), FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None);
     }
     /// <summary>
     /// Opens an existing file only, so a missing container throws instead of being created. Other
@@ -73,7 +73,7 @@ public class FileStore : SoftwareStore
         DirectoryInfo directory = new DirectoryInfo(((DirectoryScope)info.Scope).Name);
 
         // return stream
-        return File.Open(String.Format("{0}\\{1}", directory.FullName, info.Name), FileMode.Open, access, FileShare.Read);
+        return File.Open(Path.Combine(directory.FullName, info.Name), FileMode.Open, access, FileShare.Read);
     }
     /// <summary>
     /// File.Delete does not throw when the file is already gone, so deleting a missing container
@@ -85,7 +85,7 @@ public class FileStore : SoftwareStore
         DirectoryInfo directory = new DirectoryInfo(((DirectoryScope)info.Scope).Name);
 
         // delete file
-        File.Delete(String.Format("{0}\\{1}", directory.FullName, info.Name));
+        File.Delete(Path.Combine(directory.FullName, info.Name));
     }
     /// <summary>
     /// The stream is disposed here, which closes the file and releases its share lock.

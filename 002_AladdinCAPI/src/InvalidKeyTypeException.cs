@@ -21,7 +21,7 @@ namespace Aladdin.CAPI
 		/// is not shown.
 		/// </summary>
 		public InvalidKeyTypeException(Exception exception) : base(
-			Message.E_INVALID_KEY_TYPE, exception) {}
-		public InvalidKeyTypeException() : base(Message.E_INVALID_KEY_TYPE) {}
+			Localization.Message.E_INVALID_KEY_TYPE, exception) {}
+		public InvalidKeyTypeException() : base(Localization.Message.E_INVALID_KEY_TYPE) {}
 	}
 }

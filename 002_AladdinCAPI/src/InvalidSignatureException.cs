@@ -17,12 +17,12 @@ namespace Aladdin.CAPI
 		/// </summary>
 		public InvalidSignatureException(string message) : base(message) {}
 		public InvalidSignatureException(Exception exception) :
-			base(Message.E_INVALID_SIGNATURE, exception) {}
+			base(Localization.Message.E_INVALID_SIGNATURE, exception) {}
 		/// <summary>
 		/// With no arguments the message is the localized E_INVALID_SIGNATURE and there is no inner
 		/// exception.
 		/// </summary>
 		public InvalidSignatureException() :
-			base(Message.E_INVALID_SIGNATURE) {}
+			base(Localization.Message.E_INVALID_SIGNATURE) {}
 	}
 }

@@ -47,7 +47,7 @@ namespace Aladdin.CAPI
 		{
 			// The arguments are not used here; the whole Encoded content is written again from the
 			// start of the stream.
-			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length);
+			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length); stream.SetLength(stream.Position);
 		}
 		#endregion
 		#region key spi
@@ -60,13 +60,13 @@ namespace Aladdin.CAPI
 		protected virtual byte[] SetKeyPair(IRand rand, KeyUsage keyUsage, IPublicKey publicKey, IPrivateKey privateKey)
 		{
 			// Returns null as the key identifier after rewriting the encoded content.
-			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length);
+			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length); stream.SetLength(stream.Position);
 
 			return null;
 		}
 		public override void DeleteKeyPair(byte[] keyID)
 		{
-			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length);
+			stream.Position = 0; stream.Write(Encoded, 0, Encoded.Length); stream.SetLength(stream.Position);
 		}
 		#endregion
 		#region construction

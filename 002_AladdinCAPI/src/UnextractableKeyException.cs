@@ -22,9 +22,9 @@ namespace Aladdin.CAPI
 		/// E_UNEXTRACTABLE_KEY.
 		/// </summary>
 		public UnextractableKeyException(
-			Exception exception) : base(Message.E_UNEXTRACTABLE_KEY, exception)
+			Exception exception) : base(Localization.Message.E_UNEXTRACTABLE_KEY, exception)
 			{}
-		public UnextractableKeyException() : base(Message.E_UNEXTRACTABLE_KEY)
+		public UnextractableKeyException() : base(Localization.Message.E_UNEXTRACTABLE_KEY)
 			{}
 	}
 }

@@ -134,13 +134,13 @@ namespace Aladdin.CAPI.ANSI
                 switch (parameters.Algorithm.Value)
                 {
                 // DES ECB needs no IV, so its parameters are not decoded.
-                case "1.3.14.3.2.6"             : return new Aladdin.CAPI.ANSI.DES (CipherMode.ECB, PaddingMode.PKCS5, null); 
+                case "1.3.14.3.2.6"             : return new Aladdin.CAPI.ANSI.DES (CipherMode.ECB, PaddingMode.PKCS7, null); 
                 case "1.3.14.3.2.7"             : 
                 {   
                     // извлечь параметры
                     ASN1.OctetString s = new ASN1.OctetString(parameters.Parameters);
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.DES (CipherMode.CBC, PaddingMode.PKCS5, s.Value); 
+                    return new Aladdin.CAPI.ANSI.DES (CipherMode.CBC, PaddingMode.PKCS7, s.Value); 
                 }                       
                 // In CFB and OFB mode the IV is wrapped in a feedback parameter structure rather
                 // than a bare octet string, and no padding is applied.
@@ -149,35 +149,35 @@ namespace Aladdin.CAPI.ANSI
                     // извлечь параметры
                     ASN1.ANSI.FBParameter s = new ASN1.ANSI.FBParameter(parameters.Parameters);
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.DES (CipherMode.CFB, PaddingMode.N, s.IV.Value); 
+                    return new Aladdin.CAPI.ANSI.DES (CipherMode.CFB, PaddingMode.None, s.IV.Value); 
                 }                       
                 case "1.3.14.3.2.9"             : 
                 {   
                     // извлечь параметры
                     ASN1.ANSI.FBParameter s = new ASN1.ANSI.FBParameter(parameters.Parameters);
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.DES (CipherMode.OFB, PaddingMode.N, s.IV.Value); 
+                    return new Aladdin.CAPI.ANSI.DES (CipherMode.OFB, PaddingMode.None, s.IV.Value); 
                 }                       
 
                 // The cast to byte[] selects the TDES constructor overload when null is passed.
-                case "1.3.14.3.2.17"            : return new Aladdin.CAPI.ANSI.TDES(CipherMode.ECB, PaddingMode.PKCS5, (byte[])null); 
+                case "1.3.14.3.2.17"            : return new Aladdin.CAPI.ANSI.TDES(CipherMode.ECB, PaddingMode.PKCS7, (byte[])null); 
                 case "1.2.840.113549.3.7"       : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.TDES(CipherMode.CBC, PaddingMode.PKCS5, s.Value); 
+                    return new Aladdin.CAPI.ANSI.TDES(CipherMode.CBC, PaddingMode.PKCS7, s.Value); 
                 }                       
 
                 // The last argument is the AES key size in bytes: 16, 24 or 32. ECB carries no IV,
                 // so null is passed.
-                case "2.16.840.1.101.3.4.1.1"   : return new AES (CipherMode.ECB, PaddingMode.PKCS5, (byte[])null, 16); 
+                case "2.16.840.1.101.3.4.1.1"   : return new AES (CipherMode.ECB, PaddingMode.PKCS7, (byte[])null, 16); 
                 case "2.16.840.1.101.3.4.1.2"   : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-					return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS5, s.Value, 16); 
+					return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS7, s.Value, 16); 
                 }                       
                 // In this AES CFB case the IV is read as a bare octet string, whereas OFB uses the
                 // feedback parameter structure. The decoding must match the encoding used for each
@@ -187,60 +187,60 @@ namespace Aladdin.CAPI.ANSI
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.N, s.Value, 16); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.None, s.Value, 16); 
                 }                       
                 case "2.16.840.1.101.3.4.1.4"   : 
                 {   
                     // извлечь параметры
                     ASN1.ANSI.FBParameter s = new ASN1.ANSI.FBParameter(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.N, s.IV.Value, 16); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.None, s.IV.Value, 16); 
                 }                       
 
-                case "2.16.840.1.101.3.4.1.21"  : return new AES (CipherMode.ECB, PaddingMode.PKCS5, (byte[])null, 24); 
+                case "2.16.840.1.101.3.4.1.21"  : return new AES (CipherMode.ECB, PaddingMode.PKCS7, (byte[])null, 24); 
                 case "2.16.840.1.101.3.4.1.22"  : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS5, s.Value, 24); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS7, s.Value, 24); 
                 }                       
                 case "2.16.840.1.101.3.4.1.23"  : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.N, s.Value, 24); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.None, s.Value, 24); 
                 }                       
                 case "2.16.840.1.101.3.4.1.24"  : 
                 {   
                     // извлечь параметры
                     ASN1.ANSI.FBParameter s = new ASN1.ANSI.FBParameter(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.N, s.IV.Value, 24); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.None, s.IV.Value, 24); 
                 }                       
 
-                case "2.16.840.1.101.3.4.1.41"  : return new AES (CipherMode.ECB, PaddingMode.PKCS5, (byte[])null, 32); 
+                case "2.16.840.1.101.3.4.1.41"  : return new AES (CipherMode.ECB, PaddingMode.PKCS7, (byte[])null, 32); 
                 case "2.16.840.1.101.3.4.1.42"  : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS5, s.Value, 32); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CBC, PaddingMode.PKCS7, s.Value, 32); 
                 }                       
                 case "2.16.840.1.101.3.4.1.43"  : 
                 {   
                     // извлечь параметры
                     Aladdin.ASN1.OctetString s = new Aladdin.ASN1.OctetString(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.N, s.Value, 32); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.CFB, PaddingMode.None, s.Value, 32); 
                 }                       
                 case "2.16.840.1.101.3.4.1.44"  : 
                 {   
                     // извлечь параметры
                     ASN1.ANSI.FBParameter s = new ASN1.ANSI.FBParameter(parameters.Parameters); 
                     // вернуть объект
-                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.N, s.IV.Value, 32); 
+                    return new Aladdin.CAPI.ANSI.AES(CipherMode.OFB, PaddingMode.None, s.IV.Value, 32); 
                 }                       
 
                 // RC2 parameters give the effective key length in bits, but the cipher is built
@@ -256,7 +256,7 @@ namespace Aladdin.CAPI.ANSI
                     // проверить длину
                     if (s.KeyBits % 8 != 0) throw new System.NotSupportedException(); 
                     // вернуть объект
-                    return new RC2(CipherMode.CBC, PaddingMode.PKCS5, s.IV.Value, s.KeyBits / 8); 
+                    return new RC2(CipherMode.CBC, PaddingMode.PKCS7, s.IV.Value, s.KeyBits / 8); 
                 }                       
 
                 // The hash for this PBE scheme is fixed by the identifier, not read from the

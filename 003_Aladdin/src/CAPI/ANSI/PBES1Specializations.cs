@@ -23,7 +23,7 @@ public class PBERC2CBC : PBES1
     {
         // PBES1 derives the key and IV together from the password, so both lengths here fix how
         // much hash output is used.
-        return new RC2(CipherMode.CBC, PaddingMode.PKCS5, iv);
+        return new RC2(CipherMode.CBC, PaddingMode.PKCS7, iv);
     }
 
     /////////////////////////////////////////////////////////////////////////
@@ -50,7 +50,7 @@ public class PBERC2CBCPKCS12 : PBESPKCS12
     /////////////////////////////////////////////////////////////////////////
     protected override ICipher CreateCipher(byte[] iv) 
     { 
-        return new RC2(CipherMode.CBC, PaddingMode.PKCS5, iv); 
+        return new RC2(CipherMode.CBC, PaddingMode.PKCS7, iv); 
     }
 
     /////////////////////////////////////////////////////////////////////////
@@ -79,7 +79,7 @@ public class PBETDESCBCPKCS12 : PBESPKCS12
     /////////////////////////////////////////////////////////////////////////
     protected override ICipher CreateCipher(byte[] iv) 
     { 
-        return new TDES(CipherMode.CBC, PaddingMode.PKCS5, iv); 
+        return new TDES(CipherMode.CBC, PaddingMode.PKCS7, iv); 
     }
 
     /////////////////////////////////////////////////////////////////////////

@@ -137,7 +137,7 @@ public class ESDH : DH
 
 		// сгенерировать ключ согласования отправителя
 		IPublicKey agreeKey; generator.Generate(
-			KeyUsage.KeyAgreement, out agreeKey, out privateKey);
+			KeyUsage.keyAgreement, out agreeKey, out privateKey);
 
 		//////////////////////////////////////////////////////////////////
 		// кодировать открытый ключ согласования отправителя в виде

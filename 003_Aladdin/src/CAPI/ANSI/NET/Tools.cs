@@ -7,27 +7,27 @@ namespace Aladdin.CAPI.ANSI.NET
         /// Both directions map the four shared modes one to one, so a round trip preserves CBC,
         /// ECB, OFB and CFB.
         /// </summary>
-        public static Aladdin.CAPI.ANSI.CipherMode ConvertCipherMode(System.Security.Cryptography.CipherMode mode)
+        public static Aladdin.CAPI.CipherMode ConvertCipherMode(System.Security.Cryptography.CipherMode mode)
         {
             switch (mode)
             {
-            case System.Security.Cryptography.CipherMode.CBC: return Aladdin.CAPI.ANSI.CipherMode.CBC;
-            case System.Security.Cryptography.CipherMode.ECB: return Aladdin.CAPI.ANSI.CipherMode.ECB;
-            case System.Security.Cryptography.CipherMode.OFB: return Aladdin.CAPI.ANSI.CipherMode.OFB;
-            case System.Security.Cryptography.CipherMode.CFB: return Aladdin.CAPI.ANSI.CipherMode.CFB;
+            case System.Security.Cryptography.CipherMode.CBC: return Aladdin.CAPI.CipherMode.CBC;
+            case System.Security.Cryptography.CipherMode.ECB: return Aladdin.CAPI.CipherMode.ECB;
+            case System.Security.Cryptography.CipherMode.OFB: return Aladdin.CAPI.CipherMode.OFB;
+            case System.Security.Cryptography.CipherMode.CFB: return Aladdin.CAPI.CipherMode.CFB;
             // Any mode without a counterpart here, such as CTS, silently falls back to ECB rather
             // than throwing.
-            default: return Aladdin.CAPI.ANSI.CipherMode.ECB;
+            default: return Aladdin.CAPI.CipherMode.ECB;
             }
         }
-        public static System.Security.Cryptography.CipherMode ConvertCipherMode(Aladdin.CAPI.ANSI.CipherMode mode)
+        public static System.Security.Cryptography.CipherMode ConvertCipherMode(Aladdin.CAPI.CipherMode mode)
         {
             switch (mode)
             {
-            case Aladdin.CAPI.ANSI.CipherMode.CBC: return System.Security.Cryptography.CipherMode.CBC;
-            case Aladdin.CAPI.ANSI.CipherMode.ECB: return System.Security.Cryptography.CipherMode.ECB;
-            case Aladdin.CAPI.ANSI.CipherMode.OFB: return System.Security.Cryptography.CipherMode.OFB;
-            case Aladdin.CAPI.ANSI.CipherMode.CFB: return System.Security.Cryptography.CipherMode.CFB;
+            case Aladdin.CAPI.CipherMode.CBC: return System.Security.Cryptography.CipherMode.CBC;
+            case Aladdin.CAPI.CipherMode.ECB: return System.Security.Cryptography.CipherMode.ECB;
+            case Aladdin.CAPI.CipherMode.OFB: return System.Security.Cryptography.CipherMode.OFB;
+            case Aladdin.CAPI.CipherMode.CFB: return System.Security.Cryptography.CipherMode.CFB;
             // Library modes other than the four listed also become ECB, so an unknown value never
             // reaches the platform cipher.
             default: return System.Security.Cryptography.CipherMode.ECB;
