@@ -30,5 +30,8 @@ namespace Aladdin.ASN1.ANSI
 		public FBParameter(IEncodable encodable) : base(encodable, FBParameter.info)
 		{
 		}
+		public FBParameter(OctetString iv, Integer numberOfBits) : base(FBParameter.info, iv, numberOfBits)
+		{
+		}
 	}
 }

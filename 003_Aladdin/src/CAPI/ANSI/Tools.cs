@@ -13,6 +13,13 @@ namespace Aladdin.CAPI.ANSI
 	///////////////////////////////////////////////////////////////////////
 	internal static class Tools
 	{
+		// операции над массивами (Aladdin.CAPI.Tools)
+		public static T[] ArrayConcat<T>(params T[][] arrays) { return CAPI.Tools.ArrayConcat(arrays); }
+		public static bool ArrayEquals<T>(T[] arr1, T[] arr2) { return CAPI.Tools.ArrayEquals(arr1, arr2); }
+		public static bool ArrayEquals<T>(T[] arr1, int off1, T[] arr2, int off2, int len) 
+		{ 
+			return CAPI.Tools.ArrayEquals(arr1, off1, arr2, off2, len); 
+		}
 		// ОСП - октет-строка примитив
 		public static byte[] I2OSP(BigInteger x, int xLen)
 		{

@@ -1,3 +1,4 @@
+using Aladdin.ASN1.ANSI.X957;
 namespace Aladdin.ASN1.ANSI.X942
 {
 	/// <summary>
@@ -53,6 +54,10 @@ namespace Aladdin.ASN1.ANSI.X942
 			}
 		}
 		public DomainParameters(IEncodable encodable) : base(encodable, DomainParameters.info)
+		{
+		}
+		public DomainParameters(Integer p, Integer g, Integer q, Integer j, ValidationParms parameters) 
+			: base(DomainParameters.info, p, g, q, j, parameters)
 		{
 		}
 	}

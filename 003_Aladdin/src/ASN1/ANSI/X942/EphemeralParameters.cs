@@ -1,3 +1,4 @@
+using Aladdin.ASN1.ANSI.X957;
 using Aladdin.ASN1.ISO;
 using Aladdin.CAPI;
 using Aladdin.Math;
@@ -14,7 +15,7 @@ namespace Aladdin.ASN1.ANSI.X942
 		/// The sign argument 1 reads the 128-byte table as a non-negative magnitude, so P is at
 		/// most 1024 bits.
 		/// </summary>
-		private static readonly BigInteger P = new BigInteger(1, new byte[]
+		internal static readonly BigInteger P = new BigInteger(1, new byte[]
 		{
 			215,
 			87,
@@ -145,7 +146,7 @@ namespace Aladdin.ASN1.ANSI.X942
 			218,
 			51
 		});
-		private static readonly BigInteger G = new BigInteger(1, new byte[]
+		internal static readonly BigInteger G = new BigInteger(1, new byte[]
 		{
 			130,
 			38,
@@ -279,7 +280,7 @@ namespace Aladdin.ASN1.ANSI.X942
 		/// <summary>
 		/// The Q table is 20 bytes, so Q is at most 160 bits.
 		/// </summary>
-		private static readonly BigInteger Q = new BigInteger(1, new byte[]
+		internal static readonly BigInteger Q = new BigInteger(1, new byte[]
 		{
 			199,
 			115,

@@ -21,6 +21,12 @@ namespace Aladdin.ASN1.ANSI.X942
       OctetString.Validate(Counter, false, 4, 4);
     }
 
+    public KeySpecificInfo(ObjectIdentifier algorithm, OctetString counter) 
+      : base(info, algorithm, counter)
+    {
+      OctetString.Validate(Counter, true, 4, 4);
+    }
+
     public ObjectIdentifier Algorithm
     {
       get { return (ObjectIdentifier)this[0]; }
@@ -37,8 +43,8 @@ namespace Aladdin.ASN1.ANSI.X942
     {
       info = new Item[]
       {
-        new Item(new ObjectCreator<ObjectIdentifier>.Factory()),
-        new Item(new ObjectCreator<OctetString>.Factory())
+        new Item(ObjectCreator<ObjectIdentifier>.Factory()),
+        new Item(ObjectCreator<OctetString>.Factory())
       };
     }
 

@@ -49,9 +49,9 @@ namespace Aladdin.ASN1.ANSI.X942
       // alone is optional.
       info = new Item[]
       {
-        new Item(new ObjectCreator<KeySpecificInfo>   .Factory()),
-        new Item(new ObjectCreator<OctetString>       .Factory(), TypeUse.Optional),
-        new Item(new ObjectCreator<OctetString>       .Factory())
+        new Item(ObjectCreator<KeySpecificInfo>   .Factory()),
+        new Item(ObjectCreator<OctetString>       .Factory(), TypeUse.Optional),
+        new Item(ObjectCreator<OctetString>       .Factory())
       };
     }
 

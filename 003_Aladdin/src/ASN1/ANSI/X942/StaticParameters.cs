@@ -1,3 +1,4 @@
+using Aladdin.ASN1.ANSI.X957;
 using Aladdin.Math;
 
 namespace Aladdin.ASN1.ANSI.X942

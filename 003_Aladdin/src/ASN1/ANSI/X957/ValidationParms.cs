@@ -24,6 +24,7 @@ namespace Aladdin.ASN1.ANSI.X957
             new Item(ObjectCreator<ASN1.Integer>.Factory(), TypeUse.Implicit)};
 
         public ValidationParms(IEncodable encodable) : base(encodable, info) {}
+        public ValidationParms(BitString seed, Integer counter) : base(info, seed, counter) {}
         #endregion
 
         public BitString Seed

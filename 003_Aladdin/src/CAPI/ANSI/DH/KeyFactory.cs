@@ -123,5 +123,20 @@ namespace Aladdin.CAPI.ANSI.DH
 		[PublicAspect]
 		public KeyPairGenerator(IRand rand, IFactory factory, IKeyFactory keyFactory)
 			: base(rand, factory, keyFactory) {}
+
+		// сгенерировать ключевую пару: 0 < x < q, y = g^x mod p
+		public override void Generate(KeyUsage keyUsage, 
+			out CAPI.IPublicKey publicKey, out CAPI.IPrivateKey privateKey)
+		{
+			// получить параметры
+			IParameters parameters = (IParameters)KeyFactory.Parameters;
+
+			// сгенерировать секретный параметр
+			BigInteger x = CAPI.Rand.Generate(Rand, BigInteger.One, parameters.Q.Subtract(BigInteger.One));
+
+			// сформировать ключи
+			publicKey  = new PublicKey(KeyFactory, parameters.G.ModPow(x, parameters.P));
+			privateKey = new PrivateKey(Factory, KeyFactory, x);
+		}
 	};
 };

@@ -33,8 +33,8 @@ public abstract class DH : IKeyAgreement
     }
 
     // key agreement interface
-    public IPrivateKey Generate
-        (IPrivateKey privateKey, IPublicKey publicKey, IRand rand,
+    public CAPI.IPrivateKey Generate
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, IRand rand,
         out byte[] random, out SubjectPublicKeyInfo originator)
     {
         // генерируем случайные данные через алгоритм получения ключа
@@ -49,7 +49,7 @@ public abstract class DH : IKeyAgreement
     /// passed in.
     /// </summary>
     public byte[] Transmit
-        (IPrivateKey privateKey, IPublicKey publicKey, IRand rand,
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, IRand rand,
         IKey key, byte[] random)
     {
         // The derived key exists only for this wrap; the using block disposes it even when
@@ -66,7 +66,7 @@ public abstract class DH : IKeyAgreement
     /// key differs and DecryptKey receives the wrong key.
     /// </summary>
     public IKey Recieve
-        (IPrivateKey privateKey, IPublicKey publicKey, byte[] random, 
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, byte[] random, 
         byte[] encryptedKey)
     {
         // Disposed on every exit path, including a failed unwrap.
@@ -79,8 +79,8 @@ public abstract class DH : IKeyAgreement
     }
 
     // key agreement method
-    protected abstract IPrivateKey Generate
-        (IPrivateKey privateKey, IPublicKey publicKey, IRand rand,
+    protected abstract CAPI.IPrivateKey Generate
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, IRand rand,
         byte[] random, out SubjectPublicKeyInfo originator);
 
     // private data
@@ -103,15 +103,15 @@ public class SSDH : DH
     }
 
     // key agreement method 
-    protected override IPrivateKey Generate
-        (IPrivateKey privateKey, IPublicKey publicKey, IRand rand, 
+    protected override CAPI.IPrivateKey Generate
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, IRand rand, 
 		byte[] random, out SubjectPublicKeyInfo originator)
     {
 		// получить открытый ключ отправителя
 		originator = PKI.EncodePublicKey(publicKey);
 
 		// скопировать закрытый ключ получателя
-		return (IPrivateKey)((ICloneable)privateKey).Clone();
+		return (CAPI.IPrivateKey)((ICloneable)privateKey).Clone();
     }
 }
 
@@ -127,8 +127,8 @@ public class ESDH : DH
     }
 
     // key agreement method 
-    protected override IPrivateKey Generate
-        (IPrivateKey privateKey, IPublicKey publicKey, IRand rand, 
+    protected override CAPI.IPrivateKey Generate
+        (CAPI.IPrivateKey privateKey, CAPI.IPublicKey publicKey, IRand rand, 
         byte[] random, out SubjectPublicKeyInfo originator)
     {
 		// создать генератор ключей DH и согласуемый ключ
@@ -136,7 +136,7 @@ public class ESDH : DH
 			rand, privateKey.Provider.Factory, privateKey.KeyFactory);
 
 		// сгенерировать ключ согласования отправителя
-		IPublicKey agreeKey; generator.Generate(
+		CAPI.IPublicKey agreeKey; generator.Generate(
 			KeyUsage.keyAgreement, out agreeKey, out privateKey);
 
 		//////////////////////////////////////////////////////////////////

@@ -30,13 +30,13 @@ namespace Aladdin.CAPI.ANSI.RSA
 
         // Сгенерировать ключевую пару
         public override void Generate(
-            KeyUsage usage, out IPublicKey publicKey, out IPrivateKey privateKey
+            KeyUsage usage, out CAPI.IPublicKey publicKey, out CAPI.IPrivateKey privateKey
         )
         {
             BigInteger prime1, prime2;
 
             // сгенерировать параметры RSA
-            RSAPrimeGenerator.GenRSAPrimes(rand, bits, out prime1, out prime2);
+            RSAPrimeGenerator.GenRSAPrimes(Rand, bits, out prime1, out prime2);
 
             // получить результат
             BigInteger modulus = prime1.Multiply(prime2);
@@ -58,10 +58,10 @@ namespace Aladdin.CAPI.ANSI.RSA
             BigInteger coefficient = prime2.ModInverse(prime1);
 
             // сформировать ключи
-            publicKey = new PublicKey(keyFactory, modulus, publicExponent);
+            publicKey = new PublicKey(KeyFactory, modulus, publicExponent);
 
             privateKey = new PrivateKey(
-                factory, keyFactory,
+                Factory, KeyFactory,
                 modulus, publicExponent, privateExponent,
                 prime1, prime2, exponent1, exponent2, coefficient
             );
