@@ -17,6 +17,15 @@ namespace Aladdin.Logging
 		/// </summary>
 		[NonSerialized]
 		private ILog m_Logger = null;
+
+		/// <summary>
+		/// Level "Debug" writes public members at debug level too.
+		/// </summary>
+		private readonly string m_Level;
+
+		public PublicAspect() {}
+
+		public PublicAspect(string level) { m_Level = level; }
 		
 		public override void OnEntry(MethodExecutionArgs args)
 		{
@@ -24,7 +33,7 @@ namespace Aladdin.Logging
 			{
 				// Public members log at info level and all others at debug level, so info level
 				// shows only the public call flow.
-				if (args.Method.IsPublic)
+				if (args.Method.IsPublic && m_Level != "Debug")
 				{
 					m_Logger.InfoFormat("Entering [ {0} of type '{1}' ] ...", args.Method, args.Method.ReflectedType);
 				}
@@ -39,7 +48,7 @@ namespace Aladdin.Logging
 		{
 			if (m_Logger != null)
 			{
-				if (args.Method.IsPublic)
+				if (args.Method.IsPublic && m_Level != "Debug")
 				{
 					m_Logger.InfoFormat("Leaving [ {0} of type '{1}' ] ...", args.Method, args.Method.ReflectedType);
 				}
@@ -69,6 +78,18 @@ namespace Aladdin.Logging
 	{
 		[NonSerialized]
 		private ILog m_Logger = null;
+
+		/// <summary>
+		/// True leaves constructors untraced.
+		/// </summary>
+		public bool SkipConstructor { get; set; }
+
+		public Severity Severity { get; set; }
+
+		/// <summary>
+		/// False turns the trace of the target off.
+		/// </summary>
+		public bool Log { get; set; } = true;
 		
 		/// <summary>
 		/// Unlike PublicAspect, every member is traced at debug level whatever its visibility.
@@ -91,6 +112,8 @@ namespace Aladdin.Logging
 
 		public override void RuntimeInitialize(MethodBase method)
 		{
+			if (!Log || (SkipConstructor && method.IsConstructor)) return;
+
 			m_Logger = LogManager.Exists("ServicesTrace");
 		}
 	}
