@@ -15,7 +15,10 @@ using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Extensibility;
 
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
+using ContainerRegistration = Unity.IContainerRegistration;
 
 
 namespace MelmeLin.Common
@@ -354,7 +357,7 @@ namespace MelmeLin.Common
                 }
                 else
                 {
-                    if (registration.MappedToType.Name == "IUnityContainer")
+                    if (registration.RegisteredType.Name == "IUnityContainer")
                     {
                         continue;
                     }

@@ -2,7 +2,7 @@ using MelmeLin.Common.Extensibility;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.WCF;
 using MelmeLin.LocalizationExtension.AccountSystem;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace MelmeLin.LocalizationExtension.AccountSystem
 {
