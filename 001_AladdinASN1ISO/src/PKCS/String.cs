@@ -15,7 +15,7 @@ namespace Aladdin.ASN1.ISO.PKCS
 // }
 ////////////////////////////////////////////////////////////////////////////////
 
-public class String : Choice
+public class PKCS9String : Choice
 {
   /// <summary>
   /// The order of the entries decides which alternative is tried first. The IA5 form requires 1 to
@@ -27,7 +27,7 @@ public class String : Choice
   };
 
   // constructors
-  public String() : base(info) {}
+  public PKCS9String() : base(info) {}
 }
 
 }

@@ -17,7 +17,7 @@ namespace Aladdin.ASN1.ISO.PKIX
         {
             new Item(ObjectCreator<GeneralNames>.Factory(),
                 TypeUse.Required, Tag.Any),
-            new Item(ObjectCreator<AttrributeGeneralNames>.Factory(), 
+            new Item(ObjectCreator<GeneralNames>.Factory(), 
                 TypeUse.Required, Tag.Context(0))
         };
     }

@@ -2,7 +2,6 @@ using System;
 using Aladdin.ASN1;
 using PostSharp.Aspects;
 using Aladdin.Logging;
-using Aladdin.ASN1.ISO.Factories;
 
 namespace Aladdin.ASN1.ISO.PKIX
 {

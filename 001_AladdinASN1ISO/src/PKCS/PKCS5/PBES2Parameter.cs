@@ -1,5 +1,4 @@
 using Aladdin.Math;
-using Aladdin.Utilities;
 using Aladdin.Logging;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;

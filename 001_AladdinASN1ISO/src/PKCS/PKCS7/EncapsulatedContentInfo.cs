@@ -31,7 +31,7 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS7
         static readonly Item[] info =
         {
             new Item(ObjectCreator<ObjectIdentifier>.Factory(), TypeUse.Implicit, Tag.Any),
-            new Item(ObjectCreator<OctetString>.Factory(), TypeUse.Explicit, Tag.Context(0))
+            new Item(ObjectCreator<OctetString>.Factory(), TypeUse.Optional | TypeUse.Explicit, Tag.Context(0))
         };
     }
 }

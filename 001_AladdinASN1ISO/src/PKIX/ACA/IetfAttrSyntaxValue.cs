@@ -1,6 +1,5 @@
 using System.Linq;
 using Aladdin.ASN1;
-using Aladdin.ASN1.ISO.PKIX.CertificateExtensions;
 using Aladdin.Logging;
 
 namespace Aladdin.ASN1.ISO.PKIX.ACA

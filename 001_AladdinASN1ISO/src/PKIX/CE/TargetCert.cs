@@ -1,8 +1,6 @@
-using Aladdin.ASN1.ISO.PKIX.PKIX1Explicit88;
 using Aladdin.Logging;
 namespace Aladdin.ASN1.ISO.PKIX.CE
 {
-    using PKIX1Implicit88=Aladdin.ASN1.ISO.PKIX.PKIX1Implicit88;
 
     // TargetCert ::= SEQUENCE {
     //	targetCertificate		IssuerSerial,

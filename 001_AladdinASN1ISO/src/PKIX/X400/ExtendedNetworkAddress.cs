@@ -1,6 +1,5 @@
 using PostSharp.Aspects;
 using Aladdin.ASN1;
-using Aladdin.ASN1.ISO.Factories;
 using Aladdin.Logging;
 
 namespace Aladdin.ASN1.ISO.PKIX.X400

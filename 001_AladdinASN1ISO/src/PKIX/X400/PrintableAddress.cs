@@ -1,0 +1,13 @@
+namespace Aladdin.ASN1.ISO.PKIX.X400
+{
+    ///////////////////////////////////////////////////////////////////////////
+    // printable-address SEQUENCE SIZE (1..ub-pds-physical-address-lines) OF
+    //      PrintableString (SIZE (1..ub-pds-parameter-length))    // RFC 5280 (A.1)
+
+    public class PrintableAddress : Sequence<PrintableString>
+    {
+        // конструкторы
+        public PrintableAddress(IEncodable encodable) : base(encodable) {}
+        public PrintableAddress(params PrintableString[] values) : base(values) {}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Aladdin.ASN1.ISO.PKIX.X400
+{
+    ///////////////////////////////////////////////////////////////////////////
+    // TeletexDomainDefinedAttributes ::= SEQUENCE SIZE
+    //      (1..ub-domain-defined-attributes) OF TeletexDomainDefinedAttribute   // RFC 5280 (A.1)
+
+    public class TeletexDomainDefinedAttributes : Sequence<TeletexDomainDefinedAttribute>
+    {
+        // конструкторы
+        public TeletexDomainDefinedAttributes(IEncodable encodable) : base(encodable) {}
+        public TeletexDomainDefinedAttributes(params TeletexDomainDefinedAttribute[] values) : base(values) {}
+    }
+}
