@@ -65,8 +65,9 @@ namespace MelmeLin.Client.Updater
 
 		public void StartService()
 		{
+			// The endpoint (address and binding) comes from the <services> section of the
+			// updater's config file.
 			serviceHost = new ServiceHost(this);
-			serviceHost.AddServiceEndpoint(typeof(IEventService), new NetNamedPipeBinding(), "net.pipe://localhost/Updater/EventService");
 			serviceHost.Open();
 		}
 
@@ -84,10 +85,7 @@ namespace MelmeLin.Client.Updater
 	public class EventServiceClient : ClientBase<IEventService>
 	{
 		public EventServiceClient() :
-			base(new System.ServiceModel.Description.ServiceEndpoint(
-				System.ServiceModel.Description.ContractDescription.GetContract(typeof(IEventService)),
-				new NetNamedPipeBinding(),
-				new EndpointAddress("net.pipe://localhost/Updater/EventService")))
+			base("EventService")
 		{
 		}
 

@@ -294,7 +294,7 @@ MelmeLin.ClientSTS.Updater.exe -progress C:\BUILD_ROOT\Aladdin\PROGRAM\EAP\REL_3
                 // Null only if constructing the event service threw.
                 if (eventService != null)
                 {
-                    eventService.PublishProgress(new UpdateProgress(Messages.Program_Update_UnexpectedError, ex, false));
+                    eventService.PublishProgress(new UpdateProgress(string.Format(Messages.Program_Update_UnexpectedError, ex.Message), ex, false));
                 }
             }
             finally
