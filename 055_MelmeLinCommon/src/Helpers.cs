@@ -13,13 +13,14 @@ using System.Management;
 using System.Diagnostics;
 using log4net;
 using log4net.Config;
+using MelmeLin.Common.RegistrySettingsStorage;
 namespace MelmeLin.Common
 {
     /// <summary>
     /// Shared static helpers: log4net start-up, culture choice from the registry, domain queries
     /// and native API declarations. No state is held apart from the logger.
     /// </summary>
-    internal static class Helpers
+    public static partial class Helpers
     {
         private static readonly ILog logger = LogManager.GetLogger(typeof(Helpers).Name);
 
@@ -394,7 +395,10 @@ namespace MelmeLin.Common
             }
         }
     }
+}
 
+namespace MelmeLin.Common.RegistrySettingsStorage
+{
     /// <summary>
     /// Paths are relative to HKEY_LOCAL_MACHINE. A 32-bit process on 64-bit Windows reads the
     /// 32-bit registry view here.

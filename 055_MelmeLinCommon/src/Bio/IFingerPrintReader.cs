@@ -1,11 +1,6 @@
 namespace MelmeLin.Common.Bio
 {
     /// <summary>
-    /// Делегат метода, генерирующего событие при чтении отпечатка
-    /// </summary>
-    public delegate void ImagePreviewEvent(object sender, IBioIdentifier e);
-
-    /// <summary>
     /// Устройство для сканирования отпечатков пальцев
     /// </summary>
     public interface IFingerPrintReader

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using MelmeLin.Common.Resources;
 
 namespace MelmeLin.Common.Exceptions
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Security;
-using SYRERIX.Common.Configuration.Exceptions;
 
 namespace MelmeLin.Common.Exceptions
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using MelmeLin.Common.Extensibility;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 
 namespace MelmeLin.Common.Interfaces
 {

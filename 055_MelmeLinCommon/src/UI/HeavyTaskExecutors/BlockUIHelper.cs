@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using MelmeLin.Common.UI.Controls;
 using System.Drawing;
 
 namespace MelmeLin.Common.UI.HeavyTaskExecutors

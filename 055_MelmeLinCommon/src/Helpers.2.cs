@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Principal;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using log4net;
+using MelmeLin.Common.Tokens;
+
+namespace MelmeLin.Common
+{
+    /// <summary>
+    /// Members of the shared helpers that the callers in the other parts use.
+    /// </summary>
+    public static partial class Helpers
+    {
+        /// <summary>
+        /// Throws ArgumentNullException when value is null (same check as SYRERIX.Common.Helpers).
+        /// </summary>
+        public static void CheckNull(object value, string name)
+        {
+            SYRERIX.Common.Helpers.CheckNull(value, name);
+        }
+
+        /// <summary>
+        /// Throws when value is null or empty (same check as SYRERIX.Common.Helpers).
+        /// </summary>
+        public static void CheckNullOrEmpty(string value, string name)
+        {
+            SYRERIX.Common.Helpers.CheckNullOrEmpty(value, name);
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+                action(item);
+        }
+
+        /// <summary>
+        /// Cuts the text to at most maxLength characters; null stays null.
+        /// </summary>
+        public static string TruncateString(string value, int maxLength)
+        {
+            if (value == null || value.Length <= maxLength)
+                return value;
+            return value.Substring(0, maxLength);
+        }
+
+        public static string ByteArrayToHexString(byte[] data)
+        {
+            return ByteArrayToHexString(data, string.Empty);
+        }
+
+        /// <summary>
+        /// Upper-case hex digits, bytes joined by separator: {0x0A, 0xFF} with "-" gives "0A-FF".
+        /// </summary>
+        public static string ByteArrayToHexString(byte[] data, string separator)
+        {
+            if (data == null)
+                return null;
+            return string.Join(separator ?? string.Empty, data.Select(b => b.ToString("X2")).ToArray());
+        }
+
+        /// <summary>
+        /// Reverse of ByteArrayToHexString without separator; "-" and blanks between bytes are skipped.
+        /// </summary>
+        public static byte[] HexStringToByteArray(string hex)
+        {
+            if (hex == null)
+                return null;
+            string digits = new string(hex.Where(c => c != '-' && !char.IsWhiteSpace(c)).ToArray());
+            if (digits.Length % 2 != 0)
+                throw new FormatException("Odd number of hex digits: " + hex);
+            var result = new byte[digits.Length / 2];
+            for (int i = 0; i < result.Length; i++)
+                result[i] = Convert.ToByte(digits.Substring(i * 2, 2), 16);
+            return result;
+        }
+
+        public static bool OnlyHexInString(string text)
+        {
+            return !string.IsNullOrEmpty(text) && text.All(Uri.IsHexDigit);
+        }
+
+        /// <summary>
+        /// Name of the account that runs the process, as DOMAIN\user.
+        /// </summary>
+        public static string GetCurrentUserName()
+        {
+            using (var identity = WindowsIdentity.GetCurrent())
+                return identity.Name;
+        }
+
+        /// <summary>
+        /// True when the account that runs the process belongs to a domain, not to this computer.
+        /// </summary>
+        public static bool IsCurrentUserInDomain()
+        {
+            return !string.Equals(Environment.UserDomainName, Environment.MachineName, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// SID of this computer (the account named after the computer).
+        /// </summary>
+        public static SecurityIdentifier LocalComputerSid
+        {
+            get
+            {
+                return (SecurityIdentifier)new NTAccount(Environment.MachineName).Translate(typeof(SecurityIdentifier));
+            }
+        }
+
+        public static string LocalComputerSidAsString
+        {
+            get { return LocalComputerSid.Value; }
+        }
+
+        public static string GetX509ChainStatusFlagInfo(X509ChainStatusFlags status)
+        {
+            return string.Format("Chain status: {0}", status);
+        }
+
+        public static string GetX509UsageFlagName(X509KeyUsageFlags flag)
+        {
+            return flag.ToString();
+        }
+
+        public static void LogInitAppletParams(ILog log, IEnumerable<IAppletInitParam> initParams)
+        {
+            if (initParams == null)
+                return;
+            foreach (IAppletInitParam p in initParams)
+                log.DebugFormat("Applet init parameter {0} ({1}): value '{2}', default '{3}', range {4}..{5}",
+                    p.Id, p.ParamType, p.Value, p.DefaultValue, p.Min, p.Max);
+        }
+
+        /// <summary>
+        /// Runs the action on this thread; an exception is logged and goes no further.
+        /// </summary>
+        public static void ActionSyncAndSafe(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Action failed.", ex);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action on a pool thread; an exception is logged and goes no further.
+        /// </summary>
+        public static void ActionAsyncAndSafe(Action action)
+        {
+            ThreadPool.QueueUserWorkItem(state => ActionSyncAndSafe(action));
+        }
+
+        /// <summary>
+        /// Runs the action on the control's thread without waiting, or here when the control has no
+        /// window yet.
+        /// </summary>
+        public static void InvokeAsync(Control control, Action action)
+        {
+            if (control != null && control.IsHandleCreated && !control.IsDisposed)
+                control.BeginInvoke(action);
+            else
+                action();
+        }
+
+        public static void RaiseEventSyncAndSafe(EventHandler handler, object sender)
+        {
+            RaiseSafe(handler, false, sender, EventArgs.Empty);
+        }
+
+        public static void RaiseEventSyncAndSafe<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        {
+            RaiseSafe(handler, false, sender, args);
+        }
+
+        public static void RaiseEventAsyncAndSafe(EventHandler handler, object sender)
+        {
+            RaiseSafe(handler, true, sender, EventArgs.Empty);
+        }
+
+        public static void RaiseEventAsyncAndSafe<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        {
+            RaiseSafe(handler, true, sender, args);
+        }
+
+        /// <summary>
+        /// Calls every subscriber apart, so one that throws does not stop the others. A subscriber
+        /// that is a control is called on its own thread.
+        /// </summary>
+        private static void RaiseSafe(Delegate handler, bool async, object sender, EventArgs args)
+        {
+            if (handler == null)
+                return;
+            foreach (Delegate d in handler.GetInvocationList())
+            {
+                Delegate subscriber = d;
+                Action call = () => ActionSyncAndSafe(() => subscriber.DynamicInvoke(sender, args));
+                var target = subscriber.Target as ISynchronizeInvoke;
+                if (target != null && target.InvokeRequired)
+                {
+                    if (async)
+                        target.BeginInvoke(call, null);
+                    else
+                        target.Invoke(call, null);
+                }
+                else if (async)
+                    ActionAsyncAndSafe(call);
+                else
+                    call();
+            }
+        }
+    }
+}
