@@ -52,6 +52,71 @@ namespace MelmeLin.Tools.Tests
                 service.StopService();
             }
         }
+
+        [Fact]
+        public void Update_ReachesInstallerStep_AndRecordsFailure()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string result = Path.Combine(dir, "UpdateResult.xml");
+            File.Delete(result);
+            string package = Path.Combine(Path.GetTempPath(), "Client-" + Guid.NewGuid() + ".msi");
+            File.WriteAllText(package, "");
+            var updater = Process.Start(new ProcessStartInfo("mono",
+                string.Format("\"{0}\" -update \"{1}\" 9.9.9.2 ru tester", Path.Combine(dir, "MelmeLin.ClientSTS.Updater.exe"), package))
+            { UseShellExecute = false, WorkingDirectory = dir });
+            try
+            {
+                // There is no msiexec here: uninstall fails and the updater waits for the retry answer.
+                UpdateProgress progress = null;
+                var watch = Stopwatch.StartNew();
+                while ((progress == null || !progress.Retry) && watch.ElapsedMilliseconds < 60000)
+                {
+                    Thread.Sleep(500);
+                    var client = new EventServiceClient();
+                    try { progress = client.GetUpdateProgress(); client.Close(); }
+                    catch (Exception) { client.Abort(); }
+                }
+                Assert.True(progress != null && progress.Retry, "no retry prompt");
+                var answer = new EventServiceClient();
+                answer.SetLastActionRetryFlag(false);
+                answer.Close();
+
+                Assert.True(updater.WaitForExit(60000));
+                Assert.Equal(0, updater.ExitCode);
+                XNamespace ns = "http://schemas.datacontract.org/2004/07/UpdateResult";
+                var xml = XDocument.Load(result).Root;
+                Assert.Equal(ns + "updateResult", xml.Name);
+                Assert.Equal("9.9.9.2", (string)xml.Element(ns + "version"));
+                Assert.Equal("tester", (string)xml.Element(ns + "user"));
+                Assert.Equal(progress.Exception, (string)xml.Element(ns + "exception"));
+                Assert.True(File.Exists(package));
+            }
+            finally
+            {
+                if (!updater.HasExited) updater.Kill();
+                File.Delete(package);
+            }
+        }
+
+        [Fact]
+        public void UnknownCommand_ShowsUsage()
+        {
+            var main = typeof(Program).GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            var ui = Ui.Run(() => main.Invoke(null, new object[] { new[] { "-install", "x", "y", "z" } }));
+            Ui.Answer(f => f.GetType().Name.Contains("MessageBox"), DialogResult.OK);
+            Assert.True(ui.Join(10000));
+            string log = Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs"), "Updater_" + Process.GetCurrentProcess().Id + ".log").Single();
+            string text = ReadShared(log);
+            Assert.Contains("Invalid mode", text);
+            Assert.Contains("MelmeLin.ClientSTS.Updater.exe -progress", text);
+        }
+
+        private static string ReadShared(string path)
+        {
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var reader = new StreamReader(stream))
+                return reader.ReadToEnd();
+        }
     }
 
     /// <summary>Runs a WinForms job on its own STA thread and finds its windows.</summary>
