@@ -2,6 +2,7 @@ using System;
 using System.Security;
 using System.Security.Authentication;
 using Aladdin.CAPI.Localization;
+using Aladdin.Logging;
 
 namespace Aladdin.CAPI
 {

@@ -3,7 +3,6 @@ using System;
 using Aladdin.Math;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.PKIX;
 using Aladdin.CAPI;
 
 using PostSharp;

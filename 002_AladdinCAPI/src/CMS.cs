@@ -451,10 +451,10 @@ namespace Aladdin.CAPI
             // закодировать обязательные атрибуты
             List<byte[]> items = new List<byte[]>(); 
             items.Add(EncodeSequence(new ObjectIdentifier("1.2.840.113549.1.9.3"), 
-                Encodable.Decode(EncodeSet(new ObjectIdentifier(dataType)))
+                EncodeSet(new ObjectIdentifier(dataType))
             )); 
             items.Add(EncodeSequence(new ObjectIdentifier("1.2.840.113549.1.9.4"), 
-                Encodable.Decode(EncodeSet(new OctetString(hash)))
+                EncodeSet(new OctetString(hash))
             )); 
             // добавить атрибуты вызывающей стороны
             foreach (IEncodable attribute in attributes)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Aladdin.CAPI;
+using Aladdin.Logging;
 
 namespace Aladdin.CAPI
 {

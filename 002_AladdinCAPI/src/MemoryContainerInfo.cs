@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Principal;
 using Aladdin.CAPI;
+using Aladdin.Logging;
 
 namespace Aladdin.CAPI
 {

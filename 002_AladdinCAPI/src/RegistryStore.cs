@@ -77,7 +77,7 @@ namespace Aladdin.CAPI
                 // Names come back relative to the scope key and are rewritten in place to full
                 // registry paths, such as HKEY_CURRENT_USER\Name\Container, which GetContainerInfo
                 // accepts back.
-                string[] subNames = Provider.EnumerateContainers(key);
+                string[] subNames = ((SoftwareProvider)Provider).EnumerateContainers(key);
 
                 // Add full prefixes.
                 for (int i = 0; i < subNames.Length; i++)

@@ -2,9 +2,6 @@ using System;
 using System.Numerics;
 using Aladdin.Logging;
 using Aladdin.ASN1;
-using Aladdin.ASN1.BER;
-using Aladdin.ASN1.DER;
-using Aladdin.ASN1.PKIX;
 using Aladdin.ASN1.ISO;
 using Aladdin.Math;
 
