@@ -18,7 +18,6 @@ namespace Aladdin.ASN1.ISO.PKCS
 		/// The item order must match the ASN.1 definition: index 0 is the content type and index 1
 		/// the explicitly tagged [0] content, which the accessors below rely on.
 		/// </summary>
-		[DebugAspect]
 		private static readonly Item[] info = new Item[] {
 			new Item(ObjectCreator<ObjectIdentifier>.Factory(), TypeUse.Value, Tag.Any),
 			new Item(ImplicitCreator.Factory, TypeUse.Explicit, Tag.Context(0))

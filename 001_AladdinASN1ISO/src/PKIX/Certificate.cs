@@ -14,16 +14,11 @@ namespace Aladdin.ASN1.ISO.PKIX
             new Item(ObjectCreator<AlgorithmIdentifier>.Factory(), TypeUse.Required),
             new Item(ObjectCreator<BitString          >.Factory(), TypeUse.Required)
         };
-        // конструкторы
+        // конструктор
         public Certificate(IEncodable encodable) : base(encodable, info) {}
-        public Certificate(TBSCertificate tbsCertificate, 
-            AlgorithmIdentifier signatureAlgorithm, BitString signature)
-            : base(info, new IEncodable[] { tbsCertificate, signatureAlgorithm, signature }) {}
 
         // подписываемая часть сертификата
         public TBSCertificate      TBSCertificate     { get { return (TBSCertificate     )this[0]; } }
-        // алгоритм подписи
-        public AlgorithmIdentifier SignatureAlgorithm { get { return (AlgorithmIdentifier)this[1]; } }
         // подпись сертификата
         public BitString           Signature          { get { return (BitString          )this[2]; } }
     }

@@ -22,7 +22,5 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS10
         { 
             get { return (CertificationRequestInfo)this[0]; } 
         }
-        public AlgorithmIdentifier SignatureAlgorithm { get { return (AlgorithmIdentifier)this[1]; } }
-        public BitString           Signature          { get { return (BitString          )this[2]; } }
     }
 }

@@ -19,7 +19,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS12
 		/// Iterations is optional with a default of Integer(1), so the third element still reads as
 		/// 1 when the encoding leaves it out.
 		/// </summary>
-		[DebugAspect]
 		private static readonly Item[] info = new Item[] {
             new Item(ObjectCreator<DigestInfo>.Factory(), TypeUse.Value, Tag.Any),
             new Item(ObjectCreator<OctetString>.Factory(), TypeUse.Value, Tag.Any),

@@ -18,7 +18,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS12
         public PFX(Integer version, ContentInfo authSafe, MacData macData)
             : base(info, new IEncodable[] { version, authSafe, macData }) {}
 
-        public Integer     Version  { get { return (Integer    )this[0]; } }
         // защищенное содержимое (data или signedData)
         public ContentInfo AuthSafe { get { return (ContentInfo)this[1]; } }
         // имитовставка (может быть null)

@@ -19,8 +19,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS7
             Attributes unprotectedAttrs) : base(info, new IEncodable[] { 
                 version, encryptedContentInfo, unprotectedAttrs }) {}
 
-        public Integer              Version              { get { return (Integer             )this[0]; } }
         public EncryptedContentInfo EncryptedContentInfo { get { return (EncryptedContentInfo)this[1]; } }
-        public Attributes           UnprotectedAttrs     { get { return (Attributes          )this[2]; } }
     }
 }

@@ -17,15 +17,9 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS7
             new Item(ObjectCreator<EncryptedContentInfo>.Factory(), TypeUse.Required),
             new Item(ObjectCreator<Attributes          >.Factory(), TypeUse.Optional, Tag.Context(1))
         };
-        // конструкторы
+        // конструктор
         public EnvelopedData(IEncodable encodable) : base(encodable, info) {}
-        public EnvelopedData(Integer version, OriginatorInfo originatorInfo, 
-            RecipientInfos recipientInfos, EncryptedContentInfo encryptedContentInfo, 
-            Attributes unprotectedAttrs) : base(info, new IEncodable[] { version, 
-                originatorInfo, recipientInfos, encryptedContentInfo, unprotectedAttrs }) {}
 
-        public Integer              Version              { get { return (Integer             )this[0]; } }
-        public OriginatorInfo       OriginatorInfo       { get { return (OriginatorInfo      )this[1]; } }
         public RecipientInfos       RecipientInfos       { get { return (RecipientInfos      )this[2]; } }
         public EncryptedContentInfo EncryptedContentInfo { get { return (EncryptedContentInfo)this[3]; } }
         public Attributes           UnprotectedAttrs     { get { return (Attributes          )this[4]; } }

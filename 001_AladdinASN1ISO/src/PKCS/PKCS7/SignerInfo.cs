@@ -21,21 +21,14 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS7
             new Item(ObjectCreator<OctetString        >.Factory(), TypeUse.Required),
             new Item(ObjectCreator<Attributes         >.Factory(), TypeUse.Optional, Tag.Context(1))
         };
-        // конструкторы
+        // конструктор
         public SignerInfo(IEncodable encodable) : base(encodable, info) {}
-        public SignerInfo(Integer version, IEncodable sid, AlgorithmIdentifier digestAlgorithm, 
-            Attributes signedAttrs, AlgorithmIdentifier signatureAlgorithm, 
-            OctetString signature, Attributes unsignedAttrs) 
-            : base(info, new IEncodable[] { version, sid, digestAlgorithm, 
-                signedAttrs, signatureAlgorithm, signature, unsignedAttrs }) {}
 
-        public Integer             Version            { get { return (Integer            )this[0]; } }
         // идентификатор подписавшего (IssuerSerialNumber или [0] OCTET STRING)
         public IEncodable          Sid                { get { return                      this[1]; } }
         public AlgorithmIdentifier DigestAlgorithm    { get { return (AlgorithmIdentifier)this[2]; } }
         public Attributes          SignedAttrs        { get { return (Attributes         )this[3]; } }
         public AlgorithmIdentifier SignatureAlgorithm { get { return (AlgorithmIdentifier)this[4]; } }
-        public OctetString         Signature          { get { return (OctetString        )this[5]; } }
         public Attributes          UnsignedAttrs      { get { return (Attributes         )this[6]; } }
     }
 }

@@ -17,7 +17,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS12.BT
         /// <summary>
         /// The layout mirrors CertBag: an identifier first, then the value under explicit tag [0].
         /// </summary>
-        [DebugAspect]
 		private static readonly Item[] info = new Item[] {
 			new Item(ObjectCreator<ObjectIdentifier>.Factory(), TypeUse.Value, Tag.Any),
 			new Item(ImplicitCreator.Factory, TypeUse.Explicit, Tag.Context(0)) 

@@ -15,7 +15,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS12.BT
 	public class CertBag : Sequence
     {
         // The Value is an implicit assignment of the sequence and is explicitly tagged as zero.
-        [DebugAspect]
         private static readonly Item[] info = new Item[] {
         new Item(ObjectCreator<ObjectIdentifier>.Factory(), TypeUse.Value, Tag.Any),
         new Item(ImplicitCreator.Factory, TypeUse.Explicit, Tag.Context(0))
