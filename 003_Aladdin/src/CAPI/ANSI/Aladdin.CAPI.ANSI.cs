@@ -168,7 +168,7 @@ public CBCMACTDES() : base(new MACTripleDES(), 8)
 { 
     // задать тип заполнения
 
-    ((MACTripleDES)this.algorithm).Padding = PaddingMode.PKCS7;
+    ((MACTripleDES)this.algorithm).Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 }
 }
 

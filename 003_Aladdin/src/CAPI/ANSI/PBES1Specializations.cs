@@ -2,7 +2,6 @@ using System.Security.Cryptography;
 
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.PKCS;
 using Aladdin.CAPI;
 
 using PostSharp.Aspects;

@@ -13,8 +13,8 @@ namespace Aladdin.CAPI.ANSI
 
         [Aladdin.Logging.Public]
         internal RC2(
-            System.Security.Cryptography.CipherMode 
-            mode, System.Security.Cryptography.PaddingMode padding, 
+            CAPI.CipherMode 
+            mode, CAPI.PaddingMode padding, 
             byte[] iv, int keySize) 
             : base(System.Security.Cryptography.RC2.Create, 
                 mode, padding, iv, keySize)
@@ -28,8 +28,8 @@ namespace Aladdin.CAPI.ANSI
         /// </summary>
         [Aladdin.Logging.Public]
         public RC2(
-            System.Security.Cryptography.CipherMode 
-            mode, System.Security.Cryptography.PaddingMode padding, 
+            CAPI.CipherMode 
+            mode, CAPI.PaddingMode padding, 
             byte[] iv) : this(mode, padding, iv, 0) 
         {
             // NET runtime
@@ -46,8 +46,8 @@ namespace Aladdin.CAPI.ANSI
 
         [Aladdin.Logging.Public]
         internal AES(
-            System.Security.Cryptography.CipherMode mode, 
-            System.Security.Cryptography.PaddingMode padding, 
+            CAPI.CipherMode mode, 
+            CAPI.PaddingMode padding, 
             byte[] iv, int keySize) : base(
                 System.Security.Cryptography.Aes.Create, 
                 mode, padding, iv, keySize) 
@@ -60,8 +60,8 @@ namespace Aladdin.CAPI.ANSI
         /// </summary>
         [Aladdin.Logging.Public]
         public AES(
-            System.Security.Cryptography.CipherMode mode, 
-            System.Security.Cryptography.PaddingMode padding, byte[] iv)
+            CAPI.CipherMode mode, 
+            CAPI.PaddingMode padding, byte[] iv)
             : this(mode, padding, iv, 0)
         {
             // NET runtime

@@ -184,7 +184,7 @@ namespace Aladdin.CAPI.ANSI
         /// ECB without padding, so each Transform call processes exactly one 16-byte block B.
         /// </summary>
         private static readonly IBlockCipher cipher = 
-			new AES(CipherMode.ECB, PaddingMode.None);
+			new AES(CipherMode.ECB, PaddingMode.None, null);
 	    private static readonly IBlockEngine engine = cipher.BlockEngine;
 		
 		// key size

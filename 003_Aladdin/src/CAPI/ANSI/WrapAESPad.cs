@@ -6,8 +6,6 @@ using Aladdin.ASN1.ISO;
 using Aladdin.CAPI.ANSI;
 using Aladdin.Logging;
 
-using Tag  = Aladdin.ASN1.BER.Tag;
-using CLA  = Aladdin.ASN1.BER.Class;
 
 namespace Aladdin.CAPI.ANSI
 {

@@ -3,8 +3,6 @@ using System.IO;
 
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.Cipher;
-using Aladdin.Hash;
 
 using Aladdin.Logging;
 

@@ -9,7 +9,7 @@ namespace Aladdin.CAPI.ANSI.RSA
     public class Encryption : IAsymmetricEncryption, IAlgorithm
     {
         // Зашифровать данные
-        public byte[] Encrypt(IPublicKey key, IRand rand, byte[] data)
+        public byte[] Encrypt(CAPI.IPublicKey key, IRand rand, byte[] data)
         {
             // l is the modulus length in bytes, rounded up, for example 1024 bits gives 128 bytes
             // and 1025 bits gives 129.

@@ -31,7 +31,7 @@ namespace Aladdin.CAPI.ANSI.RSA
         }
 
         // Кодирование ключей
-        public BitString EncodePublicKey(IPublicKey key)
+        public BitString EncodePublicKey(CAPI.IPublicKey key)
         {
             // преобразуем тип ключа
             IPublicKey publicKey = (IPublicKey)key;
@@ -48,7 +48,7 @@ namespace Aladdin.CAPI.ANSI.RSA
         /// The leading zero is the version field for a two-prime key, and the final null leaves out
         /// the list of extra primes.
         /// </summary>
-        public OctetString EncodePrivateKey(IPrivateKey key)
+        public OctetString EncodePrivateKey(CAPI.IPrivateKey key)
         {
             // преобразуем тип ключа
             IPrivateKey privateKey = (IPrivateKey)key;
@@ -69,7 +69,7 @@ namespace Aladdin.CAPI.ANSI.RSA
         }
 
         // Декодирование ключей
-        public IPublicKey DecodePublicKey(BitString encodedKey)
+        public CAPI.IPublicKey DecodePublicKey(BitString encodedKey)
         {
             // декодируем ключ
             RSAPublicKey key = new RSAPublicKey(Aladdin.ASN1.Encodable.Decode(encodedKey.Value)); 
@@ -81,7 +81,7 @@ namespace Aladdin.CAPI.ANSI.RSA
         /// The private key keeps the caller's factory, while the public key is built from this key
         /// factory alone.
         /// </summary>
-        public IPrivateKey DecodePrivateKey(IFactory factory, OctetString encodedKey)
+        public CAPI.IPrivateKey DecodePrivateKey(IFactory factory, OctetString encodedKey)
         {
             // декодируем ключ
             RSAPrivateKey key = new RSAPrivateKey(Aladdin.ASN1.Encodable.Decode(encodedKey.Value));

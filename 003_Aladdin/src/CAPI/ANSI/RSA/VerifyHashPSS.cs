@@ -27,7 +27,7 @@ namespace Aladdin.CAPI.ANSI.RSA
         }
 
         [PublicAspect]
-        public Boolean Verify(Aladdin.CAPI.IPublicKey key, AlgorithmIdentifier hashAlgorithm, 
+        public bool Verify(Aladdin.CAPI.IPublicKey key, AlgorithmIdentifier hashAlgorithm, 
             Byte[] hash, Byte[] signature)
         {
             // The cast throws InvalidCastException when the key is not an RSA public key of this
