@@ -156,24 +156,11 @@ namespace Aladdin.ASN1
             Tag tag = new Tag((Class)(first & 0xC0), number); PC pc = (PC)(first & 0x20);
 
             // length octets
-            int length = ReadByte(data, ref position, end); byte[] content;
+            int length = ReadByte(data, ref position, end); int limit;
             if (length == 0x80)
             {
                 // indefinite length: elements up to the end-of-contents octets
-                if (pc != PC.Constructed) throw new InvalidDataException();
-
-                MemoryStream stream = new MemoryStream();
-                while (true)
-                {
-                    if (position + 2 > end) throw new InvalidDataException();
-
-                    if (data[position] == 0 && data[position + 1] == 0) { position += 2; break; }
-
-                    int start = position; Read(data, ref position, end);
-
-                    stream.Write(data, start, position - start);
-                }
-                content = stream.ToArray();
+                if (pc != PC.Constructed) throw new InvalidDataException(); limit = -1;
             }
             else {
                 if (length > 0x80)
@@ -186,12 +173,45 @@ namespace Aladdin.ASN1
                     }
                     if (length < 0) throw new InvalidDataException();
                 }
-                if (length > end - position) throw new InvalidDataException();
-
+                if (length > end - position) throw new InvalidDataException(); limit = position + length;
+            }
+            byte[] content;
+            if (pc == PC.Primitive)
+            {
                 content = new byte[length]; Array.Copy(data, position, content, 0, length); position += length;
+            }
+            else {
+                // elements in DER form (definite lengths)
+                MemoryStream stream = new MemoryStream();
+                while (true)
+                {
+                    if (limit < 0)
+                    {
+                        if (position + 2 > end) throw new InvalidDataException();
+
+                        if (data[position] == 0 && data[position + 1] == 0) { position += 2; break; }
+                    }
+                    else if (position == limit) break;
+
+                    byte[] encoded = Read(data, ref position, (limit < 0) ? end : limit).Encoded;
+
+                    stream.Write(encoded, 0, encoded.Length);
+                }
+                content = stream.ToArray();
+
+                // a constructed string in DER form is primitive
+                if (tag.Class == Class.Universal && Array.IndexOf(strings, tag.Type) >= 0)
+                {
+                    Raw raw = new Raw(tag, pc, content);
+
+                    return new Raw(tag, PC.Primitive, (tag.Type == 3) ? new BitString(raw).Content : PrimitiveContent(raw));
+                }
             }
             return new Raw(tag, pc, content);
         }
+        // Universal string types (BIT STRING, OCTET STRING, character strings, times)
+        private static readonly int[] strings = { 3, 4, 12, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 };
+
         ///////////////////////////////////////////////////////////////////////
         // Value kept as it was decoded (untyped)
 
