@@ -88,9 +88,9 @@ public virtual int BlockSize
 
 public override int KeySize
 {
-    // Reflects the key currently held by the platform object, so the single value in KeySizes
-    // follows the last key set.
-    get { return algorithm.Key.Length; }
+    // An HMAC takes a key of any size (-1, as the HMAC of Aladdin.CAPI); other MACs report the key
+    // currently held by the platform object, so the single value in KeySizes follows the last key set.
+    get { return (algorithm is System.Security.Cryptography.HMAC) ? -1 : algorithm.Key.Length; }
 }
 
 public override int[] KeySizes

@@ -506,8 +506,8 @@ namespace Aladdin.CAPI.ANSI
 
                 // PSS builds the mask generator through this same method with typeof(IMGF). A null
                 // result makes the whole request return null instead of throwing. The hash
-                // identifier is handed on unresolved, and the trailer field is narrowed to a byte,
-                // so only its low 8 bits reach the signer.
+                // identifier is handed on unresolved, and the trailer field 1 (trailerFieldBC) is
+                // the trailer octet 0xBC.
                 case "1.2.840.113549.1.1.10":
                 {
                     // параметры подписи
@@ -518,7 +518,7 @@ namespace Aladdin.CAPI.ANSI
                     // проверить алгоритм
                     if (m == null) return null; 
                     // завершающее поле
-                    byte tf = (byte)s.TrailerField.Value.IntValue; 
+                    byte tf = (byte)(s.TrailerField.Value.IntValue == 1 ? 0xBC : s.TrailerField.Value.IntValue); 
                     // вернуть объект
                     return new Aladdin.CAPI.ANSI.RSA.SignDataPSS(this, s.HashAlgorithm, m, 
                         s.SaltLength.Value.IntValue, tf); 
@@ -561,7 +561,7 @@ namespace Aladdin.CAPI.ANSI
                     // проверить алгоритм
                     if (m == null) return null; 
                     // завершающее поле
-                    byte tf = (byte)s.TrailerField.Value.IntValue; 
+                    byte tf = (byte)(s.TrailerField.Value.IntValue == 1 ? 0xBC : s.TrailerField.Value.IntValue); 
                     // вернуть объект
                     return new Aladdin.CAPI.ANSI.RSA.VerifyDataPSS(this, s.HashAlgorithm, m, 
                         s.SaltLength.Value.IntValue, tf); 

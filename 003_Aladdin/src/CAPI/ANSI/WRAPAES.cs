@@ -79,10 +79,10 @@ namespace Aladdin.CAPI.ANSI
 				{
 					// (2.a) calculate t
 					uint tv = (uint)(R.Length/8*j + i + 1);
-					t[0] = (byte)((tv >>  0) & 0xFF);
-					t[1] = (byte)((tv >>  8) & 0xFF);
-					t[2] = (byte)((tv >> 16) & 0xFF);
-					t[3] = (byte)((tv >> 24) & 0xFF);
+					t[7] = (byte)((tv >>  0) & 0xFF);
+					t[6] = (byte)((tv >>  8) & 0xFF);
+					t[5] = (byte)((tv >> 16) & 0xFF);
+					t[4] = (byte)((tv >> 24) & 0xFF);
 			
 					// (2.b) concatenate A and Ri, store in B
 					Array.Copy(A, 0, B, 0, 8);
@@ -148,16 +148,16 @@ namespace Aladdin.CAPI.ANSI
 			Array.Copy(wrappedCEK, 8, R, 0, wrappedCEK.Length-8);
 
 			// 2.2.2 (2): calculate intermediate values
-			for (int j=0; j<6; j++)
+			for (int j=5; j>=0; j--)
 			{
-				for (int i=0; i<R.Length /8; i++)
+				for (int i=R.Length /8 - 1; i>=0; i--)
 				{
 					// (2.a) calculate t
 					uint tv = (uint)(R.Length/8*j + i + 1);
-					t[0] = (byte)((tv >>  0) & 0xFF);
-					t[1] = (byte)((tv >>  8) & 0xFF);
-					t[2] = (byte)((tv >> 16) & 0xFF);
-					t[3] = (byte)((tv >> 24) & 0xFF);
+					t[7] = (byte)((tv >>  0) & 0xFF);
+					t[6] = (byte)((tv >>  8) & 0xFF);
+					t[5] = (byte)((tv >> 16) & 0xFF);
+					t[4] = (byte)((tv >> 24) & 0xFF);
 
 					// (2.b) XOR t with A and concatenate with R[i]
 					for (int ai=0; ai<8; ai++)

@@ -86,12 +86,12 @@ public class WrapAESPad : IKeyWrap
     Array.Copy(this.iv, 0, iv, 0, 4);
 
     // установить размер заключаемого ключа в байтах
-    iv[4] = (byte)((CEK.Length >>  0) & 0xFF); 
-    // The key length is stored low byte first in header bytes 4 to 7, and DecryptKey reads it back
-    // in the same order. For example, 20 bytes gives 14 00 00 00.
-    iv[5] = (byte)((CEK.Length >>  8) & 0xFF); 
-    iv[6] = (byte)((CEK.Length >> 16) & 0xFF); 
-    iv[7] = (byte)((CEK.Length >> 24) & 0xFF); 
+    iv[7] = (byte)((CEK.Length >>  0) & 0xFF); 
+    // The key length is stored high byte first in header bytes 4 to 7 (RFC 5649), and DecryptKey
+    // reads it back in the same order. For example, 20 bytes gives 00 00 00 14.
+    iv[6] = (byte)((CEK.Length >>  8) & 0xFF); 
+    iv[5] = (byte)((CEK.Length >> 16) & 0xFF); 
+    iv[4] = (byte)((CEK.Length >> 24) & 0xFF); 
 
     // A key of 8 bytes or less pads to one block, so header plus key form a single 16-byte block
     // that is encrypted directly in ECB mode. Longer keys go through WrapAES with the built header
@@ -154,7 +154,7 @@ public class WrapAESPad : IKeyWrap
       throw new System.IO.InvalidDataException();
     
     // получить результат
-    int resultSize = iv[4] | iv[5] << 8 | iv[6] << 16 | iv[7] << 24;
+    int resultSize = iv[7] | iv[6] << 8 | iv[5] << 16 | iv[4] << 24;
    
     // проверить размер результата
     if (CEK.Length < resultSize || resultSize <= CEK.Length - 8)

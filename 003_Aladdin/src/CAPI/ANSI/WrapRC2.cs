@@ -46,7 +46,7 @@ namespace Aladdin.CAPI.ANSI
             // проверить обертываемый ключ
             byte[] value = wrappedKey.Value;              // Проверить размер ключа
             if (value == null) throw new UnextractableKeyException();
-            if (value.Length < 4 && value.Length > 16) throw new InvalidKeyTypeException();
+            if (value.Length < 4 || value.Length > 16) throw new InvalidKeyTypeException();
 
             // выделить буфер для обертываемого ключа
             int length = (value.Length / 8 + 1) * 8; byte[] data = new byte[length];

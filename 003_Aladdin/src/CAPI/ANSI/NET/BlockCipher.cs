@@ -121,6 +121,9 @@ public class BlockCipher : IBlockCipher
 
 	public ITransform GetEncryption(IKey key)
     {
+		// the platform has no OFB: run the OFB mode of Aladdin.CAPI over the block engine
+		if (this.algorithm.Mode == System.Security.Cryptography.CipherMode.OFB) return new OFB(this.blockEngine, key, this.iv);
+
 		// создаем преобразование
 		return new CipherEncryption(this.algorithm, key, this.iv);
 	}
@@ -130,6 +133,9 @@ public class BlockCipher : IBlockCipher
 
 	public ITransform GetDecryption(IKey key)
     {
+		// OFB decryption is the same keystream as encryption
+		if (this.algorithm.Mode == System.Security.Cryptography.CipherMode.OFB) return new OFB(this.blockEngine, key, this.iv);
+
 		// создаем преобразование
 		return new CipherDecryption(this.algorithm, key, this.iv);
 	}

@@ -50,7 +50,7 @@ namespace Aladdin.CAPI.ANSI.RSA
       byte[] H = Crypto.HashData(HashAlgorithm, M, 0, M.Length);
 
       // закодировать хэш-значение
-      byte[] encoded = Tools.EncodeEMSA_PSS(maskAlgorithm, trailerField, n.BitLength, salt, H);
+      byte[] encoded = Tools.EncodeEMSA_PSS(maskAlgorithm, trailerField, n.BitLength - 1, salt, H);
 
       // вернуть результат
       return Tools.I2OSP(new BigInteger(1, encoded).ModPow(d, n), l);

@@ -57,7 +57,7 @@ namespace Aladdin.CAPI.ANSI.RSA
 
             // A padding mismatch returns false, not an exception, so a malformed signature reads
             // as a failed check.
-            if (!Tools.DecodeEMSA_PSS(maskAlgorithm, trailerField, EM, n.BitLength, salt, H)) return false;
+            if (!Tools.DecodeEMSA_PSS(maskAlgorithm, trailerField, EM, n.BitLength - 1, salt, H)) return false;
             
             // вычислить требуемое хэш-значение h(M)
             byte[][] tmp = new byte[3][]; tmp[0] = new byte[8]; tmp[1] = hash; tmp[2] = salt;
