@@ -25,6 +25,14 @@ namespace MelmeLin.Transport.STS
         /// <summary>
         /// Доменная аутентификация.
         /// </summary>
-        Domain
+        Domain,
+        /// <summary>
+        /// Запрос-ответ по токену.
+        /// </summary>
+        ChallengeResponse,
+        /// <summary>
+        /// Аутентификации не было.
+        /// </summary>
+        None
     }
 }
