@@ -87,12 +87,13 @@ namespace Aladdin.ASN1
 
             return factory.Decode(Encodable.Encode(tag, encodable.PC, encodable.Content));
         }
-        // Encoding of the field (nothing when it is absent or equals its DEFAULT)
-        internal byte[] Encode(IEncodable encodable)
+        // Encoding of the field: nothing when it is absent or, unless it was
+        // decoded (then it is kept as it came), when it equals its DEFAULT
+        internal byte[] Encode(IEncodable encodable, bool decoded)
         {
             if (encodable == null) return new byte[0];
 
-            if (value != null && value.Equals(encodable)) return new byte[0];
+            if (!decoded && value != null && value.Equals(encodable)) return new byte[0];
 
             if (!IsExplicit(false)) return encodable.Encoded;
 

@@ -10,7 +10,7 @@ namespace Aladdin.ASN1
 
     public class Sequence : Encodable, IEnumerable<IEncodable>
     {
-        private readonly Item[] info; private readonly IEncodable[] values;
+        private readonly Item[] info; private readonly IEncodable[] values; private readonly bool decoded;
 
         // Tags that a SEQUENCE may have
         public static bool IsValidTag(Tag tag) { return tag == Tag.Sequence; }
@@ -33,7 +33,7 @@ namespace Aladdin.ASN1
         public Sequence(IEncodable encodable, Item[] info)
             : base(encodable.Tag, PC.Constructed, null)
         {
-            this.info = info; values = Item.DecodeSequence(info, encodable);
+            this.info = info; values = Item.DecodeSequence(info, encodable); decoded = true;
         }
         public Sequence(Item[] info, params IEncodable[] values)
             : base(Tag.Sequence, PC.Constructed, null)
@@ -48,7 +48,7 @@ namespace Aladdin.ASN1
 
                 for (int i = 0; i < values.Length; i++)
                 {
-                    byte[] encoded = (info != null) ? info[i].Encode(values[i]) : values[i].Encoded;
+                    byte[] encoded = (info != null) ? info[i].Encode(values[i], decoded) : values[i].Encoded;
 
                     stream.Write(encoded, 0, encoded.Length);
                 }

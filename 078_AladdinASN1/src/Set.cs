@@ -8,11 +8,12 @@ namespace Aladdin.ASN1
     ///////////////////////////////////////////////////////////////////////////
     // SET (with a field table) and SET OF (with an element factory). DER order:
     // the elements of a SET OF given by the caller are sorted by their
-    // encodings, the fields of a SET are encoded in the order of their tags.
+    // encodings, the fields of a SET are encoded in the order of their tags
+    // (decoded values keep the order in which they came).
 
     public class Set : Encodable, IEnumerable<IEncodable>
     {
-        private readonly Item[] info; private readonly IEncodable[] values;
+        private readonly Item[] info; private readonly IEncodable[] values; private readonly bool decoded;
 
         // Tags that a SET may have
         public static bool IsValidTag(Tag tag) { return tag == Tag.Set; }
@@ -36,7 +37,7 @@ namespace Aladdin.ASN1
         public Set(IEncodable encodable, Item[] info)
             : base(encodable.Tag, PC.Constructed, null)
         {
-            this.info = info; values = Item.DecodeSet(info, encodable);
+            this.info = info; values = Item.DecodeSet(info, encodable); decoded = true;
         }
         public Set(Item[] info, params IEncodable[] values)
             : base(Tag.Set, PC.Constructed, null)
@@ -51,9 +52,9 @@ namespace Aladdin.ASN1
 
                 for (int i = 0; i < values.Length; i++)
                 {
-                    encodings[i] = (info != null) ? info[i].Encode(values[i]) : values[i].Encoded;
+                    encodings[i] = (info != null) ? info[i].Encode(values[i], decoded) : values[i].Encoded;
                 }
-                if (info != null) Array.Sort(encodings, Compare);
+                if (info != null && !decoded) Array.Sort(encodings, Compare);
 
                 MemoryStream stream = new MemoryStream();
 
