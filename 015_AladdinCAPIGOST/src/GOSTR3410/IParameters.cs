@@ -33,7 +33,7 @@ public interface INamedParameters :
 /// SBox and H configure the hash used when signing.
 /// </summary>
 public interface ISignParameters : 
-    ISignHashParameters, IParameters, CAPI.IParameters
+    IParameters, CAPI.IParameters
 {
     // алгоритм шифрования
     byte[] SBox { get; } byte[] H { get; }

@@ -27,7 +27,7 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
             IPrivateKey prk = (IPrivateKey)privateKey; 
             
             // получить параметры
-            ISignHashParameters prm = (ISignHashParameters)prk.KeyFactory.Parameters; 
+            IParameters prm = (IParameters)prk.KeyFactory.Parameters; 
             
             // для хранения подписи (RS)
             byte[] signature; byte[] hashBytes = (byte[])hash.Clone();

@@ -37,7 +37,7 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
             IPublicKey puk = (IPublicKey)publicKey; 
 
             // получить параметры
-            ISignHashParameters prm = (ISignHashParameters)puk.KeyFactory.Parameters;
+            IParameters prm = (IParameters)puk.KeyFactory.Parameters;
             
             // коэффициенты эллиптической кривой
             BigInteger p  = prm.P;  BigInteger q  = prm.Q; // порядок поля и кривой
