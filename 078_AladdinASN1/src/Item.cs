@@ -44,10 +44,7 @@ namespace Aladdin.ASN1
         private readonly Tag            tag;     private readonly IEncodable value;
 
         // Properties
-        public IObjectFactory Factory { get { return factory; } }
-        public TypeUse        Use     { get { return use;     } }
-        public Tag            Tag     { get { return tag;     } }
-        public IEncodable     Value   { get { return value;   } }   // DEFAULT value
+        internal IEncodable Value { get { return value; } }   // DEFAULT value
 
         // Whether the field may be absent
         internal bool IsOptional

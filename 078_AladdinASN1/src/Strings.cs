@@ -49,21 +49,18 @@ namespace Aladdin.ASN1
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.NumericString; }
 
-        public NumericString(string     value    ) : base(Tag.NumericString, ASCII, value) {}
         public NumericString(IEncodable encodable) : base(ASCII, encodable) {}
     }
     public class PrintableString : StringBase
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.PrintableString; }
 
-        public PrintableString(string     value    ) : base(Tag.PrintableString, ASCII, value) {}
         public PrintableString(IEncodable encodable) : base(ASCII, encodable) {}
     }
     public class TeletexString : StringBase
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.TeletexString; }
 
-        public TeletexString(string     value    ) : base(Tag.TeletexString, Latin1, value) {}
         public TeletexString(IEncodable encodable) : base(Latin1, encodable) {}
     }
     public class IA5String : StringBase
@@ -77,28 +74,24 @@ namespace Aladdin.ASN1
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.GraphicString; }
 
-        public GraphicString(string     value    ) : base(Tag.GraphicString, Latin1, value) {}
         public GraphicString(IEncodable encodable) : base(Latin1, encodable) {}
     }
     public class VisibleString : StringBase
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.VisibleString; }
 
-        public VisibleString(string     value    ) : base(Tag.VisibleString, ASCII, value) {}
         public VisibleString(IEncodable encodable) : base(ASCII, encodable) {}
     }
     public class GeneralString : StringBase
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.GeneralString; }
 
-        public GeneralString(string     value    ) : base(Tag.GeneralString, Latin1, value) {}
         public GeneralString(IEncodable encodable) : base(Latin1, encodable) {}
     }
     public class UniversalString : StringBase
     {
         public static bool IsValidTag(Tag tag) { return tag == Tag.UniversalString; }
 
-        public UniversalString(string     value    ) : base(Tag.UniversalString, UCS4, value) {}
         public UniversalString(IEncodable encodable) : base(UCS4, encodable) {}
     }
     public class BMPString : StringBase
@@ -110,18 +103,19 @@ namespace Aladdin.ASN1
     }
 
     ///////////////////////////////////////////////////////////////////////////
-    // Time types (value: the time string as encoded)
+    // Time types: [UNIVERSAL 23/24] IMPLICIT VisibleString (value: the time
+    // string as encoded)
 
-    public class UTCTime : StringBase
+    public class UTCTime : VisibleString
     {
-        public static bool IsValidTag(Tag tag) { return tag == Tag.UTCTime; }
+        public static new bool IsValidTag(Tag tag) { return tag == Tag.UTCTime; }
 
-        public UTCTime(IEncodable encodable) : base(ASCII, encodable) {}
+        public UTCTime(IEncodable encodable) : base(encodable) {}
     }
-    public class GeneralizedTime : StringBase
+    public class GeneralizedTime : VisibleString
     {
-        public static bool IsValidTag(Tag tag) { return tag == Tag.GeneralizedTime; }
+        public static new bool IsValidTag(Tag tag) { return tag == Tag.GeneralizedTime; }
 
-        public GeneralizedTime(IEncodable encodable) : base(ASCII, encodable) {}
+        public GeneralizedTime(IEncodable encodable) : base(encodable) {}
     }
 }
