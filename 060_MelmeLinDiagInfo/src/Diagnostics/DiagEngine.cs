@@ -46,13 +46,13 @@ namespace MelmeLin.DiagInfo.Diagnostics
                         try
                         {
                             Logger.Debug("reading InstallLocation...");
-                            info.InstalledPath = installer.get_ProductInfo(productcode, "InstallLocation");
+                            info.InstalledPath = installer[productcode, "InstallLocation"];
 
                             Logger.Debug("reading InstalledProductName...");
-                            info.Name = installer.get_ProductInfo(productcode, "InstalledProductName");
+                            info.Name = installer[productcode, "InstalledProductName"];
 
                             Logger.Debug("reading VersionString...");
-                            info.VersionString = installer.get_ProductInfo(productcode, "VersionString");
+                            info.VersionString = installer[productcode, "VersionString"];
                         }
                         catch (Exception ex)
                         {

@@ -392,7 +392,7 @@ namespace MelmeLin.DiagInfo.Localization {
         }
         
         /// <summary>
-        ///   Ищет локализованную строку, похожую на Отчет сформирован успешно..
+        ///   Ищет локализованную строку, похожую на Ошибка создания архива с логом(s) {0}..
         /// </summary>
         internal static string ZipStep_Execute_ArchieveCreate_Error {
             get {
@@ -401,7 +401,7 @@ namespace MelmeLin.DiagInfo.Localization {
         }
         
         /// <summary>
-        ///   Ищет локализованную строку, похожую на Ошибка создания архива с логом(s) {0}..
+        ///   Ищет локализованную строку, похожую на Отчет сформирован успешно..
         /// </summary>
         internal static string ZipStep_Execute_ArchieveCreate_Success {
             get {
