@@ -6,8 +6,10 @@ namespace Aladdin.ASN1
 {
     ///////////////////////////////////////////////////////////////////////////
     // How a field of a SEQUENCE, SET or CHOICE is used. Optional and Default
-    // fields may be absent; Explicit with a tag means [n] EXPLICIT. All other
-    // names mean a field that must be present, tagged implicitly when a tag is given.
+    // fields may be absent; Explicit with a tag means [n] EXPLICIT in a SEQUENCE
+    // or SET. All other names mean a field that must be present, tagged
+    // implicitly when a tag is given (as is every tagged CHOICE alternative
+    // except a CHOICE; a tagged CHOICE or ANY field is always explicit).
 
     [Flags]
     public enum TypeUse
