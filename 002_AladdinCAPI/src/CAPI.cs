@@ -16,7 +16,8 @@ namespace Aladdin.CAPI
         CBC = 1,
         ECB = 2,
         OFB = 3,
-        CFB = 4
+        CFB = 4,
+        CTR = 5
     }
 
     #endregion
