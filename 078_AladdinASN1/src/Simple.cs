@@ -14,7 +14,7 @@ namespace Aladdin.ASN1
         public static bool IsValidTag(Tag tag) { return tag == Tag.Null; }
 
         // Constructors
-        private Null() : base(Tag.Null, PC.Primitive, new byte[0]) {}
+        public Null() : base(Tag.Null, PC.Primitive, new byte[0]) {}
 
         public Null(IEncodable encodable) : base(encodable.Tag, PC.Primitive, PrimitiveContent(encodable))
         {
@@ -129,7 +129,7 @@ namespace Aladdin.ASN1
             }
         }
         // Number of bits
-        private int Bits { get { return Value.Length * 8 - Content[0]; } }
+        public int Bits { get { return Value.Length * 8 - Content[0]; } }
 
         // The bits as a nonnegative integer
         public BigInteger ToBigInteger()
