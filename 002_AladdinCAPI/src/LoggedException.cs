@@ -7,15 +7,20 @@ namespace Aladdin.CAPI
 ///////////////////////////////////////////////////////////////////////////
 public static class Log
 {
+	// протокол библиотеки (log4net "ServicesTrace", как у аспектов Aladdin.Logging), если он настроен
+	private static log4net.ILog Logger 
+	{ 
+		get { return log4net.LogManager.Exists("ServicesTrace"); } 
+	}
 	// признак протоколирования ошибок
 	public static bool Error 
 	{ 
-		get { return System.Diagnostics.Trace.Listeners.Count > 0; } 
+		get { log4net.ILog logger = Logger; return logger != null && logger.IsErrorEnabled; } 
 	}
 	// записать исключение в протокол
 	public static void Exception(Exception e)
 	{
-		System.Diagnostics.Trace.TraceError("{0}: {1}", e.GetType().FullName, e.Message);
+		log4net.ILog logger = Logger; if (logger != null) logger.Error(e.Message, e);
 	}
 }
 
