@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Management;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using System.Text;
@@ -216,6 +223,135 @@ namespace MelmeLin.Common
                     ActionAsyncAndSafe(call);
                 else
                     call();
+            }
+        }
+
+        /// <summary>
+        /// SHA-256 of the file as upper-case hex (the form the update package lists carry).
+        /// </summary>
+        public static string CalculateCheckSum(string filePath)
+        {
+            using (var stream = File.OpenRead(filePath))
+            using (var sha = SHA256.Create())
+                return ByteArrayToHexString(sha.ComputeHash(stream));
+        }
+
+        /// <summary>
+        /// Messages of the exception and all its inner exceptions, one a line.
+        /// </summary>
+        public static string GetInnerExceptionsMessage(Exception ex)
+        {
+            var messages = new List<string>();
+            for (Exception e = ex; e != null; e = e.InnerException)
+                messages.Add(e.Message);
+            return string.Join(Environment.NewLine, messages.ToArray());
+        }
+
+        /// <summary>
+        /// Runs the action for the named operation; a failure is logged and thrown on.
+        /// </summary>
+        public static void Do(Action action, string operationName, ILog log)
+        {
+            log.DebugFormat("{0} started.", operationName);
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                log.Error(operationName + " failed.", ex);
+                throw;
+            }
+            log.DebugFormat("{0} finished.", operationName);
+        }
+
+        public static byte[] GetBytes(string text)
+        {
+            return Encoding.UTF8.GetBytes(text);
+        }
+
+        /// <summary>
+        /// Window handle to pass as the owner of a native dialog.
+        /// </summary>
+        public static IntPtr GetParentWindowForInterop(IntPtr handle)
+        {
+            return handle;
+        }
+
+        /// <summary>
+        /// Grey copy of the image (luminance weights 0.3, 0.59, 0.11).
+        /// </summary>
+        public static Bitmap MakeGrayscale3(Bitmap original)
+        {
+            var result = new Bitmap(original.Width, original.Height);
+            using (Graphics g = Graphics.FromImage(result))
+            using (var attributes = new ImageAttributes())
+            {
+                attributes.SetColorMatrix(new ColorMatrix(new[]
+                    {
+                        new[] { .3f, .3f, .3f, 0, 0 },
+                        new[] { .59f, .59f, .59f, 0, 0 },
+                        new[] { .11f, .11f, .11f, 0, 0 },
+                        new[] { 0f, 0, 0, 1, 0 },
+                        new[] { 0f, 0, 0, 0, 1 }
+                    }));
+                g.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height),
+                    0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Full DNS name of this computer (host and domain).
+        /// </summary>
+        public static string GetWorkStationFullName()
+        {
+            IPGlobalProperties properties = IPGlobalProperties.GetIPGlobalProperties();
+            return string.IsNullOrEmpty(properties.DomainName)
+                ? properties.HostName
+                : properties.HostName + "." + properties.DomainName;
+        }
+
+        /// <summary>
+        /// DNS name under which this computer resolves.
+        /// </summary>
+        public static string DnsName
+        {
+            get
+            {
+                try
+                {
+                    return Dns.GetHostEntry(Dns.GetHostName()).HostName;
+                }
+                catch (Exception ex)
+                {
+                    logger.Warn("Error resolving the computer DNS name", ex);
+                    return GetWorkStationFullName();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Name of the operating system as it calls itself (WMI caption), else the version string.
+        /// </summary>
+        public static string OSFriendlyName
+        {
+            get
+            {
+                try
+                {
+                    using (var searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+                    {
+                        var os = searcher.Get().OfType<ManagementBaseObject>().FirstOrDefault();
+                        if (os != null && os["Caption"] != null)
+                            return os["Caption"].ToString();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Debug("WMI has no operating system caption", ex);
+                }
+                return Environment.OSVersion.ToString();
             }
         }
     }

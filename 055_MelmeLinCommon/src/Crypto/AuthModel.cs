@@ -14,13 +14,21 @@ namespace MelmeLin.Common.Crypto
   public enum CredentialInputType
   {
     New,
-    Existing
+    Existing,
+    /// <summary>
+    /// Ввод выполняет сам адаптер (например, биометрия).
+    /// </summary>
+    InAdapter
   }
 
   public enum AuthScope
   {
     Token,
     Container,
+    /// <summary>
+    /// Аутентификация на сервере.
+    /// </summary>
+    Server
   }
 
   public enum AuthActionType
@@ -29,7 +37,51 @@ namespace MelmeLin.Common.Crypto
     CreateContainer,
     DeleteContainer,
     OpenContainer,
-    AccessToPrivateKey
+    AccessToPrivateKey,
+    /// <summary>
+    /// Смена ПИН-кода.
+    /// </summary>
+    ChangePIN,
+    /// <summary>
+    /// Создание запроса на сертификат.
+    /// </summary>
+    CreateCertRequest,
+    /// <summary>
+    /// Вход по сертификату.
+    /// </summary>
+    DigitalCertLogon,
+    /// <summary>
+    /// Перечисление объектов.
+    /// </summary>
+    Enumerate,
+    /// <summary>
+    /// Генерация ключевой пары.
+    /// </summary>
+    GenerateKeyPair,
+    /// <summary>
+    /// Импорт ключевой пары.
+    /// </summary>
+    ImportKeyPair,
+    /// <summary>
+    /// Запись сертификата.
+    /// </summary>
+    SetCertificate,
+    /// <summary>
+    /// Настройка токена.
+    /// </summary>
+    SetupOperation,
+    /// <summary>
+    /// Подпись.
+    /// </summary>
+    Sign,
+    /// <summary>
+    /// Проверка.
+    /// </summary>
+    Verify,
+    /// <summary>
+    /// Запись данных.
+    /// </summary>
+    Write
   }
   
   /// <summary>

@@ -35,7 +35,19 @@ namespace MelmeLin.Common.Crypto
   {
     [EnumMember] NotSupported,
     [EnumMember] SupportedWithNotExportableKeyPair,
-    [EnumMember] SupportedWithExportableKeyPair
+    [EnumMember] SupportedWithExportableKeyPair,
+    /// <summary>
+    /// Ключевую пару можно только импортировать.
+    /// </summary>
+    [EnumMember] ImportOnly,
+    /// <summary>
+    /// Экспортируемость задаётся свойством объекта ключа.
+    /// </summary>
+    [EnumMember] ObjectExportablity,
+    /// <summary>
+    /// Копия шифруется связанной ключевой парой обмена.
+    /// </summary>
+    [EnumMember] EcnryptAccociatedKeyPairOfKeyExchange
   }
   
   /// <summary>
@@ -64,7 +76,11 @@ namespace MelmeLin.Common.Crypto
   {
     [EnumMember] Disable,
     [EnumMember] Enable,
-    [EnumMember] Auto
+    [EnumMember] Auto,
+    /// <summary>
+    /// Самостоятельный выпуск и запрос.
+    /// </summary>
+    [EnumMember] AllowSelfEnrollAndRequest
   }
 
   [DataContract]
@@ -72,7 +88,11 @@ namespace MelmeLin.Common.Crypto
   public enum SignType
   {
     [EnumMember] Generic,
-    [EnumMember] Local
+    [EnumMember] Local,
+    /// <summary>
+    /// Без подписи.
+    /// </summary>
+    [EnumMember] Unsigned
   }
 
   /// <summary>
@@ -99,6 +119,10 @@ namespace MelmeLin.Common.Crypto
     /// </summary>
     [EnumMember]
     SemiAutomatic,
+    /// <summary>
+    /// Выпуск сертификата.
+    /// </summary>
+    IssueCertificate
   }
 
   /// <summary>
@@ -113,6 +137,26 @@ namespace MelmeLin.Common.Crypto
     [EnumMember] RSA,
     [EnumMember] GOST_3410_2001,
     [EnumMember] GOST_3410_2012_256,
-    [EnumMember] GOST_3410_2012_512
+    [EnumMember] GOST_3410_2012_512,
+    /// <summary>
+    /// ГОСТ Р 34.10-94.
+    /// </summary>
+    [EnumMember] GOST_94,
+    /// <summary>
+    /// Открытый ключ RSA.
+    /// </summary>
+    [EnumMember] RsaPublic,
+    /// <summary>
+    /// Закрытый ключ RSA.
+    /// </summary>
+    [EnumMember] RsaPrivate,
+    /// <summary>
+    /// Открытый ключ ГОСТ.
+    /// </summary>
+    [EnumMember] GostPublicKey,
+    /// <summary>
+    /// Закрытый ключ ГОСТ.
+    /// </summary>
+    [EnumMember] GostPrivateKey
   }
 }

@@ -33,5 +33,30 @@ namespace MelmeLin.Common.Tokens
         /// </summary>
         [DataMember]
         DSPIN = 4,
+        /// <summary>
+        /// Контейнер PKCS#12.
+        /// </summary>
+        [DataMember]
+        Pkcs12,
+        /// <summary>
+        /// Аутентификация Rutoken.
+        /// </summary>
+        [DataMember]
+        Rutoken,
+        /// <summary>
+        /// Ключ AGL.
+        /// </summary>
+        [DataMember]
+        AglKey,
+        /// <summary>
+        /// Карта EMV.
+        /// </summary>
+        [DataMember]
+        EmvCard,
+        /// <summary>
+        /// Биометрия.
+        /// </summary>
+        [DataMember]
+        Biometric
     }
 }

@@ -15,7 +15,35 @@ namespace MelmeLin.Common.Tokens
     /// </summary>
     [EnumMember] Bio = 3,
     [EnumMember] PinOrBio,
-    [EnumMember] PinAndBio
+    [EnumMember] PinAndBio,
+    /// <summary>
+    /// Системная аутентификация.
+    /// </summary>
+    [EnumMember] AuthSystem,
+    /// <summary>
+    /// Аутентификация смарт-картой.
+    /// </summary>
+    [EnumMember] AuthSmartCard,
+    /// <summary>
+    /// Вопрос-ответ.
+    /// </summary>
+    [EnumMember] Q_A,
+    /// <summary>
+    /// Сравнение отпечатка на карте (Match-on-Card).
+    /// </summary>
+    [EnumMember] ComplexMOC,
+    /// <summary>
+    /// Внутренний ПИН-код апплета.
+    /// </summary>
+    [EnumMember] InternalPIN,
+    /// <summary>
+    /// Защищённый внутренний ПИН-код.
+    /// </summary>
+    [EnumMember] ProtectInt,
+    /// <summary>
+    /// Выпуск с очисткой токена.
+    /// </summary>
+    [EnumMember] ClearTokenEnrollment
   }
 
   [TypeConverter(typeof(LocalizedEnumConverter))]

@@ -71,6 +71,10 @@ namespace MelmeLin.Common.Tokens
         /// <summary>
         /// Виртуальный токен с поддержкой OTP.
         /// </summary> 
-        OTP = 1000
+        OTP = 1000,
+        /// <summary>
+        /// Хранилище пользователя (псевдотокен).
+        /// </summary>
+        UserStore = 1001
     }
 }

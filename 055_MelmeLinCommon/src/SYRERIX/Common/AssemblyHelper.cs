@@ -99,5 +99,53 @@ namespace SYRERIX.Common
       return attributes.Length == 0 ? "" :
         ((AssemblyCompanyAttribute) attributes[0]).Company;
     }
+
+    /// <summary>
+    /// Возвращает версию сборки, загруженной только для
+    /// анализа (ReflectionOnly).
+    /// </summary>
+    public static Version ReflectionOnlyGetVersion(this Assembly assembly)
+    {
+      return assembly.GetName().Version;
+    }
+
+    /// <summary>
+    /// Возвращает название компании сборки, загруженной только
+    /// для анализа: атрибуты читаются через CustomAttributeData.
+    /// </summary>
+    public static string ReflectionOnlyGetCompany(this Assembly assembly)
+    {
+      return ReflectionOnlyGetAttributeText(assembly, typeof(AssemblyCompanyAttribute));
+    }
+
+    /// <summary>
+    /// Возвращает название продукта сборки, загруженной только
+    /// для анализа.
+    /// </summary>
+    public static string ReflectionOnlyGetProduct(this Assembly assembly)
+    {
+      return ReflectionOnlyGetAttributeText(assembly, typeof(AssemblyProductAttribute));
+    }
+
+    /// <summary>
+    /// Возвращает описание сборки, загруженной только для анализа.
+    /// </summary>
+    public static string ReflectionOnlyGetDescription(this Assembly assembly)
+    {
+      return ReflectionOnlyGetAttributeText(assembly, typeof(AssemblyDescriptionAttribute));
+    }
+
+    private static string ReflectionOnlyGetAttributeText(Assembly assembly, Type attributeType)
+    {
+      foreach (CustomAttributeData data in CustomAttributeData.GetCustomAttributes(assembly))
+      {
+        // Types are compared by full name: in the reflection-only context the attribute type is
+        // another Type object than the one loaded for execution.
+        if (data.Constructor.DeclaringType.FullName == attributeType.FullName
+            && data.ConstructorArguments.Count == 1)
+          return (string) data.ConstructorArguments[0].Value;
+      }
+      return "";
+    }
   }
 }
