@@ -122,8 +122,8 @@ namespace Aladdin.CAPI.GOST.NortaVio
             {
                 // Signing bits are tested first, so a usage that also includes KeyEncipherment or
                 // KeyAgreement still gets the signing curve.
-                if ((keyUsage & (KeyUsage.DigitalSignature | 
-                    KeyUsage.CertificateSignature | KeyUsage.CrlSignature)) != 0)
+                if ((keyUsage & (KeyUsage.digitalSignature | 
+                    KeyUsage.certificateSignature | KeyUsage.crlSignature)) != 0)
                 {
                     ObjectIdentifier curveID = new ObjectIdentifier("1.2.643.2.2.35.1");                    
                     
@@ -137,7 +137,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
                     return new AlgorithmIdentifier(oid, param);
                 }
                 // для экспорта ключей
-                else if ((keyUsage & (KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement)) != 0)
+                else if ((keyUsage & (KeyUsage.keyEncipherment | KeyUsage.keyAgreement)) != 0)
                 {
                     // Key-exchange keys use a different curve from signing keys; the digest and
                     // cipher parameter sets are the same as for signing.

@@ -21,8 +21,8 @@ namespace Aladdin.CAPI.GOST.NortaVio
             ASN1.ObjectIdentifier paramSet, digestSet;
 
             // в зависимости от алгоритма
-            if ((keyUsage & (KeyUsage.DigitalSignature | 
-                KeyUsage.CertificateSignature | KeyUsage.CrlSignature)) != 0)
+            if ((keyUsage & (KeyUsage.digitalSignature | 
+                KeyUsage.certificateSignature | KeyUsage.crlSignature)) != 0)
             {
                 // Signature keys and agreement keys differ only in the curve parameter set; the
                 // hash parameter set is the same for both.
@@ -36,7 +36,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 // вернуть параметры
                 return new AlgorithmIdentifier(oid, parameters);
             }
-            else if ((keyUsage & (KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement)) != 0)
+            else if ((keyUsage & (KeyUsage.keyEncipherment | KeyUsage.keyAgreement)) != 0)
             {
                 // Key exchange and key agreement share one parameter set, distinct from the
                 // signing set above.
@@ -153,8 +153,8 @@ namespace Aladdin.CAPI.GOST.NortaVio
 
             // Signature usage is tested first, so a key usage that has both signature and
             // encipherment bits gets the signature parameter set.
-            if ((keyUsage & (KeyUsage.DigitalSignature | 
-                KeyUsage.CertificateSignature | KeyUsage.CrlSignature)) != 0)
+            if ((keyUsage & (KeyUsage.digitalSignature | 
+                KeyUsage.certificateSignature | KeyUsage.crlSignature)) != 0)
             {
                 // для подписи использовать параметры подписи A, ГОСТ Р 34.11-94
                 ASN1.ObjectIdentifier pm = new ASN1.ObjectIdentifier("1.2.643.2.2.35.1");
@@ -166,7 +166,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 // вернуть параметры
                 return new AlgorithmIdentifier(oid, paramSet);
             }
-            else if ((keyUsage & (KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement)) != 0)
+            else if ((keyUsage & (KeyUsage.keyEncipherment | KeyUsage.keyAgreement)) != 0)
             {
                 // для согласования использовать параметры обмена XchA, ГОСТ Р 34.11-94
                 ASN1.ObjectIdentifier pm = new ASN1.ObjectIdentifier("1.2.643.2.2.36.0");

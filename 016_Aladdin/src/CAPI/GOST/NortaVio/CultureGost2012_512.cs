@@ -75,7 +75,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 throw new NotSupportedException();
 
             // проверить указание
-            if ((keyUsage & (KeyUsage.DigitalSignature | KeyUsage.CertificateSignature | KeyUsage.CrlSignature)) != 0)
+            if ((keyUsage & (KeyUsage.digitalSignature | KeyUsage.certificateSignature | KeyUsage.crlSignature)) != 0)
             {
                 // указать параметры открытого ключа (с фиксированным для шифрования хэшем)
                 ASN1.ObjectIdentifier curveID  = new ASN1.ObjectIdentifier("1.2.643.7.1.2.1.2.1");
@@ -93,7 +93,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 return new ASN1.ISO.AlgorithmIdentifier(oid, parms);
             }
             // проверить указание
-            else if ((keyUsage & (KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement)) != 0)
+            else if ((keyUsage & (KeyUsage.keyEncipherment | KeyUsage.keyAgreement)) != 0)
             {
                 // указать параметры открытого ключа (с фиксированным для подписи хэшем)
                 ASN1.ObjectIdentifier curveID  = new ASN1.ObjectIdentifier("1.2.643.7.1.2.1.2.1");

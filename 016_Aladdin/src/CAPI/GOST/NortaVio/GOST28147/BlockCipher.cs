@@ -12,7 +12,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOST28147 {
 
         public override ITransform GetEncryption(IKey key) {
             // With meshing NULL the plain cipher's modes are used unchanged.
-            if (meshing == KeyMeshing.NULL) return base.GetEncryption(key);
+            if (meshing == KeyMeshing.None) return base.GetEncryption(key);
 
             BlockMode crypt_mode = null;
             switch (Mode) {
@@ -20,22 +20,22 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOST28147 {
                     crypt_mode = new EncryptionECB(BlockEngine, key);
                     // Without padding the mode transform is returned directly; otherwise it is
                     // wrapped below.
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CBC: {
                     crypt_mode = new EncryptionCBC(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CFB: {
                     crypt_mode = new EncryptionCFB(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CTR: {
                     crypt_mode = new CTR(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
             }
@@ -49,30 +49,30 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOST28147 {
             throw new ArgumentException();
         }
         public override ITransform GetDecryption(IKey key) {
-            if (meshing == KeyMeshing.NULL) return base.GetDecryption(key);
+            if (meshing == KeyMeshing.None) return base.GetDecryption(key);
 
             BlockMode crypt_mode = null;
             switch (Mode) {
                 case CipherMode.ECB: {
                     crypt_mode = new DecryptionECB(BlockEngine, key);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CBC: {
                     crypt_mode = new DecryptionCBC(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CFB: {
                     crypt_mode = new DecryptionCFB(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
                 case CipherMode.CTR: {
                     // Counter mode is symmetric, so decryption builds the same CTR transform as
                     // encryption.
                     crypt_mode = new CTR(BlockEngine, key, IV);
-                    if (Padding == PaddingMode.NONE) return crypt_mode;
+                    if (Padding == PaddingMode.None) return crypt_mode;
                     break;
                 }
             }

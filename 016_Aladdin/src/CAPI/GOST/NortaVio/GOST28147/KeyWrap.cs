@@ -39,7 +39,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOST28147
         protected virtual ICipher GetCipher(string sboxOID)
         {
             return new BlockCipher(sboxOID, KeyMeshing.None, 
-                CipherMode.CFB, PaddingMode.None);
+                CipherMode.ECB, PaddingMode.None, null);
         }
 
         // алгоритм имитозащиты

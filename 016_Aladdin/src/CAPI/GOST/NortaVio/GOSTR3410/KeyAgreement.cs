@@ -78,7 +78,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
             // Сформировать пару ключей
             IPublicKey publicKeyEx;; IPrivateKey privateKeyEx;
             // Сформировать пару ключей
-            generator.Generate(KeyUsage.KeyAgreement, out publicKeyEx, out privateKeyEx
+            generator.Generate(KeyUsage.keyAgreement, out publicKeyEx, out privateKeyEx
             );
             // If encoding fails, the ephemeral private key is disposed before rethrowing so it
             // cannot leak. The public key is disposed on every path because only its encoded form
@@ -165,7 +165,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
             // Сохранить зашифрованные данные и имит
             byte[] macKey = encodable.MacKey.Value;
             // Сохранить зашифрованные данные и имит
-            byte[] storage = Tools.ArrayConcat<byte>(random, encrypted, macKey);
+            byte[] storage = Aladdin.CAPI.Tools.ArrayConcat<byte>(random, encrypted, macKey);
             // Построить трансформацию ключей
             IKeyWrap wrap = GetKeyWrap(wrapOID, sboxOID, null);
             // Построить трансформацию ключей

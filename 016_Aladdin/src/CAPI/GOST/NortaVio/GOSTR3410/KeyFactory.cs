@@ -19,7 +19,6 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
         Aladdin.CAPI.GOST.GOSTR3410.INamedParameters, 
         Aladdin.CAPI.GOST.GOSTR3410.IKeyxParameters, 
         Aladdin.CAPI.GOST.GOSTR3410.ISignParameters, 
-        Aladdin.CAPI.GOST.GOSTR3410.ISignHashParameters, 
         Aladdin.CAPI.GOST.GOSTR3410.IParameters, IParameters
     {
         // параметры домена и SBOX

@@ -112,7 +112,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
             }
 
 			// раскодировать точку эллиптической кривой
-			byte[] encoded2 = new OctetString(Encodable.Decode(data)).Value;
+			byte[] encoded2 = new OctetString(Aladdin.ASN1.Encodable.Decode(data)).Value;
 
 			// проверить длину
 			if (encoded2.Length != length) throw new InvalidDataException();
@@ -140,7 +140,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
 		{
 			// раскодировать полное число
 			byte[] total = encoded.Value.Length > m_EcPointSize ? 
-                new OctetString(Encodable.Decode(encoded.Value)).Value : encoded.Value;
+                new OctetString(Aladdin.ASN1.Encodable.Decode(encoded.Value)).Value : encoded.Value;
 
 			// проверить длину
 			if (total.Length != m_EcPointSize) throw new InvalidDataException();

@@ -64,7 +64,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
       IKeyWrap keyWrap = GetKeyWrap(sboxOID, null);
    
       // Объединить зашифрованный ключ
-      byte[] encryptedEx = Tools.ArrayConcat(ukm, encrypted, macKey); 
+      byte[] encryptedEx = Aladdin.CAPI.Tools.ArrayConcat(ukm, encrypted, macKey); 
   
       // Вычислить общий ключ
       using (IKey KEK = keyDerive.DeriveKey(privateKey, publicKey, ukm))

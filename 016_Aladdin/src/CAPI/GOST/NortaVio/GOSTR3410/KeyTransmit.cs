@@ -58,7 +58,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.GOSTR3410
       // The ephemeral pair is used once for this transfer; both halves are disposed in the finally
       // block even if encoding or wrapping fails.
       IPublicKey temp; IPrivateKey priv; 
-      pairGenerator.Generate(KeyUsage.KeyAgreement, out temp, out priv);
+      pairGenerator.Generate(KeyUsage.keyAgreement, out temp, out priv);
       try
       {
         // Закодировать открытый ключ отправителя
