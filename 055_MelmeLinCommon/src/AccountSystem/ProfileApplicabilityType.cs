@@ -19,6 +19,10 @@ namespace MelmeLin.Common.AccountSystem
         /// <summary>
         /// Применимо для рабочих станций
         /// </summary>
-        Workstation = 2
+        Workstation = 2,
+        /// <summary>
+        /// Применимо только локально
+        /// </summary>
+        LocalOnly = 3
     }
 }

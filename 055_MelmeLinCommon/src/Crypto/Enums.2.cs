@@ -38,7 +38,11 @@ namespace MelmeLin.Common.Crypto
     [EnumMember] IPAddress,
     [EnumMember] RegisteredID,
     [EnumMember] GUID,
-    [EnumMember] UPN
+    [EnumMember] UPN,
+    /// <summary>
+    /// Идентификатор пользователя (записывается как OtherName).
+    /// </summary>
+    [EnumMember] UserID
   }
 
   [DataContract]

@@ -75,6 +75,10 @@ namespace MelmeLin.Common.Tokens
         /// <summary>
         /// Хранилище пользователя (псевдотокен).
         /// </summary>
-        UserStore = 1001
+        UserStore = 1001,
+        /// <summary>
+        /// Карта памяти EEPROM.
+        /// </summary>
+        EEPRom = 1002
     }
 }
