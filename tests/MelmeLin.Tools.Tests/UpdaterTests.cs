@@ -54,6 +54,35 @@ namespace MelmeLin.Tools.Tests
         }
 
         [Fact]
+        public void Progress_Finished_RestartsClientAndReportsSuccess()
+        {
+            string client = Path.Combine(Path.GetTempPath(), "client-" + Guid.NewGuid() + ".sh");
+            File.WriteAllText(client, "#!/bin/sh\ntouch \"$0.started\"\n");
+            Process.Start("chmod", "+x \"" + client + "\"").WaitForExit();
+            var service = new EventService();
+            service.StartService();
+            try
+            {
+                var ui = Ui.Run(() => Program.ShowUpdateProgress(client, "9.9.9.3"));
+                service.PublishProgress(new UpdateProgress("done", true));
+
+                Ui.Answer(f => f.GetType().Name.Contains("MessageBox"), DialogResult.OK);
+                Assert.True(ui.Join(10000));
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>().ToArray(), f => f is FrmUpdateError);
+                var watch = Stopwatch.StartNew();
+                while (!File.Exists(client + ".started") && watch.ElapsedMilliseconds < 10000)
+                    Thread.Sleep(100);
+                Assert.True(File.Exists(client + ".started"));
+            }
+            finally
+            {
+                service.StopService();
+                File.Delete(client);
+                File.Delete(client + ".started");
+            }
+        }
+
+        [Fact]
         public void Update_ReachesInstallerStep_AndRecordsFailure()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
