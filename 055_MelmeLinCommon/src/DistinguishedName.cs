@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using System.Security.Cryptography.X509Certificates;
+using System.Text;
 
 namespace MelmeLin.Common
 {
@@ -57,26 +57,49 @@ namespace MelmeLin.Common
     }
 
     /// <summary>
-    /// Разбирает строку вида "CN=Иванов, O=Компания".
+    /// Разбирает строку вида CN=Иванов, O="Компания, ООО": компоненты разделены запятой,
+    /// точкой с запятой или плюсом, значение может быть в кавычках или с экранированием "\".
     /// </summary>
     public DistinguishedName(string name)
     {
-      var parsed = new X500DistinguishedName(name);
       var components = new List<DNComponent>();
-      foreach (string line in parsed.Decode(X500DistinguishedNameFlags.UseNewLines | X500DistinguishedNameFlags.DoNotUsePlusSign)
-                                    .Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries))
+      var part = new StringBuilder();
+      bool quoted = false;
+      for (int i = 0; i <= name.Length; i++)
       {
-        int eq = line.IndexOf('=');
-        if (eq <= 0)
-          continue;
-        string type = line.Substring(0, eq).Trim();
-        string value = line.Substring(eq + 1).Trim();
-        if (value.Length > 1 && value[0] == '"' && value[value.Length - 1] == '"')
-          value = value.Substring(1, value.Length - 2).Replace("\"\"", "\"");
-        bool isOid = type.StartsWith("OID.");
-        components.Add(new DNComponent(isOid ? type.Substring(4) : type, value, isOid));
+        char c = i < name.Length ? name[i] : ',';
+        if (c == '\\' && i + 1 < name.Length)
+        {
+          part.Append(name[++i]);
+        }
+        else if (c == '"')
+        {
+          if (quoted && i + 1 < name.Length && name[i + 1] == '"')
+            part.Append(name[++i]);
+          else
+            quoted = !quoted;
+        }
+        else if (!quoted && (c == ',' || c == ';' || c == '+'))
+        {
+          AddComponent(components, part.ToString());
+          part.Length = 0;
+        }
+        else
+        {
+          part.Append(c);
+        }
       }
       Components = components.ToArray();
+    }
+
+    private static void AddComponent(List<DNComponent> components, string text)
+    {
+      int eq = text.IndexOf('=');
+      if (eq <= 0)
+        return;
+      string type = text.Substring(0, eq).Trim();
+      bool isOid = type.StartsWith("OID.", System.StringComparison.OrdinalIgnoreCase);
+      components.Add(new DNComponent(isOid ? type.Substring(4) : type, text.Substring(eq + 1).Trim(), isOid));
     }
 
     [DataMember]
