@@ -115,7 +115,7 @@ namespace Aladdin.CAPI
         {
             get
             {
-                return m_FormatRealization;
+                return m_FormatRealization.Description;
             }
         }
 
@@ -127,12 +127,12 @@ namespace Aladdin.CAPI
             m_FormatRealization.Select();
         }
 
-        public Type ServiceType { get { return m_FormatRealization.ServiceType; } }
+        public Type ServiceType { get { return m_FormatRealization.Description.ServiceType; } }
 
         [Debug]
         public string DisplayName(CultureInfo culture)
         {
-            return m_FormatRealization.DisplayName(culture);
+            return m_FormatRealization.Description.DisplayName(culture);
         }
 
 		#region Private fields
