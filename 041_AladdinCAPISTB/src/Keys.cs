@@ -1,7 +1,6 @@
 using Aladdin.Math;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.CAPI.STB.ASN1.STB11762;
 
 namespace Aladdin.CAPI.STB
 {

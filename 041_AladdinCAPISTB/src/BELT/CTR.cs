@@ -29,7 +29,7 @@ class CTR : Aladdin.CAPI.CTR
 	protected override void Init(IKey key) 
 	{
 		// основная инициализация
-		base.Init();
+		base.Init(key);
 	
 		// получить текущий вектор
 		encryption.Transform(iv, 0, iv, 0);

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.STB.BELT
 ////////////////////////////////////////////////////////////////////////////
 // Режим сцепления блоков для расшифрования
 ////////////////////////////////////////////////////////////////////////////
-class DecryptionCBC : EncryptionCBC
+class DecryptionCBC : Aladdin.CAPI.DecryptionCBC
 {
 	// конструктор
 	public DecryptionCBC(IBlockEngine engine, IKey key, byte[] iv) : base(engine, key, iv) 
@@ -26,16 +26,8 @@ class DecryptionCBC : EncryptionCBC
 	// инициализация
 	protected override void Init(IKey key)
 	{
-		// ресурсы
-		IBlockTransform transform = BlockEngine.GetEncryption(key);
-
-		// The IV is passed through the cipher's encryption transform, not decryption, so the
-		// chaining value here matches the one EncryptionCBC uses; base.Init runs first, and the IV
-		// is then overwritten in place.
-		base.Init();
-
-		// получить IV
-		transform.Transform(iv, 0, iv, 0);
+		// основная инициализация (IV используется как есть, как и в EncryptionCBC)
+		base.Init(key);
 	}	
 }
 }

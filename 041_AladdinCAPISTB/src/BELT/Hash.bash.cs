@@ -14,9 +14,9 @@ namespace Aladdin.CAPI.STB.BELT
         }
 
         // длина блока
-        public override int BlockSize { get { return 16; } }
+        public override int BlockSize { get { return 32; } }
         // длина хэш-кода
-        public override int HashSize { get { return 8; } }
+        public override int HashSize { get { return 32; } }
 
         // инициализация алгоритма
         public override void Init()

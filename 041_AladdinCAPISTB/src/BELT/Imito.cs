@@ -38,10 +38,8 @@ namespace Aladdin.CAPI.STB.BELT
         public void Transform(byte[] data, int dataOff)
         {
             // выполнить обработку очередного блока
-            if (cbBuffer > 0) encryption.Transform(hash, 0, hash, 0);
-            // The state is encrypted before the XOR only when cbBuffer is positive. So the first
-            // block is XORed into the zero state without a preceding encryption.
             for (int i = 0; i < hash.Length; i++) hash[i] ^= data[dataOff + i];
+            encryption.Transform(hash, 0, hash, 0);
         }
 
         // выработка хэш-кода
@@ -49,8 +47,9 @@ namespace Aladdin.CAPI.STB.BELT
         {
             // выполнить дополнение
             byte[] temp = new byte[BlockSize];
-            // The pending chaining state is encrypted once before padding and final masking.
-            encryption.Transform(hash, 0, hash, 0);
+            // temp = r, the encrypted zero block; the last block is added to the state
+            encryption.Transform(temp, 0, temp, 0);
+            for (int i = 0; i < dataLen; i++) hash[i] ^= data[dataOff + i];
             // A short tail gets a 0x80 marker at offset dataLen. A full 16-byte tail takes the
             // other branch, with no marker.
             if (dataLen < hash.Length)
@@ -61,7 +60,6 @@ namespace Aladdin.CAPI.STB.BELT
                 // выполнить сложение по модулю 2
                 for (int i = 0; i < 4; i++)
                 {
-                    // temp is freshly allocated here, so these XORs work on its current contents.
                     hash[i + 4] ^= temp[i];
                     hash[i + 8] ^= temp[i + 4];
                     hash[i + 12] ^= temp[i + 8];

@@ -2,13 +2,7 @@ using System;
 using System.Linq;
 using Aladdin.Math;
 using Aladdin.ASN1;
-using Aladdin.ASN1.X509;
-using Aladdin.ASN1.X501;
-using Aladdin.ASN1.PKIX;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.CMS;
-using Aladdin.ASN1.CAPI;
-using Aladdin.ASN1.STB;
 using Aladdin.CAPI;
 using Aladdin.Logging;
 

@@ -1,12 +1,7 @@
 using System;
 using Aladdin.Math;
 using Aladdin.ASN1;
-using Aladdin.ASN1.X501;
-using Aladdin.ASN1.PKIX;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.CMS;
-using Aladdin.ASN1.CAPI;
-using Aladdin.ASN1.STB;
 using Aladdin.CAPI;
 using PostSharp;
 
@@ -54,6 +49,8 @@ namespace Aladdin.CAPI.STB.STB11762
             // Returns the stored reference itself; no copy is made.
             get { return y; }
         }
+        // открытое значение
+        BigInteger IPublicKey.PublicValue { get { return y; } }
     }
 
     /// <summary>
@@ -102,6 +99,8 @@ namespace Aladdin.CAPI.STB.STB11762
             // Returns the stored reference itself; no copy is made.
             get { return x; }
         }
+        // секретное значение
+        BigInteger IPrivateKey.PrivateValue { get { return x; } }
     }
 
     /// <summary>
@@ -128,6 +127,22 @@ namespace Aladdin.CAPI.STB.STB11762
         [PublicAPI]
         public SignKeyPairGenerator(IRand rand, IFactory factory, IKeyFactory keyFactory)
             : base(rand, factory, keyFactory) {}
+
+        // сгенерировать ключевую пару: 0 < x < q, y = a^x mod p
+        public override void Generate(KeyUsage keyUsage, 
+            out Aladdin.CAPI.IPublicKey publicKey, out Aladdin.CAPI.IPrivateKey privateKey)
+        {
+            ISignParameters parameters = (ISignParameters)KeyFactory.Parameters;
+
+            BigInteger x = BigInteger.Zero; 
+            while (x.SignValue == 0 || x >= parameters.SubgroupOrder)
+            {
+                x = new BigInteger(parameters.OrderBits, new GenerateRandomBytes(Rand.Generate));
+            }
+            BigInteger y = parameters.Base.MontgomeryPower(x, parameters.Modulus);
+
+            publicKey = new PublicKey(KeyFactory, y); privateKey = new PrivateKey(Factory, KeyFactory, x);
+        }
     }
 
     /// <summary>
@@ -154,6 +169,22 @@ namespace Aladdin.CAPI.STB.STB11762
         [PublicAPI]
         public KeyxKeyPairGenerator(IRand rand, IFactory factory, IKeyFactory keyFactory)
             : base(rand, factory, keyFactory) {}
+
+        // сгенерировать ключевую пару: x из R бит, y = g^x mod p
+        public override void Generate(KeyUsage keyUsage, 
+            out Aladdin.CAPI.IPublicKey publicKey, out Aladdin.CAPI.IPrivateKey privateKey)
+        {
+            IKeyxParameters parameters = (IKeyxParameters)KeyFactory.Parameters;
+
+            BigInteger x = BigInteger.Zero; 
+            while (x.SignValue == 0)
+            {
+                x = new BigInteger(parameters.OrderBits, new GenerateRandomBytes(Rand.Generate));
+            }
+            BigInteger y = parameters.Generator.MontgomeryPower(x, parameters.Modulus);
+
+            publicKey = new PublicKey(KeyFactory, y); privateKey = new PrivateKey(Factory, KeyFactory, x);
+        }
     }
 
     /// <summary>

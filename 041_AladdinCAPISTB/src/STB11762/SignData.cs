@@ -19,10 +19,10 @@ namespace Aladdin.CAPI.STB.STB11762
 			ISignParameters parameters = 
 				(ISignParameters)privateKey.KeyFactory.Parameters;
 
-			Math.BigInteger p = parameters.P;
-			Math.BigInteger q = parameters.Q;
-			Math.BigInteger a = parameters.A;
-			int n = parameters.R;
+			Math.BigInteger p = parameters.Modulus;
+			Math.BigInteger q = parameters.SubgroupOrder;
+			Math.BigInteger a = parameters.Base;
+			int n = parameters.OrderBits;
 
 			K = Math.BigInteger.Zero;
 			// Redraw until 0 < K < q; a zero K or one at q or above is rejected.
@@ -36,7 +36,7 @@ namespace Aladdin.CAPI.STB.STB11762
 			byte[] t = r.ToByteArrayU();
 			Array.Reverse(t);
 
-            hashAlgorithm = new Aladdin.CAPI.STB.STB11761.Hash(parameters.H);
+            hashAlgorithm = new Aladdin.CAPI.STB.STB11761.Hash(parameters.ParameterBytes);
             hashAlgorithm.Init(); hashAlgorithm.Update(t, 0, t.Length);
         }
 
@@ -48,8 +48,8 @@ namespace Aladdin.CAPI.STB.STB11762
         public byte[] Finish(IRand rand)
         {
             ISignParameters parameters = (ISignParameters)privateKey.KeyFactory.Parameters;
-            Math.BigInteger q = parameters.Q;
-            int n = parameters.R;
+            Math.BigInteger q = parameters.SubgroupOrder;
+            int n = parameters.OrderBits;
 
             // Only the first (n + 6) / 8 bytes of the digest are used below.
             byte[] h = new byte[32]; hashAlgorithm.Finish(h, 0);
@@ -67,7 +67,7 @@ namespace Aladdin.CAPI.STB.STB11762
             Math.BigInteger e = new Math.BigInteger(
 				1, h, 0, (n + 6) / 8);
 
-            Math.BigInteger y = privateKey.X * e % q;
+            Math.BigInteger y = privateKey.PrivateValue * e % q;
             // Computes (K - y) mod q without going negative, since both lie below q.
             Math.BigInteger s = K > y ? K - y : (K + q) - y;
 

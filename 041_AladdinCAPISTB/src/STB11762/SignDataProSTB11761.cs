@@ -2,7 +2,6 @@ using Aladdin.CAPI;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKCS.PKCS7;
-using Aladdin.ASN1.STB;
 
 namespace Aladdin.CAPI.STB.STB11762
 {
@@ -25,7 +24,7 @@ namespace Aladdin.CAPI.STB.STB11762
             ISignParameters parameters = (ISignParameters)keyFactory.Parameters;
 
             // вернуть алгоритм хэширования
-            return new STB11761.Hash(parameters.H);
+            return new STB11761.Hash(parameters.ParameterBytes);
         }  
         // Создание подписи
         protected override ISignHash CreateSignAlgorithm() 
@@ -53,7 +52,7 @@ namespace Aladdin.CAPI.STB.STB11762
             ISignParameters parameters = (ISignParameters)keyFactory.Parameters;
     
             // вернуть алгоритм хэширования
-            return new STB11761.Hash(parameters.H);
+            return new STB11761.Hash(parameters.ParameterBytes);
         }
         // Проверка подписи
         protected override IVerifyHash CreateVerifyAlgorithm() 

@@ -20,10 +20,10 @@ namespace Aladdin.CAPI.STB.STB11762
 			ISignParameters parameters =
 				(ISignParameters)publicKey.KeyFactory.Parameters;
 
-			Math.BigInteger p = parameters.P;
-            Math.BigInteger q = parameters.Q;
-			Math.BigInteger a = parameters.A;
-            int n = parameters.R;
+			Math.BigInteger p = parameters.Modulus;
+            Math.BigInteger q = parameters.SubgroupOrder;
+			Math.BigInteger a = parameters.Base;
+            int n = parameters.OrderBits;
 
             Math.BigInteger e, s; Primitives.Decode(
 				signature, n, out e, out s);
@@ -42,11 +42,11 @@ namespace Aladdin.CAPI.STB.STB11762
 				 Array.Copy(arrU, r, arrU.Length); arrU = r;
 			}
 			Math.BigInteger t = a.MontgomeryPower(s, p);
-			Math.BigInteger u = this.publicKey.Y.MontgomeryPower(e, p);
+			Math.BigInteger u = this.publicKey.PublicValue.MontgomeryPower(e, p);
 			Math.BigInteger z = t.MontgomeryMultiply(u, p);
 			byte[] arrZ = z.ToByteArrayU(); Array.Reverse(arrZ);
 
-            hashAlgorithm = new Aladdin.CAPI.STB.STB11761.Hash(parameters.H);
+            hashAlgorithm = new Aladdin.CAPI.STB.STB11761.Hash(parameters.ParameterBytes);
             hashAlgorithm.Init(); hashAlgorithm.Update(arrZ, 0, arrZ.Length);
         }
 
@@ -60,7 +60,7 @@ namespace Aladdin.CAPI.STB.STB11762
 			ISignParameters parameters =
 				(ISignParameters)publicKey.KeyFactory.Parameters;
 
-			int n = parameters.R;
+			int n = parameters.OrderBits;
 			byte[] h = new byte[32]; hashAlgorithm.Finish(h, 0);
 
 			// Corrigens: Alignment

@@ -66,14 +66,13 @@ namespace Aladdin.CAPI.STB.Elbezo
 
             if (type == typeof(IHash))
             {
-                // This hash OID is answered with null here instead of falling through to the base
-                // factory, so the base lookup never sees it.
-                if (oid == "1.3.6.1.4.1.12656.1.42") return null; 
+                // хэширование BelT
+                if (oid == "1.3.6.1.4.1.12656.1.42") return new CAPI.STB.BELT.Hash(); 
 
                 // The 32-byte start value is passed as given; changing any byte changes every
                 // digest produced under this OID.
                 if (oid == "1.3.6.1.4.1.12656.1.10") 
-                    return new STB11761.Hash(new byte[] {
+                    return new CAPI.STB.STB11761.Hash(new byte[] {
                     170, 170, 170, 170, 170, 170, 170, 170, 
                     170, 170, 170, 170, 170, 170, 170, 170, 
                     170, 170, 170, 170, 170, 170, 170, 170, 

@@ -114,18 +114,18 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             ISignParameters sign = parameters.Sign; IKeyxParameters keyx = parameters.KeyX;
 
             // обычные двоичные представления параметров
-            signL = sign.L; signR = sign.R;
+            signL = sign.PrimeBits; signR = sign.OrderBits;
             // The values are copied from the given parameters, while Encodable is rebuilt from
             // them together with signZ and keyxZ.
-            signP = sign.P; signQ = sign.Q; signA = sign.A; signH = sign.H;
-            keyxL = keyx.L; keyxR = keyx.R;
-            keyxP = keyx.P; keyxG = keyx.G;
+            signP = sign.Modulus; signQ = sign.SubgroupOrder; signA = sign.Base; signH = sign.ParameterBytes;
+            keyxL = keyx.PrimeBits; keyxR = keyx.OrderBits;
+            keyxP = keyx.Modulus; keyxG = keyx.Generator;
 
             // закодировать параметры
-            PublicKeyParam[] paramsKeyL1 = Tools.Encode(signL, signR, signP, signQ, signA, signH, signZ);
+            PublicKeyParam[] paramsKeyL1 = ASN1.STB.Elbezo.Tools.Encode(signL, signR, signP, signQ, signA, signH, signZ);
 
             // закодировать параметры
-            PublicKeyParam[] paramsKeyL2 = Tools.Encode(keyxL, keyxR, keyxP, keyxG, keyxZ);
+            PublicKeyParam[] paramsKeyL2 = ASN1.STB.Elbezo.Tools.Encode(keyxL, keyxR, keyxP, keyxG, keyxZ);
 
             // объединенный список параметров
             System.Collections.Generic.List<PublicKeyParam> paramsList =
@@ -183,54 +183,54 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             get { return this; } 
         }
         // размер порядка подгруппы
-        int ISignParameters.L 
+        int ISignParameters.PrimeBits 
         { 
             // L and R are exposed through explicit interface members because both the signing and
             // agreement interfaces declare them.
             get { return signL; } 
         }
         // размер разрядной сетки для выработки ЭЦП
-        int ISignParameters.R 
+        int ISignParameters.OrderBits 
         { 
             get { return signR; } 
         }
         // модуль p 
-        BigInteger ISignParameters.P 
+        BigInteger ISignParameters.Modulus 
         { 
             get { return signP; }
         }
         // модуль q 
-        BigInteger ISignParameters.Q 
+        BigInteger ISignParameters.SubgroupOrder 
         { 
             get { return signQ; }
         }
         // элемент a
-        BigInteger ISignParameters.A 
+        BigInteger ISignParameters.Base 
         { 
             get { return signA; }
         }
          // маска
-        byte[] ISignParameters.H 
+        byte[] ISignParameters.ParameterBytes 
         { 
             get { return signH; }
         }
         // оcновной параметр
-        int IKeyxParameters.L 
+        int IKeyxParameters.PrimeBits 
         { 
             get { return keyxL; }
         }
          // размер разрядной сетки для согласования
-        int IKeyxParameters.R 
+        int IKeyxParameters.OrderBits 
         { 
             get { return keyxR; }
         }
          // модуль p 
-        BigInteger IKeyxParameters.P 
+        BigInteger IKeyxParameters.Modulus 
         { 
             get { return keyxP; }
         }
          // элемент g
-        BigInteger IKeyxParameters.G 
+        BigInteger IKeyxParameters.Generator 
         { 
             get { return keyxG; }
         }
@@ -242,10 +242,10 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             IPublicKey publicKey = (IPublicKey)key;
 
             // закодировать открытый ключ
-            BitString keySign = new BitString(publicKey.Sign.Y, Sign.L); 
+            BitString keySign = new BitString(publicKey.Sign.PublicValue, Sign.PrimeBits); 
 
             // закодировать открытый ключ
-            BitString keyExch = new BitString(publicKey.KeyX.Y, KeyX.L);
+            BitString keyExch = new BitString(publicKey.KeyX.PublicValue, KeyX.PrimeBits);
 
             // алгоритм согласования
             string oidKeyX = "1.3.6.1.4.1.12656.1.32";
@@ -267,10 +267,10 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             IPrivateKey privateKey = (IPrivateKey)key;
 
             // закодировать секретный ключ
-            BitString keySign = new BitString(privateKey.Sign.X, Sign.R); 
+            BitString keySign = new BitString(privateKey.Sign.PrivateValue, Sign.OrderBits); 
 
             // закодировать секретный ключ
-            BitString keyExch = new BitString(privateKey.KeyX.X, KeyX.R);
+            BitString keyExch = new BitString(privateKey.KeyX.PrivateValue, KeyX.OrderBits);
 
             // алгоритм согласования
             string oidKeyX = "1.3.6.1.4.1.12656.1.32";

@@ -47,19 +47,19 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 			CAPI.IPublicKey signKey = null;    CAPI.IPrivateKey signPrivateKey = null;
 
 			// сгенерировать ключевые пары
-			keyxGenerator.Generate(KeyUsage.KeyEncipherment, 
+			keyxGenerator.Generate(KeyUsage.keyEncipherment, 
 				out keyxKey, out keyxPrivateKey);
 
 			// The key-exchange pair is generated first, so it takes the first random values drawn
 			// from Rand. Swapping these two calls changes which half gets them.
-			signGenerator.Generate(KeyUsage.DigitalSignature, 
+			signGenerator.Generate(KeyUsage.digitalSignature, 
 				out signKey, out signPrivateKey);
 
 			// выполнить преобразование
 			publicKey = new PublicKey(
 				KeyFactory, 
-				((Aladdin.CAPI.STB.STB11762.IPublicKey)signKey).Y, 
-				((Aladdin.CAPI.STB.STB11762.IPublicKey)keyxKey).Y
+				((Aladdin.CAPI.STB.STB11762.IPublicKey)signKey).PublicValue, 
+				((Aladdin.CAPI.STB.STB11762.IPublicKey)keyxKey).PublicValue
 			);
 
 			// The sign value goes first, then the key-exchange value, the same order used for
@@ -67,8 +67,8 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 			privateKey = new PrivateKey(
 				Factory, 
 				KeyFactory, 
-				((Aladdin.CAPI.STB.STB11762.IPrivateKey)signPrivateKey).X, 
-				((Aladdin.CAPI.STB.STB11762.IPrivateKey)keyxPrivateKey).X
+				((Aladdin.CAPI.STB.STB11762.IPrivateKey)signPrivateKey).PrivateValue, 
+				((Aladdin.CAPI.STB.STB11762.IPrivateKey)keyxPrivateKey).PrivateValue
 			);
 		}
 	}

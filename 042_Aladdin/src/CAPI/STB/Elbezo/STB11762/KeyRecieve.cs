@@ -56,7 +56,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             Aladdin.CAPI.STB.STB11762.IPrivateKey privateKey, int N, byte[] nonce)
         {
             // считать параметры
-            int l = parameters.L; BigInteger p = parameters.P;
+            int l = parameters.PrimeBits; BigInteger p = parameters.Modulus;
 
             // проверить размер
             if (N > l) throw new ArgumentOutOfRangeException();
@@ -68,7 +68,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             BigInteger theirs = new BigInteger(+1, nonce);
             // The nonce must be exactly l bits rounded to bytes and lie in 1..p-1, otherwise the
             // data is rejected before exponentiation.
-            BigInteger x = privateKey.X;
+            BigInteger x = privateKey.PrivateValue;
 
             // проверка корректности
             if (theirs.SignValue == 0 || 

@@ -59,8 +59,8 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             Aladdin.CAPI.STB.STB11762.IPublicKey publicKey, IRand rand, int N, out byte[] nonce)
         {
             // считать параметры
-            int l = parameters.L; BigInteger p = parameters.P;
-            int t = parameters.R; BigInteger g = parameters.G;
+            int l = parameters.PrimeBits; BigInteger p = parameters.Modulus;
+            int t = parameters.OrderBits; BigInteger g = parameters.Generator;
 
             // проверить размер
             if (N > l) throw new ArgumentOutOfRangeException();
@@ -72,7 +72,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
             );
             // r is drawn with t random bits; the same r raises both y and g so the recipient can
             // rebuild y^r from g^r and its private exponent.
-            BigInteger y = publicKey.Y;
+            BigInteger y = publicKey.PublicValue;
 
             // общие ключи
             BigInteger z = y.MontgomeryPower(r, p);
