@@ -34,7 +34,7 @@ namespace Aladdin.CAPI.PKCS12
 
             IProvider provider = info.Store.Provider;
 
-            IRand rand = provider.GetRand();
+            IRand rand = provider.GetRand(RandType.Default);
 
             this.container = new PfxAuthenticatedEncryptedContainer(pfx, provider.Factory, culture, rand);
         }
@@ -66,7 +66,7 @@ namespace Aladdin.CAPI.PKCS12
                 // request's usage lies within keyUsage. Example: request usage 0b011 and keyUsage
                 // 0b001 matches for set=false but not for set=true.
                 return unknown ? 
-                    (request.KeyUsage == KeyUsage.None) :
+                    (request.KeyUsage == KeyUsage.none) :
                     ((request.KeyUsage & keyUsage) == (set ? request.KeyUsage : keyUsage));
             });
         }
@@ -82,7 +82,7 @@ namespace Aladdin.CAPI.PKCS12
                 // certificate's usage, and set=true needs the certificate's usage to be a subset
                 // of keyUsage.
                 return unknown ? 
-                    (certificate.KeyUsage == KeyUsage.None) :
+                    (certificate.KeyUsage == KeyUsage.none) :
                     ((certificate.KeyUsage & keyUsage) == (set ? certificate.KeyUsage : keyUsage));
             });
         }
@@ -106,7 +106,7 @@ namespace Aladdin.CAPI.PKCS12
             {
                 Predicate<byte[]> match = delegate (byte[] value)
                 {
-                    return Tools.ArrayEquals(value, certID); 
+                    return CAPI.Tools.ArrayEquals(value, certID); 
                 };
 
                 if(keyIDs.Exists(match) == false) keyIDs.Add(certID);
@@ -125,7 +125,7 @@ namespace Aladdin.CAPI.PKCS12
             {
                 Predicate<byte[]> match = delegate (byte[] value)
                 {
-                    return Tools.ArrayEquals(value, reqID);
+                    return CAPI.Tools.ArrayEquals(value, reqID);
                 };
 
                 if(keyIDs.Exists(match) == false) keyIDs.Add(reqID);
@@ -138,7 +138,7 @@ namespace Aladdin.CAPI.PKCS12
             {
                 Predicate<byte[]> match = delegate (byte[] value)
                 {
-                    return Tools.ArrayEquals(value, certID); 
+                    return CAPI.Tools.ArrayEquals(value, certID); 
                 };
 
                 if(keyIDs.Exists(match) == false) keyIDs.Add(certID);
@@ -155,7 +155,7 @@ namespace Aladdin.CAPI.PKCS12
                 try { Authenticate(); } catch {}
             }
             // проверяем тип ключа
-            if(keyUsage != KeyUsage.None) return GetKeyIDs(keyUsage, false);
+            if(keyUsage != KeyUsage.none) return GetKeyIDs(keyUsage, false);
 
             // A null finder is passed when KeyUsage.None is requested, so every request and
             // certificate identifier is collected.
@@ -171,7 +171,7 @@ namespace Aladdin.CAPI.PKCS12
             {
                 Predicate<byte[]> match = delegate (byte[] value)
                 {
-                    return Tools.ArrayEquals(value, certID); 
+                    return CAPI.Tools.ArrayEquals(value, certID); 
                 };
 
                 if(keyIDs.Exists(match) == false) keyIDs.Add(certID);
@@ -498,9 +498,9 @@ namespace Aladdin.CAPI.PKCS12
                 // у личного ключа нет интерфейса подписи
                 signParams = ANSI.Culture.Instance.SignParameters("1.2.840.113549.1.1.1", rand);
 
-                AlgorithmIdentifier keyParams = ANSI.Culture.Instance.KeyParameters("1.2.840.113549.1.1.1", KeyUsage.CertificateSignature);
+                AlgorithmIdentifier keyParams = ANSI.Culture.Instance.KeyParameters("1.2.840.113549.1.1.1", KeyUsage.certificateSignature);
 
-                Crypto.GenerateKeyPair(container.Factory, rand, keyParams, KeyUsage.CertificateSignature, out IPublicKey signPublicKey, out IPrivateKey signPrivateKey);
+                Crypto.GenerateKeyPair(container.Factory, rand, keyParams, KeyUsage.certificateSignature, out IPublicKey signPublicKey, out IPrivateKey signPrivateKey);
 
                 // создаем самоподписанный сертификат
                 return PKI.CreateCertificate(container.Factory, rand, 

@@ -49,7 +49,7 @@ namespace Aladdin.CAPI.PKCS12
         {
             // Both generators are registered here; CreateContainer later fetches only
             // RAND_TYPE_RAND, which is used for the integrity-code parameters such as the salt.
-            this.culture = culture; SetRand(RandType.RAND_TYPE_RAND, rand); SetRand(RandType.RAND_TYPE_RANDX, randX);
+            this.culture = culture; SetRand(RandType.Default, rand); SetRand(RandType.Enhanced, randX);
         }
         // Перечислить контейнеры
         public override string[] EnumerateContainers(string directory) { 
@@ -78,7 +78,7 @@ namespace Aladdin.CAPI.PKCS12
             // фабрика  
             IFactory factory = Factory; 
             // генератор случайных чисел
-            IRand rand = GetRand(RandType.RAND_TYPE_RAND);
+            IRand rand = GetRand(RandType.Default);
 
             // параметры алгоритма зашиты
             PBMParameter mac = 
