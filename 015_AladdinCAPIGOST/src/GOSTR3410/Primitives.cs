@@ -12,25 +12,25 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
     {
         // кодирование / раскодирование
         [DebugAspect(Log = false)]
-        public static byte[] EncodeRFC4490(BigInteger s, BigInteger r)
+        public static byte[] EncodeRFC4490(BigInteger s, BigInteger r, int size)
         {
-            // The layout is fixed at 64 bytes: two 32-byte big-endian halves, the first from s and
-            // the second from r.
-            byte[] signature = new byte[64]; 
+            // The layout is two big-endian halves of size bytes each (32 or 64), the first from s
+            // and the second from r.
+            byte[] signature = new byte[2 * size]; 
 
             // An unsigned minimal-length form, so a value with leading zero bytes comes out
-            // shorter than 32 bytes.
+            // shorter than size bytes.
             byte[] sBytes = s.ToByteArrayU(); 
             
             // Right-aligns s in the first half, leaving zero padding in front. For example, a
-            // 31-byte value starts at offset 1. A value longer than 32 bytes gives a negative
+            // 31-byte value starts at offset 1. A value longer than size bytes gives a negative
             // offset and the copy throws.
-            Array.Copy(sBytes, 0, signature, 32 - sBytes.Length, sBytes.Length); 
+            Array.Copy(sBytes, 0, signature, size - sBytes.Length, sBytes.Length); 
 
             byte[] rBytes = r.ToByteArrayU(); 
             
-            // Right-aligns r in bytes 32 to 63 in the same way.
-            Array.Copy(rBytes, 0, signature, 64 - rBytes.Length, rBytes.Length); 
+            // Right-aligns r in the second half in the same way.
+            Array.Copy(rBytes, 0, signature, 2 * size - rBytes.Length, rBytes.Length); 
             
             return signature; 
         }
@@ -38,13 +38,13 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
         [DebugAspect(Log = false)]
         public static void DecodeRFC4490(byte[] signature, out BigInteger s, out BigInteger r)
         {
-            // Bytes 0 to 31 are read as an unsigned big-endian number, so leading zero padding
+            // Each half is read as an unsigned big-endian number, so leading zero padding
             // does not change the value.
-            byte[] sBytes = new byte[32]; 
-            Array.Copy(signature, 0, sBytes, 0, 32); 
+            int size = signature.Length / 2; byte[] sBytes = new byte[size]; 
+            Array.Copy(signature, 0, sBytes, 0, size); 
 
-            byte[] rBytes = new byte[32]; 
-            Array.Copy(signature, 32, rBytes, 0, 32); 
+            byte[] rBytes = new byte[size]; 
+            Array.Copy(signature, size, rBytes, 0, size); 
 
             // The sign flag 1 keeps both halves non-negative whatever their top bit is.
             r = new BigInteger(1, rBytes); s = new BigInteger(1, sBytes); 

@@ -69,7 +69,7 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
             }
             
             // подпись в формате PKCS#11 RFC 4490
-            signature = Primitives.EncodeRFC4490(s, r); return signature; 
+            signature = Primitives.EncodeRFC4490(s, r, (q.BitLength + 7) / 8); return signature; 
         }
     }
 }

@@ -24,9 +24,9 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
             AlgorithmIdentifier hashParameters, byte[] hash, byte[] signature)
         {
             // получить размер подписи
-            if (signature.Length != 64) return false; 
+            if (signature.Length != 64 && signature.Length != 128) return false; 
 
-            // The order of the out arguments decides which 32-byte half each variable receives.
+            // The order of the out arguments decides which half each variable receives.
             BigInteger r, s; 
             
             // раскодирование подписи

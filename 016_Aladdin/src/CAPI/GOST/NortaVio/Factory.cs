@@ -29,7 +29,7 @@ namespace Aladdin.CAPI.GOST.NortaVio
             // factory's key list.
             get { return new string[] 
                 { 
-                    OID.GOSTR3410_2001
+                    OID.GOSTR3410_2001, "1.2.643.7.1.1.1.1", "1.2.643.7.1.1.1.2"
                 };}
         }
         ///////////////////////////////////////////////////////////////////////
@@ -40,12 +40,25 @@ namespace Aladdin.CAPI.GOST.NortaVio
             // для известных алгоритмов ...
             string oid = parameters.Algorithm.Value; switch (oid)
             { 
-            // Only the GOST R 34.10-2001 key OID gets a key factory here. For any other OID this
+            // The GOST R 34.10-2001 and 2012 key OIDs get a key factory here. For any other OID this
             // returns null instead of throwing, so callers must check for null.
             case OID.GOSTR3410_2001: 
 
                 // создать фабрику ключей
                 return new GOSTR3410.KeyFactory(parameters.Parameters);
+
+            // ГОСТ Р 34.10-2012 (256 и 512 бит): кривая и хэширование по идентификаторам
+            case "1.2.643.7.1.1.1.1": case "1.2.643.7.1.1.1.2": 
+            {
+                PublicKeyParameters p = new PublicKeyParameters(parameters.Parameters); 
+                
+                if (oid == "1.2.643.7.1.1.1.1") return new GOSTR3410.KeyFactory_12_256(
+                    p.PublicKeyParamSet.Value, p.DigestParamSet.Value
+                ); 
+                return new GOSTR3410.KeyFactory_12_512(
+                    p.PublicKeyParamSet.Value, p.DigestParamSet.Value
+                ); 
+            }
             }
             // не известные алгоритмы
             return null; 
@@ -56,7 +69,8 @@ namespace Aladdin.CAPI.GOST.NortaVio
         public override IKeyPairGenerator CreateGenerator(IKeyFactory keyFactory, IRand rand)
         {
             // проверить тип фабрики
-            if (keyFactory.Oid == OID.GOSTR3410_2001)
+            if (keyFactory.Oid == OID.GOSTR3410_2001 || 
+                keyFactory.Oid == "1.2.643.7.1.1.1.1" || keyFactory.Oid == "1.2.643.7.1.1.1.2")
                     // создать генератор ключей
                     return new Aladdin.CAPI.GOST.GOSTR3410.KeyPairGenerator(rand, this, keyFactory);
 
@@ -222,12 +236,14 @@ namespace Aladdin.CAPI.GOST.NortaVio
             else if (type == typeof(ISignHash)) // механизм выработки подписи
             {
                 // проверить идентификатор алгоритма
-                if (oid == OID.GOSTR3410_2001) return new Aladdin.CAPI.GOST.GOSTR3410.SignHash();
+                if (oid == OID.GOSTR3410_2001 || oid == "1.2.643.7.1.1.1.1" || oid == "1.2.643.7.1.1.1.2") 
+                    return new Aladdin.CAPI.GOST.GOSTR3410.SignHash();
             }
             else if (type == typeof(IVerifyHash)) // механизм проверки подписи 
             {
                 // проверить идентификатор алгоритма
-                if (oid == OID.GOSTR3410_2001) return new Aladdin.CAPI.GOST.GOSTR3410.VerifyHash();
+                if (oid == OID.GOSTR3410_2001 || oid == "1.2.643.7.1.1.1.1" || oid == "1.2.643.7.1.1.1.2") 
+                    return new Aladdin.CAPI.GOST.GOSTR3410.VerifyHash();
             }
             else if (type == typeof(ISignData)) // механизм выработки подписи
             {
