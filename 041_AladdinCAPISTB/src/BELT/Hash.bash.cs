@@ -26,8 +26,11 @@ namespace Aladdin.CAPI.STB.BELT
 
             // сбросить внутреннее состояние
             for (int i = 0; i < S.Length; i++) S[i] = 0;
+            // H starts from the first 32 bytes of the BelT substitution table.
+            Array.Copy(new byte[] {
+                0xB1, 0x94, 0xBA, 0xC8, 0x0A, 0x08, 0xF5, 0x3B, 0x36, 0x6D, 0x00, 0x8E, 0x58, 0x4A, 0x5D, 0xE4,
+                0x85, 0x04, 0xFA, 0x9D, 0x1B, 0xB6, 0xC7, 0xAC, 0x25, 0x2E, 0x72, 0xC2, 0x02, 0xFD, 0xCE, 0x0D }, H, 32);
             // L counts message bits and starts at zero for each message.
-            for (int i = 0; i < H.Length; i++) H[i] = 0;
             L = 0;
         }
 
