@@ -17,6 +17,8 @@ public class PbeContainer : Sequence
 
     // конструктор
     public PbeContainer(IEncodable encodable) : base(encodable, info) {}
+    public PbeContainer(string oid, OctetString data, OctetString encrypted, OctetString mac)
+        : base(info, new IEncodable[] { new ObjectIdentifier(oid), data, encrypted, mac }) {}
 
     // тип данных
     public ObjectIdentifier OID

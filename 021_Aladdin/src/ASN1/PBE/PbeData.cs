@@ -17,6 +17,8 @@ public class PbeData : Sequence
 
     // конструктор
     public PbeData(IEncodable encodable) : base(encodable, info) {}
+    public PbeData(Integer version, OctetString certificate)
+        : base(info, new IEncodable[] { version, certificate }) {}
 
     // версия
     public Integer Version

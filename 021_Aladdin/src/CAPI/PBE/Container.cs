@@ -179,7 +179,7 @@ namespace Aladdin.CAPI.PBE
                 if (keyID.Length != 0) throw new ObjectNotFoundException();
 
                 // проверить назначение сертификата
-                if ((certificate.KeyUsage & KeyUsage.KeyEncipherment) == 0)
+                if ((certificate.KeyUsage & KeyUsage.keyEncipherment) == 0)
                      throw new System.ArgumentException();
 
                 // проверить аутентификацию пользователя
@@ -222,7 +222,7 @@ namespace Aladdin.CAPI.PBE
             // current time, so it is valid for a single instant.
             try {
                 // проверить назначение генерируемой ключевой пары
-                if ((keyUsage & KeyUsage.KeyEncipherment) == 0) throw new InvalidKeyTypeException();
+                if ((keyUsage & KeyUsage.keyEncipherment) == 0) throw new InvalidKeyTypeException();
 
                 // получить текущий контекст
                 Provider provider = (Provider)Info.Store.Provider;

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 
 using Aladdin.ASN1;
-using Aladdin.ASN1.PKCS8;
-using Aladdin.ASN1.PKCS7;
-using Aladdin.ASN1.PKCS9;
+using Aladdin.ASN1.ISO.PKCS.PKCS8;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
+using Aladdin.ASN1.ISO.PKCS.PKCS9;
 using Aladdin.ASN1.PBE;
 using Aladdin.Logging;
 using Aladdin.CAPI.GOST.NortaVio;

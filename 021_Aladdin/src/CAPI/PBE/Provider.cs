@@ -37,8 +37,8 @@ namespace Aladdin.CAPI.PBE
 
 			// The two generators are registered under separate roles, X9.31 and
 			// content-encryption-key generation.
-			SetRand(RandType.RAND_X931, rand);
-			SetRand(RandType.RAND_CEK,  randX);
+			SetRand(RandType.Default, rand);
+			SetRand(RandType.Enhanced, randX);
 		}
 
 		// Алгоритм по заданному идентификатору 
