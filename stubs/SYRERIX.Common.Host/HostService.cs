@@ -83,7 +83,8 @@ namespace SYRERIX.Common.Host
                 Log.InfoFormat("Starting {0} as a console process", FullServiceName);
                 Component.Initialize();
                 Console.WriteLine("Running. Press Ctrl+C to stop.");
-                stop.WaitOne();
+                if (!WaitForUnixSignal())
+                    stop.WaitOne();
                 Log.InfoFormat("Stopping {0}", FullServiceName);
             }
             finally
@@ -91,6 +92,28 @@ namespace SYRERIX.Common.Host
                 Console.CancelKeyPress -= cancel;
                 Component.Shutdown();
             }
+        }
+
+        /// <summary>
+        /// Under Mono on Unix, waits for SIGINT or SIGTERM through Mono.Posix (Console.CancelKeyPress
+        /// is not raised there when the process has no terminal). False when Mono.Posix is not at hand.
+        /// </summary>
+        private static bool WaitForUnixSignal()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix && Environment.OSVersion.Platform != PlatformID.MacOSX)
+                return false;
+            const string posix = ", Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756";
+            Type signalType = Type.GetType("Mono.Unix.UnixSignal" + posix, false);
+            Type signumType = Type.GetType("Mono.Unix.Native.Signum" + posix, false);
+            if (signalType == null || signumType == null)
+                return false;
+            Array signals = Array.CreateInstance(signalType, 2);
+            signals.SetValue(Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGINT")), 0);
+            signals.SetValue(Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGTERM")), 1);
+            signalType.GetMethod("WaitAny", new Type[] { signals.GetType() }).Invoke(null, new object[] { signals });
+            foreach (IDisposable signal in signals)
+                signal.Dispose();
+            return true;
         }
 
         /// <summary>Forwards the service manager's commands and power events to the component.</summary>
