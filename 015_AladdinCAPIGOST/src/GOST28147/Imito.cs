@@ -85,8 +85,8 @@ namespace Aladdin.CAPI.GOST.GOST28147
 			{
 				byte[] last = new byte[8]; Array.Copy(data, dataOff, last, 0, dataLen); 
 
-				// сообщение из одного блока дополняется нулевым блоком
-				Transform(last, 0); if (blocks == 1) Transform(new byte[8], 0);
+				// сообщение короче блока дополняется нулевым блоком
+				Transform(last, 0); if (blocks == 1 && dataLen < 8) Transform(new byte[8], 0);
 			}
 			// вернуть имитовставку
 			Array.Copy(state, 0, buf, bufOff, HashSize); return HashSize;
