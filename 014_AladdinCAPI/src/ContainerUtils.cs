@@ -37,12 +37,12 @@ namespace Aladdin.CAPI
             ICulture culture = environment.Culture(keyOID);
 
             // выработать инициализацию и случайное число
-            IRand randomHash = environment.Rand(keyOID, RandType.Hash);
+            IRand randomHash = environment.Rand(keyOID, RandType.Enhanced);
             // Both random sources are drawn for the same key OID before SetCulture, so the
             // user-bound generator returned to the caller is the very instance the PKCS#12
             // provider was configured with; callers rely on this to use one generator for keys,
             // serial number and signature.
-            IRand randomUser = environment.Rand(keyOID, RandType.User);
+            IRand randomUser = environment.Rand(keyOID, RandType.Default);
 
             // установить параметры от имени пользователя
             ((PKCS12.Provider)provider).SetCulture(culture, randomUser, randomHash);
@@ -55,10 +55,10 @@ namespace Aladdin.CAPI
         if (provider is PBE.Provider)
         {
             // выработать инициализацию и случайное число
-            IRand randomHash = environment.Rand(keyOID, RandType.Hash);
+            IRand randomHash = environment.Rand(keyOID, RandType.Enhanced);
             // Unlike the PKCS#12 branch, no ICulture object is passed here: the PBE provider
             // receives only the key OID together with the two generators.
-            IRand randomUser = environment.Rand(keyOID, RandType.User);
+            IRand randomUser = environment.Rand(keyOID, RandType.Default);
 
             // установить параметры от имени пользователя
             ((PBE.Provider)provider).SetCulture(keyOID, randomUser, randomHash);
@@ -68,7 +68,7 @@ namespace Aladdin.CAPI
         }
 
         // для провайдеров на основе токенов получить случайные числа
-        return provider.GetRand(RandType.User);
+        return provider.GetRand(RandType.Default);
         }
         //////////////////////////////////////////////////////////////////////////////////
         // Сгенерировать ключевую пару и сохранить в контейнере
@@ -229,7 +229,7 @@ namespace Aladdin.CAPI
             ICulture culture = environment.Culture(publicKey.KeyFactory.Oid);
 
             // выработать случайное число
-            IRand random = environment.Rand(publicKey.KeyFactory.Oid, RandType.User);
+            IRand random = environment.Rand(publicKey.KeyFactory.Oid, RandType.Default);
 
             // получить параметры подписи для ключа
             AlgorithmIdentifier signParameters = culture.SignParameters(

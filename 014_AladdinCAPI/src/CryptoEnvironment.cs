@@ -54,7 +54,7 @@ namespace Aladdin.CAPI
 				// An init failure only skips this factory; any other exception stops the whole
 				// load.
 				try { WriteLog(LogLevel.Debug, "Add crypto factory: {0}", config.Class); al.Add(AddFactory(config.Class, _pinCallback)); }
-				catch (Environment.CryptoFactoryInitException e) { WriteLog(LogLevel.Warning, "Skipped loading crypto factory {0}: {1}", config.Name, e.Message); continue; }
+				catch (Environment.CryptoFactoryInitException e) { WriteLog(LogLevel.Warn, "Skipped loading crypto factory {0}: {1}", config.Name, e.Message); continue; }
 				catch (Exception e) { WriteLog(LogLevel.Error, "Failed to add crypto factory {0}: {1}", config.Name, e.Message); throw new Environment.CryptoFactoryLoadException(e); } // raise factory load exception
 			}
 			_factories = new Factories(al);

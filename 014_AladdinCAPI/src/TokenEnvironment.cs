@@ -56,7 +56,7 @@ namespace Aladdin.CAPI
 
             public bool Equals(FileVersion other)
             {
-                int count = Math.Min(this.m_VersionParts.Count, other.m_VersionParts.Count);
+                int count = System.Math.Min(this.m_VersionParts.Count, other.m_VersionParts.Count);
                 for (int i = 0; i < count; i++)
                 {
                     if (this.m_VersionParts[i] != other.m_VersionParts[i])
@@ -122,7 +122,7 @@ namespace Aladdin.CAPI
         {
             try
             {
-                WriteLog(LogLevel.Status, "{0} ctor", GetType());
+                WriteLog(LogLevel.Info, "{0} ctor", GetType());
 
                 //load applets
                 LoadApplets(section);
@@ -131,7 +131,7 @@ namespace Aladdin.CAPI
                 List<IAppletProvider> prov_list;
                 prov_list = GetAppletProviders(section);
 
-                WriteLog(LogLevel.Status, "Create joint token plugin");
+                WriteLog(LogLevel.Info, "Create joint token plugin");
 
                 //token services
                 m_token_services = new TokenServicesProvider(prov_list);
@@ -139,7 +139,7 @@ namespace Aladdin.CAPI
                 //load models
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load model provider");
+                    WriteLog(LogLevel.Info, "Load model provider");
                     m_token_models = new TokenModelProvider(this, section.TokenIdentity);
                 }
                 catch (Exception e)
@@ -151,7 +151,7 @@ namespace Aladdin.CAPI
                 //load reader models
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load reader model provider");
+                    WriteLog(LogLevel.Info, "Load reader model provider");
                     m_reader_models = new TokenModelProvider(this, section.ReaderIdentity);
                 }
                 catch (Exception e)
@@ -163,7 +163,7 @@ namespace Aladdin.CAPI
                 //load bio services
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load biometric providers");
+                    WriteLog(LogLevel.Info, "Load biometric providers");
                     m_biometric_prov = new Environment.BiometricProvider(this,
                     section.BiometricServices);
                 }
@@ -225,7 +225,7 @@ namespace Aladdin.CAPI
                 //load models
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load model provider");
+                    WriteLog(LogLevel.Info, "Load model provider");
                     (m_token_models as TokenModelProvider).AddModels(section.TokenIdentity);
                 }
                 catch (Exception e)
@@ -237,7 +237,7 @@ namespace Aladdin.CAPI
                 //load reader models
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load reader model provider");
+                    WriteLog(LogLevel.Info, "Load reader model provider");
                     (m_reader_models as TokenModelProvider).AddModels(section.ReaderIdentity);
                 }
                 catch (Exception e)
@@ -249,7 +249,7 @@ namespace Aladdin.CAPI
                 //load bio services
                 try
                 {
-                    WriteLog(LogLevel.Status, "Load biometric providers");
+                    WriteLog(LogLevel.Info, "Load biometric providers");
                     (m_biometric_prov as Environment.BiometricProvider).AddServices(section.BiometricServices);
                 }
                 catch (Exception e)
@@ -281,7 +281,7 @@ namespace Aladdin.CAPI
         //load applets
         private void LoadApplets(Environment.TokenSection section)
         {
-            WriteLog(LogLevel.Status, "Load token applets");
+            WriteLog(LogLevel.Info, "Load token applets");
 
             // Duplicate applet ids are rejected across all loaded sections, because m_applets
             // persists between calls. An applet already registered before a failing one stays
@@ -325,7 +325,7 @@ namespace Aladdin.CAPI
             try
             {
                 List<IAppletProvider> prov_list = new List<IAppletProvider>();
-                WriteLog(LogLevel.Status, "Load token plugins");
+                WriteLog(LogLevel.Info, "Load token plugins");
 
                 //load plugins
                 foreach (Environment.ConfigTokenService plugin in section.TokenServices)

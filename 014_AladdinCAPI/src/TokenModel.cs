@@ -114,19 +114,19 @@ namespace Aladdin.CAPI
             // ikeyUnknown.
             switch (_Type)
             {
-                case "CardOS": return TokenType.ikeyCardOs;
-                case "JavaToken": return TokenType.ikeyJavaToken;
-                case "Virtual": return TokenType.ikeyVirtualIslands;
-                case "RuTokenS": return TokenType.ikeyRutokenS;
-                case "RuTokenECP": return TokenType.ikeyRutokenEcp;
-                case "RuTokenLite": return TokenType.ikeyRutokenLite;
-                case "RuTokenWEB": return TokenType.ikeyRutokenWEB;
-                case "RuTokenPINPAD": return TokenType.ikeyRutokenPINPAD;
-                case "RuTokenECPDUAL": return TokenType.ikeyRutokenECPDUAL;
-                case "RuTokenKAZTOKEN": return TokenType.ikeyRutokenKAZtoken;
-                case "DORSARIO": return TokenType.dorsaRioToken;
-                case "ESMARTGOST": return TokenType.dorsaRioGOSTToken;
-                default: return TokenType.ikeyUnknown;
+                case "CardOS": return TokenType.CardOS;
+                case "JavaToken": return TokenType.JavaToken;
+                case "Virtual": return TokenType.Virtual;
+                case "RuTokenS": return TokenType.RuTokenS;
+                case "RuTokenECP": return TokenType.RuTokenECP;
+                case "RuTokenLite": return TokenType.RuTokenLITE;
+                case "RuTokenWEB": return TokenType.RuTokenWEB;
+                case "RuTokenPINPAD": return TokenType.RuTokenPINPAD;
+                case "RuTokenECPDUAL": return TokenType.RuTokenECPDUAL;
+                case "RuTokenKAZTOKEN": return TokenType.RuTokenKAZTOKEN;
+                case "DORSARIO": return TokenType.DORSARIO;
+                case "ESMARTGOST": return TokenType.ESMARTGOST;
+                default: return TokenType.Unknown;
             }
         }
 
@@ -166,7 +166,7 @@ namespace Aladdin.CAPI
             bool bLocked = readerSession.IsLocked();
             // Lock only when the collector requires it by default and the caller has not locked
             // already, so an outer lock is never taken twice.
-            if (!bLocked && _uniqCollector.LockRequired == LockRequierdEnum.Required_By_Default)
+            if (!bLocked && _uniqCollector.LockRequired == LockRequierdEnum.needLock)
             {
                 readerSession.Lock();
             }
@@ -181,7 +181,7 @@ namespace Aladdin.CAPI
                 if
                 (
                     !bLocked &&
-                    _uniqCollector.LockRequired == LockRequierdEnum.Required_By_Default &&
+                    _uniqCollector.LockRequired == LockRequierdEnum.needLock &&
                     readerSession.IsLocked()
                 )
                 {

@@ -31,7 +31,7 @@ namespace Aladdin.CAPI {
             ConfigTokenUniqueCollectorCollection tokenUniqueCollectorsCnfg = inIdentityConfig.UniqueCollectors;
             ConfigTokenFeatureReaderCollection tokenFeatureReadersCnfg = inIdentityConfig.FeatureReaders;
 
-            m_TokenEnvironment.WriteLog(LogLevel.debug, "Load token data collector classes");
+            m_TokenEnvironment.WriteLog(LogLevel.Debug, "Load token data collector classes");
             // Теперь необходимо просто подгрузить все доступные collector-ы сразу
             foreach (ConfigTokenInfoCollector infoColector in inIdentityConfig.IdentityCollectors) {
                 try {
@@ -43,12 +43,12 @@ namespace Aladdin.CAPI {
                         collectorType, m_TokenEnvironment);
                     m_TokenIdentityCollectors.Add(tokenIdentityCollector);
                 } catch (Exception ex) {
-                    m_TokenEnvironment.WriteLog(LogLevel.fail, "Token data collector {0} failed to load", infoColector.Class);
+                    m_TokenEnvironment.WriteLog(LogLevel.Error, "Token data collector {0} failed to load", infoColector.Class);
                     throw new CollectorLoadException(ex);
                 }
             }
 
-            m_TokenEnvironment.WriteLog(LogLevel.debug, "Load token models classes");
+            m_TokenEnvironment.WriteLog(LogLevel.Debug, "Load token models classes");
 
             // сформируем массив доступных имен Апплетов
             Dictionary<string, IAppletDescription> appletProvider = new Dictionary<string, IAppletDescription>();
@@ -60,7 +60,7 @@ namespace Aladdin.CAPI {
                     ConfigTokenApplet appletConfig = m_TokenEnvironment.Applets[ad.Id];
                     appletProvider.Add(appletConfig.Name, ad);
                 } catch(InvalidOperationException ex) {
-                    m_TokenEnvironment.WriteLog(LogLevel.fail, "applet {0} is absent in corresponding section", ad.Id);
+                    m_TokenEnvironment.WriteLog(LogLevel.Error, "applet {0} is absent in corresponding section", ad.Id);
                     throw new ConfigAppletNotFoundException(ex);
                 }
             }
@@ -70,16 +70,16 @@ namespace Aladdin.CAPI {
                     ITokenFeatureReader featureReader = null;
                     // Если specified feature reader, найдем его и подсунем TokenModel-у
                     if (tokenModelConfig.FeatureReader != null && tokenModelConfig.FeatureReader.Length > 0) {
-                        m_TokenEnvironment.WriteLog(LogLevel.trace, "Loading feature reader: {0}", tokenModelConfig.FeatureReader);
+                        m_TokenEnvironment.WriteLog(LogLevel.Debug, "Loading feature reader: {0}", tokenModelConfig.FeatureReader);
                         System.Type featureReaderType = System.Type.GetType(tokenFeatureReadersCnfg[tokenModelConfig.FeatureReader].Class, true);
                         featureReader = (ITokenFeatureReader) Activator.CreateInstance(featureReaderType, m_TokenEnvironment);
                     }
 
-                    m_TokenEnvironment.WriteLog(LogLevel.trace, "Loading unique collector: {0}", tokenModelConfig.UniqueCollector);
+                    m_TokenEnvironment.WriteLog(LogLevel.Debug, "Loading unique collector: {0}", tokenModelConfig.UniqueCollector);
                     System.Type uniqueCollectorType = System.Type.GetType(tokenUniqueCollectorsCnfg[tokenModelConfig.UniqueCollector].Class, true);
                     ITokenUniqueCollector uniqueCollector = (ITokenUniqueCollector) Activator.CreateInstance(uniqueCollectorType, m_TokenEnvironment);
 
-                    m_TokenEnvironment.WriteLog(LogLevel.trace, "Loading verifier: {0}", tokenModelConfig.IdentifyMethodName);
+                    m_TokenEnvironment.WriteLog(LogLevel.Debug, "Loading verifier: {0}", tokenModelConfig.IdentifyMethodName);
                     System.Type tokenModelVerifierType = System.Type.GetType(tokenModelVerifiersCnfg[tokenModelConfig.IdentifyMethodName].Class, true);
                     // Verifiers are built from their Priority value, not from the environment the
                     // other loaded classes receive.
@@ -94,12 +94,12 @@ namespace Aladdin.CAPI {
                             // rejects the whole model.
                             supportedApplets.Add(appletProvider[cer.Name]);
                         } catch(Exception ex) {
-                            m_TokenEnvironment.WriteLog(LogLevel.fail, "invalid model, applet {0} does not exist", cer.Name);
+                            m_TokenEnvironment.WriteLog(LogLevel.Error, "invalid model, applet {0} does not exist", cer.Name);
                             throw new AppletNotFoundException(ex);
                         }
                     }
 
-                    m_TokenEnvironment.WriteLog(LogLevel.trace, "Create model: {0}", tokenModelConfig.FriendlyName);
+                    m_TokenEnvironment.WriteLog(LogLevel.Debug, "Create model: {0}", tokenModelConfig.FriendlyName);
                     ITokenModel tokenModel = new TokenModel(m_TokenEnvironment, tokenModelConfig, uniqueCollector, featureReader,
                         supportedApplets.ToArray());
                     m_TokenModels.Add(tokenModel);
@@ -117,7 +117,7 @@ namespace Aladdin.CAPI {
                         return String.Compare(left.Key.Priority(), right.Key.Priority() );
                     });
                 } catch(Exception ex) {
-                    m_TokenEnvironment.WriteLog(LogLevel.fail, "Load model failed: {0}", ex.Message);
+                    m_TokenEnvironment.WriteLog(LogLevel.Error, "Load model failed: {0}", ex.Message);
                     // Every failure inside a model, including the AppletNotFoundException above,
                     // reaches the caller wrapped in ModelLoadException.
                     throw new ModelLoadException(ex);
@@ -133,7 +133,7 @@ namespace Aladdin.CAPI {
         }
         [PublicAspect]
         ITokenModel ITokenModelProvider.IdentyfyModel(IReaderSession readerSession) {
-            m_TokenEnvironment.WriteLog(LogLevel.debug, "Reading token data for identification");
+            m_TokenEnvironment.WriteLog(LogLevel.Debug, "Reading token data for identification");
 
             List<INamedData> tokenIdentityData = new List<INamedData>();
             // A session that was locked before the call is never locked or unlocked here. Only
@@ -143,19 +143,19 @@ namespace Aladdin.CAPI {
             // Для каждого collector-а прочитать идентификационные данные
             foreach (ITokenIdentityCollector collector in m_TokenIdentityCollectors) {
                 try {
-                    if (!bAlreadyLocked && collector.LockRequired == LockRequierdEnum.required)
+                    if (!bAlreadyLocked && collector.LockRequired == LockRequierdEnum.needLock)
                         readerSession.Lock();
                     try {
                         INamedData[] tid = collector.ReadIdentityData(readerSession);
                         foreach (INamedData nd in tid) {
-                            m_TokenEnvironment.WriteLog(LogLevel.trace, "Identity data '{0}={1}'",
+                            m_TokenEnvironment.WriteLog(LogLevel.Debug, "Identity data '{0}={1}'",
                                 nd.Name(), nd.Value());
                         }
                         tokenIdentityData.AddRange(tid);
                     }
                     finally {
                         // Если в этом методе была захвачена сессия, то необхохдимо ее освободить
-                        if (!bAlreadyLocked && collector.LockRequired == LockRequierdEnum.required && readerSession.IsLocked())
+                        if (!bAlreadyLocked && collector.LockRequired == LockRequierdEnum.needLock && readerSession.IsLocked())
                             readerSession.Unlock();
                     }
                 } catch {
@@ -166,18 +166,18 @@ namespace Aladdin.CAPI {
             }
 
             // Теперь начинаем вызывать все верификаторы, имея при этом заполненную коллекцию collected data
-            m_TokenEnvironment.WriteLog(LogLevel.debug, "Search for model, equal to collected data");
+            m_TokenEnvironment.WriteLog(LogLevel.Debug, "Search for model, equal to collected data");
             INamedData[] collectedTokenData = tokenIdentityData.ToArray();
             foreach (KeyValuePair<ITokenModelVerifier, ITokenModel> verifier in m_TokenModelVerifiers) {
                 try {
-                    if(!bAlreadyLocked && verifier.Key.LockRequired == LockRequierdEnum.required)
+                    if(!bAlreadyLocked && verifier.Key.LockRequired == LockRequierdEnum.needLock)
                         readerSession.Lock();
                     try {
                         if (verifier.Key.IsCorrectModel(collectedTokenData, verifier.Value, readerSession))
                             return verifier.Value;
                     }
                     finally {
-                        if (!bAlreadyLocked && verifier.Key.LockRequired == LockRequierdEnum.required && readerSession.IsLocked())
+                        if (!bAlreadyLocked && verifier.Key.LockRequired == LockRequierdEnum.needLock && readerSession.IsLocked())
                             readerSession.Unlock();
                     }
                 } catch {

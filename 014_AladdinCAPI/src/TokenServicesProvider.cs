@@ -78,7 +78,7 @@ namespace Aladdin.CAPI {
                 try {
                     //If the session is not already locked and the provider requires a lock
                     //we will do so now
-                    if (!wasLockedOnEntry && prov.LockRequired == LockRequierdEnum.True)
+                    if (!wasLockedOnEntry && prov.LockRequired == LockRequierdEnum.needLock)
                         readerSession.Lock();
                     // The inner finally releases the lock even when the provider throws, so the
                     // next provider starts with the session back in its entry state.
@@ -89,7 +89,7 @@ namespace Aladdin.CAPI {
                     finally {
                         //If the session was not locked on entry and we locked it
                         //to call the underlying provider we now unlock
-                        if (!wasLockedOnEntry && prov.LockRequired == LockRequierdEnum.True)
+                        if (!wasLockedOnEntry && prov.LockRequired == LockRequierdEnum.needLock)
                             readerSession.Unlock();
                     }
                 }

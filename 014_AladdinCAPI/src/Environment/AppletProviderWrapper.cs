@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using Aladdin.Logging;
 using Aladdin.CAPI;
-using Aladdin.CAPI.Indexes;
 using Aladdin.CAPI.PKCS12;
 using Aladdin.CAPI.PBE;
-using Aladdin.CAPI.Containers;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.CAPI.SCard;
 using Aladdin.Math;
 
 using log4net;
-using Aladdin.CAPI.Environment.Properties;
 using Aladdin.CAPI.Environment.Localization;
 
 namespace Aladdin.CAPI.Environment

@@ -22,7 +22,7 @@ namespace Aladdin.CAPI.Environment
                 case LogLevel.Debug:
                     logger.Debug(message);
                     break;
-                case LogLevel.Warning:
+                case LogLevel.Warn:
                     logger.Warn(message);
                     break;
                 case LogLevel.Error:
