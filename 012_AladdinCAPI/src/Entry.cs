@@ -126,7 +126,7 @@ namespace Aladdin.CAPI
                     ContainerInfo info = store.GetContainerInfo(args[3]);
 
                     // создать ключевую пару в контейнере
-                    ContainerUtils.GenerateKeyPair(environment, info, auth, args[5], usage, KeyFlags.Permanent, name, now, until);
+                    ContainerUtils.GenerateKeyPair(environment, info, auth, args[5], usage, KeyFlags.None, name, now, until);
 
                     Console.WriteLine("container key pair is generated");
 
