@@ -41,15 +41,15 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
             // преобразование типов
             BigInteger r = new BigInteger(1, copy);
 
-			// подготовка для хеширования
-			byte[] binary = new byte[64];
-
 			// получить параметры кривой
 			BigInteger P = parameters.P;
 			// The scalar is reduced modulo Q, so Q must be the order of the point group.
 			BigInteger Q = parameters.Q;
 			BigInteger A = parameters.A;
 			BigInteger B = parameters.B;
+
+			// подготовка для хеширования (координаты по размеру поля)
+			int size = (P.BitLength + 7) / 8; byte[] binary = new byte[2 * size];
 
 			// создать поле Fp и кривую над ним
 			Curve Fp_E = new Curve(P, A, B); 
@@ -68,17 +68,23 @@ namespace Aladdin.CAPI.GOST.GOSTR3410
 
 			// скопировать данные
 			for (int i = 0; i < x.Length; i++) { binary[i] = x[x.Length - i - 1]; }
-			// Each coordinate is written little-endian into its own 32-byte half, x at offset 0
-			// and y at offset 32. Coordinates shorter than 32 bytes leave the upper bytes zero,
-			// and coordinates longer than 32 bytes would overflow or overlap the halves.
-			for (int i = 0; i < y.Length; i++) { binary[i + 32] = y[y.Length - i - 1]; }
+			// Each coordinate is written little-endian into its own half of the field size, x at
+			// offset 0 and y at offset size. Coordinates shorter than size bytes leave the upper
+			// bytes zero.
+			for (int i = 0; i < y.Length; i++) { binary[i + size] = y[y.Length - i - 1]; }
 
 			// создать алгоритм хеширования
-			IHash hash = new GOSTR3411.Hash(parameters.SBox, parameters.H);
+			IHash hash = CreateHash(parameters);
 
 			// вернуть сессионный ключ
 			return Key.FromBinary(Crypto.HashData(hash, binary, 0, binary.Length));
 		}
         #endregion
+
+        // алгоритм хеширования ГОСТ Р 34.11-94 с параметрами ключа
+        protected virtual IHash CreateHash(IKeyxParameters parameters)
+        {
+            return new GOSTR3411.Hash(parameters.SBox, parameters.H);
+        }
     }
 }

@@ -108,6 +108,19 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 
                 return new AlgorithmIdentifier(oid, param1);
             }
+            else if (oid == "1.2.643.2.2.13.1") 
+            {
+                // ключевание с диверсификацией: случайный UKM и параметры шифрования
+                data = new byte[8]; Generate(rand, data, 0, data.Length);
+
+                return new AlgorithmIdentifier(oid, new KeyWrapParameters(
+                    new ObjectIdentifier("1.2.643.7.1.2.5.1.1"), new OctetString(data)));
+            }
+            else if (oid == "1.2.643.7.1.1.6.1") 
+            {
+                // согласование ключей с параметрами ключевания
+                return new AlgorithmIdentifier(oid, KeyWrapParameters(rand));
+            }
 
             // Any OID not handled above falls back to the base culture's defaults.
             return base.AlgorithmParameters(oid, rand);

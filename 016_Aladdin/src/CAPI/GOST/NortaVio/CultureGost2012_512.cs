@@ -60,6 +60,22 @@ namespace Aladdin.CAPI.GOST.NortaVio
                 return new ASN1.ISO.AlgorithmIdentifier(oid, parms);
             }
 
+            // проверить указание (ключевание с диверсификацией)
+            if (oid == "1.2.643.2.2.13.1")
+            { 
+                // сгенерировать UKM
+                byte[] ukm = new byte[8]; Generate(rand, ukm, 0, ukm.Length);
+
+                // закодировать параметры алгоритма
+                return new ASN1.ISO.AlgorithmIdentifier(oid, new ASN1.GOST.NortaVio.KeyWrapParameters(
+                    new ASN1.ObjectIdentifier("1.2.643.7.1.2.5.1.1"), new ASN1.OctetString(ukm)
+                ));
+            }
+
+            // проверить указание (согласование ключей с параметрами ключевания)
+            if (oid == "1.2.643.7.1.1.6.2")
+                return new ASN1.ISO.AlgorithmIdentifier(oid, KeyWrapParameters(rand));
+
             // параметры по умолчанию
             return base.AlgorithmParameters(oid, rand);
         }

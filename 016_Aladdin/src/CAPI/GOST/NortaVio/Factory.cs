@@ -112,6 +112,9 @@ namespace Aladdin.CAPI.GOST.NortaVio
                     // вернуть механизм хэширования
                     return new GOSTR3411.Hash(oid, sBox.H0.Value);
                 }
+                // ГОСТ Р 34.11-2012 (256 и 512 бит)
+                if (oid == "1.2.643.7.1.1.2.2") return new Aladdin.CAPI.GOST.GOSTR3411.Hash_12(32);
+                if (oid == "1.2.643.7.1.1.2.3") return new Aladdin.CAPI.GOST.GOSTR3411.Hash_12(64);
             }
             else if (type == typeof(IMac)) // проверить тип механизма
             {
@@ -137,6 +140,9 @@ namespace Aladdin.CAPI.GOST.NortaVio
                     return new Aladdin.CAPI.HMAC(
                         new GOSTR3411.Hash(oid, sBox.H0.Value));
                 }
+                // HMAC на ГОСТ Р 34.11-2012 (256 и 512 бит)
+                if (oid == "1.2.643.7.1.1.4.1") return new Aladdin.CAPI.HMAC(new Aladdin.CAPI.GOST.GOSTR3411.Hash_12(32));
+                if (oid == "1.2.643.7.1.1.4.2") return new Aladdin.CAPI.HMAC(new Aladdin.CAPI.GOST.GOSTR3411.Hash_12(64));
                 // проверить идентификатор алгоритма
                 if (oid == OID.GOST28147_IMIT)
                 {
@@ -249,26 +255,33 @@ namespace Aladdin.CAPI.GOST.NortaVio
             {
                 // проверить идентификатор алгоритма
                 if (oid == "1.2.643.2.2.3") return new Aladdin.CAPI.GOST.GOSTR3410.SignData();
+                if (oid == "1.2.643.7.1.1.3.2") return new Aladdin.CAPI.GOST.GOSTR3410.SignData_12(32);
+                if (oid == "1.2.643.7.1.1.3.3") return new Aladdin.CAPI.GOST.GOSTR3410.SignData_12(64);
             }
             else if (type == typeof(IVerifyData)) // механизм проверки подписи 
             {
                 // проверить идентификатор алгоритма
                 if (oid == "1.2.643.2.2.3") return new Aladdin.CAPI.GOST.GOSTR3410.VerifyData();
+                if (oid == "1.2.643.7.1.1.3.2") return new Aladdin.CAPI.GOST.GOSTR3410.VerifyData_12(32);
+                if (oid == "1.2.643.7.1.1.3.3") return new Aladdin.CAPI.GOST.GOSTR3410.VerifyData_12(64);
             }
             else if (type == typeof(IKeyTransmit)) // механизм передачи сессионного ключа
             {
                 // проверить идентификатор алгоритма
                 if (oid == OID.GOSTR3410_2001) return new GOSTR3410.KeyTransmit(this, "1.2.643.2.2.31.1");
+                if (oid == "1.2.643.7.1.1.1.1" || oid == "1.2.643.7.1.1.1.2") 
+                    return new GOSTR3410.KeyTransmit_2012(this, "1.2.643.7.1.2.5.1.1");
             }
             else if (type == typeof(IKeyRecieve)) // механизм получения сессионного ключа
             {
                 // проверить идентификатор алгоритма
                 if (oid == OID.GOSTR3410_2001) return new GOSTR3410.KeyRecieve();
+                if (oid == "1.2.643.7.1.1.1.1" || oid == "1.2.643.7.1.1.1.2") return new GOSTR3410.KeyRecieve_2012();
             }
             else if (type == typeof(IKeyAgreement)) // механизм выработки общего секрета
             {
                 // декодировать идентификатор
-                if (oid == "1.2.643.2.2.96")
+                if (oid == "1.2.643.2.2.96" || oid == "1.2.643.7.1.1.6.1" || oid == "1.2.643.7.1.1.6.2")
                 {
                     // декодирование параметров
                     AlgorithmIdentifier p = new AlgorithmIdentifier(parameters.Parameters);
@@ -276,7 +289,8 @@ namespace Aladdin.CAPI.GOST.NortaVio
                     // декодирование параметров
                     KeyWrapParameters p2 = new KeyWrapParameters(p.Parameters);
 
-                    // вернуть алгоритм
+                    // вернуть алгоритм (для ГОСТ Р 34.10-2012 - VKO по RFC 7836)
+                    if (oid != "1.2.643.2.2.96") return new GOSTR3410.KeyAgreement_2012(p.Algorithm.Value, p2.ParamSet.Value);
                     return new GOSTR3410.KeyAgreement(p.Algorithm.Value, p2.ParamSet.Value);
                 }
             }
