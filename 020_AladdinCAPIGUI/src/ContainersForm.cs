@@ -75,7 +75,7 @@ namespace Aladdin.CAPI.GUI
             menuChangeLanguage    = CreateMenuItem("menuChangeLanguage",    OnChangeLanguage   ); 
 
             // главное меню
-            menu = new MenuStrip(); menu.Name = "menu"; 
+            menu = new MenuStrip(); menu.Name = "menu"; menu.LayoutStyle = ToolStripLayoutStyle.Flow; 
             menu.Items.AddRange(new ToolStripItem[] {
                 menuAddDirectory, menuShowContainer, menuShowCertificate, 
                 menuGenerateKeyPair, menuImportKeyPair, menuChangeCertificate, 
