@@ -134,5 +134,64 @@ namespace Aladdin.CAPI.GOST.Tests
             Assert.Equal(cek, recieve.Recieve(priv1, parameters, encrypted).Value);
             Assert.Throws<InvalidDataException>(() => recieve.Recieve(priv2, parameters, encrypted));
         }
+
+        // RFC 7836 A.2: private keys of A and B (little-endian), UKM and KEK_VKO for 512-bit keys (paramSetA);
+        // for 256-bit keys (XchA) the first halves of the same keys, KEK checked with BouncyCastle's ECVkoAgreement
+        const string XA512 = "C990ECD972FCE84EC4DB022778F50FCAC726F46708384B8D458304962D7147F8C2DB41CEF22C90B102F2968404F9B9BE6D47C79692D81826B32B8DACA43CB667";
+        const string YB512 = "48C859F7B6F11585887CC05EC6EF1390CFEA739B1A18C0D4662293EF63B79E3B8014070B44918590B4B996ACFEA4EDFBBBCCCC8C06EDD8BF5BDA92A51392D0DB";
+        const string XA256 = "C990ECD972FCE84EC4DB022778F50FCAC726F46708384B8D458304962D7147F8";
+        const string YB256 = "48C859F7B6F11585887CC05EC6EF1390CFEA739B1A18C0D4662293EF63B79E3B";
+
+        static ICulture Culture2012(string keyOID) { return keyOID == "1.2.643.7.1.1.1.1" ? CultureGost2012.Instance : CultureGost2012_512.Instance; }
+
+        [Theory] // VKO GOST R 34.10-2012 (RFC 7836 4.3.1): the culture's agreement wraps under the known KEK
+        [InlineData("1.2.643.7.1.1.1.1", XA256, YB256, "4EB8D4F943C59CA9B35433A15672E33841E846AE77C63F0FF05D341BD43FBD43")]
+        [InlineData("1.2.643.7.1.1.1.2", XA512, YB512, "C9A9A77320E2CC559ED72DCE6F47E2192CCEA95FA648670582C054C0EF36C221")]
+        public void KeyAgreement_2012_DerivesKnownKek(string keyOID, string xa, string yb, string kek)
+        {
+            IPublicKey pubA, pubB; IPrivateKey privA, privB; ICulture c = Culture2012(keyOID); byte[] ukm = Hex("1D80603C8544C727");
+            byte[] cek = Enumerable.Range(0xA0, 32).Select(i => (byte)i).ToArray();
+            Crypto.GenerateKeyPair(Env.Factory, new FixedRand(Hex(xa).Reverse().ToArray()), c.KeyParameters(keyOID, KeyUsage.keyAgreement), KeyUsage.keyAgreement, out pubA, out privA);
+            Crypto.GenerateKeyPair(Env.Factory, new FixedRand(Hex(yb).Reverse().ToArray()), c.KeyParameters(keyOID, KeyUsage.keyAgreement), KeyUsage.keyAgreement, out pubB, out privB);
+
+            AlgorithmIdentifier parameters = c.AgreementParameters(keyOID, Rand.Instance);
+            IKeyAgreement agreement = Create<IKeyAgreement>(parameters.Algorithm.Value, parameters.Parameters);
+            byte[] encrypted = agreement.Transmit(privA, pubB, null, Key.FromBinary(cek), ukm);
+            Assert.Equal(cek, agreement.Recieve(privB, pubA, ukm, encrypted).Value);
+
+            EncryptedKey encryptedKey = new EncryptedKey(Encodable.Decode(encrypted)); AlgorithmIdentifier wrap = new AlgorithmIdentifier(parameters.Parameters);
+            byte[] wrapped = Tools.ArrayConcat(ukm, encryptedKey.Encrypted.Value, encryptedKey.MacKey.Value);
+            Assert.Equal(cek, Create<IKeyWrap>(wrap.Algorithm.Value, wrap.Parameters).DecryptKey(Key.FromBinary(Hex(kek)), wrapped).Value);
+        }
+
+        [Theory] // RFC 4490 key transport with 2012 keys: ephemeral key of the recipient's size, VKO 2012
+        [InlineData("1.2.643.7.1.1.1.1")]
+        [InlineData("1.2.643.7.1.1.1.2")]
+        public void KeyTransport_2012_Transmits(string keyOID)
+        {
+            IPublicKey publicKey; IPrivateKey privateKey; AlgorithmIdentifier parameters; ICulture c = Culture2012(keyOID);
+            byte[] cek = Enumerable.Range(0, 32).Select(i => (byte)i).ToArray();
+            Crypto.GenerateKeyPair(Env.Factory, Rand.Instance, c.KeyParameters(keyOID, KeyUsage.keyEncipherment), KeyUsage.keyEncipherment, out publicKey, out privateKey);
+
+            AlgorithmIdentifier transport = c.TransportParameters(keyOID, Rand.Instance);
+            byte[] encrypted = Create<IKeyTransmit>(transport.Algorithm.Value, transport.Parameters).Transmit(publicKey, Rand.Instance, Key.FromBinary(cek), out parameters);
+
+            Assert.Equal(cek, Create<IKeyRecieve>(transport.Algorithm.Value, transport.Parameters).Recieve(privateKey, parameters, encrypted).Value);
+        }
+
+        [Theory] // GOST R 34.10-2012 over the GOST R 34.11-2012 hash of the culture (256 or 512 bits)
+        [InlineData("1.2.643.7.1.1.1.1")]
+        [InlineData("1.2.643.7.1.1.1.2")]
+        public void SignData_2012_SignsTheCultureHash(string keyOID)
+        {
+            IPublicKey publicKey; IPrivateKey privateKey; byte[] data = Ascii("signed data"); ICulture c = Culture2012(keyOID);
+            GenerateKeyPair(c.KeyParameters(keyOID, KeyUsage.digitalSignature), Rand.Instance, out publicKey, out privateKey);
+
+            AlgorithmIdentifier sign = c.SignParameters(keyOID, Rand.Instance), hash = c.HashParameters(Rand.Instance);
+            byte[] sig = Crypto.SignData(Create<ISignData>(sign.Algorithm.Value, sign.Parameters), privateKey, Rand.Instance, data, 0, data.Length);
+
+            Assert.True(Crypto.VerifyData(Create<IVerifyData>(sign.Algorithm.Value, sign.Parameters), publicKey, data, 0, data.Length, sig));
+            Assert.True(Create<IVerifyHash>(keyOID, Null.Instance).Verify(publicKey, null, Crypto.HashData(Create<IHash>(hash.Algorithm.Value, hash.Parameters), data, 0, data.Length), sig));
+        }
     }
 }
