@@ -17,7 +17,9 @@ namespace Aladdin.CAPI
         ECB = 2,
         OFB = 3,
         CFB = 4,
-        CTR = 5
+        CTR = 5,
+        GCM = 6,
+        MAC = 7
     }
 
     #endregion

@@ -29,6 +29,9 @@ public enum PaddingMode
 	None = 1,
 
 	// PKCS#7 
-	PKCS7 = 2
+	PKCS7 = 2,
+
+	// ISO/IEC 9797-1
+	ISO_9797 = 3
 }
 }

@@ -60,7 +60,7 @@ namespace Aladdin.CAPI
         {
             this.key      = key;
             this.value    = value;
-            this.canWrite = canWrite;
+            this.canWrite = true;
 
             // A missing value reads as an empty array, so the stream starts empty rather than
             // failing.
@@ -69,6 +69,9 @@ namespace Aladdin.CAPI
             // The base write is used because the overridden Write would throw on a read-only
             // stream and mark the content unflushed.
             base.Write(content, 0, content.Length);
+
+            // Loading needs a writable base stream; the caller's mode applies from here on.
+            this.canWrite = canWrite;
 
             // Loading leaves the position at the end; rewinding lets readers start at the first
             // byte.
