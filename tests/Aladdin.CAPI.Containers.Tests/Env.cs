@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using Aladdin.ASN1.ISO;
+using Xunit;
+
+namespace Aladdin.CAPI.Containers.Tests
+{
+    // The providers are made as the container tools (012, 074) make them, over the environment's factories.
+    static class Env
+    {
+        public static readonly IFactory Factories = new Factories(new ANSI.Factory());
+
+        public const string RSA = "1.2.840.113549.1.1.1";
+
+        public static ContainerInfo NewContainer(IProvider provider, string extension, string data)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "capi-" + Guid.NewGuid().ToString("N") + extension);
+            if (data != null) File.Copy(data, path);
+
+            return provider.GetStore(path).GetContainerInfo(path);
+        }
+        // the -gen job of the container tool: a key pair with its self-signed certificate
+        public static void Generate(ContainerInfo info, string password, KeyUsage usage)
+        {
+            ICulture culture = ANSI.Culture.Instance; IRand rand = Rand.Instance;
+            bool created; Container container = Container.Create(info, new PasswordAuthentication(password), out created);
+            using (container)
+            {
+                IPublicKey publicKey; IPrivateKey privateKey;
+                byte[] keyID = Crypto.GenerateKeyPair(info.Store.Provider.Factory, culture.KeyParameters(RSA, usage),
+                    usage, KeyFlags.None, container, out publicKey, out privateKey);
+                Certificate certificate = PKI.CreateSelfSignedCertificate(privateKey.Provider.Factory, rand, Rand.Generate(rand, 63),
+                    PKI.EncodeDistinguishedName("CN=Test"), publicKey, DateTime.Now, DateTime.Now.AddYears(1), usage, null,
+                    culture.SignParameters(RSA, rand), privateKey);
+                container.SetCertificate(keyID, certificate);
+            }
+        }
+        public static Container Open(ContainerInfo info, string password)
+        {
+            return info.Store.OpenContainer(info, FileAccess.ReadWrite, new PasswordAuthentication(password));
+        }
+        // the key pair behind a key identifier: the private key signs what the certificate's key verifies
+        public static void AssertKeyPair(Container container, byte[] keyID)
+        {
+            IPrivateKey privateKey = container.GetPrivateKey(keyID); Certificate certificate = container.GetCertificate(keyID);
+            AlgorithmIdentifier sign = ANSI.Culture.Instance.SignParameters(RSA, Rand.Instance);
+            ISignData signer = (ISignData)Factories.CreateAlgorithm(sign, typeof(ISignData));
+            IVerifyData verifier = (IVerifyData)Factories.CreateAlgorithm(sign, typeof(IVerifyData));
+            byte[] data = new byte[] { 1, 2, 3 };
+            byte[] signature = Crypto.SignData(signer, privateKey, Rand.Instance, data, 0, data.Length);
+            Assert.True(Crypto.VerifyData(verifier, certificate.PublicKey, data, 0, data.Length, signature));
+        }
+    }
+}
