@@ -206,6 +206,9 @@ namespace Aladdin.CAPI
             ICryptoEnvironment environment, ContainerInfo info, 
             Authentication authentication, Certificate certificate)
         {
+            // PKCS#12 and PBE containers are read with the parameters of the key's culture
+            SetProviderCulture(environment, info.Store.Provider, certificate.PublicKeyInfo.Algorithm.Algorithm.Value);
+
             // открыть контейнер на чтение
             using (Container container = info.Store.OpenContainer(
                 info, FileAccess.Read, authentication)) {

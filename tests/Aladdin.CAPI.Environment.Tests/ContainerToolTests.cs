@@ -8,6 +8,8 @@ namespace Aladdin.CAPI.Environment.Tests
     // 012: each command of the console container tool, run as the program over the shipped config
     public class ContainerToolTests
     {
+        const int Failure = 255; // -1 as the exit status of a process
+
         static int Run(out string output, params string[] args)
         {
             string exe = Path.Combine(CryptoEnvironmentTests.Folder, "Aladdin.CAPI.ContainerTool.exe");
@@ -45,13 +47,13 @@ namespace Aladdin.CAPI.Environment.Tests
         public void UsageAndFailuresReturnMinusOne()
         {
             string output;
-            Assert.Equal(-1, Run(out output));
+            Assert.Equal(Failure, Run(out output));
             Assert.Contains("args: -gen environment provider container password oid usage subject", output);
 
             // a wrong password on an existing container fails in the code and is reported
             string container = Temp(".pfx");
             Assert.Equal(0, Run(out output, "-gen", CryptoEnvironmentTests.StoreConfig, "PKCS12", container, "pass", "1.2.840.113549.1.1.1", "digitalSignature", "CN=Tool"));
-            Assert.Equal(-1, Run(out output, "-certreq", CryptoEnvironmentTests.StoreConfig, "PKCS12", container, "wrong", "digitalSignature", Temp(".p10")));
+            Assert.Equal(Failure, Run(out output, "-certreq", CryptoEnvironmentTests.StoreConfig, "PKCS12", container, "wrong", "digitalSignature", Temp(".p10")));
         }
     }
 }

@@ -9,20 +9,23 @@ namespace Aladdin.CAPI.Environment.Tests
     // loaded from the shipped config.
     public class ContainerUtilsTests
     {
-        const string RSA = "1.2.840.113549.1.1.1";
+        const string RSA = "1.2.840.113549.1.1.1", GOST = "1.2.643.2.2.19";
         const KeyUsage Usage = KeyUsage.digitalSignature | KeyUsage.keyEncipherment;
 
         static readonly CryptoEnvironment Environment = new CryptoEnvironment(CryptoEnvironmentTests.StoreConfig);
 
-        static ContainerInfo NewContainer(IProvider provider, string extension)
+        static ContainerInfo Open(IProvider provider, string path)
         {
-            string path = Path.Combine(Path.GetTempPath(), "capi-" + Guid.NewGuid().ToString("N") + extension);
             return provider.GetStore(path).GetContainerInfo(path);
         }
-        static ContainerInfo Generate(string subject)
+        static string Temp(string extension)
         {
-            ContainerInfo info = NewContainer(new PKCS12.Provider(Environment.Factories), ".pfx");
-            ContainerUtils.GenerateKeyPair(Environment, info, new PasswordAuthentication("pass"), RSA, Usage,
+            return Path.Combine(Path.GetTempPath(), "capi-" + Guid.NewGuid().ToString("N") + extension);
+        }
+        static ContainerInfo Generate(string subject, string keyOID = RSA, string path = null)
+        {
+            ContainerInfo info = Open(new PKCS12.Provider(Environment.Factories), path ?? Temp(".pfx"));
+            ContainerUtils.GenerateKeyPair(Environment, info, new PasswordAuthentication("pass"), keyOID, Usage,
                 KeyFlags.None, PKI.EncodeDistinguishedName(subject), DateTime.Now, DateTime.Now.AddYears(1));
             return info;
         }
@@ -44,7 +47,7 @@ namespace Aladdin.CAPI.Environment.Tests
             byte[] keyID;
             Certificate certificate = Crypto.EnumerateCertificates(from, Usage, new PasswordAuthentication("pass"), out byte[][] keyIDs)[0];
 
-            ContainerInfo to = NewContainer(new PBE.Provider(Environment.Factories), ".pbe");
+            ContainerInfo to = Open(new PBE.Provider(Environment.Factories), Temp(".pbe"));
             keyID = ContainerUtils.ImportKeyPair(Environment, to, new PasswordAuthentication("other"), KeyFlags.None,
                 from, new PasswordAuthentication("pass"), keyIDs[0]);
 
@@ -95,6 +98,20 @@ namespace Aladdin.CAPI.Environment.Tests
             Assert.True(process.ExitCode == 0, output);
             Assert.Contains("verify OK", output, StringComparison.OrdinalIgnoreCase);
             Assert.Contains("CN = Request", output);
+        }
+    
+        [Fact]
+        public void CertificateRequestReadsTheContainerWithTheKeysCulture()
+        {
+            // a GOST PKCS#12 container opened by a new provider, as each run of the container tool does
+            string path = Temp(".pfx"); Generate("CN=Gost", GOST, path);
+            ContainerInfo info = Open(new PKCS12.Provider(Environment.Factories), path);
+            Certificate certificate = Crypto.EnumerateCertificates(info, Usage, null)[0];
+
+            CertificateRequest request = ContainerUtils.CreateCertificateRequest(
+                Environment, info, new PasswordAuthentication("pass"), certificate);
+
+            Assert.Equal(certificate.PublicKeyInfo.Encoded, request.PublicKeyInfo.Encoded);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Aladdin.CAPI.Environment.Tests
     // The crypto environment as the programs load it: from the shipped Aladdin.CAPI.Store.config.
     public class CryptoEnvironmentTests
     {
-        public static readonly string Folder = Path.GetDirectoryName(typeof(CryptoEnvironmentTests).Assembly.Location);
+        public static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
         public static readonly string StoreConfig = Path.Combine(Folder, "Aladdin.CAPI.Store.config");
 
         class Log : ILog
@@ -62,7 +62,8 @@ namespace Aladdin.CAPI.Environment.Tests
             Assert.IsType<TypeLoadException>(e.InnerException);
 
             // a file without the crypto section
-            Assert.Throws<SectionNotFoundException>(() => new CryptoEnvironment(Config("")));
+            string empty = Path.GetTempFileName(); File.WriteAllText(empty, "<configuration />");
+            Assert.Throws<SectionNotFoundException>(() => new CryptoEnvironment(empty));
         }
     }
 }
