@@ -5,10 +5,13 @@ using Xunit;
 
 namespace Aladdin.CAPI.Containers.Tests
 {
-    // The providers are made as the container tools (012, 074) make them, over the environment's factories.
+    // The environment comes from the shipped config; the providers are made as the container
+    // tools (012, 074) make them, over the environment's factories.
     static class Env
     {
-        public static readonly IFactory Factories = new Factories(new ANSI.Factory());
+        public static readonly ICryptoEnvironment Environment = new CryptoEnvironment(Path.GetFullPath("Aladdin.CAPI.Store.config"), null);
+
+        public static IFactory Factories { get { return Environment.Factories; } }
 
         public const string RSA = "1.2.840.113549.1.1.1";
 
@@ -22,18 +25,13 @@ namespace Aladdin.CAPI.Containers.Tests
         // the -gen job of the container tool: a key pair with its self-signed certificate
         public static void Generate(ContainerInfo info, string password, KeyUsage usage)
         {
-            ICulture culture = ANSI.Culture.Instance; IRand rand = Rand.Instance;
-            bool created; Container container = Container.Create(info, new PasswordAuthentication(password), out created);
-            using (container)
-            {
-                IPublicKey publicKey; IPrivateKey privateKey;
-                byte[] keyID = Crypto.GenerateKeyPair(info.Store.Provider.Factory, culture.KeyParameters(RSA, usage),
-                    usage, KeyFlags.None, container, out publicKey, out privateKey);
-                Certificate certificate = PKI.CreateSelfSignedCertificate(privateKey.Provider.Factory, rand, Rand.Generate(rand, 63),
-                    PKI.EncodeDistinguishedName("CN=Test"), publicKey, DateTime.Now, DateTime.Now.AddYears(1), usage, null,
-                    culture.SignParameters(RSA, rand), privateKey);
-                container.SetCertificate(keyID, certificate);
-            }
+            Generate(info, password, RSA, usage);
+        }
+        public static void Generate(ContainerInfo info, string password, string keyOID, KeyUsage usage)
+        {
+            DateTime now = DateTime.Now;
+            ContainerUtils.GenerateKeyPair(Environment, info, new PasswordAuthentication(password), keyOID, usage,
+                KeyFlags.None, PKI.EncodeDistinguishedName("CN=Test"), now, now.AddYears(1));
         }
         public static Container Open(ContainerInfo info, string password)
         {
@@ -43,7 +41,8 @@ namespace Aladdin.CAPI.Containers.Tests
         public static void AssertKeyPair(Container container, byte[] keyID)
         {
             IPrivateKey privateKey = container.GetPrivateKey(keyID); Certificate certificate = container.GetCertificate(keyID);
-            AlgorithmIdentifier sign = ANSI.Culture.Instance.SignParameters(RSA, Rand.Instance);
+            string keyOID = certificate.PublicKeyInfo.Algorithm.Algorithm.Value;
+            AlgorithmIdentifier sign = Environment.Culture(keyOID).SignParameters(keyOID, Rand.Instance);
             ISignData signer = (ISignData)Factories.CreateAlgorithm(sign, typeof(ISignData));
             IVerifyData verifier = (IVerifyData)Factories.CreateAlgorithm(sign, typeof(IVerifyData));
             byte[] data = new byte[] { 1, 2, 3 };

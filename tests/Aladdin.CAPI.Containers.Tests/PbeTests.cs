@@ -33,6 +33,19 @@ namespace Aladdin.CAPI.Containers.Tests
             }
         }
 
+        // the provider picks hash, MAC and cipher by the key's OID (here GOST R 34.10-2001)
+        [Fact]
+        public void KeyPairOfAnotherCultureOpens()
+        {
+            ContainerInfo info = NewContainer();
+            Env.Generate(info, "secret", "1.2.643.2.2.19", Usage);
+
+            using (Container container = Env.Open(info, "secret"))
+            {
+                Env.AssertKeyPair(container, Assert.Single(container.GetKeyIDs(KeyUsage.keyEncipherment)));
+            }
+        }
+
         [Fact]
         public void KeyWithoutKeyEnciphermentIsRefused()
         {
