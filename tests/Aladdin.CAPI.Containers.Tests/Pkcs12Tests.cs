@@ -1,8 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using Aladdin.ASN1;
-using Aladdin.ASN1.ISO;
 using Xunit;
 
 namespace Aladdin.CAPI.Containers.Tests
@@ -32,10 +29,9 @@ namespace Aladdin.CAPI.Containers.Tests
             ContainerInfo info = NewContainer(null);
             Env.Generate(info, "secret", Usage);
 
-            byte[] keyID;
             using (Container container = Env.Open(info, "secret"))
             {
-                keyID = Assert.Single(container.GetKeyIDs(KeyUsage.digitalSignature));
+                byte[] keyID = Assert.Single(container.GetKeyIDs(KeyUsage.digitalSignature));
                 Assert.Empty(container.GetKeyIDs(KeyUsage.keyAgreement));
                 Env.AssertKeyPair(container, keyID);
                 container.DeleteKeyPair(keyID);
