@@ -44,11 +44,10 @@ namespace Aladdin.CAPI.Environment.Tests
         public void ImportKeyPairCopiesKeysAndCertificate()
         {
             ContainerInfo from = Generate("CN=Imported");
-            byte[] keyID;
             Certificate certificate = Crypto.EnumerateCertificates(from, Usage, new PasswordAuthentication("pass"), out byte[][] keyIDs)[0];
 
             ContainerInfo to = Open(new PBE.Provider(Environment.Factories), Temp(".pbe"));
-            keyID = ContainerUtils.ImportKeyPair(Environment, to, new PasswordAuthentication("other"), KeyFlags.None,
+            byte[] keyID = ContainerUtils.ImportKeyPair(Environment, to, new PasswordAuthentication("other"), KeyFlags.None,
                 from, new PasswordAuthentication("pass"), keyIDs[0]);
 
             using (Container container = to.Store.OpenContainer(to, FileAccess.Read, new PasswordAuthentication("other")))
