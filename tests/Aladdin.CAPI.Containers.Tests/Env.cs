@@ -33,6 +33,26 @@ namespace Aladdin.CAPI.Containers.Tests
             ContainerUtils.GenerateKeyPair(Environment, info, new PasswordAuthentication(password), keyOID, usage,
                 KeyFlags.None, PKI.EncodeDistinguishedName("CN=Test"), now, now.AddYears(1));
         }
+        // the -writecert job of the container tool: a new certificate for the key already there
+        public static string WriteCertificate(ContainerInfo info, string password, string subject)
+        {
+            Certificate certificate;
+            using (Container container = Open(info, password))
+            {
+                byte[] keyID = container.GetKeyIDs(KeyUsage.none)[0]; IPublicKey publicKey = container.GetPublicKey(keyID);
+                string keyOID = publicKey.KeyFactory.Oid; DateTime now = DateTime.Now;
+                certificate = PKI.CreateSelfSignedCertificate(Factories, Rand.Instance, Rand.Generate(Rand.Instance, 63),
+                    PKI.EncodeDistinguishedName(subject), publicKey, now, now.AddYears(1), container.GetCertificate(keyID).KeyUsage,
+                    null, Environment.Culture(keyOID).SignParameters(keyOID, Rand.Instance), container.GetPrivateKey(keyID));
+            }
+            ContainerUtils.SetCertificate(Environment, info, new PasswordAuthentication(password), certificate);
+
+            using (Container container = Open(info, password))
+            {
+                return new System.Security.Cryptography.X509Certificates.X509Certificate2(
+                    container.GetCertificate(container.GetKeyIDs(KeyUsage.none)[0]).Encoded).Subject;
+            }
+        }
         public static Container Open(ContainerInfo info, string password)
         {
             return info.Store.OpenContainer(info, FileAccess.ReadWrite, new PasswordAuthentication(password));

@@ -46,6 +46,15 @@ namespace Aladdin.CAPI.Containers.Tests
         }
 
         [Fact]
+        public void CertificateIsReplaced()
+        {
+            ContainerInfo info = NewContainer();
+            Env.Generate(info, "secret", Usage);
+
+            Assert.Equal("CN=Other", Env.WriteCertificate(info, "secret", "CN=Other"));
+        }
+
+        [Fact]
         public void KeyWithoutKeyEnciphermentIsRefused()
         {
             ContainerInfo info = NewContainer();
