@@ -65,5 +65,30 @@ namespace Aladdin.CAPI.Environment.Tests
             string empty = Path.GetTempFileName(); File.WriteAllText(empty, "<configuration />");
             Assert.Throws<SectionNotFoundException>(() => new CryptoEnvironment(empty));
         }
+    
+        // a factory that asks for the PIN through the configured callback, as the token factories do
+        public class PinFactory : Factory
+        {
+            public readonly PasswordCallback Callback;
+            public PinFactory(PasswordCallback callback) { Callback = callback; }
+            public override IKeyFactory GetKeyFactory(Aladdin.ASN1.ISO.AlgorithmIdentifier parameters) { return null; }
+
+            public static object Pin(ContainerInfo info, PasswordFunction function) { return function("1234"); }
+        }
+
+        [Fact]
+        public void PinCallbackIsHandedToFactories()
+        {
+            string factory = "<factories><factory name=\"Pin\" class=\"" + typeof(PinFactory).AssemblyQualifiedName + "\" /></factories>";
+            string callback = "<pinCallback class=\"" + typeof(PinFactory).AssemblyQualifiedName + "\" method=\"{0}\" />";
+
+            var environment = new CryptoEnvironment(Config("<crypto>" + string.Format(callback, "Pin") + factory + "</crypto>"));
+            PinFactory pinFactory = (PinFactory)((Factories)environment.Factories).Single();
+            Assert.Equal("1234", pinFactory.Callback(null, pin => pin));
+
+            // no callback configured: the factory gets null; a method that is not there skips the factory
+            Assert.Null(((PinFactory)((Factories)new CryptoEnvironment(Config("<crypto>" + factory + "</crypto>")).Factories).Single()).Callback);
+            Assert.Empty((Factories)new CryptoEnvironment(Config("<crypto>" + string.Format(callback, "Missing") + factory + "</crypto>")).Factories);
+        }
     }
 }
