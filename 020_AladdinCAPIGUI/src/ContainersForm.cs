@@ -97,10 +97,10 @@ namespace Aladdin.CAPI.GUI
             listKeys.MultiSelect   = false; 
             listKeys.HideSelection = false; 
             listKeys.Dock          = DockStyle.Fill; 
-            listKeys.Columns.Add(String.Empty, 120); 
+            listKeys.Columns.Add(String.Empty, 180); 
             listKeys.Columns.Add(String.Empty, 240); 
+            listKeys.Columns.Add(String.Empty, 260); 
             listKeys.Columns.Add(String.Empty, 160); 
-            listKeys.Columns.Add(String.Empty, 140); 
 
             // строка состояния
             labelStatus = new ToolStripStatusLabel(); labelStatus.Name = "labelStatus"; 
