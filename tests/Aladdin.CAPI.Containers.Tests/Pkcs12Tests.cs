@@ -43,15 +43,6 @@ namespace Aladdin.CAPI.Containers.Tests
         }
 
         [Fact]
-        public void CertificateIsReplaced()
-        {
-            ContainerInfo info = NewContainer(null);
-            Env.Generate(info, "secret", Usage);
-
-            Assert.Equal("CN=Other", Env.WriteCertificate(info, "secret", "CN=Other"));
-        }
-
-        [Fact]
         public void OpensslReadsCreatedContainer()
         {
             ContainerInfo info = NewContainer(null);

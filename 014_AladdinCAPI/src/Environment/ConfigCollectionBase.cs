@@ -11,9 +11,6 @@ namespace Aladdin.CAPI.Environment
     public abstract class ConfigCollectionBase<TElement> : ConfigurationElementCollection, IEnumerable<TElement>
         where TElement : ConfigurationElement
     {
-        // получить элемент по номеру
-        public TElement this[int index] { get { return (TElement)BaseGet(index); } }
-
         // получить элемент по ключу (null при отсутствии)
         public new TElement this[string key] { get { return (TElement)BaseGet(key); } }
 
