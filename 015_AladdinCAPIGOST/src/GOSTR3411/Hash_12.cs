@@ -19,7 +19,9 @@ public class Hash_12 : BlockHash, IHash, IHashTransform
     {
         // выбрать алгоритм по размеру хэш-значения
         if (hashSize == 32) digest = new Gost3411_2012_256Digest(); 
-        else digest = new Gost3411_2012_512Digest(); Construct(this);
+        else digest = new Gost3411_2012_512Digest(); 
+        
+        Construct(this);
     }
 
     // размер блока и размер хэша

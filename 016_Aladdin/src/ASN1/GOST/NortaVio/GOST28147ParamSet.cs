@@ -23,10 +23,9 @@ public class GOST28147ParamSet : Sequence
     public GOST28147ParamSet(OctetString eUZ, Integer mode, Integer shiftBits, 
         AlgorithmIdentifier keyMeshing) : base(info, new IEncodable[] { eUZ, mode, shiftBits, keyMeshing }) {}
 
-    // таблица подстановок, режим, сдвиг и алгоритм разнообразия ключа
+    // таблица подстановок, режим и алгоритм разнообразия ключа
     public OctetString         EUZ        { get { return (OctetString        )this[0]; } }
     public Integer             Mode       { get { return (Integer            )this[1]; } }
-    public Integer             ShiftBits  { get { return (Integer            )this[2]; } }
     public AlgorithmIdentifier KeyMeshing { get { return (AlgorithmIdentifier)this[3]; } }
 
     // Параметры по идентификатору набора

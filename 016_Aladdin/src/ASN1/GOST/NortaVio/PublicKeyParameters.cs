@@ -20,9 +20,8 @@ public class PublicKeyParameters : Sequence
         ObjectIdentifier digestParamSet, ObjectIdentifier encryptionParamSet) 
         : base(info, new IEncodable[] { publicKeyParamSet, digestParamSet, encryptionParamSet }) {}
 
-    // наборы параметров кривой, хэширования и шифрования
+    // наборы параметров кривой и хэширования
     public ObjectIdentifier PublicKeyParamSet  { get { return (ObjectIdentifier)this[0]; } }
     public ObjectIdentifier DigestParamSet     { get { return (ObjectIdentifier)this[1]; } }
-    public ObjectIdentifier EncryptionParamSet { get { return (ObjectIdentifier)this[2]; } }
 }
 }
