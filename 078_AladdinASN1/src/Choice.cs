@@ -15,12 +15,9 @@ namespace Aladdin.ASN1
             public Item(IObjectFactory factory) : base(factory) {}
             public Item(IObjectFactory factory, TypeUse use) : base(factory, use) {}
             public Item(IObjectFactory factory, TypeUse use, Tag tag) : base(factory, use, tag) {}
-            public Item(IObjectFactory factory, TypeUse use, Tag tag, IEncodable value) : base(factory, use, tag, value) {}
 
-            public Item(Func<IObjectFactory> factory) : base(factory) {}
             public Item(Func<IObjectFactory> factory, TypeUse use) : base(factory, use) {}
             public Item(Func<IObjectFactory> factory, TypeUse use, Tag tag) : base(factory, use, tag) {}
-            public Item(Func<IObjectFactory> factory, TypeUse use, Tag tag, IEncodable value) : base(factory, use, tag, value) {}
         }
         private readonly Aladdin.ASN1.Item[] info;
 

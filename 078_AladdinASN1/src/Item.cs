@@ -36,11 +36,8 @@ namespace Aladdin.ASN1
             this.factory = factory; this.use = use; this.tag = tag ?? Tag.Any; this.value = value;
         }
         // Constructors with the factory method (ObjectCreator<T>.Factory without parentheses)
-        public Item(Func<IObjectFactory> factory) : this(factory(), TypeUse.Required, Tag.Any, null) {}
         public Item(Func<IObjectFactory> factory, TypeUse use) : this(factory(), use, Tag.Any, null) {}
         public Item(Func<IObjectFactory> factory, TypeUse use, Tag tag) : this(factory(), use, tag, null) {}
-        public Item(Func<IObjectFactory> factory, TypeUse use, Tag tag, IEncodable value)
-            : this(factory(), use, tag, value) {}
 
         private readonly IObjectFactory factory; private readonly TypeUse use;
         private readonly Tag            tag;     private readonly IEncodable value;

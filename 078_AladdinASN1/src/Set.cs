@@ -8,8 +8,7 @@ namespace Aladdin.ASN1
     ///////////////////////////////////////////////////////////////////////////
     // SET (with a field table) and SET OF (with an element factory). DER order:
     // the elements of a SET OF given by the caller are sorted by their
-    // encodings, the fields of a SET are encoded in the order of their tags
-    // (decoded values keep the order in which they came).
+    // encodings, the fields of a SET are encoded in the order of their tags.
 
     public class Set : Encodable, IEnumerable<IEncodable>
     {
@@ -54,7 +53,7 @@ namespace Aladdin.ASN1
                 {
                     encodings[i] = (info != null) ? info[i].Encode(values[i], decoded) : values[i].Encoded;
                 }
-                if (info != null && !decoded) Array.Sort(encodings, Compare);
+                if (info != null) Array.Sort(encodings, Compare);
 
                 MemoryStream stream = new MemoryStream();
 

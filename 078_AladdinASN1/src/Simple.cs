@@ -129,7 +129,7 @@ namespace Aladdin.ASN1
             }
         }
         // Number of bits
-        public int Bits { get { return Value.Length * 8 - Content[0]; } }
+        private int Bits { get { return Value.Length * 8 - Content[0]; } }
 
         // The bits as a nonnegative integer
         public BigInteger ToBigInteger()

@@ -70,7 +70,6 @@ namespace Aladdin.ASN1.Tests
             // named bits 0 and 5 (digitalSignature, keyCertSign): no trailing zero bits
             Assert.Equal(Hex("0302 0284"), new BitFlags(0x21L).Encoded);
             Assert.Equal(0x01L, new BitFlags(Encodable.Decode(Hex("0302 0780"))).Value);
-            Assert.Equal(1, new BitString(Encodable.Decode(Hex("0302 0780"))).Bits);
             // more than 7 unused bits
             Assert.Throws<InvalidDataException>(() => new BitString(Encodable.Decode(Hex("0302 0800"))));
         }

@@ -21,7 +21,6 @@ namespace Aladdin.ASN1.ISO.PKCS.PKCS8
             OctetString privateKey, Attributes attributes) : base(info, new IEncodable[] { 
                 version, privateKeyAlgorithm, privateKey, attributes }) {}
 
-        public Integer             Version             { get { return (Integer            )this[0]; } }
         public AlgorithmIdentifier PrivateKeyAlgorithm { get { return (AlgorithmIdentifier)this[1]; } }
         public OctetString         PrivateKey          { get { return (OctetString        )this[2]; } }
         public Attributes          Attributes          { get { return (Attributes         )this[3]; } }

@@ -25,6 +25,6 @@ namespace Aladdin.ASN1.ISO.PKIX.CE
         CertificateHold      = 6,
         RemoveFromCrl        = 8,
         PrivilegeWithdrawn   = 9,
-        AACompromise         = 10
+        AACompromide         = 10
     }
 }

@@ -5,9 +5,8 @@ namespace Aladdin.ASN1.ISO.PKIX.CE
 
     public class GeneralSubtrees : Sequence<GeneralSubtree>
     {
-        // конструкторы
+        // конструктор
         public GeneralSubtrees(IEncodable encodable) : base(encodable) {}
-        public GeneralSubtrees(params GeneralSubtree[] values) : base(values) {}
     }
 
     ///////////////////////////////////////////////////////////////////////////

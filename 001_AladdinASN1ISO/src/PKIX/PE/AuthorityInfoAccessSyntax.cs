@@ -5,8 +5,7 @@ namespace Aladdin.ASN1.ISO.PKIX.PE
 
     public class AuthorityInfoAccessSyntax : Sequence<AccessDescription>
     {
-        // конструкторы
+        // конструктор
         public AuthorityInfoAccessSyntax(IEncodable encodable) : base(encodable) {}
-        public AuthorityInfoAccessSyntax(params AccessDescription[] values) : base(values) {}
     }
 }

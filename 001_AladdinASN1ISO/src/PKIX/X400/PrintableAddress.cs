@@ -6,8 +6,7 @@ namespace Aladdin.ASN1.ISO.PKIX.X400
 
     public class PrintableAddress : Sequence<PrintableString>
     {
-        // конструкторы
+        // конструктор
         public PrintableAddress(IEncodable encodable) : base(encodable) {}
-        public PrintableAddress(params PrintableString[] values) : base(values) {}
     }
 }

@@ -6,8 +6,7 @@ namespace Aladdin.ASN1.ISO.PKIX.X400
 
     public class TeletexDomainDefinedAttributes : Sequence<TeletexDomainDefinedAttribute>
     {
-        // конструкторы
+        // конструктор
         public TeletexDomainDefinedAttributes(IEncodable encodable) : base(encodable) {}
-        public TeletexDomainDefinedAttributes(params TeletexDomainDefinedAttribute[] values) : base(values) {}
     }
 }
