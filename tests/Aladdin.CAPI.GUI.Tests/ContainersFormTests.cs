@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Aladdin.GUI;
 using Xunit;
 
 namespace Aladdin.CAPI.GUI.Tests
@@ -351,16 +349,25 @@ namespace Aladdin.CAPI.GUI.Tests
         }
 
         [Fact]
-        public void ErrorDialog_ShowsTheException()
+        public void Entry_ShowsAStartupFailureInTheErrorDialog()
         {
-            Ui.Run(() =>
+            // Started from a folder without Aladdin.CAPI.Store.config, the program can't load its environment.
+            string current = System.Environment.CurrentDirectory;
+            System.Environment.CurrentDirectory = dir;
+            try
             {
-                using (var dialogs = new Dialogs())
+                Ui.Run(() =>
                 {
-                    ErrorDialog.Show("CAPI", new InvalidOperationException("no such container"));
-                    Assert.StartsWith("CAPI: no such container", Assert.Single(dialogs.Errors));
-                }
-            });
+                    using (var dialogs = new Dialogs())
+                    {
+                        Type.GetType("Aladdin.CAPI.Entry, Aladdin.CAPI.Store", true).GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+                        string error = Assert.Single(dialogs.Errors);
+                        Assert.StartsWith("CAPI: ", error);
+                        Assert.Contains("SectionNotFoundException", error);
+                    }
+                });
+            }
+            finally { System.Environment.CurrentDirectory = current; }
         }
     }
 }

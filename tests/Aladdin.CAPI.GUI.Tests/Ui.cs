@@ -39,7 +39,6 @@ namespace Aladdin.CAPI.GUI.Tests
         private readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         private readonly HashSet<Form> seen = new HashSet<Form>();
         public readonly List<string> Errors = new List<string>();
-        public readonly List<Form> Shown = new List<Form>();
 
         public Dialogs()
         {
@@ -48,7 +47,7 @@ namespace Aladdin.CAPI.GUI.Tests
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
                 {
                     if (!form.Visible || !form.Modal || seen.Contains(form)) continue;
-                    seen.Add(form); Shown.Add(form);
+                    seen.Add(form);
                     if (form is ErrorDialog)
                     {
                         Errors.Add(form.Text + ": " + Ui.Find<TextBox>(form, "textError").Text); form.Close();
