@@ -399,6 +399,8 @@ namespace MelmeLin.Common
 
 namespace MelmeLin.Common.RegistrySettingsStorage
 {
+    using RegistrySettingsStorage = MelmeLin.Client.UI.Extensibility.RegistrySettingsStorage;
+
     /// <summary>
     /// Paths are relative to HKEY_LOCAL_MACHINE. A 32-bit process on 64-bit Windows reads the
     /// 32-bit registry view here.

@@ -9,7 +9,8 @@ namespace MelmeLin.Client.UI.Extensibility
 {
 
    // ---------------------------------------------------------------------------
-   public abstract class RegistrySettingsStorage : ISettingsStorage, INotifyPropertyChanged
+   public abstract class RegistrySettingsStorage : ISettingsStorage, INotifyPropertyChanged,
+      MelmeLin.Common.RegistrySettingsStorage.ISettingsStorageNonComponent
    {
       // ---------------------------------------------------------------------------
       protected RegistrySettingsStorage(RegistryKey root, string path)
