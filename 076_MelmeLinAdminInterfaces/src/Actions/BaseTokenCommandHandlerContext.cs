@@ -1,7 +1,6 @@
 using MelmeLin.Admin.Interfaces.UserInput;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
-using SYRERIX.Common.UI.Interfaces;
 
 namespace MelmeLin.Admin.Interfaces.Actions {
 	/// <summary>

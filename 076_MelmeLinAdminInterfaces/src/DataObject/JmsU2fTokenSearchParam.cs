@@ -1,7 +1,7 @@
 namespace MelmeLin.Admin.Interfaces.DataObject
 {
     using System.Runtime.Serialization;
-    using Common.SmartList;
+    using MelmeLin.Common.SmartList;
 
     /// <summary>
     /// Adds no members of its own. Equality comes down to the inherited members.

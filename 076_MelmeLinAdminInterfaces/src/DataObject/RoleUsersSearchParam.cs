@@ -2,7 +2,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 {
     using System.Linq;
     using System.Runtime.Serialization;
-    using Common.SmartList;
+    using MelmeLin.Common.SmartList;
 
     [DataContract]
     public class RoleUsersSearchParam : IFilterSearchParam, IEmptySearchParam

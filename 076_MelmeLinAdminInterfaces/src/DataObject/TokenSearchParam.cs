@@ -1,8 +1,8 @@
 namespace MelmeLin.Admin.Interfaces.DataObject
 {
     using System.Runtime.Serialization;
-    using Common.SmartList;
-    using Common.Tokens;
+    using MelmeLin.Common.SmartList;
+    using MelmeLin.Common.Tokens;
 
     [DataContract]
     [KnownType(typeof(BaseSearchParam))]

@@ -3,8 +3,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
     using System;
     using System.Linq;
     using System.Runtime.Serialization;
-    using Common.AccountSystem;
-    using Common.SmartList;
+    using MelmeLin.Common.AccountSystem;
+    using MelmeLin.Common.SmartList;
 
     /// <summary>
     /// Does not derive from BaseSearchParam. It declares its own search string, columns and

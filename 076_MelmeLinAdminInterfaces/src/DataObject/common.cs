@@ -395,11 +395,11 @@ namespace MelmeLin.Admin.Interfaces {
 		/// <summary>
 		/// operations must be non-null; each element becomes one view, in the given order.
 		/// </summary>
-		public OperationGroup(string name, int order, Admin.Interfaces.Operation[] operations)
+		public OperationGroup(string name, int order, Admin.Interfaces.DataObject.Operation[] operations)
 		{
 			this.name = name;
 			this.order = order;
-			foreach (Admin.Interfaces.Operation current in operations)
+			foreach (Admin.Interfaces.DataObject.Operation current in operations)
 			{
 				this.operationViews.Add(new Admin.Interfaces.OperationView(current));
 			}
@@ -518,7 +518,7 @@ namespace MelmeLin.Admin.Interfaces {
 	public class OperationView
 	{
 		[DataMember(Name = "Operation")]
-		private Admin.Interfaces.Operation operation;
+		private Admin.Interfaces.DataObject.Operation operation;
 
 		[DataMember(Name = "Text")]
 		protected string text;
@@ -530,7 +530,7 @@ namespace MelmeLin.Admin.Interfaces {
 			set;
 		}
 
-		public Admin.Interfaces.Operation Operation
+		public Admin.Interfaces.DataObject.Operation Operation
 		{
 			get
 			{
@@ -546,7 +546,7 @@ namespace MelmeLin.Admin.Interfaces {
 			}
 		}
 
-		public OperationView(Admin.Interfaces.Operation operation)
+		public OperationView(Admin.Interfaces.DataObject.Operation operation)
 		{
 			this.operation = operation;
 			if (operation != null)
@@ -568,7 +568,7 @@ public class AllOperationView : Admin.Interfaces.OperationView
 	/// The operation argument is ignored: Operation is always null and Text is the localized
 	/// select-all caption.
 	/// </summary>
-	public AllOperationView(Admin.Interfaces.Operation operation) : base(null)
+	public AllOperationView(Admin.Interfaces.DataObject.Operation operation) : base(null)
 	{
 		this.text = MelmeLin.Admin.Interfaces.Localization.Messages.I_EAP_COMMON_SELECT_ALL;
 	}
@@ -632,7 +632,7 @@ namespace MelmeLin.Admin.Interfaces {
 		/// whatever Reason the message carries, not necessarily Other.
 		/// </summary>
 		[DataMember]
-		public MelmeLin.Admin.Interfaces.MasterKeyRevokeReason Reason = MasterKeyRevokeReason.Other;
+		public MelmeLin.Admin.Interfaces.DataObject.MasterKeyRevokeReason Reason = MasterKeyRevokeReason.Other;
 	}
 
 	public class SubMasterKeyData

@@ -6,7 +6,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
-using EventType = MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications.EventType;
+using EventType = MelmeLin.Admin.Interfaces.EventType;
 using Messages = MelmeLin.Admin.Interfaces.Localization.Messages;
 
 namespace MelmeLin.Admin.Interfaces.Entities

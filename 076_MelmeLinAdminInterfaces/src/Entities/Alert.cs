@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using MelmeLin.Admin.Interfaces.Entities.Journaling.References;
 using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
-using EventType = MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications.EventType;
+using EventType = MelmeLin.Admin.Interfaces.EventType;
 using Messages = MelmeLin.Admin.Interfaces.Localization.Messages;
 using MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications;
 

@@ -11,7 +11,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1819:PropertiesShouldNotReturnArrays")]
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures"
         )]
-    public class Application : ILinqInheritor<DataObject.Application>, IWrapping<Application>
+    public class Application : ILinqInheritor<MelmeLin.Admin.Interfaces.Maintenance.Application>, IWrapping<Application>
     {
         /// <summary>
         /// Set on copies from AlwaysWrap; Wrap returns such an instance unchanged.
@@ -69,15 +69,15 @@ namespace MelmeLin.Admin.Interfaces.Entities
 
         public virtual ICollection<Alert> Alerts { get; set; }
 
-        #region ILinqInheritor<DataObject.Application> Members
+        #region ILinqInheritor<MelmeLin.Admin.Interfaces.Maintenance.Application> Members
 
         /// <summary>
         /// Copies only scalar columns into the data-object form; the collections are not carried
         /// over.
         /// </summary>
-        public DataObject.Application ToLinqImpl()
+        public MelmeLin.Admin.Interfaces.Maintenance.Application ToLinqImpl()
         {
-            return new DataObject.Application
+            return new MelmeLin.Admin.Interfaces.Maintenance.Application
                        {
                            Id = Id,
                            CreatedDate = CreatedDate,

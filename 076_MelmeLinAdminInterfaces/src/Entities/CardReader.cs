@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using MelmeLin.Admin.Interfaces.Accounts;
-using MelmeLin.Admin.Interfaces.Tokens;
 using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;

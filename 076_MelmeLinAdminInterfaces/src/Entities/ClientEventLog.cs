@@ -1,4 +1,3 @@
-using MelmeLin.Admin.Interfaces.Entities.Journaling.Events;
 using MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications;
 using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common;

@@ -1,4 +1,3 @@
-using MelmeLin.Admin.Interfaces.Entities.Journaling.Components;
 using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;

@@ -800,7 +800,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 		/// breakException is its root cause. Only ClientEventLog entities are located this way; any
 		/// other type is rethrown. If the exception carries no entities, index 0 is reported.
 		/// </summary>
-		public void SaveEntities<T>(EntityFramework.IDbSet<T> dbSet, T[] entities, out Exception breakException, out int breakIndex)
+		public void SaveEntities<T>(EntityFramework.IDbSet<T> dbSet, T[] entities, out Exception breakException, out int breakIndex) where T : class
 		{
 			breakException = null;
 			breakIndex = 0;

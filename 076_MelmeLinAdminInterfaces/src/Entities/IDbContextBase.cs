@@ -112,6 +112,6 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// When saving stops with an error, the exception and the index of the failing entity are
         /// returned through the out parameters.
         /// </summary>
-        void SaveEntities<T>(IDbSet<T> dbSet, T[] entities, out Exception breakException, out int breakIndex);
+        void SaveEntities<T>(IDbSet<T> dbSet, T[] entities, out Exception breakException, out int breakIndex) where T : class;
     }
 }

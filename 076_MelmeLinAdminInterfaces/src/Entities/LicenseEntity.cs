@@ -1,5 +1,6 @@
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities.Linq;
+using MelmeLin.Admin.Interfaces.Licensing;
 
 namespace MelmeLin.Admin.Interfaces.Entities
 {

@@ -6,17 +6,13 @@ using System.Xml.Linq;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities.Linq;
 using MelmeLin.Admin.Interfaces.Localization;
-using MelmeLin.Admin.Interfaces.ServerObject;
 using MelmeLin.Common;
 using MelmeLin.Common.AccountSystem;
-using MelmeLin.Common.Converters;
 using MelmeLin.Common.Entity;
-using MelmeLin.Common.Extensions;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
 using SYRERIX.Common;
-using SYRERIX.Common.Extensions;
 
 namespace MelmeLin.Admin.Interfaces.Entities
 {

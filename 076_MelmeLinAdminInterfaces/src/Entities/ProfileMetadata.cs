@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
 using SYRERIX.Common;
-using SYRERIX.Common.Extensions;
-using MelmeLin.Common.Converters;
 using MelmeLin.Common.Interfaces;
 
 namespace MelmeLin.Admin.Interfaces.Entities

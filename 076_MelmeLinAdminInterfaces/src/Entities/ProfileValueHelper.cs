@@ -12,7 +12,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
     /// </summary>
     public class ProfileValueHelper
     {
-        private readonly MelmeLin.Admin.Interfaces.DataService.IProfileService m_Proxy;
+        private readonly MelmeLin.Admin.Interfaces.Entities.IProfileService m_Proxy;
         private readonly MelmeLin.Admin.Interfaces.DataObject.User m_User;
         private int? m_ProfileMetadataId;
         private ProfileMetadata m_ProfileMetadata;
@@ -20,7 +20,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         private Profile[] m_Profiles = null;
         private bool m_MultipleProfiles;
 
-        public ProfileValueHelper(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, bool multipleProfiles)
+        public ProfileValueHelper(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, bool multipleProfiles)
         {
             Helpers.CheckNull(service, "service");
             Helpers.CheckNull(user, "user");
@@ -34,7 +34,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             LoadProfile();
         }
 
-        public ProfileValueHelper(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode, bool multipleProfiles, bool isOtpToken = false)
+        public ProfileValueHelper(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode, bool multipleProfiles, bool isOtpToken = false)
         {
             Helpers.CheckNull(service, "service");
             Helpers.CheckNull(user, "user");
@@ -67,7 +67,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             }
         }
 
-        public ProfileValueHelper(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode) :
+        public ProfileValueHelper(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode) :
             this(service, user, profileMetadataCode, false)
         {
         }
@@ -76,7 +76,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// MultipleProfiles is left false, so more than one stored profile throws
         /// MultipleProfileConfigurationException.
         /// </summary>
-        public ProfileValueHelper(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, int profileMetadataId)
+        public ProfileValueHelper(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, int profileMetadataId)
         {
             Helpers.CheckNull(service, "service");
             Helpers.CheckNull(user, "user");
@@ -87,7 +87,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             LoadProfile();
         }
 
-        public ProfileValueHelper(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, int profileMetadataId, bool multipleProfiles)
+        public ProfileValueHelper(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, int profileMetadataId, bool multipleProfiles)
         {
             Helpers.CheckNull(service, "service");
             Helpers.CheckNull(user, "user");
@@ -104,7 +104,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// MultipleProfileConfigurationException when there are several and multipleProfiles is
         /// false. Returns normally otherwise.
         /// </summary>
-        public static void CheckProfileExist(MelmeLin.Admin.Interfaces.DataService.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode, bool multipleProfiles = false)
+        public static void CheckProfileExist(MelmeLin.Admin.Interfaces.Entities.IProfileService service, MelmeLin.Admin.Interfaces.DataObject.User user, string profileMetadataCode, bool multipleProfiles = false)
         {
             Helpers.CheckNull(service, "service");
             Helpers.CheckNull(user, "user");
@@ -132,7 +132,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             }
         }
 
-        public MelmeLin.Admin.Interfaces.DataObject.Profile Profile
+        public MelmeLin.Admin.Interfaces.Entities.Profile Profile
         {
             get
             {
@@ -140,7 +140,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             }
         }
 
-        public MelmeLin.Admin.Interfaces.DataObject.Profile[] Profiles
+        public MelmeLin.Admin.Interfaces.Entities.Profile[] Profiles
         {
             get
             {
@@ -158,7 +158,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 try
                 {
-                    MelmeLin.Admin.Interfaces.DataObject.Profile[] ps = m_Proxy.GetUserProfiles(m_User.AccountSystemId, m_User.Id, m_ProfileMetadataId);
+                    MelmeLin.Admin.Interfaces.Entities.Profile[] ps = m_Proxy.GetUserProfiles(m_User.AccountSystemId, m_User.Id, m_ProfileMetadataId);
                     if (ps == null)
                     {
                         m_Profile = null;
@@ -194,7 +194,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         {
             if (m_Profiles == null)
             {
-                MelmeLin.Admin.Interfaces.DataObject.Profile profile = new Profile();
+                MelmeLin.Admin.Interfaces.Entities.Profile profile = new Profile();
                 profile.Code = System.Guid.NewGuid().ToString();
                 profile.ProfileMetadataId = m_ProfileMetadataId.Value;
                 profile.IsBuiltin = true;

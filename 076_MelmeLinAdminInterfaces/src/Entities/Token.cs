@@ -216,7 +216,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         }
 
         // Добавление токена
-        public Token( Common.Tokens.IPhysicalToken physicalToken, IEnumerable<TokenModel> tokenModels )
+        public Token( MelmeLin.Common.Tokens.IPhysicalToken physicalToken, IEnumerable<TokenModel> tokenModels )
         {
             Enabled          = true;
             // The stored id is trimmed and upper-cased, so " ab12 " becomes "AB12" and ids read

@@ -4,7 +4,6 @@ using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Admin.Interfaces.Entities.Printing;
-using MelmeLin.Admin.Interfaces.Printing;
 
 namespace MelmeLin.Admin.Interfaces.Entities
 {

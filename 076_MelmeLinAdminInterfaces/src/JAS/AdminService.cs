@@ -1,6 +1,6 @@
 using System;
 using System.ServiceModel;
-using SYRERIX.Common.WCF.WebHttp;
+using SYRERIX.Common.Net35Extensions;
 using MelmeLin.Common.WCF;
 using System.Runtime.Serialization;
 

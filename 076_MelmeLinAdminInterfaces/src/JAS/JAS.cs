@@ -8,7 +8,7 @@ namespace MelmeLin.Admin.Interfaces.JAS {
     [global::System.SerializableAttribute()]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(string[]))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(object[]))]
-    [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(MelmeLin.Admin.Interfaces.JAS.ServiceExceptionDetail))]
+    [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(SYRERIX.Common.Net35Extensions.ServiceExceptionDetail))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(System.Exception))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(MelmeLin.Admin.Interfaces.JAS.OtpToken))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(MelmeLin.Admin.Interfaces.JAS.BaseToken))]

@@ -781,7 +781,7 @@ namespace MelmeLin.Admin.Interfaces.JAS {
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(ContainFilterParameter))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(string[]))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(object[]))]
-    [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(ServiceExceptionDetail))]
+    [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(SYRERIX.Common.Net35Extensions.ServiceExceptionDetail))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(System.Exception))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(OtpToken))]
     [global::System.Runtime.Serialization.KnownTypeAttribute(typeof(BaseToken))]

@@ -7,9 +7,6 @@ using System.Linq.Expressions;
 using System.Runtime.Serialization;
 using MelmeLin.Admin.Interfaces.Maintenance;
 using SYRERIX.Common;
-using SYRERIX.Common.Data;
-using SYRERIX.Common.Entity;
-using SYRERIX.Common.Helpers;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
 

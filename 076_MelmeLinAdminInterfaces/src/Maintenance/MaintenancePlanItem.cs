@@ -8,11 +8,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
-using MelmeLin.Common.SqlXml;
 using SYRERIX.Common;
-using SYRERIX.Common.Data;
-using SYRERIX.Common.Entity;
-using SYRERIX.Common.Helpers;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
 

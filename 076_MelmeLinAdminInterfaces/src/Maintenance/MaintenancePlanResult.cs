@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Localization;
-using MelmeLin.Admin.Interfaces.License;
 using MelmeLin.Admin.Interfaces.Maintenance;
 
 namespace MelmeLin.Admin.Interfaces.Maintenance

@@ -23,7 +23,7 @@ namespace MelmeLin.Admin.Interfaces.Actions.Sync
         /// when unset.
         /// </summary>
         [DataMember]
-        public Common.Crypto.KeySpecs KeySpec { get; set; }
+        public MelmeLin.Common.Crypto.KeySpecs KeySpec { get; set; }
 
         [DataMember]
         public string KeyId { get; set; }

@@ -3,7 +3,6 @@ using System;
 using MelmeLin.Admin.Interfaces.UserInput;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
-using SYRERIX.Common.UI.Interfaces;
 
 namespace MelmeLin.Admin.Interfaces.Actions.WorkstationSync {
 	/// <summary>

@@ -3,11 +3,9 @@ using System.Linq;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Serialization;
 using MelmeLin.Common.Crypto;
-using MelmeLin.Common.DataObject;
 using System.Runtime.Serialization;
 using System.Security.Cryptography.X509Certificates;
 using MelmeLin.Admin.Interfaces.DataObject;
-using MelmeLin.Common.Network;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Admin.Interfaces.Localization;
 

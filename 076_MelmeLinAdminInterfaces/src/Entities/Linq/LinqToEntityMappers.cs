@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces.Licensing;
 using MelmeLin.Admin.Interfaces.Maintenance;
 using MelmeLin.Admin.Interfaces.Entities.Maintenance;
 
@@ -258,7 +259,7 @@ public static OperationEntity ToEntity(this Operation dto)
 /// The target is the Application entity type while the source is the DataObject type of the same
 /// name, so the source is fully qualified.
 /// </summary>
-public static Application ToEntity(this DataObject.Application dto)
+public static Application ToEntity(this MelmeLin.Admin.Interfaces.Maintenance.Application dto)
         {
 	        if (dto == null)
 	        {

@@ -2,10 +2,10 @@ using System;
 using System.Data.Common;
 using System.Data.Entity;
 using log4net;
-using MelmeLin.Admin.Interfaces.EntityFramework;
 
 namespace MelmeLin.Admin.Interfaces.Entities.Maintenance
 {
+    using MelmeLin.Admin.Interfaces.EntityFramework;
     /// <summary>
     /// Database-first Entity Framework context for the maintenance tables.
     /// </summary>

@@ -13,7 +13,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Printing
         public string Text { get; set; }
 
         [DataMember]        
-        public ExceptionDetail ExceptionDetail { get; set; }
+        public System.ServiceModel.ExceptionDetail ExceptionDetail { get; set; }
 
         [DataMember]
         public string DocumentName { get; set; }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using MelmeLin.Admin.Interfaces.Enums;
 using MelmeLin.Common;
 using MelmeLin.Admin.Interfaces.DataObject;
 using SYRERIX.Common;

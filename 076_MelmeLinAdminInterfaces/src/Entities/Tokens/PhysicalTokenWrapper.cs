@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MelmeLin.Admin.Interfaces.Localization;
-using MelmeLin.Common.Extensions;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.Tokens;

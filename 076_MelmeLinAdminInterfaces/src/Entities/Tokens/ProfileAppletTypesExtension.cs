@@ -19,7 +19,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
             return FindByFilter(profiles, appletNames);
         }
 
-        public static IEnumerable<Profile> InitProfiles(this IEnumerable<Profile> profiles, IEnumerable<Entities.Tokens.Applet> applets)
+        public static IEnumerable<Profile> InitProfiles(this IEnumerable<Profile> profiles, IEnumerable<Entities.Applet> applets)
         {
             var appletNames = applets.Select(a => a.Name).OrderBy(a => a).ToList();
             return FindByFilter(profiles, appletNames);

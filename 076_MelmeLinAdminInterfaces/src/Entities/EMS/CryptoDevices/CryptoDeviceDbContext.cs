@@ -5,9 +5,8 @@ using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
 
-using SYRERIX.Common.EntityFramework6;
 using MelmeLin.Admin.Interfaces.EntityFramework;
-using MelmeLin.Common.Account;
+using MelmeLin.Admin.Interfaces.Entities.EMS.Events;
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
 {

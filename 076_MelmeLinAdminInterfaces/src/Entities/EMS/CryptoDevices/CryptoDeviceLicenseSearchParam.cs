@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using MelmeLin.Admin.Interfaces.DataObject;
-using MelmeLin.Admin.Interfaces.Entities.EMS.Users;
 using MelmeLin.Common.SmartList;
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices

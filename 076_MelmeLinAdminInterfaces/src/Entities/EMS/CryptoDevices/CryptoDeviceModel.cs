@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using MelmeLin.Admin.Interfaces.EntityFramework;
 using MelmeLin.Common.Localization;
+using MelmeLin.Admin.Interfaces.Entities.EMS.Events;
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MelmeLin.Common.Interfaces;
-using MelmeLin.Common.Security;
 using MelmeLin.Common.SmartList;
 
 

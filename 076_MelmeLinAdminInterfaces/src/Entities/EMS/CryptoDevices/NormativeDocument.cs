@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.SmartList;
-using MelmeLin.Common.Utils;
 
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices

@@ -4,6 +4,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.Localization;
+using MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices;
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS.Events
 {

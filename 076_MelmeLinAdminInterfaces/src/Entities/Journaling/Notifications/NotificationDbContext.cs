@@ -3,10 +3,10 @@ using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Infrastructure;
-using MelmeLin.Admin.Interfaces.EntityFramework;
 
 namespace MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications
 {
+    using MelmeLin.Admin.Interfaces.EntityFramework;
     /// <summary>
     /// Database-first context: the model comes from the mapping named in the connection string.
     /// Interface callers reach the sets only through NativeDbSet wrappers.

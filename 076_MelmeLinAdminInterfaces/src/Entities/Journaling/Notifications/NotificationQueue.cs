@@ -46,7 +46,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications
             get { return (NotificationTarget)NotificationTargetId; }
             set { NotificationTargetId = (int)value; }
         }
-        public Common.Interfaces.EventMessageType EventMessageType
+        public MelmeLin.Common.Interfaces.EventMessageType EventMessageType
         {
             get { return (Common.Interfaces.EventMessageType)EventMessageTypeId; }
             set { EventMessageTypeId = (int)value; }

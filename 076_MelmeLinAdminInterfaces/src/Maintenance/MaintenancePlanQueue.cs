@@ -1,0 +1,7 @@
+// Written for this build: the generated data class that the callers in this assembly name and no file holds.
+namespace MelmeLin.Admin.Interfaces.Maintenance
+{
+    public class MaintenancePlanQueue
+    {
+    }
+}
