@@ -48,6 +48,8 @@ namespace MelmeLin.Admin.Interfaces.Common
         /// <summary>
         /// Пользовательский период
         /// </summary>
-        Custom = 8
+        Custom = 8,
+
+        DailyOnly = 9
     }
 }

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
+using Messages = MelmeLin.Common.Localization.Messages;
 
 #endregion
 

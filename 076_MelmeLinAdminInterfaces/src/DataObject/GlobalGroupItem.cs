@@ -92,7 +92,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 					}
 					return string.Format("{0} ({1})", Name1, Name2);
 				}
-				if (AccountType == AccountType.Computer)
+				if (AccountType == AccountType.Workstation)
 				{
 					return Name1;
 				}

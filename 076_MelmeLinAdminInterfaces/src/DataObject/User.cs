@@ -1015,13 +1015,13 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		/// Поля структуры пользователи для сортировки.
 		/// </summary>
 		public static readonly SortPropertyInfo[] SortParameters = new[] {
-            new SortPropertyInfo("AccountName", "AccountName", Common.Localization.Messages.I_EAP_COMMON_ACCOUNT_NAME, typeof(string)) { VisibleIndex = 1, DefaultSort = true }, 
-            new SortPropertyInfo("FullName", "FullName", Common.Localization.Messages.I_EAP_COMMON_FULL_NAME, typeof(string)) { VisibleIndex = 2 }, 
-            new SortPropertyInfo("Mail", "Mail", Common.Localization.Messages.I_EAP_COMMON_ADDRESS, typeof(string)) { VisibleIndex = 3 }, 
+            new SortPropertyInfo("AccountName", "AccountName", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_ACCOUNT_NAME, typeof(string)) { VisibleIndex = 1, DefaultSort = true }, 
+            new SortPropertyInfo("FullName", "FullName", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_FULL_NAME, typeof(string)) { VisibleIndex = 2 }, 
+            new SortPropertyInfo("Mail", "Mail", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_ADDRESS, typeof(string)) { VisibleIndex = 3 }, 
             new SortPropertyInfo("CN", "CN", DisplayNames.CN, typeof(string)) { VisibleIndex = 4 }, 
             new SortPropertyInfo("Enabled", "Enabled", DisplayNames.STATUS, typeof(bool)) { VisibleIndex = 5 }, 
-            new SortPropertyInfo("Department", "Department", Common.Localization.Messages.I_EAP_COMMON_DEPARTAMENT, typeof(string)), 
-            new SortPropertyInfo("Title", "Title", Common.Localization.Messages.I_EAP_COMMON_TITLE, typeof(string)), 
+            new SortPropertyInfo("Department", "Department", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_DEPARTAMENT, typeof(string)), 
+            new SortPropertyInfo("Title", "Title", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_TITLE, typeof(string)), 
             new SortPropertyInfo("CreatedDate", "CreatedDate", DisplayNames.CREATED_DATE, typeof(DateTime)), 
             new SortPropertyInfo("ModifiedDate", "ModifiedDate", DisplayNames.MODIFIED_DATE, typeof(DateTime?)),
 		};

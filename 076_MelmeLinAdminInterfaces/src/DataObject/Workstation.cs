@@ -12,6 +12,7 @@ using MelmeLin.Admin.Interfaces.Accounts;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common;
 using MelmeLin.Common.Localization;
+using Messages = MelmeLin.Common.Localization.Messages;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.AccountSystem;
 using MelmeLin.Admin.Interfaces.Localization;

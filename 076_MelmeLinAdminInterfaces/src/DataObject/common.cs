@@ -632,7 +632,7 @@ namespace MelmeLin.Admin.Interfaces {
 		/// whatever Reason the message carries, not necessarily Other.
 		/// </summary>
 		[DataMember]
-		public MelmeLin.Admin.Interfaces.DataObject.MasterKeyRevokeReason Reason = MasterKeyRevokeReason.Other;
+		public MelmeLin.Admin.Interfaces.DataObject.MasterKeyRevokeReason Reason = DataObject.MasterKeyRevokeReason.Other;
 	}
 
 	public class SubMasterKeyData

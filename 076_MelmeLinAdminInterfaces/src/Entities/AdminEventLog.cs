@@ -31,11 +31,11 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 DefaultSort = true, VisibleIndex = 1, Asc = false
             },
-            new SortPropertyInfo("App", Messages.I_EAP_COMMON_APPLICATION)
+            new SortPropertyInfo("App", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_APPLICATION)
             {
                 VisibleIndex = 2, AllowSort = false
             },
-            new SortPropertyInfo("EventCategoryCode", "EventCategoryCode", Messages.I_EAP_COMMON_CATEGORY,
+            new SortPropertyInfo("EventCategoryCode", "EventCategoryCode", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CATEGORY,
                 typeof (Dictionary<string, string>))
             {
                 VisibleIndex = 3, AllowSort = false
@@ -44,15 +44,15 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 VisibleIndex = 4, AllowSort = false
             },
-            new SortPropertyInfo("UserName", Messages.I_EAP_COMMON_ACCOUNT_NAME)
+            new SortPropertyInfo("UserName", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_ACCOUNT_NAME)
             {
                 VisibleIndex = 5, AllowSort = false
             },
-            new SortPropertyInfo("Hostname", "AdminEventLog.Hostname", Messages.I_EAP_COMMON_HOST_NAME)
+            new SortPropertyInfo("Hostname", "AdminEventLog.Hostname", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_HOST_NAME)
             {
                 VisibleIndex = 6, AllowSort = false
             },
-            new SortPropertyInfo("AdminHostname", "AdminEventLog.AdminHostname", Messages.I_EAP_COMMON_ADMIN_HOST_NAME)
+            new SortPropertyInfo("AdminHostname", "AdminEventLog.AdminHostname", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_ADMIN_HOST_NAME)
             {
                 VisibleIndex = 7, AllowSort = false
             }
@@ -265,7 +265,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// </summary>
         public EventMessageType EventMessageType
         {
-            get { return EventMessageType.LogEntry; }
+            get { return EventMessageType.AdminEventLog; }
         }
 
         #endregion

@@ -316,7 +316,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 
         public EventMessageType EventMessageType
         {
-            get { return EventMessageType.Event; }
+            get { return EventMessageType.Alert; }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 VisibleIndex = 2, AllowSort = false
             },
-            new SortPropertyInfo("Category", "Category", Messages.I_EAP_COMMON_CATEGORY,
+            new SortPropertyInfo("Category", "Category", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CATEGORY,
                 typeof (Dictionary<string, string>))
             {
                 VisibleIndex = 3, AllowSort = false

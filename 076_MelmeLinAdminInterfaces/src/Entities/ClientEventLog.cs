@@ -238,7 +238,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 		public int EventMessageId { get { return this.NotificationType; } }
 		/// <summary>Тип записи в журнале регистрации событий.</summary>
 		/// <remarks>Всегда EventMessageType.Application.</remarks>
-		public EventMessageType EventMessageType { get { return EventMessageType.Application; } }
+		public EventMessageType EventMessageType { get { return EventMessageType.ClientEventLog; } }
 		/// <summary>Аргументы сообщения.</summary>
 		/// <remarks>Собирает массив строк из 4-х полей Arg1..Arg4.</remarks>
 		public string[] Args
@@ -296,13 +296,13 @@ namespace MelmeLin.Admin.Interfaces.Entities
 			/* 02 */ new SortPropertyInfo("AccountName",
 										  Messages.I_EAP_COMMON_PLAN_EVENT_TIME) { VisibleIndex = 3, AllowSort = false },
 			/* 03 */ new SortPropertyInfo("App",
-										  Common.Localization.Messages.I_EAP_COMMON_APPLICATION) { VisibleIndex = 4, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_APPLICATION) { VisibleIndex = 4, AllowSort = false },
 			/* 04 */ new SortPropertyInfo("EventCategoryCode", "EventCategoryCode",
-										  Common.Localization.Messages.I_EAP_COMMON_CATEGORY, typeof(System.Collections.Generic.Dictionary<string, string>)) { VisibleIndex = 5, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CATEGORY, typeof(System.Collections.Generic.Dictionary<string, string>)) { VisibleIndex = 5, AllowSort = false },
 			/* 05 */ new SortPropertyInfo("Message",
-										  Common.Localization.Messages.I_EAP_COMMON_DESCRIPTION) { VisibleIndex = 6, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_DESCRIPTION) { VisibleIndex = 6, AllowSort = false },
 			/* 06 */ new SortPropertyInfo("ClientHostname",
-										  Common.Localization.Messages.I_EAP_COMMON_CLIENT_HOST_NAME) { VisibleIndex = 7, AllowSort = false }
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CLIENT_HOST_NAME) { VisibleIndex = 7, AllowSort = false }
 			};
 		#endregion SortParameters
 	}

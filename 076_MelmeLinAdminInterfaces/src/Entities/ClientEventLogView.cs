@@ -293,13 +293,13 @@ namespace MelmeLin.Admin.Interfaces.Entities
 			/* 02 */ new SortPropertyInfo(SortPropertyAccountName,
 										  Messages.I_EAP_COMMON_PLAN_EVENT_TIME) { VisibleIndex = 3, AllowSort = false },
 			/* 03 */ new SortPropertyInfo("App",
-										  Common.Localization.Messages.I_EAP_COMMON_APPLICATION) { VisibleIndex = 4, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_APPLICATION) { VisibleIndex = 4, AllowSort = false },
 			/* 04 */ new SortPropertyInfo("EventCategoryCode", "EventCategoryCode",
-										  Common.Localization.Messages.I_EAP_COMMON_CATEGORY, typeof(System.Collections.Generic.Dictionary<string, string>)) { VisibleIndex = 5, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CATEGORY, typeof(System.Collections.Generic.Dictionary<string, string>)) { VisibleIndex = 5, AllowSort = false },
 			/* 05 */ new SortPropertyInfo("Message",
-										  Common.Localization.Messages.I_EAP_COMMON_DESCRIPTION) { VisibleIndex = 6, AllowSort = false },
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_DESCRIPTION) { VisibleIndex = 6, AllowSort = false },
 			/* 06 */ new SortPropertyInfo(SortPropertyClientHostname,
-										  Common.Localization.Messages.I_EAP_COMMON_CLIENT_HOST_NAME) { VisibleIndex = 7, AllowSort = false }
+										  MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CLIENT_HOST_NAME) { VisibleIndex = 7, AllowSort = false }
 			};
 		#endregion SortParameters
 	}

@@ -25,7 +25,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         protected bool Equals(GlobalGroupSearchParam other)
         {
             return
-                (ObjectIds == null && other.ObjectIds == null || ObjectIds.ArraysEqual(other.ObjectIds)) && 
+                (ObjectIds == null && other.ObjectIds == null || ArrayExtensions.ArraysEqual(ObjectIds, other.ObjectIds)) && 
                 string.Equals(Filter, other.Filter) && 
                 string.Equals(Name, other.Name) && 
                 string.Equals(Description, other.Description);

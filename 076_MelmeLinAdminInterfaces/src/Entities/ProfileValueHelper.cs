@@ -218,13 +218,13 @@ namespace MelmeLin.Admin.Interfaces.Entities
                     ProfileValue pv = new ProfileValue
                     {
                         Code = metadata.Code,
-                        ValueType = (ProfileMetadataType)metadata.MetadataType
+                        ValueType = (EProfileValueMetadataType)metadata.MetadataType
                     };
 
                     ProfileValue defaultPv = defaultRelMetadataValues == null ? null : defaultRelMetadataValues.SingleOrDefault(dpv => dpv.Code == metadata.Code);
                     if (defaultPv == null)
                     {
-                        pv.Value = ProfileValue.GetDefaultRelValue((ProfileMetadataType)metadata.MetadataType);
+                        pv.Value = ProfileValue.GetDefaultRelValue((EProfileValueMetadataType)metadata.MetadataType);
                     }
                     else
                     {

@@ -22,6 +22,8 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// <summary>
         /// Инициализация с форматированием
         /// </summary>
-        Format = 2
+        Format = 2,
+
+        TokenInitAdminInputOTP = 3
     }
 }

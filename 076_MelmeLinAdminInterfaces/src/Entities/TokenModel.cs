@@ -161,10 +161,10 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 // Only these four token types count as OTP types; any new OATH-capable type has to
                 // be added here as well.
-                return TokenType == Common.Tokens.TokenType.Token_with_OATH_Applet ||
-                    TokenType == Common.Tokens.TokenType.JaCarta_APPLE ||
-                    TokenType == Common.Tokens.TokenType.JaCarta_2_OATH ||
-                    TokenType == Common.Tokens.TokenType.JaCarta_2_ADMIN;
+                return TokenType == MelmeLin.Common.Tokens.TokenType.Token_with_OATH_Applet ||
+                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_APPLE ||
+                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_2_OATH ||
+                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_2_ADMIN;
             }
         }
 

@@ -136,7 +136,7 @@ namespace MelmeLin.Admin.Interfaces.Actions.Enroll
         public EnrollAppletParams()
         {
             // No authentication factor is set until one is chosen.
-            AuthType = AuthFactorType.None;
+            AuthType = AuthFactorType.Unknown;
         }
 
         [DataMember]

@@ -17,7 +17,7 @@ namespace MelmeLin.Admin.Interfaces.Actions.Sync
 		{
 			// Serialization does not run constructors, so a received command keeps the sender's
 			// values instead of these defaults.
-			AlgType = AlgTypes.Classical;
+			AlgType = AlgTypes.DEFAULT;
 			// Explicit default. SetDsPinRequired is meaningful only together with the Extended
 			// algorithm.
 			SetDsPinRequired = false;

@@ -3,6 +3,7 @@ using MelmeLin.Admin.Interfaces.Localization;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.Tokens;
+using Messages = MelmeLin.Admin.Interfaces.Localization.Messages;
 
 namespace MelmeLin.Admin.Interfaces.Entities.CardReaders
 {
@@ -129,7 +130,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.CardReaders
         public string State { get {
             if (_haveRights)
             {
-                return _cardReader == null ? Messages.I_EAP_COMMON_NOT_REGISTERED : ((TokenStateMask)_cardReader.StateMask).ConvertToString();
+                return _cardReader == null ? Messages.I_EAP_COMMON_NOT_REGISTERED : LocalizedEnumConverter.ConvertToString((TokenStateMask)_cardReader.StateMask);
             }
             else
             {

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;
 using SYRERIX.Common;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.Admin.Interfaces.Entities.EMS
 {

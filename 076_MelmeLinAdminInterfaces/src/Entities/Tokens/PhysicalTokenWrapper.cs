@@ -5,6 +5,7 @@ using MelmeLin.Common.Localization;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.Tokens;
 using DisplayNames=MelmeLin.Admin.Interfaces.Localization.DisplayNames;
+using Messages = MelmeLin.Admin.Interfaces.Localization.Messages;
 
 namespace MelmeLin.Admin.Interfaces.Entities.Tokens
 {
@@ -74,7 +75,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
 		/// <summary>
 		/// Without rights the state is reported as unknown even for a registered token.
 		/// </summary>
-		public string State 						{ get { return _haveRights ? ((_token == null) ? Messages.I_EAP_COMMON_NOT_REGISTERED : ((TokenStateMask) _token.StateMask).ConvertToString()) : Messages.I_EAP_COMMON_UNKNOWN; }}
+		public string State 						{ get { return _haveRights ? ((_token == null) ? Messages.I_EAP_COMMON_NOT_REGISTERED : LocalizedEnumConverter.ConvertToString((TokenStateMask) _token.StateMask)) : Messages.I_EAP_COMMON_UNKNOWN; }}
 		public string NoRightsMessage 				{ get { return _noRightsMessage; }}
         public bool HaveRights                      { get { return _haveRights; } }
 		public bool IsRegistered 					{ get { return (_token != null); }}
@@ -164,9 +165,9 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
                         return pinLocked;
                     case AuthFactorType.Bio:
                         return bioLocked;
-                    case AuthFactorType.Or:
+                    case AuthFactorType.PinOrBio:
                         return pinLocked || bioLocked;
-                    case AuthFactorType.And:
+                    case AuthFactorType.PinAndBio:
                         return pinLocked && bioLocked;
                     default:
                         return false;
@@ -225,7 +226,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
                                                                        new SortPropertyInfo("UserIsLocked", "UserIsLocked", DisplayNames.ONLINE_TOKEN_USER_LOCKED, typeof (bool)),
 								                                       new SortPropertyInfo("UserIsBioLocked", "UserIsBioLocked", DisplayNames.ONLINE_TOKEN_USER_BIO_LOCKED, typeof (bool)),
                                                                        new SortPropertyInfo("AuthFactorType", "AuthFactorType", DisplayNames.ONLINE_TOKEN_AUTH_FACTOR_TYPE, typeof (AuthFactorType?)),
-	                                                                   new SortPropertyInfo("TokenObjectCount", "SortPropertyInfo", DisplayNames.TOKEN_OBJECT_COUNT, DisplayNames.TOKEN_OBJECT_COUNT_TOOLTIP, typeof (int?)){ VisibleIndex=12},
+	                                                                   new SortPropertyInfo("TokenObjectCount", "SortPropertyInfo", DisplayNames.TOKEN_OBJECT_COUNT, typeof (int?)){ VisibleIndex=12},
                                                                        new SortPropertyInfo("Usage", "Usage", DisplayNames.TOKEN_USAGE, typeof (string))
 	                                                               };
 

@@ -48,7 +48,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications
         }
         public MelmeLin.Common.Interfaces.EventMessageType EventMessageType
         {
-            get { return (Common.Interfaces.EventMessageType)EventMessageTypeId; }
+            get { return (MelmeLin.Common.Interfaces.EventMessageType)EventMessageTypeId; }
             set { EventMessageTypeId = (int)value; }
         }
         public NotificationTransport TransportType
