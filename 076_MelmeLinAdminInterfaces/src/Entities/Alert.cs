@@ -45,16 +45,16 @@ namespace MelmeLin.Admin.Interfaces.Entities
             {
                 VisibleIndex = 6, AllowSort = false
             },
-            new SortPropertyInfo("AppName", Localization.Messages.I_EAP_COMMON_APPLICATION)
+            new SortPropertyInfo("AppName", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_APPLICATION)
             {
                 VisibleIndex = 7, AllowSort = false
             },
-            new SortPropertyInfo("EventCategoryCode", "EventCategoryCode", Localization.Messages.I_EAP_COMMON_CATEGORY,
+            new SortPropertyInfo("EventCategoryCode", "EventCategoryCode", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_CATEGORY,
                 typeof (Dictionary<string, string>))
             {
                 VisibleIndex = 8, AllowSort = false
             },
-            new SortPropertyInfo("Hostname", Localization.Messages.I_EAP_COMMON_HOST_NAME)
+            new SortPropertyInfo("Hostname", MelmeLin.Common.Localization.Messages.I_EAP_COMMON_HOST_NAME)
             {
                 VisibleIndex = 9, AllowSort = false
             }

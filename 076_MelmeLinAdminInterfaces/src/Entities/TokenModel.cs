@@ -159,12 +159,11 @@ namespace MelmeLin.Admin.Interfaces.Entities
         {
             get
             {
-                // Only these four token types count as OTP types; any new OATH-capable type has to
+                // Only these token types count as OTP types; any new OATH-capable type has to
                 // be added here as well.
-                return TokenType == MelmeLin.Common.Tokens.TokenType.Token_with_OATH_Applet ||
-                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_APPLE ||
-                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_2_OATH ||
-                    TokenType == MelmeLin.Common.Tokens.TokenType.JaCarta_2_ADMIN;
+                return TokenType == MelmeLin.Common.Tokens.TokenType.OTP ||
+                    TokenType == MelmeLin.Common.Tokens.TokenType.HardwareOTP ||
+                    TokenType == MelmeLin.Common.Tokens.TokenType.SoftwareOTP;
             }
         }
 

@@ -1170,7 +1170,7 @@ namespace MelmeLin.Admin.Interfaces.EntityFramework {
             if ((contextDbType == ContextDbType.PostgreSQL)) {
                 return ((T)(PostgresContextFactoryInstance.GetDbContextInstance(connectionString, typeof(T), commandTimeout)));
             }
-            return ((T)(MelmeLin.Admin.Interfaces.Entities.DbContextBase.GetDbContextInstance(connectionString, ((customAttribute.ContextType != null) 
+            return ((T)(object)(MelmeLin.Admin.Interfaces.Entities.DbContextBase.GetDbContextInstance(connectionString, ((customAttribute.ContextType != null) 
                             ? customAttribute.ContextType
                             : typeof(T)), customAttribute.ModelName, commandTimeout)));
         }

@@ -161,13 +161,13 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
 
                 switch (factorType.Value)
                 {
-                    case AuthFactorType.Pin:
+                    case MelmeLin.Common.Tokens.AuthFactorType.Pin:
                         return pinLocked;
-                    case AuthFactorType.Bio:
+                    case MelmeLin.Common.Tokens.AuthFactorType.Bio:
                         return bioLocked;
-                    case AuthFactorType.PinOrBio:
+                    case MelmeLin.Common.Tokens.AuthFactorType.PinOrBio:
                         return pinLocked || bioLocked;
-                    case AuthFactorType.PinAndBio:
+                    case MelmeLin.Common.Tokens.AuthFactorType.PinAndBio:
                         return pinLocked && bioLocked;
                     default:
                         return false;
