@@ -24,9 +24,13 @@ namespace MelmeLin.Admin.Interfaces.DataObject
             reader.MoveToContent();
             if (reader.GetAttribute("nil", XsiNamespace) == "true")
             {
+                bool isEmpty = reader.IsEmptyElement;
                 reader.ReadStartElement(name);
-                if (reader.NodeType == XmlNodeType.EndElement)
+                if (!isEmpty)
+                {
+                    reader.MoveToContent();
                     reader.ReadEndElement();
+                }
                 return default(T);
             }
             Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
