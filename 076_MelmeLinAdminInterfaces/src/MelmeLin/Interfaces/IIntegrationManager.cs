@@ -6,6 +6,7 @@ using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Accounts;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Commands;
+using MelmeLin.Admin.Interfaces.Crypto;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.Entities.EMS;
 using MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices;
