@@ -122,6 +122,7 @@ namespace MelmeLin.Common.Crypto
     /// <summary>
     /// Выпуск сертификата.
     /// </summary>
+    [EnumMember]
     IssueCertificate
   }
 
@@ -141,22 +142,6 @@ namespace MelmeLin.Common.Crypto
     /// <summary>
     /// ГОСТ Р 34.10-94.
     /// </summary>
-    [EnumMember] GOST_94,
-    /// <summary>
-    /// Открытый ключ RSA.
-    /// </summary>
-    [EnumMember] RsaPublic,
-    /// <summary>
-    /// Закрытый ключ RSA.
-    /// </summary>
-    [EnumMember] RsaPrivate,
-    /// <summary>
-    /// Открытый ключ ГОСТ.
-    /// </summary>
-    [EnumMember] GostPublicKey,
-    /// <summary>
-    /// Закрытый ключ ГОСТ.
-    /// </summary>
-    [EnumMember] GostPrivateKey
+    [EnumMember] GOST_94
   }
 }

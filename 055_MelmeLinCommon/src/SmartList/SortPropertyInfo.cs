@@ -22,6 +22,12 @@ namespace MelmeLin.Common.SmartList
     {
     }
 
+    public SortPropertyInfo(string propertyName, string sortField, string caption, string toolTip, Type propertyType)
+      : this(propertyName, new[] { sortField }, caption, propertyType)
+    {
+      ToolTip = toolTip;
+    }
+
     public SortPropertyInfo(string propertyName, string[] sortFields, string caption, Type propertyType)
     {
       PropertyName = propertyName;
@@ -41,6 +47,9 @@ namespace MelmeLin.Common.SmartList
     public string[] SortFields { get; private set; }
 
     public string Caption { get; private set; }
+
+    /// <summary>Подсказка к заголовку колонки.</summary>
+    public string ToolTip { get; private set; }
 
     public Type PropertyType { get; private set; }
 

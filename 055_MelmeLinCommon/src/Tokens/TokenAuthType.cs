@@ -11,52 +11,52 @@ namespace MelmeLin.Common.Tokens
         /// <summary>
         /// Тип не указан, произойдет поиск в истории аутентификаций.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         NotDefined = 0,
         /// <summary>
         /// Аутентификация пользователя.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         User = 1,
         /// <summary>
         /// Аутентификация администратора.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         Admin = 2,
         /// <summary>
         /// Аутентификация тип аутентификации администратора по PUK.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         PUK = 3,
         /// <summary>
         /// Аутентификация тип для доступа к пространству Domain. 
         /// </summary>
-        [DataMember]
+        [EnumMember]
         DSPIN = 4,
         /// <summary>
         /// Контейнер PKCS#12.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         Pkcs12,
         /// <summary>
         /// Аутентификация Rutoken.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         Rutoken,
         /// <summary>
         /// Ключ AGL.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         AglKey,
         /// <summary>
         /// Карта EMV.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         EmvCard,
         /// <summary>
         /// Биометрия.
         /// </summary>
-        [DataMember]
+        [EnumMember]
         Biometric
     }
 }

@@ -226,7 +226,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
                                                                        new SortPropertyInfo("UserIsLocked", "UserIsLocked", DisplayNames.ONLINE_TOKEN_USER_LOCKED, typeof (bool)),
 								                                       new SortPropertyInfo("UserIsBioLocked", "UserIsBioLocked", DisplayNames.ONLINE_TOKEN_USER_BIO_LOCKED, typeof (bool)),
                                                                        new SortPropertyInfo("AuthFactorType", "AuthFactorType", DisplayNames.ONLINE_TOKEN_AUTH_FACTOR_TYPE, typeof (AuthFactorType?)),
-	                                                                   new SortPropertyInfo("TokenObjectCount", "SortPropertyInfo", DisplayNames.TOKEN_OBJECT_COUNT, typeof (int?)){ VisibleIndex=12},
+	                                                                   new SortPropertyInfo("TokenObjectCount", "SortPropertyInfo", DisplayNames.TOKEN_OBJECT_COUNT, DisplayNames.TOKEN_OBJECT_COUNT_TOOLTIP, typeof (int?)){ VisibleIndex=12},
                                                                        new SortPropertyInfo("Usage", "Usage", DisplayNames.TOKEN_USAGE, typeof (string))
 	                                                               };
 

@@ -35,8 +35,6 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
 
         public string RequestType { get; set; }
 
-        public string TokenType { get; set; }
-
         public string KeyType { get; set; }
 
         public int? KeySizeInBits { get; set; }
@@ -81,8 +79,6 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
             writer.WriteStartElement(WSTrust13Constants.Prefix, elementName, WSTrust13Constants.NamespaceURI);
             if (message.Context != null)
                 writer.WriteAttributeString("Context", message.Context);
-            if (message.TokenType != null)
-                writeElement("TokenType", message.TokenType);
             if (message.RequestType != null)
                 writeElement("RequestType", message.RequestType);
             if (message.AppliesTo != null)
@@ -101,7 +97,6 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
         {
             switch (elementName)
             {
-                case "TokenType":
                 case "RequestType":
                 case "KeyType":
                     writer.WriteElementString(WSTrust13Constants.Prefix, elementName, WSTrust13Constants.NamespaceURI, (string)elementValue);
@@ -148,9 +143,7 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
         /// <summary>Reads a standard element into the message, or skips an unknown one.</summary>
         public static void ReadStandardElement(XmlReader reader, WSTrustMessage message)
         {
-            if (reader.IsStartElement("TokenType", WSTrust13Constants.NamespaceURI))
-                message.TokenType = reader.ReadElementContentAsString();
-            else if (reader.IsStartElement("RequestType", WSTrust13Constants.NamespaceURI))
+            if (reader.IsStartElement("RequestType", WSTrust13Constants.NamespaceURI))
                 message.RequestType = reader.ReadElementContentAsString();
             else if (reader.IsStartElement("KeyType", WSTrust13Constants.NamespaceURI))
                 message.KeyType = reader.ReadElementContentAsString();
