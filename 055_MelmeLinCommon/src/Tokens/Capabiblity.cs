@@ -27,14 +27,12 @@ namespace MelmeLin.Common.Tokens
     Puk                  = 0x0800,              // поддерживает ПУК
     BioModeSupport = 0x1000, // поддерживает выбор режима биометрии
     BioUiParams = 0x2000, // отдаёт параметры интерфейса биометрии
-    BiometricMatch = 0x4000, // сверяет отпечатки
     CertContainer = 0x8000, // хранит сертификаты в контейнерах
     ChangePinAllowed = 0x10000, // разрешена смена ПИН-кода
     ForcePinChangeAllowed = 0x20000, // может требовать смену ПИН-кода
     SecurLogon = 0x40000, // поддерживает SecurLogon
     SimplePassTool = 0x80000, // поддерживает хранение паролей
     SupportsCryptoFacility = 0x100000, // поддерживает СКЗИ
-    WritablePin = 0x200000, // ПИН-код можно записать
     X509 = 0x400000 // поддерживает сертификаты X.509
   }
 
