@@ -21,7 +21,6 @@ namespace MelmeLin.Common.Tests
 
             Assert.Equal("E_EAP_PRINTING_DOCUMENT_PRINT_IS_NOT_SUPPORTED", ex.ID);
             Assert.Equal("Шаблон печати 'Act' не может быть распечатан. Печать данного типа шаблонов не поддерживается.", ex.Message);
-            Assert.IsAssignableFrom<Exception>(ex);
         }
 
         [Fact]
