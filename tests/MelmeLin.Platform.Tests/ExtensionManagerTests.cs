@@ -1,10 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.WCF;
+using SYRERIX.Common;
 using Xunit;
 
 namespace MelmeLin.Platform.Tests
@@ -41,6 +43,21 @@ namespace MelmeLin.Platform.Tests
             var manager = new ExtensionManager("clientui");
             var registrars = manager.GetLoadedModulesInfo().SelectMany(m => m.Registrars);
             ProgramHost.Return(string.Join(",", registrars) + "|" + (manager.GetExtension<IKnownTypeResolver>("ACCOUNT_SYSTEM_TYPE_RESOLVER") == null));
+        }
+
+        [Fact]
+        public void FileThatIsNoAssemblyStopsTheScan()
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BrokenExtensions");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "NotAnAssembly.dll"), "not an assembly");
+
+            Assert.Throws<SYRERIXRemoteException>(() => ProgramHost.Run(LoadBrokenFolder));
+        }
+
+        private static void LoadBrokenFolder()
+        {
+            new ExtensionManager("ClientUI", "BrokenExtensions");
         }
     }
 }

@@ -10,6 +10,7 @@ namespace MelmeLin.Common.Exceptions
     /// Errors from loading and resolving plug-in extensions. Like TokenMgrException, it only
     /// forwards the key, inner exception and arguments to EAPLocaleException.
     /// </summary>
+    [Serializable]
     public class ExtMgrException : EAPLocaleException
     {
         public ExtMgrException(string ID, Exception InnerEx, params object[] Args)
