@@ -88,9 +88,9 @@ namespace Aladdin.CAPI.COM
             // The culture and the random source are both chosen by the OID of the certificate's
             // key factory. The envelope therefore matches the holder's key algorithm.
             ICulture culture = environment.Culture(algorithm); 
-            // RandType.CRYPT asks for randomness meant for encryption, which is used for the
+            // RandType.Enhanced asks for the strengthened randomness, which is used for the
             // content key of the envelope.
-            IRand rand = environment.Rand(algorithm, RandType.CRYPT);
+            IRand rand = environment.Rand(algorithm, RandType.Enhanced);
 
             // Зашифровать данные
             ContentInfo info = Culture.Encrypt(

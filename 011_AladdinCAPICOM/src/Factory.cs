@@ -218,7 +218,7 @@ namespace Aladdin.CAPI.COM
             finally { Thread.CurrentThread.CurrentUICulture = save; }
         }
 
-        public virtual IPrivateKey[] EnumeratePrivateKeys(KeyUsage keyUsage, Boolean system)
+        public virtual IPrivateKey[] EnumeratePrivateKeys(KeyUsage keyUsage, bool system)
         {
             CultureInfo save = Thread.CurrentThread.CurrentUICulture;
 

@@ -171,7 +171,7 @@ namespace Aladdin.CAPI.COM
 
         // расшифровать данные
         [ComVisible(false)]
-        public Byte[] Decrypt(Byte[] data, Boolean GUI)
+        public Byte[] Decrypt(Byte[] data, bool GUI)
         {
             // получить нужный доступ
             Authentication authentication = Authentication(password);
@@ -283,7 +283,7 @@ namespace Aladdin.CAPI.COM
 
         // подписать данные
         [ComVisible(false)]
-        public Byte[] SignData(Byte[] data, Boolean GUI)
+        public Byte[] SignData(Byte[] data, bool GUI)
         {
             // получить нужный доступ
             Authentication authentication = Authentication(password);
