@@ -348,13 +348,13 @@ namespace Aladdin.CAPI.PKCS11
             {
                 arrAttributes = new AttributesEnum[]
                 {
-                    AttributesEnum.Application,
-                    AttributesEnum.Class,
-                    AttributesEnum.Label,
-                    AttributesEnum.Modifiable,
-                    AttributesEnum.Private ,
-                    AttributesEnum.Token ,
-                    AttributesEnum.Value ,
+                    AttributesEnum.CKA_APPLICATION,
+                    AttributesEnum.CKA_CLASS,
+                    AttributesEnum.CKA_LABEL,
+                    AttributesEnum.CKA_MODIFIABLE,
+                    AttributesEnum.CKA_PRIVATE,
+                    AttributesEnum.CKA_TOKEN,
+                    AttributesEnum.CKA_VALUE,
                 };
             }
 
@@ -369,32 +369,32 @@ namespace Aladdin.CAPI.PKCS11
                 {
                     switch (attribute)
                     {
-                        case AttributesEnum.Application:
+                        case AttributesEnum.CKA_APPLICATION:
                             // Strings are written as UTF-8 bytes with no terminating zero, e.g.
                             // "ab" becomes 2 bytes.
-                            list.Add(new Attribute((uint)AttributesEnum.Application, System.Text.Encoding.UTF8.GetBytes(Application)));
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_APPLICATION, System.Text.Encoding.UTF8.GetBytes(Application)));
                             break;
-                        case AttributesEnum.Class:
+                        case AttributesEnum.CKA_CLASS:
                             // Class is always present, so it is always emitted, as 0xFFFFFFFF when
                             // still Unknown.
-                            list.Add(new Attribute((uint)AttributesEnum.Class, (uint)Class));
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_CLASS, (uint)Class));
                             break;
-                        case AttributesEnum.Label:
-                            list.Add(new Attribute((uint)AttributesEnum.Label, System.Text.Encoding.UTF8.GetBytes(Label)));
+                        case AttributesEnum.CKA_LABEL:
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_LABEL, System.Text.Encoding.UTF8.GetBytes(Label)));
                             break;
-                        case AttributesEnum.Modifiable:
+                        case AttributesEnum.CKA_MODIFIABLE:
                             // Booleans are encoded as a single byte, 1 for true and 0 for false,
                             // matching what SetAttributes reads back.
-                            list.Add(new Attribute((uint)AttributesEnum.Modifiable, (byte)(Modifiable ? 1 : 0)));
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_MODIFIABLE, (byte)(Modifiable ? 1 : 0)));
                             break;
-                        case AttributesEnum.Private:
-                            list.Add(new Attribute((uint)AttributesEnum.Private, (byte)(Private ? 1 : 0)));
+                        case AttributesEnum.CKA_PRIVATE:
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_PRIVATE, (byte)(Private ? 1 : 0)));
                             break;
-                        case AttributesEnum.Token:
-                            list.Add(new Attribute((uint)AttributesEnum.Token, (byte)(Token ? 1 : 0)));
+                        case AttributesEnum.CKA_TOKEN:
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_TOKEN, (byte)(Token ? 1 : 0)));
                             break;
-                        case AttributesEnum.Value:
-                            list.Add(new Attribute((uint)AttributesEnum.Value, Value));
+                        case AttributesEnum.CKA_VALUE:
+                            list.Add(new Attribute((uint)AttributesEnum.CKA_VALUE, Value));
                             break;
                     }
                 }
@@ -420,26 +420,26 @@ namespace Aladdin.CAPI.PKCS11
                 // earlier one.
                 switch ((AttributesEnum)attribute.Type)
                 {
-                    case AttributesEnum.Application:
+                    case AttributesEnum.CKA_APPLICATION:
                         // This decodes UTF-8, the same encoding ToAttributes writes, so
                         // Application and Label round-trip.
                         m_strApplication = Encoding.UTF8.GetString(attribute.Value);
                         break;
-                    case AttributesEnum.Token:
+                    case AttributesEnum.CKA_TOKEN:
                         // Any nonzero first byte means true, and extra bytes are ignored. An empty
                         // value throws IndexOutOfRangeException.
                         m_bToken = (attribute.Value[0] != 0);
                         break;
-                    case AttributesEnum.Private:
+                    case AttributesEnum.CKA_PRIVATE:
                         m_bPrivate = (attribute.Value[0] != 0);
                         break;
-                    case AttributesEnum.Label:
+                    case AttributesEnum.CKA_LABEL:
                         m_strLabel = Encoding.UTF8.GetString(attribute.Value);
                         break;
-                    case AttributesEnum.Value:
+                    case AttributesEnum.CKA_VALUE:
                         m_binValue = attribute.Value;
                         break;
-                    case AttributesEnum.Modifiable:
+                    case AttributesEnum.CKA_MODIFIABLE:
                         m_bModifiable = (attribute.Value[0] != 0);
                         break;
                 }
