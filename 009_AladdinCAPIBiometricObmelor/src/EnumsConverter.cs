@@ -16,15 +16,15 @@ namespace Aladdin.CAPI.Biometric.Obmelor
             {
                 // The mapping runs in order: as the generic rate gets stricter, the engine level
                 // number falls, from 50000 down to 5.
-                case enumFarLevel.FR1E2:
+                case enumFarLevel.Far100:
                     return BM_FarLevel.BM_FAR_50000;
-                case enumFarLevel.FR8E3:
+                case enumFarLevel.Far1000:
                     return BM_FarLevel.BM_FAR_5000;
-                case enumFarLevel.FR8E4:
+                case enumFarLevel.Far10000:
                     return BM_FarLevel.BM_FAR_500;
-                case enumFarLevel.FR1E5:
+                case enumFarLevel.Far100000:
                     return BM_FarLevel.BM_FAR_50;
-                case enumFarLevel.FR1E6:
+                case enumFarLevel.Far1000000:
                     return BM_FarLevel.BM_FAR_5;
                 default:
                     throw new InvalidCastException();
@@ -42,17 +42,17 @@ namespace Aladdin.CAPI.Biometric.Obmelor
             switch (condition)
             {
                 case BM_ImageCondition.BM_IMAGE_3_4_SENSORCOVER:
-                    return enumImageCondition.ImageCondition34Sensorcover;
+                    return enumImageCondition.TooSmall;
                 case BM_ImageCondition.BM_IMAGE_CONDITION_BAD:
-                    return enumImageCondition.ImageConditionBad;
+                    return enumImageCondition.BadFinger;
                 case BM_ImageCondition.BM_IMAGE_CONDITION_GOOD:
-                    return enumImageCondition.ImageConditionGood;
+                    return enumImageCondition.Ok;
                 case BM_ImageCondition.BM_IMAGE_CONDITION_NOT_USABLE:
-                    return enumImageCondition.ImageConditionNotUsable;
+                    return enumImageCondition.BadFinger;
                 case BM_ImageCondition.BM_IMAGE_CONDITION_UNDETERMINED:
-                    return enumImageCondition.ImageConditionUndetermined;
+                    return enumImageCondition.Unknown;
                 case BM_ImageCondition.BM_IMAGE_QUANTITY_ERROR:
-                    return enumImageCondition.ImageQuantityError;
+                    return enumImageCondition.TooSmall;
                 default:
                     throw new InvalidCastException();
             }
@@ -67,9 +67,9 @@ namespace Aladdin.CAPI.Biometric.Obmelor
             switch (present)
             {
                 case BM_ImagePresent.BM_IMAGE_PRESENT:
-                    return enumImagePresence.ImagePresent;
+                    return enumImagePresence.Present;
                 case BM_ImagePresent.BM_IMAGE_PRESENT_DOUBT:
-                    return enumImagePresence.ImagePresentDoubt;
+                    return enumImagePresence.Present;
                 default:
                     throw new InvalidCastException();
             }

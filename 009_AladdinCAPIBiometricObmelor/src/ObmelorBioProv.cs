@@ -19,7 +19,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
 		/// <summary>
 		/// Журнал для сохранения отладочной информации.
 		/// </summary>
-        private ILog _log;
+        private log4net.ILog _log;
 
         /// <summary>
         /// Описатель библиотеки.
@@ -64,19 +64,19 @@ namespace Aladdin.CAPI.Biometric.Obmelor
             {
                 List<ABS_DEVICE_LIST_ITEM> deviceList = new List<ABS_DEVICE_LIST_ITEM>();
                 
-                int retVal = (int)BS_RV.BS_SUCCESSFUL;
+                int retVal = (int)ABS_STATUS_OK;
                 IntPtr pDeviceList = IntPtr.Zero;
                 try
                 {
                     // A reader list left initialized by an earlier call is accepted as well as a
                     // fresh start. Any other code is turned into an error by CheckBS_RV.
                     retVal = DLL.ABSInitialize();
-                    if((int)BS_RV.BS_SUCCESSFUL != retVal && (int)BS_RV.BS_ABS_ALREADY_INITIALIZED != retVal)
+                    if((int)ABS_STATUS_OK != retVal && (int)ABS_STATUS_ALREADY_INITIALIZED != retVal)
                     {
-                        DLL.CheckBS_RV((BS_RV)retVal);
+                        DLL.CheckBS_RV(retVal);
                     }
                     retVal = DLL.ABSEnumerateDevices("usb", ref pDeviceList);
-                    DLL.CheckBS_RV((BS_RV)retVal);
+                    DLL.CheckBS_RV(retVal);
 
                     // The returned block starts with a 32-bit device count. The items follow
                     // directly after it, which is why the first item is read 4 bytes in.

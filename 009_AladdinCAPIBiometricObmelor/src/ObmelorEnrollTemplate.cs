@@ -15,7 +15,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
     /// </summary>
     class ObmelorEnrollTemplate : IFingerEnrollTemplate
     {
-        private readonly ILog _log = LogManager.GetLogger("BioLogging");
+        private readonly log4net.ILog _log = LogManager.GetLogger("BioLogging");
         private BioMatch _bio = null;
         private BMFH_Template _template = null;
         private Int32 _idxFinger;

@@ -18,7 +18,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
         /// <summary>
         /// Журнал для сохранения отладочной информации.
         /// </summary>
-        private ILog _log;
+        private log4net.ILog _log;
 
         /// <summary>
         /// Изображение отпечатка.

@@ -13,7 +13,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
     /// </summary>
     class ObmelorMatchTemplate : IFingerMatchTemplate
     {
-        private readonly ILog _log = LogManager.GetLogger("BioLogging");
+        private readonly log4net.ILog _log = LogManager.GetLogger("BioLogging");
         private BMFH_Template _template = null;
         private Int32 _idxFinger;
 

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
     /// </summary>
     class ObmelorReader : IFPReader
     {
-        private ILog _log = LogManager.GetLogger("BioLogging");
+        private log4net.ILog _log = LogManager.GetLogger("BioLogging");
         private string _reader;
         private BioMatch _bio;
         private ImageReceiveEvent _delegateAcquired;
@@ -67,7 +67,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
                 _log.InfoFormat("Start match template capture. Thread {0}", Thread.CurrentThread.ManagedThreadId);
                 // A reader that already initialized the SDK returns BS_ALREADY_INITIALIZED, which
                 // is accepted here rather than treated as an error.
-                ret = DLL.ABSInitialize(); if (0 != ret && (int)DLL.ABS_RV.BS_ALREADY_INITIALIZED != ret) DLL.CheckBS_RV(ret);
+                ret = DLL.ABSInitialize(); if (0 != ret && DLL.ABS_STATUS_ALREADY_INITIALIZED != ret) DLL.CheckBS_RV(ret);
                 ret = DLL.ABSOpen(_reader, ref deviceHandle); DLL.CheckBS_RV(ret);
 
                 // Find image format
@@ -96,7 +96,7 @@ namespace Aladdin.CAPI.Biometric.Obmelor
 
                 operation.Timeout = timeout;
                 operation.OperationID = 1; 
-                operation.Flags = DLL.ABS_OperationFlags.ABS_OP_IMAGE_DATA | DLL.ABS_OperationFlags.ABS_OP_CALLBACK;
+                operation.Flags = DLL.ABS_OperationFlags.ABS_OPERATION_FLAG_LL_CALLBACK;
                 operation.Context = new IntPtr(deviceHandle);
                 operation.Callback = BiometricEventHandler;    
                 
