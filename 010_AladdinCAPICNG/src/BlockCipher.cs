@@ -108,6 +108,28 @@ namespace Aladdin.CAPI.CNG
             // Only the single size from KeySize is reported.
             get { return new int[]{ KeySize}; }
 		}
+        // создать ключ
+        public virtual BKeyHandle ConstructKey(byte[] key)
+        {
+            return hProvider.GenerateKey(key, 0);
+        }
+		public virtual IBlockTransform GetEncryption(IKey key)
+		{
+            // создать ключ в режиме ECB
+            BKeyHandle hKey = ConstructKey(key.Value); try {
+                Aladdin.CAPI.CNG.Handle.SetParam(hKey, NS.BCRYPT_CHAINING_MODE, NS.BCRYPT_CHAIN_MODE_ECB, 0);
+                return new BlockEncryption(hKey, BlockSize); 
+            }
+            catch { hKey.Destroy(); throw; }
+		}
+		public virtual IBlockTransform GetDecryption(IKey key)
+		{
+            BKeyHandle hKey = ConstructKey(key.Value); try {
+                Aladdin.CAPI.CNG.Handle.SetParam(hKey, NS.BCRYPT_CHAINING_MODE, NS.BCRYPT_CHAIN_MODE_ECB, 0);
+                return new BlockDecryption(hKey, BlockSize); 
+            }
+            catch { hKey.Destroy(); throw; }
+		}
         /////////////////////////////////////////////////////////////////////
         // Освобождение ресурсов
         /////////////////////////////////////////////////////////////////////
@@ -173,6 +195,21 @@ namespace Aladdin.CAPI.CNG
 		{ 
 			get { return BlockEngine.KeySizes; }
 		}
+        // создать ключ в режиме шифрования
+        internal BKeyHandle ConstructKey(byte[] key)
+        {
+            BKeyHandle hKey = blockEngine.ConstructKey(key); try 
+            {
+                // указать режим шифрования
+                string name = (mode == CipherMode.CBC) ? NS.BCRYPT_CHAIN_MODE_CBC : 
+                    (mode == CipherMode.CFB) ? NS.BCRYPT_CHAIN_MODE_CFB : NS.BCRYPT_CHAIN_MODE_ECB; 
+                Handle.SetParam(hKey, NS.BCRYPT_CHAINING_MODE, name, 0);
+                // режим CFB обрабатывает блоки целиком
+                if (mode == CipherMode.CFB) Handle.SetParam(hKey, 
+                    NS.BCRYPT_MESSAGE_BLOCK_LENGTH, (uint)BlockSize, 0); return hKey;
+            }
+            catch { hKey.Destroy(); throw; }
+        }
 		public virtual ITransform GetEncryption(IKey key)
 		{
 			// A key without a value is rejected before any transform is created.
@@ -258,7 +295,7 @@ namespace Aladdin.CAPI.CNG
                     data, (uint)dataOff, (uint)dataLen, 1, tmp, 0);
                 
                 // увеличить размер выходных данных
-                outLen = (cipher.Padding == PaddingMode.Block) ? outLen : dataLen;
+                outLen = (cipher.Padding == PaddingMode.PKCS7) ? outLen : dataLen;
 
                 // скопировать результат
                 Array.Copy(tmp, 0, buf, bufOff, outLen); 
@@ -316,7 +353,7 @@ namespace Aladdin.CAPI.CNG
                 // Without Block padding, the tail is placed in a zero-filled block, the whole
                 // block is decrypted, and only dataLen bytes are kept. Example: 37 bytes with
                 // block 16 give 32 from Transform plus 5 from the padded block, 37 in total.
-                if (cipher.Padding != PaddingMode.Block)
+                if (cipher.Padding != PaddingMode.PKCS7)
                 {
                     // получить размер блока
                     int blockSize = BlockSize;

@@ -33,7 +33,7 @@ namespace Aladdin.CAPI.CNG
             if (keyType == 0) return new byte[0][];
             keyID = new byte[1]; keyID[0] = (byte)keyType;
             // при указании применения
-            if (keyUsage != KeyUsage.Unknown)
+            if (keyUsage != KeyUsage.none)
             { // получить номер ключа
                 // When a usage is given, the ID comes from GetKeyID instead of the key type byte.
                 keyID = GetKeyID(keyUsage, 0); } 

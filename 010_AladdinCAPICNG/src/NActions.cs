@@ -19,6 +19,13 @@ namespace Aladdin.CAPI.CNG
 		}
 
 		////////////////////////////////////////////////////////////////////
+		public object Invoke(Aladdin.CAPI.Container container)
+		{
+			// удалить ключ
+			hKey.Delete(flags); return null;
+		}
+
+		////////////////////////////////////////////////////////////////////
 		NKeyHandle hKey; 
 		uint       keyType;
 		uint	   flags;
@@ -156,6 +163,16 @@ namespace Aladdin.CAPI.CNG
 		}
 
 		////////////////////////////////////////////////////////////////////
+		public object Invoke(string password)
+		{
+			// установить PIN перед созданием ключа
+			HandleAction paramAction = new ParamAction(action, password).Invoke;
+			// создать ключ
+			return ((ProviderStore)container.Info.Store).CreateKey(
+				container.Info, alg, keyType, exportable, paramAction, flags);
+		}
+
+		////////////////////////////////////////////////////////////////////
 		Container      container;
         string         alg;
         uint           keyType;
@@ -182,6 +199,16 @@ namespace Aladdin.CAPI.CNG
             this.action      = action;
             // Bit 0x40 is always added to the caller's flags, as in CreateKeyAction.
             this.flags       = flags | 0x40;
+		}
+
+		////////////////////////////////////////////////////////////////////
+		public object Invoke(string password)
+		{
+			// установить PIN перед импортом ключа
+			HandleAction paramAction = new ParamAction(action, password).Invoke;
+			// импортировать ключ
+			return ((ProviderStore)container.Info.Store).ImportKeyPair(container.Info, 
+				hKey, typeBlob, ptrBlob, cbBlob, exportable, paramAction, flags);
 		}
 
 		////////////////////////////////////////////////////////////////////

@@ -8,7 +8,7 @@ using Aladdin.CAPI;
 namespace Aladdin.CAPI.CNG
 {
 	////////////////////////////////////////////////////////////////////////
-	public abstract class BKeyPairGenerator : SoftwareKeyPairGenerator
+	public abstract class BKeyPairGenerator : SoftwareKeyPairGenerator, IDisposable
 	{
 		// конструктор
         public BKeyPairGenerator(BProviderHandle hProvider, 
@@ -31,7 +31,7 @@ namespace Aladdin.CAPI.CNG
 		}
 
 		////////////////////////////////////////////////////////////////////
-		public sealed override void Dispose()
+		public void Dispose()
 		{
 			// Sealed, so derived generators extend cleanup by overriding Dispose(bool).
 			Dispose(true); GC.SuppressFinalize(this);
@@ -81,6 +81,13 @@ namespace Aladdin.CAPI.CNG
 		{
             // создать хэширование
             hHash = Construct();
+		}
+
+		////////////////////////////////////////////////////////////////////
+		public virtual void Update(byte[] data, int dataOff, int dataLen)
+		{
+            // захэшировать данные
+            hHash.HashData(data, dataOff, dataLen, 0 /* dwFlags */);
 		}
 
 		////////////////////////////////////////////////////////////////////
@@ -205,6 +212,13 @@ namespace Aladdin.CAPI.CNG
 
             // создать хэширование
 			hHash = Construct(key.Value);
+		}
+
+		////////////////////////////////////////////////////////////////////
+		public virtual void Update(byte[] data, int dataOff, int dataLen)
+		{
+            // захэшировать данные
+            hHash.HashData(data, dataOff, dataLen, 0 /* dwFlags */);
 		}
 
 		////////////////////////////////////////////////////////////////////
@@ -338,6 +352,23 @@ namespace Aladdin.CAPI.CNG
 		
         ////////////////////////////////////////////////////////////////////
 		protected abstract BKeyHandle ImportPublicKey(IPublicKey publicKey);
+
+		////////////////////////////////////////////////////////////////////
+		public virtual bool Verify(IPublicKey publicKey, 
+            AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
+		{
+            // импортировать ключ
+            BKeyHandle hPublicKey = ImportPublicKey(publicKey);
+            // проверить подпись
+            try { Verify(publicKey.KeyFactory, hPublicKey, hashAgorithm, hash, signature); return true; }
+            // обработать неверную подпись
+            catch (System.Security.Cryptography.CryptographicException e) 
+            { 
+                if (!Handle.InvalidSignature(e)) throw; return false; 
+            }
+            // освободить ресурсы
+            finally { hPublicKey.Destroy(); }
+		}
         
         ////////////////////////////////////////////////////////////////////
 		protected virtual void Verify(IKeyFactory keyFactory, BKeyHandle hPublicKey,

@@ -31,5 +31,42 @@ namespace Aladdin.CAPI.CNG
             this.provider   = provider;
             this.keyFactory = keyFactory;
         }
+
+        ////////////////////////////////////////////////////////////////////
+        public virtual byte[] Generate(KeyUsage keyUsage, KeyFlags keyFlags, 
+            Aladdin.CAPI.Container container, out IPublicKey publicKey, out IPrivateKey privateKey)
+        {
+            // получить номер ключа
+            Container cngContainer = (Container)container; byte[] keyID = cngContainer.GetKeyID(keyUsage); 
+            if (keyID == null) throw new CryptographicException(unchecked((int)0x8009002A)); 
+            // сгенерировать ключевую пару в контейнере
+            NKeyHandle hKeyPair = Generate(cngContainer, keyID[0], ((int)keyFlags & 0x01));
+            // получить открытый и закрытый ключи
+            publicKey  = provider.ExportPublicKey(keyFactory, hKeyPair);
+            privateKey = provider.GetPrivateKey(keyFactory, cngContainer, hKeyPair); return keyID;
+        }
+
+        ////////////////////////////////////////////////////////////////////
+        public virtual void Generate(KeyUsage keyUsage, 
+            out IPublicKey publicKey, out IPrivateKey privateKey)
+        {
+            // сгенерировать временную ключевую пару
+            NKeyHandle hKeyPair = Generate(null, NS.AT_KEYEXCHANGE, 1);
+            // получить открытый и закрытый ключи
+            publicKey  = provider.ExportPublicKey(keyFactory, hKeyPair);
+            privateKey = provider.GetPrivateKey(keyFactory, null, hKeyPair);
+        }
+
+        ////////////////////////////////////////////////////////////////////
+        protected NKeyHandle CreateKey(Container container, string alg, 
+            uint keyType, int exportable, HandleAction action)
+        {
+            // создать временный ключ
+            if (container == null) return provider.Handle.CreateKey(
+                null, alg, keyType, exportable, action, 0);
+            // создать ключ в контейнере
+            return ((ProviderStore)container.Info.Store).CreateKey(container, 
+                alg, keyType, exportable, action, 0, container.Authentication);
+        }
     }
 }

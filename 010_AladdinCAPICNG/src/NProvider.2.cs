@@ -57,6 +57,23 @@ namespace Aladdin.CAPI.CNG
         }
         
         ////////////////////////////////////////////////////////////////////
+	    public virtual bool Verify(IPublicKey publicKey, 
+            AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
+	    {
+            // импортировать ключ
+            NKeyHandle hPublicKey = provider.ImportPublicKey(publicKey);
+            // проверить подпись
+            try { Verify(publicKey.KeyFactory, hPublicKey, hashAgorithm, hash, signature); return true; }
+            // обработать неверную подпись
+            catch (System.Security.Cryptography.CryptographicException e) 
+            { 
+                if (!Handle.InvalidSignature(e)) throw; return false; 
+            }
+            // освободить ресурсы
+            finally { hPublicKey.Destroy(); }
+	    }
+
+        ////////////////////////////////////////////////////////////////////
 	    protected virtual void Verify(IKeyFactory keyFactory, NKeyHandle hPublicKey, 
 		    AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
 	    {

@@ -115,7 +115,7 @@ namespace Aladdin.CAPI.CNG
             using (container = new Container(info, authentication)) 
             {
                 // получить номера ключей
-                byte[][] arrKeyID = container.GetKeyIDs(KeyUsage.Unknown);
+                byte[][] arrKeyID = container.GetKeyIDs(KeyUsage.none);
                 // для всех ключей
                 for (int i = 0; i < arrKeyID.Length; i++)
                 {
@@ -230,6 +230,13 @@ namespace Aladdin.CAPI.CNG
             // открыть ключ
             return provider.OpenKey(info.UniqueName, keyType, flags);
         }
+        // записать сертификат
+        public virtual void SetCertificate(Container container, uint keyType, Certificate certificate)
+        {
+            // записать сертификат в свойство ключа
+            NKeyHandle hKey = container.GetKeyHandle(keyType); 
+            container.Invoke(new SetCertificateAction(hKey, certificate.Encoded).Invoke, true);
+        }
         // флаги установки ключей
         private KeyFlags keyFlags;
     }
@@ -258,7 +265,7 @@ namespace Aladdin.CAPI.CNG
         protected override string[] EnumerateKeys(IScope scope)
         {
             // список всех карт
-            ICard[] cards = CardSystem.Instance.EnumerateCards(scope);
+            ICard[] cards = Aladdin.CAPI.SCard.PCSC.CardSystem.Instance.EnumerateCards(scope);
             // список контейнеров
             List<string> arrLst = new List<string>();
             // дескриптор провайдера
