@@ -17,6 +17,20 @@ namespace Aladdin.CAPI.CSP
 	// Датчик случайных чисел
 	private IRand rand = null;
 
+	// Конструктор (датчик владеет своей ссылкой на провайдер)
+	public HardwareRand(ProviderHandle hProvider)
+		{
+		this.hProvider = new ProviderHandle(hProvider); rand = new ContextRand(this.hProvider);
+		}
+
+	// Датчик случайных чисел провайдера (CryptGenRandom)
+	private class ContextRand : IRand
+		{
+		private ContextHandle hContext; public ContextRand(ContextHandle hContext) { this.hContext = hContext; }
+
+		public void Generate(byte[] buffer, int bufferOff, int bufferLen) { hContext.Generate(buffer, bufferOff, bufferLen); }
+		}
+
 	// Сгенерировать данные
 	public virtual void Generate(byte[] buffer, int bufferOff, int bufferLen)
 		{

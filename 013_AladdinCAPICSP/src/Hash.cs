@@ -28,6 +28,12 @@ namespace Aladdin.CAPI.CSP
 		this.hHash = hHash;
 		}
 
+	// Захэшировать данные
+	public virtual void Update(byte[] data, int dataOff, int dataLen)
+		{
+		hHash.HashData(data, dataOff, (uint)dataLen, 0);
+		}
+
 	// Длина хэш-кода и входного блока
 	public abstract int HashSize { get; }
 	public abstract int BlockSize { get; }

@@ -35,6 +35,19 @@ namespace Aladdin.CAPI.CSP
 		get { if (KeySize == -1) return new int[] { }; else return new int[] { KeySize }; }
 		}
 
+	// Инициализировать вычисление
+	public virtual void Init(IKey key)
+		{
+		// создать ключ и алгоритм вычисления имитовставки
+		hKey = ConstructKey(key.Value); hHash = Construct(hKey);
+		}
+
+	// Обработать данные
+	public virtual void Update(byte[] data, int dataOff, int dataLen)
+		{
+		hHash.HashData(data, dataOff, (uint)dataLen, 0);
+		}
+
 	// Завершить вычисление
 	public virtual int Finish(byte[] buffer, int bufferOff)
 		{

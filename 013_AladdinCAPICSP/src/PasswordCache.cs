@@ -7,7 +7,7 @@ using Aladdin.CAPI.CSP;
 namespace Aladdin.CAPI.CSP
 {
 	// Кэш паролей
-	public class PasswordCache : Aladdin.CAPI.IPasswordCache, IPasswordCache, IDisposable
+	public class PasswordCache : Aladdin.CAPI.IPasswordCache, IDisposable
 	{
 	// Закрыть кэш
 	~PasswordCache() { m_Cache.Clear(); }
@@ -32,6 +32,31 @@ namespace Aladdin.CAPI.CSP
 			m_Cache.Add(info, password);
 		else
 			m_Cache[info] = password;
+		}
+
+	// Выполнить функцию с паролем из кэша, пустым паролем или паролем от callback
+	public virtual object ProbePassword(PasswordProviderStore store, ContainerInfo info, 
+		PasswordCallback callback, PasswordFunction function, bool test)
+		{
+		// попытаться выполнить функцию без пароля или с сохраненным паролем
+		string password; if (test || m_Cache.TryGetValue(info, out password)) 
+			{
+			try { return function(m_Cache.TryGetValue(info, out password) ? password : null); }
+			catch (Exception e) { if (!store.AuthenticationRequired(e)) throw; m_Cache.Remove(info); }
+			}
+		// попытаться выполнить функцию с пустым паролем
+		if (store.EmptyPasswordSupported && !test) 
+			{
+			try { return function(null); } catch {}
+			}
+		// запросить пароль
+		if (callback == null) throw new UnauthorizedAccessException();
+
+		// пароль сохраняется в кэше после успешного выполнения функции
+		PwdFunc.ms_PasswordCache = this; PwdFunc.ms_store = store; 
+		PwdFunc.ms_info = info; PwdFunc.ms_function = function; 
+
+		return callback(info, PwdFunc.PasswordFunction);
 		}
 
 	// Стереть все

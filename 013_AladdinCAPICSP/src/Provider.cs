@@ -4,7 +4,6 @@ using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
 using Aladdin.ASN1.ISO.PKCS.PKCS8;
 using Aladdin.CAPI;
-using Aladdin.CAPI.OID;
 
 namespace Aladdin.CAPI.CSP
 {
@@ -63,9 +62,9 @@ namespace Aladdin.CAPI.CSP
 		// Получит датчик случайных чисел
 		public virtual IRand GetRand(RandType type)
 			{
-			// Synchronic requests get a new HardwareRand bound to this provider handle on every
+			// Enhanced requests get a new HardwareRand bound to this provider handle on every
 			// call, which the caller must dispose; any other type shares the one default sensor.
-			return (type == RandType.Synchronic) ? new HardwareRand(handle) : rand;
+			return (type == RandType.Enhanced) ? new HardwareRand(handle) : rand;
 			}
 
 		// Конвертация закрытых ключей в указанный тип
@@ -76,7 +75,7 @@ namespace Aladdin.CAPI.CSP
 			// Keys for decryption or key agreement use the key-exchange slot; any other usage,
 			// including none, uses the signature slot. Example: DigitalSignature alone gives
 			// AT.SIGNATURE.
-			int keyType = ((type & (KeyUsage.Decryption | KeyUsage.KeyAgreement)) == 0) ?
+			int keyType = ((type & (KeyUsage.keyEncipherment | KeyUsage.keyAgreement)) == 0) ?
 				AT.SIGNATURE : AT.KEYEXCHANGE;
 			// Выполнить импорт закрытого ключа
 			KeyHandle hPrivateKey = ImportPrivateKey(key, (uint)keyType);

@@ -36,7 +36,7 @@ namespace Aladdin.CAPI.CSP
 		AlgorithmIdentifier hashAgorithm, byte[] hash)
 		{
 		// Преобразовать секретный ключ
-		PrivateKey key = provider.ConvertKey(privateKey, KeyUsage.DigitalSignature);
+		PrivateKey key = provider.ConvertKey(privateKey, KeyUsage.digitalSignature);
 
 		// Создать хэширование
 		using (HashHandle hHash = CreateHash(key.Container.Handle.Context, hashAgorithm))
@@ -76,6 +76,26 @@ namespace Aladdin.CAPI.CSP
 			// по умолчанию - без изменений
 			return signature;
 			}
+
+	// Проверить подпись
+		public virtual bool Verify(IPublicKey publicKey, 
+			AlgorithmIdentifier hashAlgorithm, byte[] hash, byte[] signature)
+			{
+			using (ContextHandle hContext = provider.Handle.Context)
+				{
+				// импортировать открытый ключ
+				byte[] blob = provider.ConvertPublicKeyInfo(AlgID, PKI.EncodePublicKey(publicKey));
+				using (KeyHandle hPublicKey = hContext.ImportKey(KeyHandle.Zero, blob, (uint)blob.Length, 0))
+				using (HashHandle hHash = CreateHash(hContext, hashAlgorithm))
+					{
+					// установить вычисленное хэширование
+					Handle.SetParam(hHash, HP.HASHVAL, hash, 0);
+
+					// проверить подпись
+					return hHash.VerifySignature(DecodeSignature(publicKey.KeyFactory, signature), hPublicKey, 0);
+					}
+				}
+			}
 		}
 	////////////////////////////////////////////////////////////////////////////
 	// Порождение и проверка подписи
@@ -112,7 +132,7 @@ namespace Aladdin.CAPI.CSP
 		public virtual void Init(IPrivateKey privateKey, IRand rand)
 			{
 			// Преобразовать секретный ключ
-			PrivateKey ck = provider.ConvertKey(privateKey, KeyUsage.DigitalSignature | KeyUsage.CertificateSignature | KeyUsage.CrlSignature);
+			PrivateKey ck = provider.ConvertKey(privateKey, KeyUsage.digitalSignature | KeyUsage.certificateSignature | KeyUsage.crlSignature);
 
 			// Запомнить секретный ключ и алгоритм хэширования
 			this.privateKey = ck;
@@ -121,6 +141,12 @@ namespace Aladdin.CAPI.CSP
 			// The converted key must allow digital, certificate or CRL signing. The hash lives in
 			// the key's container context so that Finish signs through that same container.
 			this.hHash = hHash;
+			}
+
+	// Захэшировать данные
+		public virtual void Update(byte[] data, int dataOff, int dataLen)
+			{
+			hHash.HashData(data, dataOff, (uint)dataLen, 0);
 			}
 
 	// Завершить порождение хэш-кода

@@ -1,14 +1,9 @@
-using Aladdin.Tools;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
 using Aladdin.ASN1.ISO.PKCS.PKCS7;
-using Aladdin.ASN1.PKIX;
-using Aladdin.PCSC;
 using Aladdin.CAPI;
-using Aladdin.CAPI.Extensions;
 using Aladdin.CAPI.SCard;
-using Aladdin.CAPI.OID;
 
 namespace Aladdin.CAPI.CSP
 {

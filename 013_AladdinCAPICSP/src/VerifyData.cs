@@ -53,6 +53,31 @@ namespace Aladdin.CAPI.CSP
                     this.hHash = CreateHash(hContext, publicKey.KeyFactory);
 			}
 
+		// Захэшировать данные
+		public virtual void Update(byte[] data, int dataOff, int dataLen)
+			{
+			hHash.HashData(data, dataOff, (uint)dataLen, 0);
+			}
+
+		// Проверить подпись
+		public virtual bool Finish()
+			{
+			try	
+				{
+				using (ContextHandle hContext = provider.Handle.Context)
+					{
+					// импортировать открытый ключ
+					byte[] blob = provider.ConvertPublicKeyInfo(AlgID, PKI.EncodePublicKey(publicKey));
+					using (KeyHandle hPublicKey = hContext.ImportKey(KeyHandle.Zero, blob, (uint)blob.Length, 0))
+						{
+						// проверить подпись
+						return hHash.VerifySignature(DecodeSignature(publicKey.KeyFactory, signature), hPublicKey, 0);
+						}
+					}
+				}
+			finally { hHash.Destroy(); }
+			}
+
 			// Закрыть интерфейс
 		protected virtual void Dispose(bool disposing)
 			{
