@@ -55,7 +55,7 @@ namespace MelmeLin.Transport
     #region IClientMessageInspector
     public void AfterReceiveReply(ref Message reply, object correlationState)
     {
-      string headerNameSpace = "http://aladdin.com/schemas/EAP";
+      string headerNameSpace = "http://vendor.example/schemas/EAP";
       string headerName = "MachineName";
       int id = reply.Headers.FindHeader(headerName, headerNameSpace);
       if (id >= 0)
@@ -80,7 +80,7 @@ namespace MelmeLin.Transport
 	    {
 	        return CreateMessageHeader(ClientMachineNameContext.GetInstance().MachineName, 
                        headerTextId: "MachineName", 
-                       nameSpace: "http://aladdin.com/schemas/EAP");
+                       nameSpace: "http://vendor.example/schemas/EAP");
 	    }
 	}
 	#endregion
@@ -170,9 +170,9 @@ namespace MelmeLin.Transport
                   , EnableSyncForLockedToken = true  //разрешить синхронизацию токенов, лоторые заблокированы.
                   , EnableSyncForRevokedToken = true  //разрешить синхронизацию утерянных и не найденых токенов.
                   , EnableAutoPhysicalUnlock = false  //автоматически физически разблокировать токен при удачной аутентификации.
-                  , SelfPublishAssigned = SelfEnrollTypes.None
-                  , SelfPublishNotRegistered = SelfEnrollTypes.None
-                  , SelfPublishRegistered = SelfEnrollTypes.None
+                  , SelfPublishAssigned = SelfEnrollTypes.Disable
+                  , SelfPublishNotRegistered = SelfEnrollTypes.Disable
+                  , SelfPublishRegistered = SelfEnrollTypes.Disable
                   , EnableReplace = false
                   , EnableLock = false
                   , EnableDamageLossReport= false
@@ -180,8 +180,8 @@ namespace MelmeLin.Transport
                   , ChangeAppletCredentialsPeriod = 24
                   , ChangeAppletCredentialsLegalPeriod = 60
                   , ChangeAppletCredentialsExpiredPeriod = 30
-                  , SelfAssignmentNotRegisteredReaders = Common.Crypto.SelfEnrollTypes.None
-                  , SelfAssignmentRegisteredReaders = Common.Crypto.SelfEnrollTypes.None
+                  , SelfAssignmentNotRegisteredReaders = Common.Crypto.SelfEnrollTypes.Disable
+                  , SelfAssignmentRegisteredReaders = Common.Crypto.SelfEnrollTypes.Disable
               };
               return settings;
           }
@@ -355,6 +355,11 @@ namespace MelmeLin.Transport.STS
     public AuthErrorEventArgs(Exception error)
     {
       Error = error;
+    }
+    public AuthErrorEventArgs(Exception error, EAuthErrorReason reason)
+    {
+      Error = error;
+      Reason = reason;
     }
   }//end AuthErrorEventArgs
 

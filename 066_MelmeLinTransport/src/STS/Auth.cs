@@ -2,10 +2,6 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Security;
 using Microsoft.IdentityModel.Protocols.WSTrust;
-using Microsoft.IdentityModel.Tokens;
-using ITAdapter=SYRERIX.WCFAdapters;
-using SYRERIXExceptions=SYRERIX.WCFAdapters.Exceptions;
-using MelmeLin.Administration.Interfaces;
 using MelmeLin.Common;
 using System.IdentityModel.Selectors;
 
@@ -29,7 +25,19 @@ namespace MelmeLin.Transport.STS
 		/// <summary>
 		/// Ошибка валидности сертификата
 		/// </summary>
-        SecurityException
+        SecurityException,
+		/// <summary>
+		/// Неверные учетные данные
+		/// </summary>
+        InvalidCredential,
+		/// <summary>
+		/// Сбой транспорта
+		/// </summary>
+        TransportFail,
+		/// <summary>
+		/// Сервер недоступен
+		/// </summary>
+        ServerIsNotAvailable
     }
 
     /// <summary>

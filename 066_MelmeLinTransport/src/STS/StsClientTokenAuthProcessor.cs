@@ -26,7 +26,7 @@ namespace MelmeLin.Transport.STS
         public SecurityToken Process(Action<RequestSecurityTokenResponse> additionalHandler = null)
         {
             RequestSecurityTokenResponse response = null;
-            var state = StsTokenAuthenticationState.InitRequest;
+            var state = StsTokenAuthenticationState.ClientRequestRandom;
             var data = string.Empty;
 
             SetProperties(m_request, state, data);
@@ -41,7 +41,7 @@ namespace MelmeLin.Transport.STS
             StsGetRandomResult random = BinarySerializationHelpers.DeserializeString<StsGetRandomResult>(data);
             StsRandomClientResponse clientResponse = m_tokenAuthenticator.GenerateResponse(random);
 
-            state = StsTokenAuthenticationState.GetResponse;
+            state = StsTokenAuthenticationState.ClientRequestVerify;
             data = BinarySerializationHelpers.SerializeString(clientResponse);
 
             SetProperties(m_request, state, data);

@@ -144,10 +144,12 @@ namespace MelmeLin.Transport.STS.Proxies
             finally
             {
                 // Monitor locks are reentrant, so re-taking _locker on the same thread does not
-                // block. The proxy is rebuilt in every outcome, even with a null token.
+                // block. The proxy is rebuilt with a new token and dropped without one.
                 lock (_locker)
                 {
-                    CreateProxy();
+                    _proxy = null;
+                    if (_issuedToken != null)
+                        CreateProxy();
                 }
             }
         }
@@ -260,7 +262,7 @@ namespace MelmeLin.Transport.STS.Proxies
             catch (Exception ex)
             {
                 // Аннулирование данных об аутентификации
-                TurnOffAuthentication(ex, EAuthErrorReason.Unknown);
+                TurnOffAuthentication(ex, EAuthErrorReason.GeneralException);
             }
         }
 
@@ -331,7 +333,7 @@ namespace MelmeLin.Transport.STS.Proxies
             }
             catch (Exception ex)
             {
-                TurnOffAuthentication(ex, EAuthErrorReason.Unknown);
+                TurnOffAuthentication(ex, EAuthErrorReason.GeneralException);
             }
 
             // Reached only after a swallowed error, so default(TResult) tells the caller the call

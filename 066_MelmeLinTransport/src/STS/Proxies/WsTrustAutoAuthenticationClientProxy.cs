@@ -1,14 +1,7 @@
 using System;
-using System.Security.Principal;
-using MelmeLin.Common;
-using MelmeLin.Common.Exceptions;
-using MelmeLin.Common.Crypto;
 using MelmeLin.Transport.STS.ProxyConfig;
-using MelmeLin.Transport.STS.Serializers;
 using SYRERIX.Common.Tracing;
 using log4net;
-using Microsoft.IdentityModel.Protocols.WSTrust;
-using Microsoft.IdentityModel.Protocols.WSTrust.Bindings;
 
 namespace MelmeLin.Transport.STS.Proxies
 {
@@ -20,7 +13,13 @@ namespace MelmeLin.Transport.STS.Proxies
 
     protected WsTrustAutoAuthenticationClientProxy(WsTrustAutoAuthenticationClientProxyConfig config) : base(config)
     {
+      CurrentCredentialsType = config.PriorityCredentialType;
     }
+
+    /// <summary>
+    /// Credential type of the next authentication.
+    /// </summary>
+    protected EClientCredentialType CurrentCredentialsType { get; set; }
 
     private WsTrustAutoAuthenticationClientProxyConfig Config
     {
@@ -28,7 +27,7 @@ namespace MelmeLin.Transport.STS.Proxies
     }
 
     [Trace]
-    protected override void InvokeWithValidation(Action<WSTrustChannel> action)
+    protected override void InvokeWithValidation(Action<T> action)
     {
       lock(m_Locker)
       {        
@@ -62,7 +61,7 @@ namespace MelmeLin.Transport.STS.Proxies
     }
 
     [Trace]
-    protected override TResult InvokeWithValidation<TResult>(Func<WSTrustChannel, TResult> action)
+    protected override TResult InvokeWithValidation<TResult>(Func<T, TResult> action)
     {
       lock(m_Locker)
       {        
@@ -96,54 +95,14 @@ namespace MelmeLin.Transport.STS.Proxies
       }
     }
 
+    /// <summary>
+    /// Authenticates with the current credential type unless a token is held (Authenticate does
+    /// nothing then); the priority type first, the other one after a failed call.
+    /// </summary>
     [Trace]
-    private void AuthenticateIsNeed()
+    public void AuthenticateIsNeed()
     {
-      var sts=TryCreateChannel(WindowsIdentity.GetCurrent().User.AccountDomainSid.Value);
-      var request=new JmsInitializeAuthenticationRequest();
-      var response=sts.Issue(request) as JmsInitializeAuthenticationResponse;
-      switch (response.ClientCredentialType)
-      {
-        case EClientCredentialType.Windows:
-           var initializeRequest=RequestSerializersManager.GetInstance()
-            .GetSerializer<JmsClaimsSerializerRequestType>(JmsClaimsSerializerRequestType.UserRequestSerializer)
-            .CreateRequest<JmsInitializeAuthenticationRequest,JmsInitializeAuthenticationResponse>();
-            ResponseSerializersManager.GetInstance()
-              .GetSerializer<SerializationType>(SerializationType.UserResponseSerializer)
-              .SetResponse(response.Properties, this);
-            sts.Issue(initializeRequest);
-            break;
-        case EClientCredentialType.Token:
-          var tokenAuthenticationRequest = RequestSerializersManager.GetInstance()
-            .GetSerializer<JmsClaimsSerializerRequestType>(JmsClaimsSerializerRequestType.UserRequestSerializerAuthToken)
-            .CreateRequest<JmsJMSAuthenticationRequest,JmsJMSAuthenticationResponse>();
-          
-          JmsJMSAuthenticationResponse authenticationResponse = null;
-          var userConfig = _config as WsTrustUserProxyConfig;
-          CurrentTokenAuthenticator = (userConfig != null && userConfig.GetTokenAuthentication != null
-                                         ? userConfig.GetTokenAuthentication(new TokenInfo
-                                                                          {
-                                                                              TokenId = response.TokenId,
-                                                                              ModelId = response.TokenModelId,
-                                                                              Label = response.Label
-                                                                          })
-                                         : null)
-                                       ?? new StsEmptyTokenAuthentication();
-
-          var processor = new StsClientTokenAuthProcessor(CurrentTokenAuthenticator, sts, tokenAuthenticationRequest);
-          var issueToken = processor.Process((res) =>
-                                             ResponseSerializersManager.GetInstance()
-                                               .GetSerializer<SerializationType>(SerializationType.UserResponseSerializer)
-                                               .SetResponse(res.Properties, this));
-          var securityToken = Convert.ToSecurityToken(issueToken);
-          lock(m_Locker)
-          {
-            TransportSecurityToken = securityToken;
-          }
-          ReplaceIssuedToken();
-          this.CreateLogOnScope();
-          break;
-      }
+      Authenticate(CurrentCredentialsType);
     }
   }//end WsTrustAutoAuthenticationClientProxy
 }

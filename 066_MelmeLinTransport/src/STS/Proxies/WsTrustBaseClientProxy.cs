@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.ServiceModel.Description;
 using System.IdentityModel.Tokens;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -135,6 +137,30 @@ namespace MelmeLin.Transport.STS.Proxies
         #endregion
 
         #region help functions
+
+        /// <summary>
+        ///     Учетные данные клиента: имя и пароль (для домена и имя домена) запрашиваются у GUI
+        ///     или у конфигурации; Windows и токен обходятся без них.
+        /// </summary>
+        protected override void ApplyClientCredentials(ClientCredentials credentials, EClientCredentialType credentialType)
+        {
+            if (credentialType != EClientCredentialType.Password && credentialType != EClientCredentialType.Domain)
+                return;
+
+            var getCredentials = GetUserNameAndPassword ?? ((WsTrustBaseClientProxyConfig)_config).GetUserNameAndPassword;
+            Helpers.CheckNull(getCredentials, "GetUserNameAndPassword");
+            PasswordCredentials password = getCredentials(credentialType);
+            Helpers.CheckNull(password, "Credentials");
+
+            if (credentialType == EClientCredentialType.Domain)
+            {
+                var domain = password as DomainPasswordCredentials;
+                credentials.Windows.ClientCredential = new NetworkCredential(password.UserName, password.UserPassword, domain == null ? null : domain.Domain);
+                return;
+            }
+            credentials.UserName.UserName = password.UserName;
+            credentials.UserName.Password = password.UserPassword;
+        }
 
         /// <summary>
         ///     Добавление общих заголовоков клиента

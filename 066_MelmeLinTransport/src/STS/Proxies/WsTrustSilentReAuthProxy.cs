@@ -23,6 +23,34 @@ namespace MelmeLin.Transport.STS.Proxies
         }
 
         /// <summary>
+        /// Failed calls go through ProcessException: re-authentication, then a retry or the
+        /// client's exception.
+        /// </summary>
+        protected override TResult InvokeWithValidation<TResult>(Func<T, TResult> func)
+        {
+            try
+            {
+                return base.InvokeWithValidation(func);
+            }
+            catch (Exception ex)
+            {
+                return ProcessException(func, ex);
+            }
+        }
+
+        protected override void InvokeWithValidation(Action<T> act)
+        {
+            try
+            {
+                base.InvokeWithValidation(act);
+            }
+            catch (Exception ex)
+            {
+                ProcessException(act, ex);
+            }
+        }
+
+        /// <summary>
         /// Проверка нужно ли аннулировать результат предыдущей аутентификации
         /// </summary>
         /// <param name="fault"></param>
@@ -54,7 +82,7 @@ namespace MelmeLin.Transport.STS.Proxies
             T proxy;
             var needToTurnOffAuth = true;
 
-            var reason = EAuthErrorReason.Unknown;
+            var reason = EAuthErrorReason.GeneralException;
 
             // Matches on the runtime type name, not with "is", so subclasses of these exceptions
             // fall to the default branch and count as Unknown. The generic FaultException<TDetail>
@@ -109,7 +137,7 @@ namespace MelmeLin.Transport.STS.Proxies
                     break;
 
                 default:
-                    reason = EAuthErrorReason.Unknown;
+                    reason = EAuthErrorReason.GeneralException;
                     break;
             }
 
@@ -132,7 +160,7 @@ namespace MelmeLin.Transport.STS.Proxies
                 {
                     switch (credentialType)
                     {
-                        case EClientCredentialType.Username:
+                        case EClientCredentialType.Password:
                             throw new SecurityAccessDeniedException("Неверное имя пользователя или пароль");
                         default:
                             throw new SecurityAccessDeniedException(ex.Message);
@@ -171,7 +199,7 @@ namespace MelmeLin.Transport.STS.Proxies
             T proxy;
             var needToTurnOffAuth = true;
 
-            var reason = EAuthErrorReason.Unknown;
+            var reason = EAuthErrorReason.GeneralException;
 
             // Same classification as the generic overload; any change to one must be made in both.
             switch (ex.GetType().Name)
@@ -216,7 +244,7 @@ namespace MelmeLin.Transport.STS.Proxies
                     break;
 
                 default:
-                    reason = EAuthErrorReason.Unknown;
+                    reason = EAuthErrorReason.GeneralException;
                     break;
             }
 
@@ -231,7 +259,7 @@ namespace MelmeLin.Transport.STS.Proxies
                 {
                     switch (credentialType)
                     {
-                        case EClientCredentialType.Username:
+                        case EClientCredentialType.Password:
                             throw new SecurityAccessDeniedException("Неверное имя пользователя или пароль");
                         default:
                             throw new SecurityAccessDeniedException(ex.Message);

@@ -15,6 +15,8 @@ using SYRERIX.Common;
 using log4net;
 using Microsoft.IdentityModel.Protocols.WSTrust;
 using Microsoft.IdentityModel.Protocols.WSTrust.Bindings;
+using WSTrustChannel = Microsoft.IdentityModel.Protocols.WSTrust.WSTrustChannel;
+using WSTrustChannelFactory = Microsoft.IdentityModel.Protocols.WSTrust.WSTrustChannelFactory;
 using SYRERIX.Common.Tracing;
 
 namespace MelmeLin.Transport.STS.Proxies
@@ -188,7 +190,7 @@ namespace MelmeLin.Transport.STS.Proxies
                         stsAddress = new EndpointAddress(WindowsServiceAddress,
                                                          EndpointIdentities.GenerateSpnIdentityFromHost(WindowsServiceAddress.Host));
                         break;
-                    case EClientCredentialType.UserName:
+                    case EClientCredentialType.Password:
                         stsBinding = StsUserNameBinding;
                         stsAddress = new EndpointAddress(UserNameServiceAddress,
                                                          EndpointIdentity.CreateDnsIdentity(UserNameServiceAddress.Host));
@@ -205,6 +207,7 @@ namespace MelmeLin.Transport.STS.Proxies
                     default:
                         throw new NotSupportedException(string.Format("Credential type '{0}' is not supported", credentialType));
                 }
+                stsBinding = ConfiguredBinding ?? stsBinding;
                 var factory = new WSTrustChannelFactory(stsBinding, stsAddress)
                     {
                         TrustVersion = System.ServiceModel.Security.TrustVersion.WSTrust13
@@ -303,7 +306,7 @@ namespace MelmeLin.Transport.STS.Proxies
             // concurrent reload cannot mix old and new addresses in one factory.
             lock (_syncConfig)
             {
-                bindingChannelFactory = new ChannelFactory<T>(FederationServiceBinding, AppendVersionPrefix(_config.BlServiceAddress));
+                bindingChannelFactory = new ChannelFactory<T>(ConfiguredBinding ?? FederationServiceBinding, AppendVersionPrefix(_config.BlServiceAddress));
                 Logger.DebugFormat("Channel factory of {0} created", typeof(T).Name);
                 SetCrlValidation(bindingChannelFactory.Credentials.ServiceCertificate);
             }
@@ -333,6 +336,28 @@ namespace MelmeLin.Transport.STS.Proxies
                 // This reads _config without the lock and throws UriFormatException if
                 // BlServiceAddress is not an absolute URI.
                 return string.Equals(new Uri(_config.BlServiceAddress).Scheme, "https", StringComparison.InvariantCultureIgnoreCase);
+            }
+        }
+
+        /// <summary>
+        /// Mono's WCF runs no message security, SPNEGO or federation binding: the appSettings value
+        /// "TransportBinding" (BasicHttp, WSHttp or NetTcp) names an unsecured binding that the STS
+        /// and business channels use instead. Unset, the bindings below are used.
+        /// </summary>
+        private static Binding ConfiguredBinding
+        {
+            get
+            {
+                switch (ConfigurationManager.AppSettings["TransportBinding"])
+                {
+                    case "BasicHttp":
+                        return new BasicHttpBinding(BasicHttpSecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
+                    case "WSHttp":
+                        return new WS2007HttpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
+                    case "NetTcp":
+                        return new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue };
+                }
+                return null;
             }
         }
 

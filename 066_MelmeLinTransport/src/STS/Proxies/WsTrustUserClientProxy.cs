@@ -1,4 +1,5 @@
 using System;
+using System.IdentityModel.Tokens;
 using Microsoft.IdentityModel.Protocols.WSTrust;
 using MelmeLin.Transport.STS.ProxyConfig;
 using log4net;
@@ -31,6 +32,21 @@ namespace MelmeLin.Transport.STS.Proxies
         }
 
         #region [Methods]
+
+        /// <summary>
+        /// A token logon proves the selected token to the STS in the two requests of
+        /// StsClientTokenAuthProcessor; other credential types send the single request of the base.
+        /// </summary>
+        protected override SecurityToken IssueTokenByRequestResponseExchange(WSTrustChannel channel, EClientCredentialType credentialType)
+        {
+            if (credentialType != EClientCredentialType.Token)
+                return base.IssueTokenByRequestResponseExchange(channel, credentialType);
+
+            var rst = GenerateCommonRequest();
+            AddCommonClientHeaders(rst);
+            var tokenAuthenticator = Config.GetTokenAuthentication(GetSelectedToken());
+            return new StsClientTokenAuthProcessor(tokenAuthenticator, channel, rst).Process(HandlerIssued);
+        }
 
         /// <summary>
         /// Calls on one proxy instance run one at a time. An authentication failure from the base

@@ -17,6 +17,11 @@ namespace MelmeLin.Transport.STS.Proxies
             get { return new Serializers.ResponseSerializers.WorkstationClientResponseSerializer(); }
         }
 
+        protected override WSTrustRequestSerializer CustomRequestSerializer
+        {
+            get { return new Serializers.RequestSerializers.WorkstationRequestSerializer(); }
+        }
+
         /// <summary>
         /// The base headers are added first. The four workstation properties are then set by key,
         /// so they replace any same-key values the base added. Config values are copied as they
@@ -26,13 +31,13 @@ namespace MelmeLin.Transport.STS.Proxies
         {
             base.AddCommonClientHeaders(rst);
             var config = _config as ProxyConfig.WsTrustWorkstationProxyConfig;
-            rst.Properties[EAP.Common.ClaimsIdentity.JmsAuthInfo.JmsClientWorkstationFullName]
+            rst.Properties[MelmeLin.Common.ClaimsIdentity.JmsAuthInfo.JmsClientWorkstationFullName]
                 = config.WorkstationFullName;
-            rst.Properties[EAP.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientDnsName]
+            rst.Properties[MelmeLin.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientDnsName]
                 = config.DnsName;
-            rst.Properties[EAP.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientOSName]
+            rst.Properties[MelmeLin.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientOSName]
                 = config.OSName;
-            rst.Properties[EAP.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientOSVersion]
+            rst.Properties[MelmeLin.Common.ClaimsIdentity.JmsClaimsWorkstationAccountIdentity.JmsClientOSVersion]
                 = config.OSVersion;
         }
     }

@@ -1,5 +1,3 @@
-using Microsoft.IdentityModel.Tokens;
-
 namespace MelmeLin.Transport.STS.ProxyConfig
 {
   public class WsTrustTransportProxyConfig

@@ -27,10 +27,8 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
     }
 
     /// <summary>Common part of RST and RSTR.</summary>
-    public abstract class WSTrustMessage
+    public abstract class WSTrustMessage : OpenObject
     {
-        private readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-
         public string Context { get; set; }
 
         public string RequestType { get; set; }
@@ -40,12 +38,6 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
         public int? KeySizeInBits { get; set; }
 
         public EndpointAddress AppliesTo { get; set; }
-
-        /// <summary>Extra elements of the message, by element name.</summary>
-        public Dictionary<string, object> Properties
-        {
-            get { return m_Properties; }
-        }
     }
 
     public class RequestSecurityToken : WSTrustMessage
@@ -62,6 +54,34 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
 
     public class RequestSecurityTokenResponse : WSTrustMessage
     {
+        public RequestedSecurityToken RequestedSecurityToken { get; set; }
+
+        public Lifetime Lifetime { get; set; }
+    }
+
+    /// <summary>The issued token as XML.</summary>
+    public class RequestedSecurityToken
+    {
+        public RequestedSecurityToken(XmlElement tokenAsXml)
+        {
+            SecurityTokenXml = tokenAsXml;
+        }
+
+        public XmlElement SecurityTokenXml { get; private set; }
+    }
+
+    /// <summary>Validity period of the issued token.</summary>
+    public class Lifetime
+    {
+        public Lifetime(DateTime? created, DateTime? expires)
+        {
+            Created = created;
+            Expires = expires;
+        }
+
+        public DateTime? Created { get; private set; }
+
+        public DateTime? Expires { get; private set; }
     }
 
     public class WSTrustSerializationContext
@@ -73,6 +93,8 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
     /// </summary>
     internal static class WSTrustMessageXml
     {
+        public const string WsuNamespace = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-utility-1.0.xsd";
+
         public static void WriteMessage<T>(XmlWriter writer, string elementName, T message, Action<string, object> writeElement)
             where T : WSTrustMessage
         {
@@ -87,6 +109,11 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
                 writeElement("KeyType", message.KeyType);
             if (message.KeySizeInBits.HasValue)
                 writeElement("KeySize", message.KeySizeInBits.Value);
+            var response = message as RequestSecurityTokenResponse;
+            if (response != null && response.Lifetime != null)
+                writeElement("Lifetime", response.Lifetime);
+            if (response != null && response.RequestedSecurityToken != null)
+                writeElement("RequestedSecurityToken", response.RequestedSecurityToken);
             foreach (KeyValuePair<string, object> property in message.Properties)
                 writeElement(property.Key, property.Value);
             writer.WriteEndElement();
@@ -108,6 +135,20 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
                 case "AppliesTo":
                     writer.WriteStartElement("wsp", "AppliesTo", "http://schemas.xmlsoap.org/ws/2004/09/policy");
                     ((EndpointAddress)elementValue).WriteTo(AddressingVersion.WSAddressing10, writer);
+                    writer.WriteEndElement();
+                    return true;
+                case "Lifetime":
+                    var lifetime = (Lifetime)elementValue;
+                    writer.WriteStartElement(WSTrust13Constants.Prefix, elementName, WSTrust13Constants.NamespaceURI);
+                    if (lifetime.Created.HasValue)
+                        writer.WriteElementString("wsu", "Created", WsuNamespace, XmlConvert.ToString(lifetime.Created.Value, XmlDateTimeSerializationMode.Utc));
+                    if (lifetime.Expires.HasValue)
+                        writer.WriteElementString("wsu", "Expires", WsuNamespace, XmlConvert.ToString(lifetime.Expires.Value, XmlDateTimeSerializationMode.Utc));
+                    writer.WriteEndElement();
+                    return true;
+                case "RequestedSecurityToken":
+                    writer.WriteStartElement(WSTrust13Constants.Prefix, elementName, WSTrust13Constants.NamespaceURI);
+                    ((RequestedSecurityToken)elementValue).SecurityTokenXml.WriteTo(writer);
                     writer.WriteEndElement();
                     return true;
             }
@@ -154,6 +195,21 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
                 reader.ReadStartElement();
                 message.AppliesTo = EndpointAddress.ReadFrom(AddressingVersion.WSAddressing10, XmlDictionaryReader.CreateDictionaryReader(reader));
                 reader.ReadEndElement();
+            }
+            else if (message is RequestSecurityTokenResponse && reader.IsStartElement("Lifetime", WSTrust13Constants.NamespaceURI))
+            {
+                var lifetime = (XmlElement)new XmlDocument().ReadNode(reader);
+                XmlNode created = lifetime.SelectSingleNode("*[local-name()='Created']");
+                XmlNode expires = lifetime.SelectSingleNode("*[local-name()='Expires']");
+                ((RequestSecurityTokenResponse)message).Lifetime = new Lifetime(
+                    created == null ? (DateTime?)null : XmlConvert.ToDateTime(created.InnerText, XmlDateTimeSerializationMode.Utc),
+                    expires == null ? (DateTime?)null : XmlConvert.ToDateTime(expires.InnerText, XmlDateTimeSerializationMode.Utc));
+            }
+            else if (message is RequestSecurityTokenResponse && reader.IsStartElement("RequestedSecurityToken", WSTrust13Constants.NamespaceURI))
+            {
+                var requested = (XmlElement)new XmlDocument().ReadNode(reader);
+                ((RequestSecurityTokenResponse)message).RequestedSecurityToken =
+                    new RequestedSecurityToken(requested.SelectSingleNode("*") as XmlElement);
             }
             else
                 reader.Skip();
