@@ -80,7 +80,7 @@ namespace Aladdin.CAPI.SCard.Apdu
         public virtual string hardwareVersion()
         {
             m_applet.SelectApplet();
-            byte[] arrVersion = m_applet.InfoApp.Version(TInfoType.HW);
+            byte[] arrVersion = m_applet.InfoApp.Version(TInfoType.hardware);
             // BitConverter.ToString renders each byte as two uppercase hex digits joined by
             // hyphens, so bytes 0x01 0x0A give "01-0A"; an empty array gives an empty string.
             return BitConverter.ToString(arrVersion);
@@ -89,7 +89,7 @@ namespace Aladdin.CAPI.SCard.Apdu
         public virtual string softwareVersion()
         {
             m_applet.SelectApplet();
-            byte[] arrVersion = m_applet.InfoApp.Version(TInfoType.OS);
+            byte[] arrVersion = m_applet.InfoApp.Version(TInfoType.software);
             return BitConverter.ToString(arrVersion);
         }
 
@@ -102,14 +102,14 @@ namespace Aladdin.CAPI.SCard.Apdu
         public virtual string hardwareId()
         {
             m_applet.SelectApplet();
-            byte[] arrVersion = m_applet.InfoApp.Id(TInfoType.HW);
+            byte[] arrVersion = m_applet.InfoApp.Id(TInfoType.hardware);
             return BitConverter.ToString(arrVersion);
         }
 
         public virtual string softwareId()
         {
             m_applet.SelectApplet();
-            byte[] arrVersion = m_applet.InfoApp.Id(TInfoType.OS);
+            byte[] arrVersion = m_applet.InfoApp.Id(TInfoType.software);
             return BitConverter.ToString(arrVersion);
         }
 

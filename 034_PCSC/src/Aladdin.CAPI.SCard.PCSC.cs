@@ -7,182 +7,182 @@ internal class Module1
 {
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardGetCardTypeProviderNameW@@YAJQ_KPEB_WI0PEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardGetCardTypeProviderNameW(ulong p0, char* p1, uint p2, char* p3, uint* p4);
+    [DllImport("winscard.dll", EntryPoint = "SCardGetCardTypeProviderName", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardGetCardTypeProviderName(UIntPtr p0, byte* p1, UIntPtr p2, byte* p3, UIntPtr* p4);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardFreeMemory@@YAJQ_KPEB_W@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardFreeMemory(ulong p0, void* p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardFreeMemory", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardFreeMemory(UIntPtr p0, void* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardListCardsW@@YAJQ_KPEBE_KPEB_WPEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardListCardsW(ulong p0, byte* p1, _GUID* p2, uint p3, char* p4, uint* p5);
+    [DllImport("winscard.dll", EntryPoint = "SCardListCards", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardListCards(UIntPtr p0, byte* p1, Guid* p2, UIntPtr p3, byte* p4, UIntPtr* p5);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardReleaseContext@@YAJQ_K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern int SCardReleaseContext(ulong p0);
+    [DllImport("winscard.dll", EntryPoint = "SCardReleaseContext", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern int SCardReleaseContext(UIntPtr p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardUIDlgSelectCardW@@YAJPEAU_OPENCARDNAME_EXW@@@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("scarddlg.dll", EntryPoint = "SCardUIDlgSelectCardW", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe int SCardUIDlgSelectCardW(OPENCARDNAME_EXW* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardDisconnect@@YAJQ_KI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern int SCardDisconnect(ulong p0, uint p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardDisconnect", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern int SCardDisconnect(UIntPtr p0, UIntPtr p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardConnectW@@YAJQ_KPEB_WIIPEA_KPEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardConnectW(ulong p0, char* p1, uint p2, uint p3, ulong* p4, uint* p5);
+    [DllImport("winscard.dll", EntryPoint = "SCardConnect", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardConnect(UIntPtr p0, byte* p1, UIntPtr p2, UIntPtr p3, UIntPtr* p4, UIntPtr* p5);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardGetStatusChangeW@@YAJQ_KIPEAU_SCARD_READERSTATEW@@I@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardGetStatusChangeW(ulong p0, uint p1, SCARD_READERSTATEW* p2, uint p3);
+    [DllImport("winscard.dll", EntryPoint = "SCardGetStatusChange", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardGetStatusChange(UIntPtr p0, UIntPtr p1, void* p2, UIntPtr p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardForgetReaderW@@YAJQ_KPEB_W@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardForgetReaderW(ulong p0, char* p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardForgetReader", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardForgetReader(UIntPtr p0, byte* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardIntroduceReaderW@@YAJQ_KPEB_W0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardIntroduceReaderW(ulong p0, char* p1, char* p2);
+    [DllImport("winscard.dll", EntryPoint = "SCardIntroduceReader", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardIntroduceReader(UIntPtr p0, byte* p1, byte* p2);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardForgetCardTypeW@@YAJQ_KPEB_W@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardForgetCardTypeW(ulong p0, char* p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardForgetCardType", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardForgetCardType(UIntPtr p0, byte* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardSetCardTypeProviderNameW@@YAJQ_KPEB_WI0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardSetCardTypeProviderNameW(ulong p0, char* p1, uint p2, char* p3);
+    [DllImport("winscard.dll", EntryPoint = "SCardSetCardTypeProviderName", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardSetCardTypeProviderName(UIntPtr p0, byte* p1, UIntPtr p2, byte* p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardIntroduceCardTypeW@@YAJQ_KPEB_WPEB_KAEAKKQELI1I@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardIntroduceCardTypeW(ulong p0, char* p1, _GUID* p2, _GUID* p3, uint p4, byte* p5, byte* p6, uint p7);
+    [DllImport("winscard.dll", EntryPoint = "SCardIntroduceCardType", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardIntroduceCardType(UIntPtr p0, byte* p1, Guid* p2, Guid* p3, UIntPtr p4, byte* p5, byte* p6, UIntPtr p7);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardForgetReaderGroupW@@YAJQ_KPEB_W@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardForgetReaderGroupW(ulong p0, char* p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardForgetReaderGroup", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardForgetReaderGroup(UIntPtr p0, byte* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardIntroduceReaderGroupW@@YAJQ_KPEB_W@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardIntroduceReaderGroupW(ulong p0, char* p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardIntroduceReaderGroup", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardIntroduceReaderGroup(UIntPtr p0, byte* p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardListReaderGroupsW@@YAJQ_KPEB_WPEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardListReaderGroupsW(ulong p0, char* p1, uint* p2);
+    [DllImport("winscard.dll", EntryPoint = "SCardListReaderGroups", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardListReaderGroups(UIntPtr p0, byte* p1, UIntPtr* p2);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardEstablishContext@@YAJIPEBX0PEA_K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardEstablishContext(uint p0, void* p1, void* p2, ulong* p3);
+    [DllImport("winscard.dll", EntryPoint = "SCardEstablishContext", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardEstablishContext(UIntPtr p0, void* p1, void* p2, UIntPtr* p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardRemoveReaderFromGroupW@@YAJQ_KPEB_W0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardRemoveReaderFromGroupW(ulong p0, char* p1, char* p2);
+    [DllImport("winscard.dll", EntryPoint = "SCardRemoveReaderFromGroup", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardRemoveReaderFromGroup(UIntPtr p0, byte* p1, byte* p2);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardAddReaderToGroupW@@YAJQ_KPEB_W0@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardAddReaderToGroupW(ulong p0, char* p1, char* p2);
+    [DllImport("winscard.dll", EntryPoint = "SCardAddReaderToGroup", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardAddReaderToGroup(UIntPtr p0, byte* p1, byte* p2);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardStatusW@@YAJQ_KPEB_WPEAIPEAI2PEAE2@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardStatusW(ulong p0, char* p1, uint* p2, uint* p3, uint* p4, byte* p5, uint* p6);
+    [DllImport("winscard.dll", EntryPoint = "SCardStatus", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardStatus(UIntPtr p0, byte* p1, UIntPtr* p2, UIntPtr* p3, UIntPtr* p4, byte* p5, UIntPtr* p6);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardListReadersW@@YAJQ_KPEB_W1PEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardListReadersW(ulong p0, char* p1, char* p2, uint* p3);
+    [DllImport("winscard.dll", EntryPoint = "SCardListReaders", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardListReaders(UIntPtr p0, byte* p1, byte* p2, UIntPtr* p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardReconnect@@YAJQ_KIIIPEAI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardReconnect(ulong p0, uint p1, uint p2, uint p3, uint* p4);
+    [DllImport("winscard.dll", EntryPoint = "SCardReconnect", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardReconnect(UIntPtr p0, UIntPtr p1, UIntPtr p2, UIntPtr p3, UIntPtr* p4);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardTransmit@@YAJQ_KPEBU_SCARD_IO_REQUEST@@PEBEKPEAU1@2PEAK@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardTransmit(ulong p0, _SCARD_IO_REQUEST* p1, byte* p2, uint p3, _SCARD_IO_REQUEST* p4, byte* p5, uint* p6);
+    [DllImport("winscard.dll", EntryPoint = "SCardTransmit", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardTransmit(UIntPtr p0, void* p1, byte* p2, UIntPtr p3, void* p4, byte* p5, UIntPtr* p6);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardControl@@YAJQ_KKPEBXKPEAXKPEAK@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern unsafe int SCardControl(ulong p0, uint p1, void* p2, uint p3, void* p4, uint p5, uint* p6);
+    [DllImport("winscard.dll", EntryPoint = "SCardControl", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern unsafe int SCardControl(UIntPtr p0, UIntPtr p1, void* p2, UIntPtr p3, void* p4, UIntPtr p5, UIntPtr* p6);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardEndTransaction@@YAJQ_KI@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern int SCardEndTransaction(ulong p0, uint p1);
+    [DllImport("winscard.dll", EntryPoint = "SCardEndTransaction", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern int SCardEndTransaction(UIntPtr p0, UIntPtr p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardBeginTransaction@@YAJQ_K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern int SCardBeginTransaction(ulong p0);
+    [DllImport("winscard.dll", EntryPoint = "SCardBeginTransaction", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern int SCardBeginTransaction(UIntPtr p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?SCardCancel@@YAJQ_K@Z", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
-    internal static extern int SCardCancel(ulong p0);
+    [DllImport("winscard.dll", EntryPoint = "SCardCancel", CharSet = CharSet.Ansi, ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    internal static extern int SCardCancel(UIntPtr p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "WaitForSingleObject", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "WaitForSingleObject", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe uint WaitForSingleObject(void* p0, uint p1);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "DuplicateHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "DuplicateHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe int DuplicateHandle(void* p0, void* p1, void* p2, void** p3, uint p4, int p5, uint p6);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetLastError", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "GetLastError", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern uint GetLastError();
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "CreateEventW", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "CreateEventW", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe void* CreateEventW(_SECURITY_ATTRIBUTES* p0, int p1, int p2, char* p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetCurrentProcess", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "GetCurrentProcess", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe void* GetCurrentProcess();
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "CloseHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "CloseHandle", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe int CloseHandle(void* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetEvent", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "SetEvent", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe int SetEvent(void* p0);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "SendMessageW", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("user32.dll", EntryPoint = "SendMessageW", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern unsafe long SendMessageW(HWND__* p0, uint p1, ulong p2, long p3);
 
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "Sleep", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("kernel32.dll", EntryPoint = "Sleep", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     internal static extern void Sleep(uint p0);
 
     /// <summary>
@@ -194,7 +194,7 @@ internal class Module1
         ulong handle = (ulong)(*(long*)context);
         if (handle != 0ul)
         {
-            SCardReleaseContext(handle);
+            SCardReleaseContext((UIntPtr)handle);
         }
     }
 
@@ -282,7 +282,7 @@ internal class Module1
             if (scope.Equals(Aladdin.CAPI.Scope.User))
             {
                 // In PC/SC, dwScope 0 is SCARD_SCOPE_USER.
-                int userResult = SCardEstablishContext(0u, null, null, (ulong*)context);
+                int userResult = SCardEstablishContext((UIntPtr)0u, null, null, (UIntPtr*)context);
                 if (userResult != 0)
                 {
                     throw new Aladdin.CAPI.SCard.PCSC.SCardEstablishContextException(userResult);
@@ -293,7 +293,7 @@ internal class Module1
         }
         // In PC/SC, dwScope 2 is SCARD_SCOPE_SYSTEM. Any shares this branch, so it behaves exactly
         // like System.
-        result = SCardEstablishContext(2u, null, null, (ulong*)context);
+        result = SCardEstablishContext((UIntPtr)2u, null, null, (UIntPtr*)context);
         if (result != 0)
         {
             throw new Aladdin.CAPI.SCard.PCSC.SCardEstablishContextException(result);
@@ -307,7 +307,7 @@ internal class Module1
     /// </summary>
     internal static unsafe void DisconnectSession(ulong hContext, ulong hSession, void* state)
     {
-        SCardDisconnect(hSession, 0u);
+        SCardDisconnect((UIntPtr)hSession, UIntPtr.Zero);
     }
 
     /// <summary>

@@ -1,0 +1,11 @@
+namespace Aladdin.CAPI.SCard.PCSC
+{
+    /// <summary>
+    /// Контекст PC/SC: Module1 держит описатель в первых восьми байтах (InitializeContext,
+    /// GetHandle, DetachContext, ReleaseContext).
+    /// </summary>
+    internal struct CardContext
+    {
+        internal ulong m_hContext;
+    }
+}
