@@ -15,7 +15,7 @@ namespace MelmeLin.Interfaces
     {
         #region Public properties
 
-        public EventType EventType = EventType.Information;
+        public EventType EventType = EventType.Info;
 
         public int EventTypeId
         {

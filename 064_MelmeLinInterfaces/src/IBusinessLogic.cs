@@ -24,6 +24,12 @@ using MelmeLin.Admin.Interfaces.Commands;
 using MelmeLin.Admin.Interfaces.Maintenance.Parameters;
 using MelmeLin.SDK.AccountSystem;
 using ContainerPropagate = MelmeLin.Admin.Interfaces.Entities.ContainerPropagate;
+using MelmeLin.Admin.Interfaces;
+using MelmeLin.Admin.Interfaces.Entities.EMS.Events;
+using MelmeLin.Admin.Interfaces.Entities.EMS.NormativeDocument;
+using Application = MelmeLin.Admin.Interfaces.Entities.Application;
+using MaintenancePlanResult = MelmeLin.Admin.Interfaces.Maintenance.MaintenancePlanResult;
+using SortParameter = MelmeLin.Common.SmartList.SortParameter;
 using SYRERIX.Common.Host;
 
 namespace MelmeLin.Interfaces
@@ -802,11 +808,11 @@ namespace MelmeLin.Interfaces
 
         ExternalWorkstation[] GetExternalWorkstations(ExternalWorkstationSearchParam searchParam, SortParameter sortParameter, int start, int size, out int totalCount);
 
-        EAP.Admin.Interfaces.DataObject.Workstation GetWorkstationById(int workstationId);
+        MelmeLin.Admin.Interfaces.DataObject.Workstation GetWorkstationById(int workstationId);
 
-        EAP.Admin.Interfaces.DataObject.Workstation GetWorkstationByExternalId(int accountSystemId, string workstationExternalId);
+        MelmeLin.Admin.Interfaces.DataObject.Workstation GetWorkstationByExternalId(int accountSystemId, string workstationExternalId);
 
-        EAP.Admin.Interfaces.DataObject.Workstation[] GetWorkstations();
+        MelmeLin.Admin.Interfaces.DataObject.Workstation[] GetWorkstations();
 
         int GetWorkstationCount();
 
@@ -814,7 +820,7 @@ namespace MelmeLin.Interfaces
 
         ExternalWorkstation[] GetExternalWorkstations(ExternalWorkstationSearchParam searchParam);
 
-        EAP.Admin.Interfaces.DataObject.Workstation[] GetWorkstations(WorkstationSearchParam searchParam, SortParameter sortParameter, int start, int size, out int totalCount);
+        MelmeLin.Admin.Interfaces.DataObject.Workstation[] GetWorkstations(WorkstationSearchParam searchParam, SortParameter sortParameter, int start, int size, out int totalCount);
 
         /// <summary>
         /// Single-workstation form of RegisterWorkstations. It returns nothing.

@@ -18,6 +18,8 @@ using MelmeLin.Admin.Interfaces.Maintenance;
 using MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications;
 using MelmeLin.Admin.Interfaces.Entities.JAS;
 using MelmeLin.Admin.Interfaces.Commands;
+using MelmeLin.Admin.Interfaces;
+using Application = MelmeLin.Admin.Interfaces.Entities.Application;
 
 namespace MelmeLin.Interfaces
 {

@@ -10,7 +10,6 @@ using MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications;
 using MelmeLin.Admin.Interfaces.Entities.Tokens;
 using MelmeLin.Admin.Interfaces.Licensing;
 using MelmeLin.Admin.Interfaces.Maintenance;
-using MelmeLin.Admin.Interfaces.Monitoring;
 using MelmeLin.Admin.Interfaces.Accounts;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common;
@@ -18,6 +17,7 @@ using MelmeLin.Common.AccountSystem;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.SDK.AccountSystem;
 using MelmeLin.Admin.Interfaces.Commands;
+using Application = MelmeLin.Admin.Interfaces.Entities.Application;
 
 namespace MelmeLin.Interfaces
 {

@@ -1,5 +1,6 @@
 using MelmeLin.Admin.Interfaces.Crypto;
 using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces;
 using MelmeLin.Common;
 using System;
 using System.Collections.Generic;

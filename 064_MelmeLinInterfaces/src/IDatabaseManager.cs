@@ -10,6 +10,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml.Linq;
+using MelmeLin.Admin.Interfaces.Licensing;
+using Application = MelmeLin.Admin.Interfaces.Entities.Application;
 
 namespace MelmeLin.Interfaces
 {

@@ -6,6 +6,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.SmartList;
 using System;
 using System.Linq.Expressions;
+using SortParameter = MelmeLin.Common.SmartList.SortParameter;
 
 namespace MelmeLin.Interfaces
 {

@@ -8,6 +8,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.SmartList;
 using System;
 using System.Collections.Generic;
+using MaintenancePlanResult = MelmeLin.Admin.Interfaces.Maintenance.MaintenancePlanResult;
 
 namespace MelmeLin.Interfaces
 {

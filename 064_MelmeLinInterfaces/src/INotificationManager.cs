@@ -1,6 +1,5 @@
 using MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications;
 using MelmeLin.Common;
-using MelmeLin.Common.Log;
 using System;
 using System.Collections.Generic;
 

@@ -6,6 +6,7 @@ using MelmeLin.Common.AccountSystem;
 using MelmeLin.Common.SmartList;
 
 using System.ServiceModel;
+using Action = MelmeLin.Admin.Interfaces.Action;
 
 namespace MelmeLin.Interfaces
 {

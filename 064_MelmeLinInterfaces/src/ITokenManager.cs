@@ -10,6 +10,7 @@ using MelmeLin.Common.Tokens;
 using System.ServiceModel;
 using MelmeLin.Admin.Interfaces.Actions.Enroll;
 using MelmeLin.Interfaces.Extensions;
+using Action = MelmeLin.Admin.Interfaces.Action;
 
 namespace MelmeLin.Interfaces
 {

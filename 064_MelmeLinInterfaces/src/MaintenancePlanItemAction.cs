@@ -8,6 +8,7 @@ using SYRERIX.Common;
 using SYRERIX.Common.Host;
 using SYRERIX.Common.Host.Interfaces;
 using SYRERIX.Common.UI;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.Interfaces
 {
@@ -129,7 +130,7 @@ namespace MelmeLin.Interfaces
 				ar.FatalErrorCount++;
 				ar.ReportItems.Add(new ActionReportItem()
 				{
-					Category = ReportItemCategory.FatalError,
+					Category = ReportItemCategory.Fatal,
 					Action = Localization.Messages.E_EAP_MP_PLAN_FAILED,
 					Exception = ExceptionHelper.GetExceptionMessage(ex)
 				});

@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using MelmeLin.Log.Listener;
 using System.Transactions;
 
 

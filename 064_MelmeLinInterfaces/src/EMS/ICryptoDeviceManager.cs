@@ -4,6 +4,8 @@ using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices;
 using MelmeLin.Common.SDKBase;
 using MelmeLin.Common.SmartList;
+using MelmeLin.Admin.Interfaces.Entities.EMS.Events;
+using MelmeLin.Admin.Interfaces.Entities.EMS.NormativeDocument;
 
 namespace MelmeLin.Interfaces.EMS
 {

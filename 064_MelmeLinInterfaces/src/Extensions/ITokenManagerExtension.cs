@@ -1,6 +1,5 @@
 using SYRERIX.Common.Host.Interfaces;
 using MelmeLin.Admin.Interfaces;
-using MelmeLin.Admin.Interfaces.Commands.CommandParams;
 
 namespace MelmeLin.Interfaces.Extensions
 {

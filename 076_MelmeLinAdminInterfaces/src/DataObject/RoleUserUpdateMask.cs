@@ -7,6 +7,11 @@ namespace MelmeLin.Admin.Interfaces.DataObject
     {
         Link = 0, 
         Unlink, 
-        LinkUnlink
+        LinkUnlink,
+
+        /// <summary>
+        /// No mask given (the default of IBusinessLogic.UpdateRoleUsers).
+        /// </summary>
+        None
     }
 }

@@ -13,7 +13,12 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
         /// <summary>
         ///   <p xml:lang="ru">Токен блокируется пользователем.</p>
         /// </summary>
-        UserLock
+        UserLock,
+
+        /// <summary>
+        ///   <p xml:lang="ru">Причина не указана.</p>
+        /// </summary>
+        None
     }
 
     /// <summary>
