@@ -58,13 +58,13 @@ namespace Aladdin.CAPI.SCard.ApduServices
             m_Log.Info("Select ISD applet");
 
             byte[] select_ISD = { 0x00, (byte)0xa4, (byte)0x04, (byte)0x00, (byte)0x07, (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x01, (byte)0x51, (byte)0x00, (byte)0x00 };
-            readerSession.SendCommand(select_ISD);
+            readerSession.SendCommand(select_ISD, 0x100);
 
             m_Log.Info("Read tlv data");
             byte[] read_tlv = { (byte)0x00, (byte)0xca, (byte)0x00, (byte)0x01, (byte)0x00 }; //Read ISD based Aladdin TLV container
             // Passes only when the read answer is two bytes or shorter. A longer answer fails the
             // check. The select answer is never examined.
-            result = readerSession.SendCommand(read_tlv).Length > 2 ? false : true;
+            result = readerSession.SendCommand(read_tlv, 0x100).Length > 2 ? false : true;
             return result;
         }
 

@@ -5,7 +5,6 @@ using Aladdin.CAPI;
 using Aladdin.CAPI.SCard;
 using log4net;
 using Aladdin.CAPI.SCard.PCSC;
-using Aladdin.CAPI.SCard.ApduServices.UIExchange;
 using Aladdin.CAPI.Environment;
 
 namespace Aladdin.CAPI.SCard.ApduServices
@@ -31,6 +30,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
         private void ApplyPin(List<INamedData> exchangeData)
         {
             _log.Debug("ApplyPin");
+            VerifyPin(exchangeData.Find(m_findPinPredicate).Value());
         }
 
         public CPinAuth(CardSenderHolder scard, IApplet applet, ConfigTokenApplet configTokenApplet)

@@ -40,6 +40,11 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         #region "IAppFileInfo"
         /// <summary>
+        /// get type of file
+        /// </summary>
+        public virtual TFileType GetFileType() { return (_fileType == 0x02) ? TFileType.dir : TFileType.@file; }
+
+        /// <summary>
         /// get size of file
         /// </summary>
         public virtual int GetFileSize() { return _size; }
@@ -180,18 +185,16 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         #region "pointers"
         /// <summary>
-        /// get actual pointer librapdu interface
+        /// get actual PC/SC reader session
         /// </summary>
-        /// <returns>pointer to libapdu object</returns>
-        unsafe public static implicit operator libapdu.IToken*(CardSenderHolder holder)
+        /// <returns>PC/SC reader session</returns>
+        public static explicit operator Aladdin.CAPI.SCard.PCSC.ReaderSession(CardSenderHolder holder)
         {
-            //return internal pointer
-            return holder.m_pSCard;
+            //return internal session
+            return (Aladdin.CAPI.SCard.PCSC.ReaderSession)holder.m_pSCard;
         }
         //workert
-        unsafe private libapdu.IToken* m_pSCard;//TToken
-        //sender
-        unsafe private CSCardSender* m_pSender;
+        private IReaderSession m_pSCard;
         #endregion //pointers
     } // class CardSenderHolder  	
     #endregion //CardSenderHolder
@@ -202,6 +205,14 @@ namespace Aladdin.CAPI.SCard.ApduServices
     /// </summary>
     public class CAppletPinInfo : IAppletPinInfo
     {
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public CAppletPinInfo(Nullable<UInt32> trysCurrent, Nullable<UInt32> trysMax, Nullable<Boolean> isLocked)
+        {
+            m_TrysCurrent = trysCurrent; m_TrysMax = trysMax; m_IsLocked = isLocked;
+        }
+
         #region "IAppletPinInfo Members"
         /// <summary>
         /// Returns the number of tries remining before the PIN is locked starting at this moment.
@@ -340,7 +351,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
             // BitConverter.ToString writes uppercase hex pairs joined by hyphens in array order;
             // for example, bytes {0x01, 0x0A} give "01-0A". An empty array gives an empty string,
             // and a null array throws ArgumentNullException.
-            return BitConverter.ToString(version(TInfoType.INFO_TYPE_HARDWARE));
+            return BitConverter.ToString(version(TInfoType.hardware));
         }
         /// <summary>
         /// returns software version
@@ -351,7 +362,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
             m_Logger.Info("FW version");
             // Uses the same formatting as the hardware version, so the two strings can be compared
             // directly.
-            return BitConverter.ToString(version(TInfoType.INFO_TYPE_SOFTWARE));
+            return BitConverter.ToString(version(TInfoType.software));
         }
         /// <summary>
         /// stub
@@ -384,7 +395,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
             m_Logger.Info("hardwareId");
             // ToString keeps the byte order returned by id. It does not swap bytes for endianness,
             // so the text matches the array's order.
-            return BitConverter.ToString(id(TInfoType.INFO_TYPE_HARDWARE));
+            return BitConverter.ToString(id(TInfoType.hardware));
         }
         /// <summary>
         /// returns software id - .NET do this in little endian
@@ -394,7 +405,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
         public virtual string softwareId()
         {
             m_Logger.Info("softwareId");
-            return BitConverter.ToString(id(TInfoType.INFO_TYPE_HARDWARE));
+            return BitConverter.ToString(id(TInfoType.software));
         }
         /// <summary>
         /// Returns the number of invalid PIN presentations needed to lock the object's PIN.
@@ -445,7 +456,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
     /// If Applet not contains file system it peoples is not responasible to create this class
     /// Derived implementations are expected to implement IDisposable
     /// </summary>
-    public class CFileSystem : IAppletFS, IAppletServiceDescription
+    public partial class CFileSystem : IAppletFS, IAppletServiceDescription
     {
         #region "Constructor"
         /// <summary>

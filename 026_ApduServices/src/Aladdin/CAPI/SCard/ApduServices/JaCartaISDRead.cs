@@ -24,7 +24,13 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NotRequired; }
+            get { return LockRequierdEnum.notUsed; }
+        }
+
+        public virtual ITokenUniqueData Read(IReaderSession readerSession, ITokenModel model)
+        {
+            _log.Info("Read ISD data");
+            return eTokenISDReadHelper.ReadUniqueData(readerSession, model);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
         /// Конструктор
         /// </summary>
         public JaCartaVerifier(string priority) :
-            base(priority, LockRequierdEnum.RequiredDuringAllOperations)
+            base(priority, LockRequierdEnum.needLock)
         {
         }
 

@@ -7,9 +7,7 @@ using Aladdin.CAPI;
 using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.PCSC;
 
-using Aladdin.SecureLogon.Common;
 using Aladdin.SecureLogon;
-using Aladdin.JaCarta;
 using Aladdin.CAPI.Environment;
 
 using System.Runtime.Remoting.Metadata;

@@ -23,7 +23,21 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.RequiredDuringAllOperations; }
+            get { return LockRequierdEnum.needLock; }
+        }
+
+        /// <summary>
+        /// One "appletID" entry per applet that the environment's applet providers find on the
+        /// card, holding the applet's Id as Guid.ToString() (what BaseModelVerifier.CheckApps
+        /// compares).
+        /// </summary>
+        public virtual INamedData[] ReadIdentityData(IReaderSession readerSession)
+        {
+            _log.Info("Enumerate applets");
+            System.Collections.Generic.List<INamedData> result = new System.Collections.Generic.List<INamedData>();
+            foreach (IApplet applet in ((IAppletProvider)_env.TokenServices).GetSCardApplets(readerSession))
+                result.Add(new CIdentityData("appletID", applet.Description.Id.ToString()));
+            return result.ToArray();
         }
     }
 }

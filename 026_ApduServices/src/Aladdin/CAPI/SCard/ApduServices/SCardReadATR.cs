@@ -20,7 +20,18 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NotRequired; }
+            get { return LockRequierdEnum.notUsed; }
+        }
+
+        /// <summary>
+        /// One "ATR" entry: the ATR of the card in the PC/SC session (SCardStatus) as upper hex
+        /// without separators, as BaseModelVerifier parses it.
+        /// </summary>
+        public virtual INamedData[] ReadIdentityData(IReaderSession readerSession)
+        {
+            _log.Info("Read ATR");
+            byte[] atr = ((ReaderSession)readerSession).ATR;
+            return new INamedData[] { new CIdentityData("ATR", new System.Runtime.Remoting.Metadata.W3cXsd2001.SoapHexBinary(atr).ToString()) };
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
         /// Конструктор
         /// </summary>
         public eTokenGostVerifier(string priority)
-            : base(priority, LockRequierdEnum.RequiredDuringAllOperations)
+            : base(priority, LockRequierdEnum.needLock)
         {
         }
 

@@ -20,7 +20,12 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NotRequired; }
+            get { return LockRequierdEnum.notUsed; }
+        }
+
+        public virtual ITokenUniqueData Read(IReaderSession readerSession, ITokenModel model)
+        {
+            return eTokenISDReadHelper.ReadUniqueData(readerSession, model);
         }
     }    
 }

@@ -23,7 +23,13 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.RequiredDuringAllOperations; }
+            get { return LockRequierdEnum.needLock; }
+        }
+
+        public virtual ITokenUniqueData Read(IReaderSession readerSession, ITokenModel model)
+        {
+            _log.Info("Read ISD data");
+            return eTokenISDReadHelper.ReadUniqueData(readerSession, model);
         }
     }    
 }

@@ -20,7 +20,17 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NotRequired; }
+            get { return LockRequierdEnum.notUsed; }
+        }
+
+        /// <summary>
+        /// The eToken command set for this read is not in the sources (it was in the native
+        /// libapdu), so the read ends in CollectIdentityException.
+        /// </summary>
+        public virtual INamedData[] ReadIdentityData(IReaderSession readerSession)
+        {
+            _log.Info("Read token properties");
+            throw new CollectIdentityException(new System.NotSupportedException());
         }
     }
 }

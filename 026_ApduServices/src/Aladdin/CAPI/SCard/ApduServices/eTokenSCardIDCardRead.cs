@@ -23,7 +23,17 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NotRequired; }
+            get { return LockRequierdEnum.notUsed; }
+        }
+
+        /// <summary>
+        /// The eToken command set for this read is not in the sources (it was in the native
+        /// libapdu), so the read ends in SCardIDReadException.
+        /// </summary>
+        public virtual ITokenUniqueData Read(IReaderSession readerSession, ITokenModel model)
+        {
+            _log.Info("Read SCard ID");
+            throw new SCardIDReadException(new System.NotSupportedException());
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Aladdin.CAPI.SCard.ApduServices
         /// Конструктор
         /// </summary>
         public eTokenVerifier(string priority) :
-            base(priority, LockRequierdEnum.NotRequired)
+            base(priority, LockRequierdEnum.notUsed)
         {
         }
 
