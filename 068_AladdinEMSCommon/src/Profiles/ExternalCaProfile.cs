@@ -1,4 +1,5 @@
 using MelmeLin.Common.Entity;
+using MelmeLin.Common.Clients;
 using MelmeLin.Admin.Interfaces.ServerActions;
 using MelmeLin.Admin.Interfaces.Entities;
 
