@@ -31,6 +31,18 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 		private Dictionary<string, IProvider> providers;
 
+		// конструктор
+		public Factory()
+		{
+			// Creating the providers opens the key storage providers, so a failure there makes the
+			// whole factory construction fail.
+			providers = new Dictionary<string, IProvider>();
+
+			// добавить поставщиков
+			IProvider provider = new NSoftwareProvider(this); providers.Add(provider.Name, provider);
+			provider = new NSCardProvider(this); providers.Add(provider.Name, provider);
+		}
+
 
 		//////////////////////////////////////////////////////////////////////
 		// Набор поддерживаемых провайдеров
@@ -221,7 +233,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 					BProviderHandle hProvider = 
 						new BProviderHandle("Microsoft Primitive Provider", "DES");
 					// ECB takes no IV; PKCS5 padding lets input of any length be encrypted.
-					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.MODE_ECB, PaddingMode.PAD_PKCS5);
+					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.ECB, PaddingMode.PKCS7);
 				}
 				else if (oid == "1.3.14.3.2.7") {
 
@@ -231,7 +243,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider = 
 						new BProviderHandle("Microsoft Primitive Provider", "DES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, iv.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.CBC, PaddingMode.PKCS7, iv.Value);
 				}
 				else if (oid == "1.3.14.3.2.9") {
 
@@ -241,13 +253,13 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider = 
 						new BProviderHandle("Microsoft Primitive Provider", "DES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.MODE_CFB, PaddingMode.PAD_NONE, p.IV.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineDES(hProvider), CipherMode.CFB, PaddingMode.None, p.IV.Value);
 				}
 				if (oid == "1.3.14.3.2.17") {
 
 					BProviderHandle hProvider = 
 						new BProviderHandle("Microsoft Primitive Provider", "3DES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineTDES(hProvider), CipherMode.MODE_ECB, PaddingMode.PAD_PKCS5);
+					return new CAPI.CNG.BlockCipher(new BlockEngineTDES(hProvider), CipherMode.ECB, PaddingMode.PKCS7);
 				}
 				else if (oid == "1.2.840.113549.3.7") {
 
@@ -255,7 +267,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider = 
 						new BProviderHandle("Microsoft Primitive Provider", "3DES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineTDES(hProvider), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, iv.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineTDES(hProvider), CipherMode.CBC, PaddingMode.PKCS7, iv.Value);
 				}
 				if (oid == "2.16.840.1.101.3.4.1.1") {
 
@@ -264,7 +276,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 					// The AES identifiers map to 16, 24 and 32 here: .1.1, .1.2, .1.4 are AES-128;
 					// .1.21, .1.22, .1.24 are AES-192; .1.41, .1.42, .1.44 are AES-256. The number
 					// must stay in step with the identifier.
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.MODE_ECB, PaddingMode.PAD_PKCS5);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.ECB, PaddingMode.PKCS7);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.2") {
 
@@ -272,7 +284,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, iv.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.CBC, PaddingMode.PKCS7, iv.Value);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.4") {
 
@@ -280,13 +292,13 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.MODE_CFB, PaddingMode.PAD_NONE, p.IV.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 16), CipherMode.CFB, PaddingMode.None, p.IV.Value);
 				}
 				if (oid == "2.16.840.1.101.3.4.1.21") {
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.MODE_ECB, PaddingMode.PAD_PKCS5);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.ECB, PaddingMode.PKCS7);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.22") {
 
@@ -294,7 +306,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, iv.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.CBC, PaddingMode.PKCS7, iv.Value);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.24") {
 
@@ -302,13 +314,13 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.MODE_CFB, PaddingMode.PAD_NONE, p.IV.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 24), CipherMode.CFB, PaddingMode.None, p.IV.Value);
 				}
 				if (oid == "2.16.840.1.101.3.4.1.41") {
  
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.MODE_ECB, PaddingMode.PAD_PKCS5);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.ECB, PaddingMode.PKCS7);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.42") {
 
@@ -316,7 +328,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, iv.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.CBC, PaddingMode.PKCS7, iv.Value);
 				}
 				else if (oid == "2.16.840.1.101.3.4.1.44") {
 
@@ -324,7 +336,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "AES");
-					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.MODE_CFB, PaddingMode.PAD_NONE, p.IV.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineAES(hProvider, 32), CipherMode.CFB, PaddingMode.None, p.IV.Value);
 				}
 				else if (oid == "1.2.840.113549.3.2") {
 
@@ -342,7 +354,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
 					BProviderHandle hProvider =
 						new BProviderHandle("Microsoft Primitive Provider", "RC2");
-					return new CAPI.CNG.BlockCipher(new BlockEngineRC2(hProvider, p.KeyBits / 8), CipherMode.MODE_CBC, PaddingMode.PAD_PKCS5, p.IV.Value);
+					return new CAPI.CNG.BlockCipher(new BlockEngineRC2(hProvider, p.KeyBits / 8), CipherMode.CBC, PaddingMode.PKCS7, p.IV.Value);
 				}
 			}
 			// Plain RSA and OAEP are handled here. The OAEP branch rejects a non-MGF1 mask rather

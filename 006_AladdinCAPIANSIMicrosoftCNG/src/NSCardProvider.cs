@@ -28,7 +28,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
             try
             {
                 // открыть хранилище ключей
-                store = new SCardStore(this, KeyFlags.NoAuthentication, Сache);
+                store = new SCardStore(this, KeyFlags.None, Сache);
 
                 // О-кей !!!
                 free = true;

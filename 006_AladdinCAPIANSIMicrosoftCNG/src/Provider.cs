@@ -45,7 +45,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
                     NS.BCRYPT_RNG_ALGORITHM, 0);
 
                 // получить генератор случайных чисел
-                rand = new Rand(hBcrypt);
+                rand = new CAPI.CNG.Rand(hBcrypt);
 
                 // добавить поддерживаемые алгоритмы
                 algs = new Dictionary<uint, List<string>>();
@@ -589,7 +589,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
         // закрытый ключ по описателю
         public override IPrivateKey GetPrivateKey(IKeyFactory keyFactory, 
-            Container container, NKeyHandle hKeyPair)
+            CAPI.CNG.Container container, NKeyHandle hKeyPair)
         {
             // проверить алгоритм
             if (keyFactory.Oid == "1.2.840.113549.1.1.1")

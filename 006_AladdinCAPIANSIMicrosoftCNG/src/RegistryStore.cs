@@ -20,7 +20,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
         // конструктор
         public RegistryStore(CAPI.CNG.NProvider provider) :
-            base(provider, KeyFlags.NoAuthentication, Сache) {}
+            base(provider, KeyFlags.None, Сache) {}
 
         // перечислить ключи
         override protected string[] EnumerateKeys(IScope scope)

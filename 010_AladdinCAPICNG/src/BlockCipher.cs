@@ -153,6 +153,10 @@ namespace Aladdin.CAPI.CNG
     //////////////////////////////////////////////////////////////////////////
 	public class BlockCipher : IBlockCipher, IDisposable
 	{
+		// конструктор (без синхропосылки)
+		public BlockCipher(BlockEngine blockEngine, CipherMode mode, PaddingMode padding) 
+            : this(blockEngine, mode, padding, null) {}
+
 		// конструктор
 		public BlockCipher(
             BlockEngine blockEngine, CipherMode mode, PaddingMode padding, byte[] iv)

@@ -13,6 +13,27 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 			: base(hProvider, rand, factory, keyFactory)
 		{
 		}
+
+		public override void Generate(KeyUsage keyUsage, out Aladdin.CAPI.IPublicKey publicKey, out Aladdin.CAPI.IPrivateKey privateKey)
+		{
+			Aladdin.CAPI.ANSI.DSA.IParameters parameters = (Aladdin.CAPI.ANSI.DSA.IParameters)KeyFactory.Parameters;
+			// The key pair is generated with the key factory's domain parameters and exported whole.
+			BKeyHandle hKeyPair = hProvider.GenerateKeyPair((uint)parameters.P.BitLength, 0u);
+			byte[] blob;
+			try
+			{
+				Aladdin.CAPI.CNG.Handle.SetParam(hKeyPair, NS.BCRYPT_DSA_PARAMETERS, Blob.EncodeDSAParameters(parameters), 0u);
+				hKeyPair.FinalizeKeyPair(0u);
+				blob = hKeyPair.Export(NS.BCRYPT_DSA_PRIVATE_BLOB, 0u);
+			}
+			finally
+			{
+				hKeyPair.Destroy();
+			}
+			Aladdin.Math.BigInteger[] v = Blob.DecodeDSA(blob);
+			publicKey = new Aladdin.CAPI.ANSI.DSA.PublicKey(KeyFactory, v[3]);
+			privateKey = new Aladdin.CAPI.ANSI.DSA.PrivateKey(Factory, KeyFactory, v[4]);
+		}
 	}
 
 	public class NKeyPairGenerator : Aladdin.CAPI.CNG.NKeyPairGenerator
@@ -21,6 +42,16 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 			: base(provider, keyFactory)
 		{
 		}
+
+		protected override NKeyHandle Generate(Aladdin.CAPI.CNG.Container container, uint keyType, int exportable)
+		{
+			// The domain parameters are set on the key before it is finalized.
+			byte[] blob = Blob.EncodeDSAParameters((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters);
+			return CreateKey(container, NS.BCRYPT_DSA_ALGORITHM, keyType, exportable, delegate(IHandle hKey)
+			{
+				Aladdin.CAPI.CNG.Handle.SetParam(hKey, NS.BCRYPT_DSA_PARAMETERS, blob, 0u);
+			});
+		}
 	}
 
 	public class BSignHash : Aladdin.CAPI.CNG.BSignHash
@@ -28,6 +59,14 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 		public BSignHash(BProviderHandle hProvider)
 			: base(hProvider)
 		{
+		}
+
+		protected override BKeyHandle ImportPrivateKey(Aladdin.CAPI.IPrivateKey privateKey)
+		{
+			// The public value is recomputed from the private one, since the private blob carries both.
+			Aladdin.CAPI.ANSI.DSA.IParameters parameters = (Aladdin.CAPI.ANSI.DSA.IParameters)privateKey.KeyFactory.Parameters;
+			Aladdin.Math.BigInteger x = ((Aladdin.CAPI.ANSI.DSA.IPrivateKey)privateKey).X;
+			return hProvider.ImportKeyPair(NS.BCRYPT_DSA_PRIVATE_BLOB, Blob.EncodeDSA(parameters, parameters.G.ModPow(x, parameters.P), x), 0u);
 		}
 
 		protected override byte[] Sign(IKeyFactory keyFactory, BKeyHandle hPrivateKey, AlgorithmIdentifier hashAgorithm, byte[] hash)
@@ -45,6 +84,12 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 		public BVerifyHash(BProviderHandle hProvider)
 			: base(hProvider)
 		{
+		}
+
+		protected override BKeyHandle ImportPublicKey(Aladdin.CAPI.IPublicKey publicKey)
+		{
+			Aladdin.CAPI.ANSI.DSA.IParameters parameters = (Aladdin.CAPI.ANSI.DSA.IParameters)publicKey.KeyFactory.Parameters;
+			return hProvider.ImportKeyPair(NS.BCRYPT_DSA_PUBLIC_BLOB, Blob.EncodeDSA(parameters, ((Aladdin.CAPI.ANSI.DSA.IPublicKey)publicKey).Y, null), 0u);
 		}
 
 		protected override void Verify(IKeyFactory keyFactory, BKeyHandle hPublicKey, AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
@@ -114,7 +159,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 			}
 		}
 
-		public sealed override void Dispose()
+		public void Dispose()
 		{
 			Dispose(true);
 			GC.SuppressFinalize(this);
@@ -149,7 +194,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 			}
 		}
 
-		public sealed override void Dispose()
+		public void Dispose()
 		{
 			Dispose(true);
 			GC.SuppressFinalize(this);
