@@ -35,14 +35,10 @@ namespace Aladdin.CAPI.SCard.PCSC
             return readers.ToArray();
         }
 
-        // найти считыватель по имени (null, если его нет)
+        // считыватель по имени (его наличие PC/SC проверяет при обращении к нему)
         public IReader GetReader(string name)
         {
-            foreach (IReader reader in EnumerateReaders(Scope.Any))
-            {
-                if (reader.Name == name) return reader;
-            }
-            return null;
+            return new Reader(this, Scope.Any, name);
         }
 
         private unsafe string[] ListReaders(Scope scope)
