@@ -1,6 +1,5 @@
 using System;
 using MelmeLin.Admin.Interfaces.Entities;
-using Trace = MelmeLin.Common.TraceHelper;
 using MelmeLin.Transport;
 
 namespace MelmeLin.Client.Interfaces

@@ -1,10 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.ServiceModel;
-using Trace = MelmeLin.Common.TraceHelper;
 using MelmeLin.Transport;
-using MelmeLin.Transport.Interfaces;
-using SYRERIX.Common.Deploy;
 using SYRERIX.Common.Host;
 using SYRERIX.Common.Host.Interfaces;
 using MelmeLin.Common.WCF;

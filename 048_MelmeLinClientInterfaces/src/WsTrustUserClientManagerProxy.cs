@@ -8,6 +8,7 @@ namespace MelmeLin.Client.Interfaces
 	using MelmeLin.Transport;
 	using MelmeLin.Transport.STS.ProxyConfig;
 	using MelmeLin.Transport.STS.Proxies;
+	using Notification = MelmeLin.Transport.Notification;
 
 	/// <summary>
 	/// Client proxy for IClientManager. Each member routes one call to the server through

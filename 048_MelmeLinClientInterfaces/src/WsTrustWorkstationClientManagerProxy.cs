@@ -44,7 +44,7 @@ namespace MelmeLin.Client.Interfaces
 			InvokeWithValidation(proxy => proxy.LockToken(tokenId, modelId));
 		}
 
-		public void RevokeToken(int tokenId, EAP.Admin.Interfaces.Entities.TokenRevokeReason reason, string comments)
+		public void RevokeToken(int tokenId, MelmeLin.Admin.Interfaces.Entities.TokenRevokeReason reason, string comments)
 		{
 			InvokeWithValidation(proxy => proxy.RevokeToken(tokenId, reason, comments));
 		}
@@ -80,9 +80,9 @@ namespace MelmeLin.Client.Interfaces
 			InvokeWithValidation(proxy => proxy.AddClientNotifications(notifications));
 		}
 
-		public EAP.Admin.Interfaces.Actions.ActionDataToClient BeginAction(EAP.Admin.Interfaces.Actions.ActionParams actionParams)
+		public MelmeLin.Admin.Interfaces.Actions.ActionDataToClient BeginAction(MelmeLin.Admin.Interfaces.Actions.ActionParams actionParams)
 		{
-			EAP.Admin.Interfaces.Actions.ActionDataToClient result = null;
+			MelmeLin.Admin.Interfaces.Actions.ActionDataToClient result = null;
 			InvokeWithValidation(proxy => result = proxy.BeginAction(actionParams));
 
 			return result;
@@ -91,10 +91,10 @@ namespace MelmeLin.Client.Interfaces
 		/// <summary>
 		/// Returns false and leaves dataToClient null when the lambda never runs.
 		/// </summary>
-		public bool ProcessAction(EAP.Admin.Interfaces.Actions.ActionDataToServer dataToServer, out EAP.Admin.Interfaces.Actions.ActionDataToClient dataToClient)
+		public bool ProcessAction(MelmeLin.Admin.Interfaces.Actions.ActionDataToServer dataToServer, out MelmeLin.Admin.Interfaces.Actions.ActionDataToClient dataToClient)
 		{
 			bool result = false;
-			EAP.Admin.Interfaces.Actions.ActionDataToClient tempDataToClient = null;
+			MelmeLin.Admin.Interfaces.Actions.ActionDataToClient tempDataToClient = null;
 			// The out value is captured in a local first because a lambda cannot assign an out
 			// parameter; it is copied to dataToClient only after the call returns.
 			InvokeWithValidation(proxy => result = proxy.ProcessAction(dataToServer, out tempDataToClient));
@@ -103,42 +103,42 @@ namespace MelmeLin.Client.Interfaces
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.Actions.ActionType FinishAction(EAP.Admin.Interfaces.Actions.ActionDataToServer dataToServer)
+		public MelmeLin.Admin.Interfaces.Actions.ActionType FinishAction(MelmeLin.Admin.Interfaces.Actions.ActionDataToServer dataToServer)
 		{
 			// Defaults to the first member of ActionType if the call does not assign a result.
-			EAP.Admin.Interfaces.Actions.ActionType result = default(EAP.Admin.Interfaces.Actions.ActionType);
+			MelmeLin.Admin.Interfaces.Actions.ActionType result = default(MelmeLin.Admin.Interfaces.Actions.ActionType);
 			InvokeWithValidation(proxy => result = proxy.FinishAction(dataToServer));
 
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.DataObject.User GetUserById(int userId)
+		public MelmeLin.Admin.Interfaces.DataObject.User GetUserById(int userId)
 		{
-			EAP.Admin.Interfaces.DataObject.User result = null;
+			MelmeLin.Admin.Interfaces.DataObject.User result = null;
 			InvokeWithValidation(proxy => result = proxy.GetUserById(userId));
 
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.Entities.Token GetTokenByGlobalId(int tokenModelId, string globalId)
+		public MelmeLin.Admin.Interfaces.Entities.Token GetTokenByGlobalId(int tokenModelId, string globalId)
 		{
-			EAP.Admin.Interfaces.Entities.Token result = null;
+			MelmeLin.Admin.Interfaces.Entities.Token result = null;
 			InvokeWithValidation(proxy => result = proxy.GetTokenByGlobalId(tokenModelId, globalId));
 
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.Entities.TokenModel[] GetTokenModels()
+		public MelmeLin.Admin.Interfaces.Entities.TokenModel[] GetTokenModels()
 		{
-			EAP.Admin.Interfaces.Entities.TokenModel[] result = null;
+			MelmeLin.Admin.Interfaces.Entities.TokenModel[] result = null;
 			InvokeWithValidation(proxy => result = proxy.GetTokenModels());
 
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.DataObject.User GetUserByExternalId(string externalId)
+		public MelmeLin.Admin.Interfaces.DataObject.User GetUserByExternalId(string externalId)
 		{
-			EAP.Admin.Interfaces.DataObject.User result = null;
+			MelmeLin.Admin.Interfaces.DataObject.User result = null;
 			InvokeWithValidation(proxy => result = proxy.GetUserByExternalId(externalId));
 
 			return result;
@@ -161,7 +161,7 @@ namespace MelmeLin.Client.Interfaces
 			return result;
 		}
 
-		public EAP.Admin.Interfaces.Entities.Profile GetUserProfile(string profileMetadataCode)
+		public MelmeLin.Admin.Interfaces.Entities.Profile GetUserProfile(string profileMetadataCode)
 		{
 			Profile result = null;
 			InvokeWithValidation(proxy => result = proxy.GetUserProfile(profileMetadataCode));
@@ -169,14 +169,14 @@ namespace MelmeLin.Client.Interfaces
 			return result;
 		}
 		
-		public EAP.Admin.Interfaces.Entities.Profile[] GetWorkstationProfiles()
+		public MelmeLin.Admin.Interfaces.Entities.Profile[] GetWorkstationProfiles()
 		{
 			Profile[] result = null;
 			InvokeWithValidation(proxy => result = proxy.GetWorkstationProfiles());
 
 			return result;
 		}
-		public EAP.Admin.Interfaces.Entities.Profile GetWorkstationProfile(string profileMetadataCode)
+		public MelmeLin.Admin.Interfaces.Entities.Profile GetWorkstationProfile(string profileMetadataCode)
 		{
 			Profile result = null;
 			InvokeWithValidation(proxy => result = proxy.GetWorkstationProfile(profileMetadataCode));
@@ -197,7 +197,7 @@ namespace MelmeLin.Client.Interfaces
 		/// These card reader calls go through the same validated channel as the token and profile
 		/// calls.
 		/// </summary>
-		public EAP.Admin.Interfaces.Entities.CardReader[] GetUserCardReaders()
+		public MelmeLin.Admin.Interfaces.Entities.CardReader[] GetUserCardReaders()
 		{
 			CardReader[] result = null;
 			InvokeWithValidation(proxy => result = proxy.GetUserCardReaders());
@@ -205,20 +205,20 @@ namespace MelmeLin.Client.Interfaces
 			return result;
 		}
 		
-		public EAP.Admin.Interfaces.Entities.CardReader GetCardReader(string tokenId, string modelId)
+		public MelmeLin.Admin.Interfaces.Entities.CardReader GetCardReader(string tokenId, string modelId)
 		{
-			EAP.Admin.Interfaces.Entities.CardReader result = null;
+			MelmeLin.Admin.Interfaces.Entities.CardReader result = null;
 			InvokeWithValidation(proxy => result = proxy.GetCardReader(tokenId, modelId));
 
 			return result;
 		}
 		
-		public void RegisterCardReader(EAP.Admin.Interfaces.Entities.CardReader cardReader)
+		public void RegisterCardReader(MelmeLin.Admin.Interfaces.Entities.CardReader cardReader)
 		{
 			InvokeWithValidation(proxy => proxy.RegisterCardReader(cardReader));
 		}
 		
-		public void AssignCardReader(EAP.Admin.Interfaces.Entities.CardReader cardReader)
+		public void AssignCardReader(MelmeLin.Admin.Interfaces.Entities.CardReader cardReader)
 		{
 			InvokeWithValidation(proxy => proxy.AssignCardReader(cardReader));
 		}
