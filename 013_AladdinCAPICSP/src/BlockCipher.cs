@@ -29,7 +29,7 @@ namespace Aladdin.CAPI.CSP
 	////////////////////////////////////////////////////////////////////////////
 	// Алгоритм шифрования блока
 
-	public abstract class BlockEngine : IBlockEngine
+	public abstract class BlockEngine : IBlockEngine, IBlockCipher
 	{
 	// Контекст провайдера
 	protected ContextHandle hContext;
@@ -75,6 +75,21 @@ namespace Aladdin.CAPI.CSP
 	// Преобразования блока
 	public virtual IBlockTransform GetEncryption(IKey key) { return GetTransform(key, true ); }
 	public virtual IBlockTransform GetDecryption(IKey key) { return GetTransform(key, false); }
+
+	// Шифрование в режиме ECB без дополнения
+	IBlockEngine IBlockCipher.BlockEngine { get { return this; } }
+	CipherMode   IBlockCipher.Mode        { get { return CipherMode.ECB;  } }
+	PaddingMode  IBlockCipher.Padding     { get { return PaddingMode.None; } }
+	byte[]       IBlockCipher.IV          { get { return null; } }
+
+	ITransform ICipher.GetEncryption(IKey key) 
+		{ 
+		return new BlockCipher(this, CipherMode.ECB, PaddingMode.None, null).GetEncryption(key); 
+		}
+	ITransform ICipher.GetDecryption(IKey key) 
+		{ 
+		return new BlockCipher(this, CipherMode.ECB, PaddingMode.None, null).GetDecryption(key); 
+		}
 
 	// Преобразование блока в провайдере
 	private class EngineTransform : IBlockTransform

@@ -614,15 +614,15 @@ namespace Aladdin.CAPI.CSP
 			handle.SetParam(param, data, flags);
 		}
 		// установить параметр ключа
-		public static void SetParam(KeyHandle handle, uint param, byte[] data, uint flags)
+		public static void SetParam(KeyHandle handle, uint param, byte[] data, uint flags = 0)
 		{
 			NativeMethods.Check(NativeMethods.CryptSetKeyParam((IntPtr)handle, param, data, flags));
 		}
-		public static void SetParam(KeyHandle handle, uint param, uint value, uint flags)
+		public static void SetParam(KeyHandle handle, uint param, uint value, uint flags = 0)
 		{
 			SetParam(handle, param, BitConverter.GetBytes(value), flags);
 		}
-		public static void SetParam(KeyHandle handle, uint param, string value, uint flags)
+		public static void SetParam(KeyHandle handle, uint param, string value, uint flags = 0)
 		{
 			SetParam(handle, param, EncodeString(value), flags);
 		}

@@ -5,7 +5,7 @@ namespace Aladdin.CAPI.CSP
 	////////////////////////////////////////////////////////////////////////////
 	// Генератор ключевых пар провайдера
 
-	public class KeyPairGenerator : IKeyPairGenerator
+	public class KeyPairGenerator : ISoftwareKeyPairGenerator
 	{
 	// Провайдер и фабрика ключей
 	protected Provider provider; protected IKeyFactory keyFactory;
@@ -19,6 +19,11 @@ namespace Aladdin.CAPI.CSP
 	protected virtual KeyHandle Generate(Container container, uint keyType, uint keyFlags)
 		{
 		return provider.GenerateKey(container, keyType, keyFlags);
+		}
+	// Сгенерировать ключевую пару в контексте провайдера
+	public virtual void Generate(KeyUsage keyUsage, out IPublicKey publicKey, out IPrivateKey privateKey)
+		{
+		Generate(keyUsage, KeyFlags.None, null, out publicKey, out privateKey); 
 		}
 	// Сгенерировать ключевую пару
 	public virtual byte[] Generate(KeyUsage keyUsage, KeyFlags keyFlags, 

@@ -19,8 +19,9 @@ namespace Aladdin.CAPI.CSP
 	// Флаги ключей хранилища
 	public override KeyFlags KeyFlags { get { return keyFlags; } }
 
-	// Описатель провайдера
-	protected ProviderHandle Handle { get { return ((Provider)Provider).Handle; } }
+	// Провайдер и его описатель
+	public new Provider Provider { get { return (Provider)base.Provider; } }
+	protected ProviderHandle Handle { get { return Provider.Handle; } }
 
 	// Перечислить контейнеры
 	public override string[] EnumerateContainers(IScope scope)
