@@ -92,13 +92,13 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.System)) 
-                return hProvider.CreateKey(info.Name, alg, 
+                return hProvider.CreateKey(info.UniqueName, alg, 
                     keyType, exportable, action, 
                     flags | NS.NCRYPT_MACHINE_KEY_FLAG); 
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.User)) 
-                return hProvider.CreateKey(info.Name, alg, 
+                return hProvider.CreateKey(info.UniqueName, alg, 
                     keyType, exportable, action, flags);
 
             // неправильный параметр
@@ -115,12 +115,12 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.System)) 
-                return hProvider.OpenKey(info.Name, keyType, 
+                return hProvider.OpenKey(info.UniqueName, keyType, 
                     flags | NS.NCRYPT_MACHINE_KEY_FLAG);
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.User)) 
-                return hProvider.OpenKey(info.Name, keyType, flags); 
+                return hProvider.OpenKey(info.UniqueName, keyType, flags); 
 
             // неправильный параметр
             throw new ArgumentException();
@@ -138,13 +138,13 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.System)) 
-                return hProvider.ImportKeyPair(info.Name, hKey, typeBlob, 
+                return hProvider.ImportKeyPair(info.UniqueName, hKey, typeBlob, 
                     ptrBlob, cbBlob, exportable, action, 
                     flags | NS.NCRYPT_MACHINE_KEY_FLAG); 
 
             // определить тип ключа
             if (info.Scope.Equals(Scope.User)) 
-                return hProvider.ImportKeyPair(info.Name, hKey, typeBlob, 
+                return hProvider.ImportKeyPair(info.UniqueName, hKey, typeBlob, 
                     ptrBlob, cbBlob, exportable, action, flags); 
 
             // неправильный параметр

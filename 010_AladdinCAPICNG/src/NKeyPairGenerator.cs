@@ -36,6 +36,9 @@ namespace Aladdin.CAPI.CNG
         public virtual byte[] Generate(KeyUsage keyUsage, KeyFlags keyFlags, 
             Aladdin.CAPI.Container container, out IPublicKey publicKey, out IPrivateKey privateKey)
         {
+            // без контейнера ключевая пара временная
+            if (container == null) { Generate(keyUsage, out publicKey, out privateKey); return null; }
+
             // получить номер ключа
             Container cngContainer = (Container)container; byte[] keyID = cngContainer.GetKeyID(keyUsage); 
             if (keyID == null) throw new CryptographicException(unchecked((int)0x8009002A)); 
