@@ -27,7 +27,7 @@ namespace Aladdin.CAPI.SCard.ApduServices.Tests
                 "<tokenIdentity><identityCollectors><collector name=\"applets\" class=\"Aladdin.CAPI.SCard.ApduServices.SCardEnumApplets" + Asm + "\" /></identityCollectors>" +
                 "<identityVerifiers><verifier name=\"gost\" class=\"Aladdin.CAPI.SCard.ApduServices.eTokenGostVerifier" + Asm + "\" priority=\"1\" /></identityVerifiers>" +
                 "<uniqueCollectors><collector name=\"isd\" class=\"Aladdin.CAPI.SCard.ApduServices.eTokenISDRead" + Asm + "\" /></uniqueCollectors>" +
-                "<models><model name=\"JaCarta\" id=\"" + Guid.NewGuid() + "\" atr=\"3B00\" atrMask=\"FF00\" identifyMethodName=\"gost\" uniqueCollector=\"isd\">" +
+                "<models><model name=\"JaCarta\" id=\"" + Guid.NewGuid() + "\" atr=\"3B00\" atrMask=\"FF00\" formFactor=\"USB\" memory=\"72K\" identifyMethodName=\"gost\" uniqueCollector=\"isd\">" +
                 "<installedApplets><applet name=\"TEST\" /></installedApplets></model></models></tokenIdentity></token></configuration>");
             TokenEnvironment env = new TokenEnvironment(null);
             env.InitEnvironment(path);
@@ -70,6 +70,24 @@ namespace Aladdin.CAPI.SCard.ApduServices.Tests
             // the card has no CPLC
             Assert.IsType<CApduException>(Assert.Throws<UniqueIdReadException>(() =>
                 model.ReadUniqueData(new FakeCard("9000", "6A88"))).InnerException);
+        }
+
+        [Fact]
+        public void VerifiersCheckIdentityDataAgainstModel()
+        {
+            ITokenModel model = Env().TokenModels.SupportedTokenModels()[0];
+            INamedData[] data = { new CIdentityData("ATR", "3B12"), new CIdentityData("appletID", TestAppletProvider.AppletId.ToString()),
+                new CIdentityData("caseType", "USB"), new CIdentityData("memory", "72K") };
+
+            // ATR under the mask, applets, case and memory, and an ISD without the TLV container
+            FakeCard card = new FakeCard("9000", "6A88");
+            Assert.True(new eTokenVerifier("1").IsCorrectModel(data, model, card));
+            Assert.Equal(new[] { SelectIsd, "00CA000100" }, card.Commands);
+            Assert.False(new eTokenVerifier("1").IsCorrectModel(data, model, new FakeCard("9000", "0102039000")));
+            // the GOST verifier sends nothing; another ATR or applet set fails
+            Assert.True(new eTokenGostVerifier("1").IsCorrectModel(data, model, null));
+            Assert.False(new eTokenGostVerifier("1").IsCorrectModel(new[] { new CIdentityData("ATR", "3C00"), data[1] }, model, null));
+            Assert.False(new eTokenGostVerifier("1").IsCorrectModel(new[] { data[0] }, model, null));
         }
 
         [Fact]
