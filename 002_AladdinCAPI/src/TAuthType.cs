@@ -14,6 +14,9 @@ public enum TAuthType : int
 	User       = 0x0001,
 	Admin      = 0x0002,
 	PUK        = 0x0003,
-	DSPIN      = 0x0004
+	DSPIN      = 0x0004,
+	// пользователь и администратор; сервисный пользователь
+	Both       = 0x0005,
+	Maintenance = 0x0006
 }
 }

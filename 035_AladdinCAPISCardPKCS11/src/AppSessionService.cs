@@ -49,6 +49,19 @@ namespace Aladdin.CAPI.SCard.PKCS11
                 m_Pkcs11Session = value;
             }
         }
+        /// <summary>
+        /// Service description; derived services supply their own.
+        /// </summary>
+        public virtual IAppletServiceDescription Description
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        public virtual void Select()
+        {
+            throw new NotSupportedException();
+        }
+
         // реализация
         protected const UInt32 CKF_RW_SESSION = 0x00000002;
 
@@ -86,7 +99,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
             // search slot id by reader name
             m_log.Debug("Search slot id by reader name");
 
-            UInt32 []slotList = m_Module.GetSlotList((Byte)1);
+            UInt32 []slotList = m_Module.GetSlotList(true);
             foreach (UInt32 id in slotList)
             {
                 SlotInfo slotInfo = m_Module.GetSlotInfo(id);

@@ -21,7 +21,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
         protected void Login(List<INamedData> exchangeData)
         {
             string pin = null;
-            UserType userType = UserType.CKU_USER;
+            UserType userType = UserType.User;
 
             // Exactly two entries are expected: the PIN and the role. A duplicate name is not
             // rejected and the last value wins. If TAuthType is absent, for example when both
@@ -57,8 +57,8 @@ namespace Aladdin.CAPI.SCard.PKCS11
         {
             switch (enumValue)
             {
-                case "User": return TAuthType.AT_USER;
-                case "Admin": return TAuthType.AT_ADMIN;
+                case "User": return TAuthType.User;
+                case "Admin": return TAuthType.Admin;
                 default: throw new ArgumentException();
             }
         }
@@ -71,10 +71,10 @@ namespace Aladdin.CAPI.SCard.PKCS11
         {
             switch (enAuthType)
             {
-                case TAuthType.AT_ADMIN: 
-                    return UserType.CKU_SO;
-                case TAuthType.AT_USER: 
-                    return UserType.CKU_USER;
+                case TAuthType.Admin: 
+                    return UserType.SecurityOfficer;
+                case TAuthType.User: 
+                    return UserType.User;
                 default: 
                     throw new InvalidEnumArgumentException();
             }
@@ -148,12 +148,12 @@ namespace Aladdin.CAPI.SCard.PKCS11
             m_active_authenticators.Clear();
             switch (authType)
             {
-                case TAuthType.AT_USER: 
+                case TAuthType.User: 
                     m_Pkcs11LoginProtocol_User.SetAuthenticator(authType, authObj);
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_User);
                     break;
                 
-                case TAuthType.AT_ADMIN: 
+                case TAuthType.Admin: 
                     m_Pkcs11LoginProtocol_Admin.SetAuthenticator(authType, authObj);
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_Admin);
                     break;
@@ -161,7 +161,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
                 // AT_BOTH is served by the administrator protocol, which keeps AT_BOTH as its
                 // type. ChangeAuthData then rejects it, because that method only accepts AT_USER
                 // or AT_ADMIN as the login type.
-                case TAuthType.AT_BOTH:
+                case TAuthType.Both:
                     m_Pkcs11LoginProtocol_Admin.SetAuthenticator(authType, authObj);
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_Admin);
                     break;
@@ -195,20 +195,20 @@ namespace Aladdin.CAPI.SCard.PKCS11
             // When the selected protocol logged in as administrator, the requested type picks the
             // PIN: the user PIN is re-initialised without its old value, while the administrator
             // PIN is changed using the current one held by the protocol.
-            if (login.AuthType == TAuthType.AT_ADMIN)
+            if (login.AuthType == TAuthType.Admin)
             {
-                if (authType == TAuthType.AT_USER)
+                if (authType == TAuthType.User)
                 {
                     m_log.Debug(String.Format("Try init new pin"));
                     m_Module.InitPIN(Pkcs11Session, newAuthData);
                 }
-                else if (authType == TAuthType.AT_ADMIN)
+                else if (authType == TAuthType.Admin)
                     m_Module.SetPIN(Pkcs11Session, GetPinFromProtocol(login), newAuthData);
                 else
                     throw new InvalidEnumArgumentException(Message.E_NO_DATA_TYPE_SELECTED);
             }
             else
-                if (login.AuthType == TAuthType.AT_USER)
+                if (login.AuthType == TAuthType.User)
                     m_Module.SetPIN(Pkcs11Session, GetPinFromProtocol(login), newAuthData);
                 else
                     throw new InvalidEnumArgumentException(Message.E_NO_AUTH_TYPE_SELECTED);

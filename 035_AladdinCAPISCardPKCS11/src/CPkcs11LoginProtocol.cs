@@ -85,16 +85,16 @@ namespace Aladdin.CAPI.SCard.PKCS11
 			// ADMIN_AUTH becomes SecurityOfficer; any unlisted value throws.
 			switch (authType)
 			{
-				case TAuthType.USER_AUTH:
+				case TAuthType.User:
 					ut = PKCS11.UserType.User;
 					break;
-				case TAuthType.ADMIN_AUTH:
+				case TAuthType.Admin:
 					ut = PKCS11.UserType.SecurityOfficer;
 					break;
-				case TAuthType.PIN_AUTH:
+				case TAuthType.DSPIN:
 					ut = PKCS11.UserType.ContextSpecific;
 					break;
-				case TAuthType.MAINTENANCE_AUTH:
+				case TAuthType.Maintenance:
 					ut = PKCS11.UserType.Maintenance;
 					break;
 				default:

@@ -49,9 +49,9 @@ namespace Aladdin.CAPI.SCard.PKCS11
             ETCKA_PIN_MIX_LEVEL    = 0x8000120E
         };
         // закрытые переменные
-        private readonly ILog m_Logger;
+        private readonly log4net.ILog m_Logger;
         // закрытые свойства
-        protected ILog Logger
+        protected log4net.ILog Logger
         {
             [DebugAspect]
             get { return m_Logger; }

@@ -15,7 +15,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
     /// </summary>
     public abstract class JcChallRespProtocol : IChallengeResponseSequence, IAuthProtocol
     {
-        protected readonly ILog m_Logger = LogManager.GetLogger("ServicesLogging");
+        protected readonly log4net.ILog m_Logger = LogManager.GetLogger("ServicesLogging");
         protected readonly IReaderSession m_ReaderSession;
         protected readonly JcAppletEnum m_JcAppletType;
         protected AuthSequenceStep m_CollectChallenge;

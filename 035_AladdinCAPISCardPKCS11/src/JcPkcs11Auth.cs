@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using Aladdin.CAPI.PKCS11;
-using Aladdin.CAPI.SCard.ApduServices.JavaCard;
+using Aladdin.CAPI.SCard.ApduServices;
 using Aladdin.CAPI.SCard.Localization;
 using Aladdin.CAPI.SCard.PCSC;
 using Aladdin.CAPI.SCard.PKCS11.Localization;
@@ -96,7 +96,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
             IAuthProtocol active_authenticator = m_active_authenticators.First();
             CPkcs11LoginProtocol selected_authenticator = active_authenticator as CPkcs11LoginProtocol;
             // change PIN
-            if (selected_authenticator.AuthType == TAuthType.None)
+            if (selected_authenticator.AuthType == TAuthType.NotDefined)
             {
                 throw new InvalidEnumArgumentException(Message.E_NO_AUTH_TYPE_SELECTED);
             }

@@ -17,11 +17,11 @@ namespace Aladdin.CAPI.SCard.PKCS11
     /// queries the interface does not support either throw NotSupportedException or return null.
     /// </summary>
     public class JcPkcs11InfoService :
-        IAppletInfo3
+        IAppletInfo3, IAppletServiceDescription
     {
         private readonly string  m_ReaderName;
         private readonly JcAppletEnum m_JcAppletId;
-        private readonly ILog m_Logger;
+        private readonly log4net.ILog m_Logger;
         private TokenInfo? _tokenInfo;
 
         // -------------------------------------------------------------
@@ -57,7 +57,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
         }
 
         // -------------------------------------------------------------
-        protected ILog Logger {
+        protected log4net.ILog Logger {
             get {
                 return m_Logger;
             }
@@ -168,11 +168,11 @@ namespace Aladdin.CAPI.SCard.PKCS11
 
             switch(type)
             {
-            case TInfoType.etinfoTypeHardware:
+            case TInfoType.hardware:
                 pVersion = TokenInfo.HardwareVersion;
                 break;
 
-            case TInfoType.etinfoTypeFirmware:
+            case TInfoType.software:
                 pVersion = TokenInfo.FirmwareVersion;
                 break;
             }

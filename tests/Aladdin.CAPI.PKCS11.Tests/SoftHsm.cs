@@ -21,7 +21,7 @@ namespace Aladdin.CAPI.PKCS11.Tests
             Directory.CreateDirectory(Path.Combine(Folder, "tokens"));
             File.WriteAllText(Path.Combine(Folder, "softhsm2.conf"),
                 "directories.tokendir = " + Path.Combine(Folder, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
-            Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(Folder, "softhsm2.conf"));
+            System.Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(Folder, "softhsm2.conf"));
 
             Loaded = new Module(Module);
             Slot = InitToken(Loaded, Label);

@@ -3,8 +3,6 @@ using System.Linq;
 using Aladdin.CAPI;
 using Aladdin.CAPI.PKCS11;
 using Aladdin.CAPI.SCard.Localization;
-using Aladdin.KeyToken;
-using Aladdin.KeyToken.Dorsario;
 using Aladdin.Logging;
 using log4net;
 
@@ -18,7 +16,7 @@ namespace Aladdin.CAPI.SCard.PKCS11.DORSARIO
     {
         #region Инициализация
 
-        private readonly ILog m_Logger;
+        private readonly log4net.ILog m_Logger;
 
         private readonly string m_Priority;
         
@@ -71,7 +69,7 @@ namespace Aladdin.CAPI.SCard.PKCS11.DORSARIO
         {
             get
             {
-                return LockRequierdEnum.Session;
+                return LockRequierdEnum.needLock;
             }
         }
 
