@@ -5,6 +5,7 @@ using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.CAPI;
 using Aladdin.CAPI.CSP;
+using PasswordCache = Aladdin.CAPI.CSP.PasswordCache;
 ///////////////////////////////////////////////////////////////////////////
 // ProviderSCard
 ///////////////////////////////////////////////////////////////////////////
@@ -22,7 +23,7 @@ public class ProviderSCard : ProviderRSA
         try
         {
             // Завершаем инициализацию провайдера
-            this.store = new MsBaseSCardStore(this, KeyFlags.CRYPT_EXPORTABLE, Сache);
+            this.store = new MsBaseSCardStore(this, KeyFlags.Exportable, Сache);
             // Set only after the store is assigned, so the finally block cleans up only on
             // failure.
             success = true;

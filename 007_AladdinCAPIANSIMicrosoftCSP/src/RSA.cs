@@ -295,7 +295,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CSP
 		/// </summary>
 		public override IPrivateKey GetPrivateKey(
 	
-			IKeyFactory keyFactory, Container container, KeyHandle hKeyPair, uint keyType)
+			IKeyFactory keyFactory, CAPI.CSP.Container container, KeyHandle hKeyPair, uint keyType)
 		{
 			// проверить тип ключа
             if (keyFactory.Oid == "1.2.840.113549.1.1.1")
