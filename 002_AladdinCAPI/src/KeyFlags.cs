@@ -14,5 +14,6 @@ public enum KeyFlags : int
 	None         = 0x00,
 	Exportable   = 0x01,
 	SignPin      = 0x02,
+	LocalMachine = 0x04,
 }
 }

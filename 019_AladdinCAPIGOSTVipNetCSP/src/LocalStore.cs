@@ -16,13 +16,13 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
 {
 	#region LocalStore
 
-	public class LocalStore : ProviderStore
+	public class LocalStore : Aladdin.CAPI.CSP.ProviderStore
 	{
 		#region Constructor
 
 		public LocalStore(Aladdin.CAPI.CSP.Provider provider) 
 			:
-			base(provider, KeyFlags.LocalMachineKey, new PasswordCache())
+			base(provider, KeyFlags.LocalMachine, new PasswordCache())
 		{
 		}
 
@@ -50,7 +50,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
             {
                 // The machine store path, not the user one, despite the variable name; the prefix
                 // check below keeps only containers whose full name lies under it.
-                string userPath = Environment.ExpandEnvironmentVariables(cMachineStorePath);
+                string userPath = System.Environment.ExpandEnvironmentVariables(cMachineStorePath);
 
                 ProviderHandle machineProvider = new ProviderHandle(
                     provider.Type, provider.Name, null, 0xF0000060u);
@@ -72,7 +72,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
 
 			if(scope.Equals(Scope.User) || scope.Equals(Scope.Any))
             {
-                string userPath = Environment.ExpandEnvironmentVariables(cUserStorePath);
+                string userPath = System.Environment.ExpandEnvironmentVariables(cUserStorePath);
 
                 string[] uids = provider.EnumerateContainers(8u);
 
@@ -226,7 +226,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
             // before the delete call.
             ContainerFunction call = delegate(Aladdin.CAPI.Container container)
             {
-                ProviderHandle provider = container.Info.Store.Provider.Handle;
+                ProviderHandle provider = ((Aladdin.CAPI.CSP.Provider)container.Info.Store.Provider).Handle;
 
                 string name = BuildContainerPath(info);
 
@@ -263,7 +263,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
                 throw new ArgumentException("Bad scope");
             }
 
-            basePath = Environment.ExpandEnvironmentVariables(basePath);
+            basePath = System.Environment.ExpandEnvironmentVariables(basePath);
 
             // The base path ends with a backslash, so plain concatenation gives a full path, e.g.
             // "...\Containers\" plus "key1".

@@ -8,7 +8,7 @@ using Aladdin.CAPI.GOST;
 using Aladdin.CAPI.GOST.NortaVio;
 
 using _CT1 = System.Guid;
-using _CT2 = Aladdin.CAPI.GOST.VipNet.CSP.ContainerNameSpecification2;
+using _CT2 = Aladdin.CAPI.ContainerNameSpecification2;
 using _MSG = Aladdin.CAPI.GOST.VipNet.CSP.Localization.Message;
 
 // PLATFORM DEPENDENT: VipNet CSP

@@ -99,7 +99,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
                 // Key meshing is enabled only when the parameter set names "1.2.643.2.2.14.1". Any
                 // other meshing OID leaves it off.
                 if (paramSet.KeyMeshing.Algorithm.Value == "1.2.643.2.2.14.1")
-                    meshing = KeyMeshing.NortaVio;
+                    meshing = KeyMeshing.Pro;
 
                 Aladdin.CAPI.CSP.ProviderHandle context = this.Handle;
 
@@ -132,7 +132,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
                 // OFB, and an unrecognised value stays ECB.
                 switch((Mode)paramSet.Mode.Value.IntValue)
                 {
-                case Mode.CTR : mode = CipherMode.OFB; break;
+                case Mode.OFB : mode = CipherMode.OFB; break;
                 case Mode.CFB : mode = CipherMode.CFB; break;
                 case Mode.CBC : mode = CipherMode.CBC; break;
                 }
@@ -147,7 +147,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
                 }
 
                 if (paramSet.KeyMeshing.Algorithm.Value == "1.2.643.2.2.14.1")
-                    meshing = KeyMeshing.NortaVio;
+                    meshing = KeyMeshing.Pro;
 
                 Aladdin.CAPI.CSP.ProviderHandle context = this.Handle;
 

@@ -46,7 +46,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP.Crypto.Gost28147
                 {
                 case KeyMeshing.None:    
                     ks = 0; break;
-                case KeyMeshing.NortaVio_A: 
+                case KeyMeshing.Pro: 
                     ks = 1; break;
                  // Any meshing mode other than none or NortaVio A is rejected, and the key is
                  // destroyed by the catch below.

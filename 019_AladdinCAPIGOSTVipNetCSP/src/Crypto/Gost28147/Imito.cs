@@ -65,8 +65,8 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP.Crypto.Gost28147
             {
             // Only these two meshing modes map to a provider flag, 0 for none and 1 for key
             // meshing; any other value is rejected before a key is created.
-            case KeyMeshing.NORTAVIO_NONE_MESHING : dwDklen = 0; break;    
-            case KeyMeshing.NORTAVIO_KEY_MESHING  : dwDklen = 1; break;
+            case KeyMeshing.None : dwDklen = 0; break;    
+            case KeyMeshing.Pro  : dwDklen = 1; break;
             default                                : throw new System.ComponentModel.InvalidEnumArgumentException();
             }
             // создать сессионный ключ

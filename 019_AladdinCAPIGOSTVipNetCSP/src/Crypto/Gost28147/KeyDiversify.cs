@@ -1,4 +1,5 @@
 using Aladdin.CAPI;
+using Aladdin.CAPI.CSP;
 using Aladdin.CAPI.GOST.NortaVio;
 using Aladdin.CAPI.GOST.NortaVio.GOST28147;
 
@@ -68,7 +69,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP.Crypto.Gost28147
         protected override ICipher GetCipher(string sboxOid, byte[] iv)
         {
             // создать объект шифрования
-            return new BlockCipher(m_hContext, sboxOid, KeyMeshing.NORTAVIO_NONE_MESHING, CipherMode.CFB, PaddingMode.NONE, iv);
+            return new BlockCipher(m_hContext, sboxOid, KeyMeshing.None, CipherMode.CFB, PaddingMode.None, iv);
         }
     }
 }

@@ -9,7 +9,6 @@ using Aladdin.CAPI;
 using Aladdin.CAPI.CSP;
 
 using Aladdin.CAPI.GOST.NortaVio;
-using Aladdin.CAPI.GOST.NortaVio.PRO141;
 using Aladdin.CAPI.GOST.NortaVio.GOSTR3410;
 
 using Aladdin.CAPI.GOST.VipNet.CSP;
