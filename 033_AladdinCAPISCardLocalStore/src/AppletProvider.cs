@@ -18,7 +18,7 @@ namespace Aladdin.CAPI.SCard.LocalStore
 
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.Reset; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
         /// <include file='Approvals.xmldoc' path='doc/member[@name="AppletProvider.SupportedApplets"]/*'/>

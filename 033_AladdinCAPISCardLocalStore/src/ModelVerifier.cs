@@ -17,7 +17,7 @@ namespace Aladdin.CAPI.SCard.LocalStore
 
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.Reset; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
         public bool IsCorrectModel(INamedData[] identityData,

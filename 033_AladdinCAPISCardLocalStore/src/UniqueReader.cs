@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.SCard.LocalStore
 
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.Reset; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
         public ITokenUniqueData Read(IReaderSession readerSession, ITokenModel model)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Aladdin.CAPI.Environment;
 
 using Aladdin.Logging;
+using Aladdin.Logging.Aspect;
 
 namespace Aladdin.CAPI.SCard.RuToken
 {

@@ -45,9 +45,9 @@ namespace Aladdin.CAPI.SCard.RuToken
 
             switch (protocol.AuthType)
             {
-                case TAuthType.ADMIN:
+                case TAuthType.Admin:
                     {
-                        if (authType == TAuthType.USER)
+                        if (authType == TAuthType.User)
                         {
                             // A locked user PIN is cleared with the admin session before InitPIN,
                             // so an admin can always set a new user PIN even after the user
@@ -66,13 +66,13 @@ namespace Aladdin.CAPI.SCard.RuToken
 
                         // An admin changes its own PIN with SetPIN, which needs the current admin
                         // PIN taken from the selected protocol.
-                        if (authType == TAuthType.ADMIN) { m_rtpkcs11_module.SetPIN(Pkcs11Session, GetPinFromProtocol(protocol), newAuthData); return; }
+                        if (authType == TAuthType.Admin) { m_rtpkcs11_module.SetPIN(Pkcs11Session, GetPinFromProtocol(protocol), newAuthData); return; }
                         throw new InvalidEnumArgumentException(Message.E_NO_DATA_TYPE_SELECTED);
                     }
 
                 // A user session may only change the user PIN; the requested authType is ignored
                 // here and the current user PIN is required.
-                case TAuthType.USER: { m_rtpkcs11_module.SetPIN(Pkcs11Session, GetPinFromProtocol(protocol), newAuthData); return; }
+                case TAuthType.User: { m_rtpkcs11_module.SetPIN(Pkcs11Session, GetPinFromProtocol(protocol), newAuthData); return; }
 
                 default: throw new InvalidEnumArgumentException(Message.E_NO_AUTH_TYPE_SELECTED);
             }
@@ -98,7 +98,7 @@ namespace Aladdin.CAPI.SCard.RuToken
                 // The auth state is reset before and after so the admin login does not linger in
                 // the session once the unblock is done.
                 AuthReset();
-                SelectAuthObject(TAuthType.ADMIN, new PasswordAuthentication(adminPin));
+                SelectAuthObject(TAuthType.Admin, new PasswordAuthentication(adminPin));
                 Authenticate();
                 m_log.Debug("Try unblock user pin");
                 m_rtpkcs11_module.UnblockUserPin(Pkcs11Session);

@@ -12,7 +12,7 @@ namespace Aladdin.CAPI.SCard.RuToken
 {
     public abstract class CBaseRtPkcs11Format : IAppletFormat
     {
-        protected readonly ILog m_logger = LogManager.GetLogger("ServicesLogging");
+        protected readonly log4net.ILog m_logger = LogManager.GetLogger("ServicesLogging");
         private readonly IReaderSession m_reader_session;
         private readonly CBaseRtPkcs11Module m_rtpkcs11_module;
         private readonly IEnvironment m_Environment;
@@ -146,8 +146,8 @@ namespace Aladdin.CAPI.SCard.RuToken
         {
             TokenInfo ti = m_rtpkcs11_module.GetTokenInfo(SlotId);
             bool ret = false;
-            // Any token without the InitializedRU flag counts as not formatted.
-            if (((TokenInfoFlags)ti.Flags).HasFlag(TokenInfoFlags.InitializedRU))
+            // Any token without the initialized flag counts as not formatted.
+            if (((TokenInfoFlags)ti.Flags).HasFlag(TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED))
                 ret = true;
             return ret;
         }

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.SCard.RuToken
     ///////////////////////////////////////////////////////////////////////////
     public abstract class CBaseRtPkcs11Module : CAPI.PKCS11.Module
     {
-        protected readonly ILog m_logger;
+        protected readonly log4net.ILog m_logger;
 
         [DebugAspect]
         public CBaseRtPkcs11Module(String module_name)

@@ -24,7 +24,7 @@ namespace Aladdin.CAPI.SCard.RuToken
         public virtual LockRequierdEnum LockRequired
         {
             get
-            { return LockRequierdEnum.NoLockBeforeRequest; }
+            { return LockRequierdEnum.notUsed; }
         }
 
         #region ProviderProto

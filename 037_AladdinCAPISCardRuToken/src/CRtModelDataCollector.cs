@@ -1,7 +1,6 @@
 using System;
 
 using Aladdin.CAPI.SCard.RuToken.Localization;
-using Aladdin.CAPI.SCard.RuToken.Winscard;
 using Aladdin.Logging;
 using log4net;
 
@@ -12,7 +11,7 @@ namespace Aladdin.CAPI.SCard.RuToken
     /// </summary>
     public class CRtModelDataCollector : ITokenIdentityCollector
     {
-        protected readonly ILog m_logger =
+        protected readonly log4net.ILog m_logger =
             LogManager.GetLogger("ServicesLogging");
         protected readonly ITokenEnvironment m_token_environment;
 
@@ -30,7 +29,7 @@ namespace Aladdin.CAPI.SCard.RuToken
         /// </summary>
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.LOCK; }
+            get { return LockRequierdEnum.needLock; }
         }
         
         [PublicAspect()]

@@ -1,5 +1,4 @@
 using Aladdin.CAPI.SCard.RuToken.Localization;
-using Aladdin.CAPI.SCard.RuToken.Winscard;
 using Aladdin.Logging;
 using log4net;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace Aladdin.CAPI.SCard.RuToken
     /// </summary>
     public class CRtModelDataVerifier : ITokenModelVerifier
     {
-        protected readonly ILog m_logger =
+        protected readonly log4net.ILog m_logger =
             LogManager.GetLogger("ServicesLogging");
 
         protected readonly string m_priority;
@@ -29,7 +28,7 @@ namespace Aladdin.CAPI.SCard.RuToken
         [PublicAspect()]
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.UPPER_PRIORITY; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
 

@@ -1,5 +1,4 @@
 using System;
-using Aladdin.CAPI.SCard.RuToken.Winscard;
 using Aladdin.Logging;
 using log4net;
 
@@ -10,7 +9,7 @@ namespace Aladdin.CAPI.SCard.RuToken
     /// </summary>
     public class CRtUniqueDataCollector : ITokenUniqueCollector
     {
-        protected readonly ILog m_logger =
+        protected readonly log4net.ILog m_logger =
             LogManager.GetLogger("ServicesLogging");
         protected readonly ITokenEnvironment m_token_environment;
 
@@ -23,7 +22,7 @@ namespace Aladdin.CAPI.SCard.RuToken
         [PublicAspect()]
         public LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.UPPER_PRIORITY; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
         [PublicAspect()]
