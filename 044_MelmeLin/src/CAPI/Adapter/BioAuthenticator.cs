@@ -4,7 +4,6 @@ using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.LaserBio;
 using MelmeLin.CAPI.Adapter.Bio;
 using MelmeLin.Common.Exceptions;
-using MelmeLin.CAPI.Adapter.Exceptions;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Bio;
 using MelmeLin.Common.Tokens;

@@ -22,6 +22,8 @@ using log4net;
 using SYRERIX.Common.Tracing;
 
 using COMEnvironment = Aladdin.CAPI.Environment;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
+using IProvider = Aladdin.CAPI.IProvider;
 
 // Methods XML comments see in MelmeLin.Common.Crypto.ICryptoService
 

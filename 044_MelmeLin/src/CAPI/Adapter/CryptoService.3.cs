@@ -14,6 +14,7 @@ using Aladdin.ASN1.ISO.PKCS.PKCS1;
 using Aladdin.CAPI.PKCS12;
 using System.Diagnostics;
 using System.Security.Cryptography.X509Certificates;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
 
 namespace MelmeLin.CAPI.Adapter
 {

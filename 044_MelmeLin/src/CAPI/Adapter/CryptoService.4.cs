@@ -17,7 +17,6 @@ using MelmeLin.Common.Tokens;
 using MelmeLin.Common.Tokens.Authentication;
 using System.Runtime.ExceptionServices;
 using System.Collections.Concurrent;
-using MelmeLin.Common.Tokens.Logging;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using Aladdin.ASN1.ISO;

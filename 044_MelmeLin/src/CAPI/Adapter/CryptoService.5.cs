@@ -17,7 +17,7 @@ using Aladdin.CAPI.PKCS12;
 using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.PCSC;
 using SYRERIX.Common;
-using SYRERIX.Common.Helpers;
+using Helpers = MelmeLin.Common.Helpers;
 using SYRERIX.Common.Tracing;
 using log4net;
 using ProviderStore = Aladdin.CAPI.ProviderStore;
@@ -26,11 +26,10 @@ using IProvider = Aladdin.CAPI.IProvider;
 using Culture = Aladdin.CAPI.ANSI.Culture;
 using MelmeLin.Common;
 using MelmeLin.Common.Exceptions;
-using MelmeLin.Common.Shell;
 using MelmeLin.Common.Tokens;
 using KeySpecs = MelmeLin.Common.Crypto.KeySpecs;
 using MelmeLin.Common.Crypto;
-using MelmeLin.CAPI.Adapter.SecureLogon;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
 
 namespace MelmeLin.CAPI.Adapter
 {

@@ -10,7 +10,6 @@ using log4net;
 
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
-using MelmeLin.Common.Int.CoreLib.Native;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.Crypto;
@@ -23,12 +22,12 @@ using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.ANSI;
 using Aladdin.CAPI.GOST;
 using Aladdin.ASN1;
-using Aladdin.ASN1.Syntax;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
+using IProvider = Aladdin.CAPI.IProvider;
+using ProviderStore = Aladdin.CAPI.ProviderStore;
 
-using ApduContext = Aladdin.CAPI.IApduContext;
-using PassphraseHandler = Aladdin.CAPI.PassphraseHandler;
 
 namespace MelmeLin.CAPI.Adapter
 {

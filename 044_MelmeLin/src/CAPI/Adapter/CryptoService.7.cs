@@ -6,14 +6,10 @@ using Aladdin.ASN1.ISO.PKIX;
 using Aladdin.ASN1.ISO.PKIX.CE;
 using Aladdin.CAPI;
 using Aladdin.CAPI.SCard.PKCS11;
-using MelmeLin.CAPI.Adapter.Token;
 using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
-using MelmeLin.Common.Token;
 using Aladdin.SecureLogon;
 using SYRERIX.Common;
-using SYRERIX.Common.Exceptions;
-using SYRERIX.Common.Remoting;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +17,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using CryptographicAttributeObject = System.Security.Cryptography.CryptographicAttributeObject;
 using CryptographicAttributeObjectCollection = System.Security.Cryptography.CryptographicAttributeObjectCollection;
+using ASN1 = Aladdin.ASN1;
 
 namespace MelmeLin.CAPI.Adapter
 {

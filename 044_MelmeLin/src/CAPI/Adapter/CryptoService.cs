@@ -17,14 +17,15 @@ using log4net;
 using SYRERIX.Common;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.CAPI.PKIX;
 using Aladdin.CAPI.CSP;
 using Aladdin.Math;
 using MelmeLin.CAPI.Adapter.LocalStore;
-using MelmeLin.CAPI.Adapter.Messaging;
 
 using IProvider = Aladdin.CAPI.IProvider;
 using IReader = Aladdin.CAPI.IReader;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
+using ProviderStore = Aladdin.CAPI.ProviderStore;
+using Container = Aladdin.CAPI.Container;
 
 namespace MelmeLin.CAPI.Adapter
 {
@@ -91,7 +92,7 @@ namespace MelmeLin.CAPI.Adapter
             }
         }
 
-        protected Authentication GetAuthMechanism(IEnvironment env, IReader reader, IPhysicalToken token, KeyPairSpecification keyPairSpecification, AuthActionType authActionType = AuthActionType.Undefined)
+        protected Authentication GetAuthMechanism(IEnvironment env, IReader reader, IPhysicalToken token, KeyPairSpecification keyPairSpecification, AuthActionType authActionType = AuthActionType.Unspecified)
         {
             using (new DiagScope("JCC", "GetAuthMechanism", logger))
             {
@@ -115,7 +116,7 @@ namespace MelmeLin.CAPI.Adapter
         /// <summary>
         /// Возвращает механизм аутентификации
         /// </summary>
-        protected Authentication GetAuthMechanism(IEnvironment env, IReader reader, IPhysicalToken token, string providerName, AuthActionType authActionType = AuthActionType.Undefined)
+        protected Authentication GetAuthMechanism(IEnvironment env, IReader reader, IPhysicalToken token, string providerName, AuthActionType authActionType = AuthActionType.Unspecified)
         {
             using (new DiagScope("JCC", "GetAuthMechanism", logger))
             {

@@ -12,6 +12,7 @@ namespace MelmeLin.CAPI.Adapter
     using MelmeLin.Common.Crypto;
     using MelmeLin.Common.Exceptions;
     using MelmeLin.Common.Tokens;
+    using ILog = log4net.ILog;
 
     /// <summary>
     /// Класс двухфакторной аутентификации. Обеспечивает интегрирует апплеты с возможностью работы по ПИН-коду, биометрию и программный пин(если это позволяет апплет).
@@ -123,7 +124,7 @@ namespace MelmeLin.CAPI.Adapter
             IPhysicalToken token,
             string providerName,
             AuthDelegate authSessionCallback,
-            AuthActionType authActionType = AuthActionType.Undefine)
+            AuthActionType authActionType = AuthActionType.Unspecified)
         {
             logger.Debug("DualFactorAuthenticaton ctor without reader session");
 

@@ -4,6 +4,7 @@ using Aladdin.CAPI;
 using log4net;
 using SYRERIX.Common;
 using Interop = System.Runtime.InteropServices;
+using ILog = log4net.ILog;
 
 namespace MelmeLin.CAPI.Adapter
 {

@@ -9,6 +9,7 @@ namespace MelmeLin.CAPI.Adapter
 {
     using MelmeLin.Common.Crypto;
     using MelmeLin.Common.Tokens;
+    using ILog = log4net.ILog;
 
     /// <summary>
     /// Аутентификатор по PIN-коду.

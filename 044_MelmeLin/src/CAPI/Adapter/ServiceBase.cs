@@ -1,10 +1,9 @@
 using MelmeLin.Common.Bio;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;
-using MelmeLin.Common.Helpers;
+using Helpers = MelmeLin.Common.Helpers;
 using MelmeLin.Common.Tokens;
 using MelmeLin.CAPI.Adapter.Bio;
-using MelmeLin.CAPI.Adapter.Helpers;
 using MelmeLin.CAPI.Adapter.LocalStore;
 using Aladdin.CAPI;
 using Aladdin.CAPI.Environment;
@@ -14,6 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Principal;
+using ILog = log4net.ILog;
+using ITokenModel = Aladdin.CAPI.ITokenModel;
 
 namespace MelmeLin.CAPI.Adapter
 {

@@ -4,6 +4,7 @@ using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
 using log4net;
 using System;
+using ILog = log4net.ILog;
 
 namespace MelmeLin.CAPI.Adapter
 {

@@ -27,6 +27,7 @@ using MelmeLin.CAPI.Adapter.Bio;
 using Aladdin.CAPI.SCard.ApduServices;
 using Aladdin.CAPI;
 using MelmeLin.CAPI.Adapter.Journals;
+using ILog = log4net.ILog;
 
 namespace MelmeLin.CAPI.Adapter
 {

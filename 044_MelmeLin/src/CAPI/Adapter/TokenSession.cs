@@ -1,4 +1,4 @@
-using MelmeLin.Common.Helpers;
+using Helpers = MelmeLin.Common.Helpers;
 using MelmeLin.Common.Tokens;
 using Aladdin.CAPI;
 using Aladdin.CAPI.SCard.PCSC;

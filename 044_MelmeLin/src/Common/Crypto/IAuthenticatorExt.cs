@@ -1,11 +1,9 @@
 using Aladdin.CAPI;
 using Aladdin.GUI;
 using SYRERIX.Common;
-using SYRERIX.AccessCommon;
 
 using MelmeLin.CAPI.Adapter.UI;
 using MelmeLin.Common.Tokens;
-using Aladdin.GUI.Localization;
 
 namespace MelmeLin.Common.Crypto
 {

@@ -1,10 +1,8 @@
 using System;
-using Aladdin.Base;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.Crypto;
 using MelmeLin.CAPI.Adapter.Model;
 using MelmeLin.CAPI.Adapter.KeyContainer;
-using MelmeLin.CAPI.Adapter.Notification;
 using MelmeLin.CAPI.Adapter.UI;
 
 namespace MelmeLin.Common.Tokens

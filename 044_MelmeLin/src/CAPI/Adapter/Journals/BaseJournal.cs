@@ -3,6 +3,7 @@ using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
 using Aladdin.CAPI.Environment;
 using Aladdin.CAPI.SCard.SF;
+using EventBase = MelmeLin.Common.Tokens.EventBase;
 
 
 namespace MelmeLin.CAPI.Adapter.Journals

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Aladdin.CAPI.SCard.SF;
 using MelmeLin.Common.Tokens;
+using EventSecureLog = MelmeLin.Common.Tokens.EventSecureLog;
 
 namespace MelmeLin.CAPI.Adapter.Journals
 {

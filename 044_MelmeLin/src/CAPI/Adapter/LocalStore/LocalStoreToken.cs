@@ -7,6 +7,7 @@ using Aladdin.CAPI.SCard;
 using Aladdin.CAPI;
 using Aladdin.CAPI.Environment;
 using System.Security.Principal;
+using TokenType = MelmeLin.Common.Tokens.TokenType;
 
 namespace MelmeLin.CAPI.Adapter.LocalStore
 {

@@ -27,6 +27,7 @@ using FileMode=System.IO.FileMode;
 using BigInteger=Aladdin.Math.BigInteger;
 using KeyUsage=Aladdin.CAPI.KeyUsage;
 using Certificate=Aladdin.CAPI.Certificate;
+using ILog = log4net.ILog;
 
 
 namespace MelmeLin.CAPI.Adapter.SyncStub

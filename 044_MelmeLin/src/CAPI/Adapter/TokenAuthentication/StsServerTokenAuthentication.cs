@@ -16,6 +16,7 @@ using Aladdin.ASN1.ISO;
 
 using log4net;
 using Aladdin.ASN1;
+using ILog = log4net.ILog;
 
 namespace MelmeLin.CAPI.Adapter.TokenAuthentication
 {
