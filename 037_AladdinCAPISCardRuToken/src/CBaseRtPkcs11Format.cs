@@ -10,7 +10,7 @@ using TokenInfoFlags = Aladdin.CAPI.SCard.PKCS11.TokenInfoFlags;
 
 namespace Aladdin.CAPI.SCard.RuToken
 {
-    public abstract class CBaseRtPkcs11Format : IAppletFormat
+    public abstract class CBaseRtPkcs11Format : IAppletFormat, IAppletServiceDescription
     {
         protected readonly log4net.ILog m_logger = LogManager.GetLogger("ServicesLogging");
         private readonly IReaderSession m_reader_session;

@@ -67,7 +67,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             }
             catch (Exception ex)
             {
-                items.Add(new EnviromentIssue(EnviromentIssueType.ET_Fatal, string.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
+                items.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, string.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
             }
             return items;
         }

@@ -30,7 +30,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             // that range.
             Add(new AppletFormatParam(
                 "changeUserPINPolicy",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "3",
                 null,
                 "Policy change flags",
@@ -50,7 +50,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             // also enforces at least 6 characters on its own.
             Add(new AppletFormatParam(
                 "minAdminPinLen",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "6",
                 null,
                 "Min number of chars in admin pin",
@@ -61,7 +61,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             // 10.
             Add(new AppletFormatParam(
                 "maxAdminRetryCount",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "10",
                 null,
                 "Max admin pin retry count",
@@ -81,7 +81,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             // length.
             Add(new AppletFormatParam(
                 "minUserPinLen",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "6",
                 null,
                 "Min number of chars in user pin",
@@ -90,7 +90,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
 
             Add(new AppletFormatParam(
                 "maxUserRetryCount",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "10",
                 null,
                 "Max user pin retry count",
@@ -112,7 +112,7 @@ namespace Aladdin.CAPI.SCard.RuTokenEcp
             // form without a range.
             Add(new AppletFormatParam(
                 "useRepairMode",
-                AppletFormatParamType.Choice,
+                AppletFormatParamType.Int,
                 "0", 
                 null, 
                 "Repair mode"));
