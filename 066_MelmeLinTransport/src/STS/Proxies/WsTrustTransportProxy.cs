@@ -311,6 +311,7 @@ namespace MelmeLin.Transport.STS.Proxies
                 SetCrlValidation(bindingChannelFactory.Credentials.ServiceCertificate);
             }
 
+            OperationKnownTypesBehavior.Apply(bindingChannelFactory.Endpoint);
             ChannelFactoryOperations.ConfigureChannelFactory(bindingChannelFactory);
             Logger.DebugFormat("Channel factory of {0} configured", typeof(T).Name);
 

@@ -11,6 +11,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Security;
+using System.ServiceModel.Security.Tokens;
 using System.Xml;
 
 namespace Microsoft.IdentityModel.Protocols.WSTrust
@@ -92,7 +93,13 @@ namespace Microsoft.IdentityModel.Protocols.WSTrust
                 created = rstr.Lifetime.Created ?? created;
                 expires = rstr.Lifetime.Expires ?? expires;
             }
-            return new GenericXmlSecurityToken(rstr.RequestedSecurityToken.SecurityTokenXml, null, created, expires, null, null, null);
+            // The symmetric proof key the RST asked for; it bears the token's Id.
+            XmlElement tokenXml = rstr.RequestedSecurityToken.SecurityTokenXml;
+            var proofKey = new byte[(rst.KeySizeInBits ?? 256) / 8];
+            using (var rng = System.Security.Cryptography.RandomNumberGenerator.Create())
+                rng.GetBytes(proofKey);
+            var proofToken = new BinarySecretSecurityToken(tokenXml.GetAttribute("Id"), proofKey);
+            return new GenericXmlSecurityToken(tokenXml, proofToken, created, expires, null, null, null);
         }
 
         public void Abort()

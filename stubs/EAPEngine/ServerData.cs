@@ -1,0 +1,95 @@
+// Stand-in EAP server: the data file it answers from (accounts with passwords, tokens with the
+// public key that proves them, workstations, profiles, and the token commands of each action
+// step).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using MelmeLin.Admin.Interfaces.Actions;
+using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces.Entities;
+
+namespace EAPEngine
+{
+    public class ServerData
+    {
+        private readonly XElement m_Root;
+
+        public ServerData(string path)
+        {
+            m_Root = XDocument.Load(path).Root;
+        }
+
+        public TimeSpan TokenLifetime
+        {
+            get { return TimeSpan.FromMinutes((double?)m_Root.Attribute("TokenLifetimeMinutes") ?? 60); }
+        }
+
+        public XElement FindUser(Func<XElement, bool> match)
+        {
+            return m_Root.Elements("User").FirstOrDefault(match);
+        }
+
+        public XElement FindWorkstation(string name)
+        {
+            return m_Root.Elements("Workstation").FirstOrDefault(w => string.Equals((string)w.Attribute("Name"), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public IEnumerable<XElement> Tokens
+        {
+            get { return m_Root.Elements("Token"); }
+        }
+
+        public static User ToUser(XElement user)
+        {
+            return user == null ? null : new User
+            {
+                Id = (int)user.Attribute("Id"),
+                AccountName = (string)user.Attribute("AccountName"),
+                FullName = (string)user.Attribute("FullName"),
+                ExternalId = (string)user.Attribute("ExternalId")
+            };
+        }
+
+        public static Token ToToken(XElement token)
+        {
+            return new Token
+            {
+                Id = (int)token.Attribute("Id"),
+                GlobalId = (string)token.Attribute("GlobalId"),
+                TokenModelId = (int)token.Attribute("TokenModelId"),
+                UserId = (int?)token.Attribute("User"),
+                Label = (string)token.Attribute("Label")
+            };
+        }
+
+        public TokenModel[] TokenModels()
+        {
+            return m_Root.Elements("TokenModel").Select(m => new TokenModel { Id = (int)m.Attribute("Id"), Name = (string)m.Attribute("Name") }).ToArray();
+        }
+
+        /// <summary>Profiles of one kind (User or Workstation).</summary>
+        public Profile[] Profiles(string kind)
+        {
+            return m_Root.Elements("Profile").Where(p => (string)p.Attribute("For") == kind)
+                .Select(p => new Profile { Id = (int)p.Attribute("Id"), Code = (string)p.Attribute("Code"), Name = (string)p.Attribute("Name") })
+                .ToArray();
+        }
+
+        /// <summary>
+        /// The commands of one step of an action (types of MelmeLin.Admin.Interfaces.Actions by
+        /// name); null past the last step.
+        /// </summary>
+        public TokenCommand[] ActionStep(ActionType type, int step)
+        {
+            XElement action = m_Root.Elements("Action").FirstOrDefault(a => (string)a.Attribute("Type") == type.ToString());
+            XElement stepElement = action == null ? null : action.Elements("Step").ElementAtOrDefault(step);
+            if (stepElement == null)
+                return null;
+            return stepElement.Elements("Command")
+                .Select(c => (TokenCommand)Activator.CreateInstance(typeof(TokenCommand).Assembly.GetTypes()
+                    .Single(t => t.Name == (string)c.Attribute("Type") && typeof(TokenCommand).IsAssignableFrom(t))))
+                .ToArray();
+        }
+    }
+}
