@@ -10,7 +10,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // yet initialized with admin PIN authentication.
             Add(new AppletFormatParam(
                 "currentSOPIN",
-                AppletFormatParamType.AFPT_RAWDATA,
+                AppletFormatParamType.String,
                 null,
                 null,
                 "Current admin pin. Should be set, if token already initialized with PIN SO authentication type",
@@ -19,7 +19,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // The default of 3 is the top of the allowed 1..3 range.
             Add(new AppletFormatParam(
                 "changeUserPINPolicy",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 3.ToString(),
                 null,
                 "Policy change flags",
@@ -28,7 +28,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // none.
             Add(new AppletFormatParam(
                 "soPIN",
-                AppletFormatParamType.AFPT_RAWDATA,
+                AppletFormatParamType.String,
                 "87654321",
                 null,
                 "Admin pin",
@@ -37,7 +37,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // The bounds 1..1 leave exactly one allowed value, which is also the default.
             Add(new AppletFormatParam(
                 "minAdminPinLen",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 1.ToString(),
                 null,
                 "Min number of chars in admin pin",
@@ -46,7 +46,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // The default of 10 is the top of the 0..10 range, and 0 is allowed.
             Add(new AppletFormatParam(
                 "maxAdminRetryCount",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 10u.ToString(),
                 null,
                 "Max admin pin retry count",
@@ -54,7 +54,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
                 ));
             Add(new AppletFormatParam(
                 "userPIN",
-                AppletFormatParamType.AFPT_RAWDATA,
+                AppletFormatParamType.String,
                 "12345678",
                 null,
                 "User pin",
@@ -62,7 +62,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
                 ));
             Add(new AppletFormatParam(
                 "minUserPinLen",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 1.ToString(),
                 null,
                 "Min number of chars in user pin",
@@ -70,7 +70,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
                 ));
             Add(new AppletFormatParam(
                 "maxUserRetryCount",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 10u.ToString(),
                 null,
                 "Max user pin retry count",
@@ -79,7 +79,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // The default is an empty label, yet the bounds are 1..32.
             Add(new AppletFormatParam(
                 "label",
-                AppletFormatParamType.AFPT_RAWDATA,
+                AppletFormatParamType.String,
                 "",
                 null,
                 "Token label",
@@ -89,7 +89,7 @@ namespace Aladdin.CAPI.SCard.RuTokenS
             // text.
             Add(new AppletFormatParam(
                 "useRepairMode",
-                AppletFormatParamType.AFPT_NUMERIC,
+                AppletFormatParamType.Int,
                 "0",
                 null,
                 "Repair mode"
