@@ -37,9 +37,27 @@ namespace Aladdin.CAPI.PKCS11
         public Attribute(uint type, byte value) : this(type, new byte[] { value }) {}
 
         /// <summary>
+        /// Атрибут типа CK_BBOOL.
+        /// </summary>
+        public Attribute(uint type, [MarshalAs(UnmanagedType.U1)] bool value) : this(type, (byte)(value ? 1 : 0)) {}
+
+        /// <summary>
         /// Атрибут типа CK_ULONG в размере и порядке байтов платформы.
         /// </summary>
         public Attribute(uint type, uint value) : this(type, Native.ULongBytes(value)) {}
+
+        /// <summary>
+        /// Объединяет шаблоны; атрибут второго шаблона заменяет атрибут того же типа первого.
+        /// </summary>
+        public static IAttribute[] Join(IAttribute[] attributes, IAttribute[] additional)
+        {
+            System.Collections.Generic.List<IAttribute> list = new System.Collections.Generic.List<IAttribute>(attributes ?? new IAttribute[0]);
+            foreach (IAttribute attribute in additional ?? new IAttribute[0])
+            {
+                list.RemoveAll(a => a.Type == attribute.Type); list.Add(attribute);
+            }
+            return list.ToArray();
+        }
 
         /// <summary>
         /// Тип атрибута.

@@ -4,7 +4,7 @@ namespace Aladdin.CAPI.PKCS11
   /// Base for token algorithms. It holds the token, the mechanism identifier passed to the module,
   /// and its encoded parameters.
   /// </summary>
-  public class Algorithm
+  public partial class Algorithm
   {
     // защищенные конструкторы
     protected Algorithm(Token token, uint algID, byte[] parameters) 

@@ -18,6 +18,6 @@ namespace Aladdin.CAPI.PKCS11
         }
 
         // расшифровать данные
-        public abstract byte[] Decrypt(IKey key, byte[] encryptedData, int encryptedDataOff, int encryptedDataLen);
+        public abstract byte[] Decrypt(IPrivateKey key, byte[] data);
     }
 }

@@ -17,6 +17,6 @@ namespace Aladdin.CAPI.PKCS11
             return data;
         }
         // зашифровать данные
-        public abstract byte[] Encrypt(IKey key, byte[] data, int dataOff, int dataLen);
+        public abstract byte[] Encrypt(IPublicKey key, IRand rand, byte[] data);
     };
 }

@@ -10,7 +10,7 @@ namespace Aladdin.CAPI.PKCS11
     /// Base for PKCS#11 providers. It owns the module and the single container store, finds tokens
     /// by mechanism and slots by reader name, and builds PKCS#11 key templates from generic keys.
     /// </summary>
-    public abstract class BaseProvider : IProvider
+    public abstract partial class BaseProvider : IProvider
     {
   // Ключи провайдера
   public abstract string[] Keys { get; }

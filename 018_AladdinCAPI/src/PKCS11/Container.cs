@@ -5,15 +5,15 @@ using System.Runtime.ExceptionServices;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
 
-using Aladdin.ASN1.PKCS;
-using Aladdin.ASN1.PKCS.CMS;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
 
 namespace Aladdin.CAPI.PKCS11
 {
   ////////////////////////////////////////////////////////////////////////
   // Контейнер PKCS#11 (карта)
   ////////////////////////////////////////////////////////////////////////
-  public class Container : Aladdin.CAPI.PasswordContainer
+  public partial class Container : Aladdin.CAPI.PasswordContainer
   {
     // конструктор
     public Container(ContainerInfo info, 
@@ -41,7 +41,7 @@ namespace Aladdin.CAPI.PKCS11
     public Token Token { get { return token; } }
 
     // установить пароль и признак учета НПДТ
-    public override void SetPassword(string value)
+    protected override void SetPassword(string value)
     {
       // установить пароль
       this.token.SetPassword(value);
@@ -315,7 +315,7 @@ namespace Aladdin.CAPI.PKCS11
 
     // сгенерировать пару ключей в контейнере
     internal byte[] Generate(KeyPairGenerator generator, 
-      Aladdin.CAPI.KeyUsage keyUsage, byte extractable, byte signPin, ref IPublicKey publicKey, ref IPrivateKey privateKey)
+      Aladdin.CAPI.KeyUsage keyUsage, byte extractable, byte signPin, out IPublicKey publicKey, out IPrivateKey privateKey)
     {
       // идентификатор ключа
       byte[] keyID;
@@ -357,7 +357,7 @@ namespace Aladdin.CAPI.PKCS11
         // сгенерировать пару ключей
         generator.Generate(
           // параметры ключей
-          keyUsage, extractable, signPin, token, Info.Name, keyID, ref publicKey, ref privateKey, this); 
+          keyUsage, extractable, signPin, token, Info.Name, keyID, out publicKey, out privateKey, this); 
       }
       // вернуть идентификатор ключей
       return keyID;

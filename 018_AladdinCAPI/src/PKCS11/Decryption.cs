@@ -3,7 +3,7 @@ namespace Aladdin.CAPI.PKCS11
 	///////////////////////////////////////////////////////////////////////////
 	// Расшифрование
 	///////////////////////////////////////////////////////////////////////////
-    public class Decryption : ITransform
+    public partial class Decryption : ITransform
 	{
 		// конструктор
 		public Decryption(Cipher cipher, IKey key)

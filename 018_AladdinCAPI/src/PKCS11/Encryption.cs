@@ -3,7 +3,7 @@ namespace Aladdin.CAPI.PKCS11
 	///////////////////////////////////////////////////////////////////////////
 	// Зашифрование
 	///////////////////////////////////////////////////////////////////////////
-    public class Encryption : ITransform
+    public partial class Encryption : ITransform
 	{
 		// конструктор
 		public Encryption(Cipher cipher, IKey key)

@@ -34,6 +34,6 @@ namespace Aladdin.CAPI.PKCS11
         }
 
         // вычислить ключ
-        public abstract IKey DeriveKey(IKeyFactory keyFactory, ICipher cipher, IKey agreementKey);
+        public abstract IKey DeriveKey(IKey key, int keySize);
     }
 }

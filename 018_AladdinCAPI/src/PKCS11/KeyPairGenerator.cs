@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.ASN1.PKCS;
+using Aladdin.ASN1.ISO.PKCS;
 
 namespace Aladdin.CAPI.PKCS11
 {
@@ -30,7 +30,7 @@ namespace Aladdin.CAPI.PKCS11
     // сгенерировать пару ключей
     public void Generate(KeyUsage keyUsage, 
       byte extractable, byte signPin, Token token, string label, 
-      byte[] keyID, ref IPublicKey publicKey, ref IPrivateKey privateKey, Container container)
+      byte[] keyID, out IPublicKey publicKey, out IPrivateKey privateKey, Container container)
     {
       // определить допустимость проверки подписи и зашифрования ключа
       byte verifyFlag = ((long)keyUsage & 0x61L) == 0 ? Constants.FALSE : Constants.TRUE;
@@ -112,17 +112,17 @@ namespace Aladdin.CAPI.PKCS11
       privateKey = token.Provider.ConvertPrivateKey(objects[1], privateLabeled != Constants.FALSE, container);
     }
     // сгенерировать согласованную пару ключей
-    public virtual void Generate(KeyUsage keyUsage, ref IPublicKey publicKey, ref IPrivateKey privateKey)
+    public virtual void Generate(KeyUsage keyUsage, out IPublicKey publicKey, out IPrivateKey privateKey)
     {
       // выделить память для идентификатора
       byte[] id = new byte[8]; token.Rand.Generate(id, 0, id.Length);
 
       // сгенерировать пару ключей
-      Generate(keyUsage, Constants.FALSE, Constants.FALSE, token, null, id, ref publicKey, ref privateKey, null);
+      Generate(keyUsage, Constants.FALSE, Constants.FALSE, token, null, id, out publicKey, out privateKey, null);
     }
     // сгенерировать пару ключей в контейнере
     public virtual byte[] Generate(KeyUsage keyUsage, KeyFlags keyFlags, Aladdin.CAPI.Container container, 
-      ref IPublicKey publicKey, ref IPrivateKey  privateKey)
+      out IPublicKey publicKey, out IPrivateKey  privateKey)
     {
       // определить флаги извлекаемости и запроса пароля
       byte extractable = (byte)((int)keyFlags & 1);
@@ -132,7 +132,7 @@ namespace Aladdin.CAPI.PKCS11
       byte signPin = (byte)(((int)keyFlags >> 1) & 1);
 
       // сгенерировать пару ключей
-      return ((Container)container).Generate(this, keyUsage, extractable, signPin, ref publicKey, ref privateKey);
+      return ((Container)container).Generate(this, keyUsage, extractable, signPin, out publicKey, out privateKey);
     }
   }
 }

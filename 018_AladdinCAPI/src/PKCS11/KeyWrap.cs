@@ -51,7 +51,7 @@ namespace Aladdin.CAPI.PKCS11
         /// parameters.
         /// </summary>
         public abstract Byte[] Transmit(
-            IPublicKey publicKey, IRand rand, IKey key, ref AlgorithmIdentifier parameters);
+            IPublicKey publicKey, IRand rand, IKey key, out AlgorithmIdentifier parameters);
 
         protected KeyTransmit(Token token, UInt32 algID, Byte[] parameters)
             : base(token, algID, parameters) {}
@@ -84,7 +84,7 @@ namespace Aladdin.CAPI.PKCS11
         /// through ref parameters.
         /// </summary>
         public abstract IPrivateKey Generate(IPrivateKey privateKey, IPublicKey publicKey, 
-            IRand rand, ref Byte[] random, ref Aladdin.ASN1.ISO.PKIX.SubjectPublicKeyInfo originator);
+            IRand rand, out Byte[] random, out Aladdin.ASN1.ISO.PKIX.SubjectPublicKeyInfo originator);
 
         public abstract Byte[] Transmit(
             IPrivateKey privateKey, IPublicKey publicKey, IRand rand, IKey key, Byte[] random);

@@ -9,7 +9,7 @@ namespace Aladdin.CAPI.PKCS11
     /// Container store for PKCS#11 tokens. Container names have the form \\.\reader\suffix, and the
     /// reader part selects the slot.
     /// </summary>
-    public class ProviderStore : Aladdin.CAPI.PasswordProviderStore
+    public partial class ProviderStore : Aladdin.CAPI.PasswordProviderStore
     {
   // Конструктор / Destructor  
  public ProviderStore(BaseProvider provider, KeyFlags keyFlags, PasswordCache cache) : base(provider, cache)
@@ -80,14 +80,14 @@ namespace Aladdin.CAPI.PKCS11
   }
 
   // Создать ключевой контейнер
-  public override Container CreateContainer(ContainerInfo info, Authentication authentication)  
+  public override Aladdin.CAPI.Container CreateContainer(ContainerInfo info, Authentication authentication)  
   {
    // Creating a container just opens it read-write; there is no separate create step.
    return OpenContainer(info, FileAccess.ReadWrite, authentication); 
   }
 
   // Открыть ключевой контейнер
-  public override Container OpenContainer(ContainerInfo info, FileAccess mode, Authentication authentication) 
+  public override Aladdin.CAPI.Container OpenContainer(ContainerInfo info, FileAccess mode, Authentication authentication) 
   { 
    // Read and Write modes both get a read-only session; only ReadWrite requests CKF_RW_SESSION.
    uint mask = (mode != FileAccess.ReadWrite) ? 0 : PKCS11.CKF_RW_SESSION;

@@ -4,15 +4,15 @@ using System.Text;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.ASN1.PKCS;
-using Aladdin.ASN1.PKCS.CMS;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
 
 namespace Aladdin.CAPI.PKCS11
 {
   ////////////////////////////////////////////////////////////////////////////
   // Объект сессии PKCS#11
 
-  public class SessionObject : IDisposable
+  public partial class SessionObject : IDisposable
   {
     // конструкторы
     internal SessionObject(Session session, uint hObject, byte fDestroy)

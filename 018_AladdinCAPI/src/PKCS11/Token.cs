@@ -4,15 +4,15 @@ using System.Security.Cryptography.X509Certificates;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.ASN1.PKCS;
-using Aladdin.ASN1.PKCS.CMS;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
 
 namespace Aladdin.CAPI.PKCS11
 {
   ////////////////////////////////////////////////////////////////////////////
   // Смарт-карта PKCS#11
 
-  public class Token : Aladdin.CAPI.ICard, IDisposable
+  public partial class Token : Aladdin.CAPI.ICard, IDisposable
   {
     // Конструктор
     internal Token(Slot slot)

@@ -3,8 +3,8 @@ using System.Security.Cryptography.X509Certificates;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.ASN1.PKCS;
-using Aladdin.ASN1.PKCS.CMS;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
 
 namespace Aladdin.CAPI.PKCS11
 {

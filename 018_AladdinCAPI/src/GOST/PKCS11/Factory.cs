@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKCS.PKCS5;
-using Aladdin.ASN1.ISO.NortaVio.GOST28147;
-using Aladdin.ASN1.ISO.NortaVio.GOST3411;
-using Aladdin.ASN1.ISO.NortaVio.GOST3410;
-using Aladdin.ASN1.ISO.NortaVio.GOST2814789;
-using Aladdin.ASN1.ISO.BSI.ECGDSA;
-using Aladdin.ASN1.TCPAIOP;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
 
 using Aladdin.CAPI.GOST;
 using Aladdin.CAPI.GOST.GOSTR3410;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 
-using Aladdin.ASN1.ISO.NortaVio.GOST28147;
+using Aladdin.ASN1.GOST.NortaVio;
 
 using Aladdin.CAPI.GOST.GOST28147;
 using Aladdin.CAPI.PKCS11;
@@ -16,6 +16,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class BlockCipherECB : CAPI.PKCS11.Cipher
     {
+        // конструктор
+        public BlockCipherECB(Token token, String sboxOID) : base(token, Const.CKM_GOST28147_ECB, null)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded;
+        }
+
         private Byte[] encodedOID;
         
         /// <summary>
@@ -48,6 +54,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class BlockCipher : CAPI.PKCS11.Cipher
     {
+        // конструктор
+        public BlockCipher(Token token, String sboxOID, Byte[] iv) : base(token, Const.CKM_GOST28147, iv)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded;
+        }
+
         private Byte[] encodedOID;
         
         public override IAttribute[] KeyAttributes
@@ -75,6 +87,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class Imito : CAPI.PKCS11.Mac
     {
+        // конструктор
+        public Imito(Token token, String sboxOID, Byte[] iv) : base(token, Const.CKM_GOST28147_MAC, iv)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded;
+        }
+
         private Byte[] encodedOID;
         
         protected override IAttribute[] KeyAttributes
@@ -104,6 +122,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class CipherKeyWrapECB : CAPI.PKCS11.KeyWrap
     {
+        // конструктор
+        public CipherKeyWrapECB(Token token, String sboxOID) : base(token, Const.CKM_GOST28147_ECB, null)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded;
+        }
+
         private Byte[] encodedOID;
         
         protected override IAttribute[] KeyAttributes
@@ -135,6 +159,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class CipherKeyWrap : CAPI.PKCS11.KeyWrap
     {
+        // конструктор
+        public CipherKeyWrap(Token token, String sboxOID, Byte[] iv) : base(token, Const.CKM_GOST28147, iv)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded;
+        }
+
         private Byte[] encodedOID;
         
         protected override IAttribute[] KeyAttributes
@@ -187,6 +217,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOST28147
     /// </summary>
     public class KeyWrap : CAPI.PKCS11.KeyWrap
     {
+        // конструктор
+        public KeyWrap(Token token, String sboxOID, Byte[] ukm) : base(token, Const.CKM_GOST28147_KEY_WRAP, ukm)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded; this.ukm = ukm;
+        }
+
         private Byte[] encodedOID;
         
         private Byte[] ukm;

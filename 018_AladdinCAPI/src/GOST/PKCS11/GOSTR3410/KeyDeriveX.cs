@@ -3,8 +3,8 @@ using System.Runtime.ExceptionServices;
 
 using Aladdin;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.ISO.NortaVio.GOST3411;
-using Aladdin.ASN1.ISO.NortaVio.GOST28147;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
 
 using Aladdin.CAPI;
 using Aladdin.CAPI.GOST;
@@ -18,6 +18,12 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
     /// </summary>
     public class KeyDeriveX : CAPI.PKCS11.KeyDeriveX
     {
+        // конструктор
+        public KeyDeriveX(Token token, String sboxOID, UInt32 kdf) : base(token, Const.CKM_GOSTR3410_DERIVE, null)
+        {
+            encodedOID = new Aladdin.ASN1.ObjectIdentifier(sboxOID).Encoded; this.kdf = kdf;
+        }
+
         // закодированный идентификатор
         private Byte[] encodedOID;
 

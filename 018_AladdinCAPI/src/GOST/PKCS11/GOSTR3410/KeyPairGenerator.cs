@@ -3,12 +3,11 @@ using System;
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKIX;
-using Aladdin.ASN1.ISO.PKIX.PKCS10;
+using Aladdin.ASN1.ISO.PKCS.PKCS10;
 using Aladdin.ASN1.ISO.PKCS.PKCS8;
-using Aladdin.ASN1.ISO.NortaVio.GOST3410;
-using Aladdin.ASN1.ISO.NortaVio.GOST3410.PKCS15;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
 
-using Aladdin.ASN1.TCPAIOP;
 
 using Aladdin.CAPI;
 using Aladdin.CAPI.GOST;
@@ -22,6 +21,17 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
     /// </summary>
     public class KeyPairGenerator : CAPI.PKCS11.KeyPairGenerator
     {
+        // конструктор
+        public KeyPairGenerator(CAPI.PKCS11.Token token, String curveOID, String hashOID, PasswordCallback callback)
+            : base(token, CAPI.PKCS11.Const.CKM_GOSTR3410_KEY_PAIR_GEN, null)
+        {
+            attributes = new CAPI.PKCS11.IAttribute[] {
+                new CAPI.PKCS11.Attribute(CAPI.PKCS11.Const.CKA_GOSTR3410_PARAMS, new ObjectIdentifier(curveOID).Encoded),
+                new CAPI.PKCS11.Attribute(CAPI.PKCS11.Const.CKA_GOSTR3411_PARAMS, new ObjectIdentifier(hashOID ).Encoded)
+            };
+            this.callback = callback;
+        }
+
         // параметры по умолчанию
         private CAPI.PKCS11.IAttribute[] attributes;
 
@@ -33,8 +43,8 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
             KeyUsage                     keyUsage, 
             KeyFlags                     keyFlags,
             Container                    container, 
-            ref IPublicKey               publicKey,
-            ref IPrivateKey              privateKey)
+            out IPublicKey               publicKey,
+            out IPrivateKey              privateKey)
         {
             // Keys can only be generated inside a container.
             if (container == null)
@@ -50,7 +60,7 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
             }
 
             // выполнить генерацию ключей
-            return base.Generate(keyUsage, keyFlags, container, ref publicKey, ref privateKey);            
+            return base.Generate(keyUsage, keyFlags, container, out publicKey, out privateKey);            
         }
         
         /// <summary>

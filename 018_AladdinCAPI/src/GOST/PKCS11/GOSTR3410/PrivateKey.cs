@@ -6,8 +6,8 @@ using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
 using Aladdin.ASN1.ISO.PKCS.PKCS8;
 
-using Aladdin.ASN1.ISO.NortaVio.GOST3410;
-using Aladdin.ASN1.ISO.NortaVio.GOST3410.PKCS15;
+using Aladdin.ASN1.GOST.NortaVio;
+using Aladdin.ASN1.GOST.NortaVio;
 
 using Aladdin.Math;
 
@@ -16,7 +16,6 @@ using Aladdin.CAPI.GOST;
 using P = Aladdin.CAPI.PKCS11;
 using G = Aladdin.CAPI.GOST.GOSTR3410;
 
-using Aladdin.ASN1.TCPAIOP;
 
 namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
 {
@@ -42,7 +41,7 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
         {
             // If any step fails, the flag stays false and the finally block disposes the partly
             // built key.
-            Boolean success = false;
+            bool success = false;
 
             try 
             {
@@ -110,7 +109,7 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
 
         // закрыть ключ
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(Boolean disposing)
+        protected override void Dispose(bool disposing)
         {
             // передать управление дальше
             base.Dispose(disposing);

@@ -8,7 +8,6 @@ using Aladdin.CAPI.PKCS11;
 using G = Aladdin.CAPI.GOST.GOSTR3410;
 
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.TCPAIOP;
 
 namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
 {
@@ -31,7 +30,7 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
         {
             // If any step fails, the flag stays false and the finally block disposes the partly
             // built key.
-            Boolean success = false;
+            bool success = false;
 
             try
             {
@@ -98,7 +97,7 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3410
 
         // закрыть ключ
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(Boolean disposing)
+        protected override void Dispose(bool disposing)
         {
             // передать управление дальше
             base.Dispose(disposing);

@@ -8,15 +8,18 @@ using Aladdin.CAPI.PKCS11;
 
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.ISO.NortaVio.GOST3411;
+using Aladdin.ASN1.GOST.NortaVio;
 
-using Aladdin.ASN1.TCPAIOP;
 
 namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3411 
 {
     // ГОСТ Р 3411
     public class Hash : CAPI.PKCS11.Hash
     {
+        // конструктор
+        public Hash(Token token, String paramsOID) 
+            : base(token, Const.CKM_GOSTR3411, GetParameters(paramsOID)) {}
+
         // параметры
         private static Byte[] GetParameters(String paramsOID)
         { 
@@ -44,6 +47,10 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3411
     /// </summary>
     public class Hash_34_11_2012_256 : CAPI.PKCS11.Hash
     {
+        // конструктор
+        public Hash_34_11_2012_256(Token token, String paramsOID) 
+            : base(token, Const.CKM_GOSTR3411_12_256, GetParameters(paramsOID)) {}
+
         // параметры
         private static Byte[] GetParameters(String paramsOID)
         {

@@ -8,15 +8,18 @@ using Aladdin.CAPI.PKCS11;
 
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
-using Aladdin.ASN1.ISO.NortaVio.GOST3411;
+using Aladdin.ASN1.GOST.NortaVio;
 
-using Aladdin.ASN1.TCPAIOP;
 
 namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3411
 {
     // ГОСТ Р 3411 HMAC
     public class Mac : CAPI.PKCS11.Mac
     {
+        // конструктор
+        public Mac(Token token, String paramsOID) 
+            : base(token, Const.CKM_GOSTR3411_HMAC, GetParameters(paramsOID)) {}
+
         /// <summary>
         /// The parameter set OID is DER-encoded for the token.
         /// </summary>
@@ -45,6 +48,10 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3411
     /// </summary>
     public class Mac_34_11_2012_256 : CAPI.PKCS11.Mac
     {
+        // конструктор
+        public Mac_34_11_2012_256(Token token, String paramsOID) 
+            : base(token, Const.CKM_GOSTR3411_12_256_HMAC, GetParameters(paramsOID)) {}
+
         private static Byte[] GetParameters(String paramsOID)
         {
             // The parameter set OID is DER-encoded for the token.
