@@ -265,7 +265,7 @@ namespace MelmeLin.Client.Components
 			{
 				// WorkstationAuthState looks up the transport manager on each call and does not
 				// use the cached field.
-				if (WorkstationAuthState() == EAuthState.WorkstationAuth)
+				if (WorkstationAuthState() == EAuthState.Authenticated)
 					return m_Context.GetComponent<IDispatcher>().GetWorkstationAccountId();
 				else
 					return null;

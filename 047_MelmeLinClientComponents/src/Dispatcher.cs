@@ -105,7 +105,7 @@ namespace MelmeLin.Client.Components
             // The start notification is queued only after all monitors have been started.
             _notificationStore.AddNotification(new Notification
             {
-                Type = NotificationType.SystemEvent,
+                Type = (int)NotificationType.ClientServiceStart,
                 EventCategotyCode = EventCategoriesMap.CLIENT_SERVICE
             });
         }
@@ -116,7 +116,7 @@ namespace MelmeLin.Client.Components
             // The notification is queued before the monitors are stopped.
             _notificationStore.AddNotification(new Notification
             {
-                Type = NotificationType.EventUnexpectedlyFinished,
+                Type = (int)NotificationType.ClientServiceFinish,
                 EventCategotyCode = EventCategoriesMap.CLIENT_SERVICE
             });
             InternalStop();
@@ -131,7 +131,7 @@ namespace MelmeLin.Client.Components
             {
                 _notificationStore.AddNotification(new Notification
                 {
-                    Type = NotificationType.EventUnexpectedlyFinished,
+                    Type = (int)NotificationType.ClientServiceFinish,
                     EventCategotyCode = EventCategoriesMap.CLIENT_SERVICE
                 });
                 InternalStop();

@@ -10,6 +10,7 @@ using MelmeLin.Transport;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
+using ExceptionHelper = SYRERIX.Common.UI.ExceptionHelper;
 
 namespace MelmeLin.Client.Components
 {

@@ -217,7 +217,7 @@ namespace MelmeLin.Client.Components
         {
             try
             {
-                Helpers.CheckNull(notification, "notification");
+                SYRERIX.Common.Helpers.CheckNull(notification, "notification");
                 // Every added notification is stamped with the remote machine name from the
                 // current transport context, overwriting any value it had.
                 var hostname = MelmeLin.Transport.ClientMachineNameContext.GetInstance().RemoteMachineName;

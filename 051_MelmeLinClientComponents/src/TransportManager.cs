@@ -18,6 +18,7 @@ using MelmeLin.Transport.STS;
 using MelmeLin.Transport.STS.Proxies;
 using MelmeLin.Transport.STS.ProxyConfig;
 using MelmeLin.Common.Versioning;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.Client.Components
 {
@@ -230,7 +231,7 @@ namespace MelmeLin.Client.Components
                 ClientAssemblyVersion = ClientVersionContext.GetInstance().ClientAssemblyVersionStr,
                 ClientTransportVersion = ClientVersionContext.GetInstance().ClientTransportVersionStr,
                 GetUserNameAndPassword = type => GetUserNameAndPassword(),
-                PriorityCredentialType = isDomain ? EClientCredentialType.UsernameTokenDomain : EClientCredentialType.UsernameTokenNonDomain,
+                PriorityCredentialType = isDomain ? EClientCredentialType.Domain : EClientCredentialType.Password,
                 WorkstationFullName = Helpers.GetWorkStationFullName(),
                 DnsName = Helpers.DnsName,
                 OSVersion = Environment.OSVersion.ToString(),

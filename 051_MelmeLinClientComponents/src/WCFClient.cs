@@ -8,6 +8,7 @@ using MelmeLin.Client.Components;
 using MelmeLin.Common.WCF;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Actions;
+using Notification = MelmeLin.Transport.Notification;
 
 namespace MelmeLin.Client.Components
 {

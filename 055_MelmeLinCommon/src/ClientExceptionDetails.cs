@@ -3,13 +3,11 @@ using System.Runtime.Serialization;
 namespace MelmeLin.Common
 {
     /// <summary>
-    /// Fault detail of a security failure of the client manager service (its error code).
+    /// Fault detail of a security failure of the client manager service (its error code, message and argument).
     /// </summary>
     [DataContract]
-    public class ClientSecurityExceptionDetail
+    public class ClientSecurityExceptionDetail : EAPExceptionDetail
     {
-        [DataMember]
-        public string Code { get; set; }
     }
 
     /// <summary>
