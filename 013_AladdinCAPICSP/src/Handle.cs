@@ -162,8 +162,8 @@ namespace Aladdin.CAPI.CSP
 			// описатель освобождается один раз
 			IntPtr value = this.value; if (value == IntPtr.Zero) return;
 
-			// освободить описатель
-			this.value = IntPtr.Zero; NativeMethods.Check(Release(value));
+			// освободить описатель (ошибка освобождения не передается: вызов из финализаторов)
+			this.value = IntPtr.Zero; Release(value);
 		}
 		// отсоединить описатель
 		internal IntPtr Detach() { IntPtr value = this.value; this.value = IntPtr.Zero; return value; }
