@@ -8,6 +8,8 @@ using Aladdin.CAPI.GOST.NortaVio.CSP.GOSTR3410;
 
 using Aladdin.ASN1;
 using Aladdin.ASN1.ISO;
+using Aladdin.ASN1.ISO.PKIX;
+using Aladdin.ASN1.ISO.PKCS.PKCS8;
 using Aladdin.ASN1.GOST.NortaVio;
 
 namespace Aladdin.CAPI.GOST.NortaVio.CSP
@@ -15,7 +17,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
     /// <summary>
     /// CryptoAPI provider for GOST R 34.10-2001 with registry and smart-card key stores.
     /// </summary>
-    public class Provider : Aladdin.CAPI.CSP.Provider
+    public partial class Provider : Aladdin.CAPI.CSP.Provider
     {
         public Provider(IFactory factory, String provaider_name)
             : base(factory, 75, provaider_name)
@@ -108,6 +110,13 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
                 return m_fkc_scard_store;
 
             return scardStore;
+        }
+
+        public override Aladdin.CAPI.CSP.KeyHandle ImportKeyPair(Aladdin.CAPI.CSP.Container container, 
+            uint keyType, uint keyFlags, SubjectPublicKeyInfo pubInfo, PrivateKeyInfo privInfo)
+        {
+            // импорт ключевой пары провайдером не поддерживается
+            throw new NotSupportedException();
         }
 
         public override IPrivateKey GetPrivateKey(IKeyFactory keyFactory,
@@ -229,7 +238,7 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
                     // NortaVio key meshing is used only when the parameter set names it;
                     // otherwise none.
                     if (paramSet.KeyMeshing.Algorithm.Value == "1.2.643.2.2.14.1")
-                        keyMeshing = KeyMeshing.NortaVio;
+                        keyMeshing = KeyMeshing.Pro;
 
                     // создать алгоритм выработки имитовставки
                     return new GOST28147.Imito(Handle.Context, paramSetName, keyMeshing, cp.IV.Value);
@@ -260,15 +269,15 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
                         switch (paramSet.Mode.Value.IntValue)
                         {
                         case 0: mode = CipherMode.CFB; break;
-                        case 1: mode = CipherMode.CNT; break;
+                        case 1: mode = CipherMode.CTR; break;
                         case 2: mode = CipherMode.CBC; break;
                         }
                         // Stream-like modes CNT and CFB use compact padding; CBC uses PKCS5.
-                        PaddingMode padding = (mode == CipherMode.CNT || (mode == CipherMode.CFB)) ? PaddingMode.Compact : PaddingMode.PKCS5;
+                        PaddingMode padding = (mode == CipherMode.CTR || (mode == CipherMode.CFB)) ? PaddingMode.None : PaddingMode.PKCS7;
 
                         // проверить использование ключевого смешивания
                         if (paramSet.KeyMeshing.Algorithm.Value == "1.2.643.2.2.14.1")
-                            keyMeshing = KeyMeshing.NortaVio;
+                            keyMeshing = KeyMeshing.Pro;
 
                         // создать алгоритм шифрования
                         return new GOST28147.BlockCipher(Handle.Context, paramSetName, keyMeshing, mode, padding, cp.IV.Value);
@@ -396,10 +405,10 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
             // при экспорте учитывать только открытость, все остальное бесполезно
             if ((keyFlags & 1) != 0)
                 return keyType == 1 ?
-                    new BitFlags(PrivateAttributes.Exportable | PrivateAttributes.Contained) :
-                    new BitFlags(PrivateAttributes.Exportable);
+                    new BitFlags(PrivateAttributes.pkaExportable | PrivateAttributes.pkaExchange) :
+                    new BitFlags(PrivateAttributes.pkaExportable);
             return keyType == 1 ? 
-                new BitFlags(PrivateAttributes.Contained) : new BitFlags(default(PrivateAttributes));
+                new BitFlags(PrivateAttributes.pkaExchange) : new BitFlags(default(PrivateAttributes));
         }
 
         /// <summary>
@@ -535,16 +544,16 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
                     switch (paramSet.Mode.Value.IntValue)
                     {
                     case 0: mode = CipherMode.CFB;  break;
-                    case 1: mode = CipherMode.CNT;  break;
+                    case 1: mode = CipherMode.CTR;  break;
                     case 2: mode = CipherMode.CBC;  break;
                     }
                     // Unlike the base class, every parameter set is decoded here, including
                     // 1.2.643.7.1.2.5.1.1.
-                    PaddingMode padding = (mode == CipherMode.CNT || (mode == CipherMode.CFB)) ? PaddingMode.Compact : PaddingMode.PKCS5;
+                    PaddingMode padding = (mode == CipherMode.CTR || (mode == CipherMode.CFB)) ? PaddingMode.None : PaddingMode.PKCS7;
 
                     // проверить использование ключевого смешивания
                     if (paramSet.KeyMeshing.Algorithm.Value == "1.2.643.2.2.14.1")
-                        keyMeshing = KeyMeshing.NortaVio;
+                        keyMeshing = KeyMeshing.Pro;
 
                     // создать алгоритм шифрования
                     return new GOST28147.BlockCipher(Handle.Context, paramSetName, keyMeshing, mode, padding, cp.IV.Value);

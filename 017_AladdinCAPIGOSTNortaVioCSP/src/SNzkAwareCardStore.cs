@@ -137,6 +137,18 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP
         }
         #endregion
 
+        /// <summary>
+        /// Уникальное имя контейнера (PP_UNIQUE_CONTAINER).
+        /// </summary>
+        private string GetUniqueName(string container)
+        {
+            var providerHandle = ((Aladdin.CAPI.CSP.Provider)this.Provider).Handle;
+
+            var containerHandle = providerHandle.AcquireContainer(container, 64);
+            try { return Aladdin.CAPI.CSP.Handle.GetParamS(containerHandle, PP.UNIQUE_CONTAINER, 0); }
+            finally { containerHandle.Destroy(); }
+        }
+
         #region static
 
         static readonly Guid _CT2_GUID = Guid.Parse("F8C79A2D-BF68-428B-80F9-5DD48C5FA7BD");

@@ -351,7 +351,7 @@ namespace Aladdin.CAPI.GOST.VipNet.CSP
                     Marshal.SizeOf(typeof(Constants.CRYPT_PUBKEY_INFO_HEADER))), key, 0, key.Length
                 );
 
-                IEncodable algorithmParameters  = Encodable.Decode(key);
+                IEncodable algorithmParameters  = Encodable.Decode(key, 0, key.Length - 512 / 8);
 
                 AlgorithmIdentifier algorithm   = new AlgorithmIdentifier(oid, algorithmParameters);
 
