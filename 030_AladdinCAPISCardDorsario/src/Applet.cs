@@ -20,7 +20,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 	/// </summary>
 	public class Applet : IApplet, IAppletDescription
 	{
-		protected readonly ILog m_Logger = LogManager.GetLogger("ServicesLogging");
+		protected readonly log4net.ILog m_Logger = LogManager.GetLogger("ServicesLogging");
 
 		#region Private Fields
 
@@ -144,7 +144,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 			}
 			catch (Exception ex)
 			{
-				issues.Add(new EnviromentIssue(EnviromentIssueType.Fatal, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
+				issues.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
 			}
 
 			return issues;

@@ -42,7 +42,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
 			CPkcs11LoginProtocol active_authenticator = m_active_authenticators.First() as CPkcs11LoginProtocol;
 
-			if (active_authenticator.AuthType == TAuthType.none)
+			if (active_authenticator.AuthType == TAuthType.NotDefined)
 			{
 				throw new InvalidEnumArgumentException(Message.E_NO_AUTH_TYPE_SELECTED);
 			}
@@ -52,7 +52,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 				// Same role: the current PIN authorises its own replacement.
 				m_Module.SetPIN(Pkcs11Session, active_authenticator.GetPin(), newAuthData);
 			}
-			else if (active_authenticator.AuthType == TAuthType.admin && authType == TAuthType.user)
+			else if (active_authenticator.AuthType == TAuthType.Admin && authType == TAuthType.User)
 			{
 				// An officer login resets the user PIN without knowing the old one.
 				m_Module.InitPIN(Pkcs11Session, newAuthData);

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
     {
         #region Поля
 
-        protected readonly ILog m_Logger;
+        protected readonly log4net.ILog m_Logger;
         private readonly IReaderSession m_ReaderSession;
         private readonly DorsarioModule m_Module;
 
@@ -153,8 +153,8 @@ namespace Aladdin.CAPI.SCard.Dorsario
                 // The current SO PIN is checked by a plain login before formatting, so a wrong PIN
                 // fails here and the token is never re-initialized.
                 m_Logger.Debug("Start checking administrator pin...");
-                uint nSessionId = m_Module.OpenSession(nSlotId.Value, TokenConstants.CKF_SERIAL_SESSION | TokenConstants.CKF_RW_SESSION);
-                m_Module.Login(nSessionId, TokenConstants.CKU_SO, strCurrentSOPIN);
+                uint nSessionId = m_Module.OpenSession(nSlotId.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+                m_Module.Login(nSessionId, CKU.SO, strCurrentSOPIN);
                 // Sessions are closed before InitTokenEx, since the token is re-initialized with
                 // no sessions open on the slot.
                 m_Module.CloseAllSessions(nSlotId.Value);
@@ -166,10 +166,10 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
                 m_Logger.Debug("Start setting new administrator pin...");
                 m_Logger.Debug("Function 'OpenSession' start...");
-                nSessionId = m_Module.OpenSession(nSlotId.Value, TokenConstants.CKF_SERIAL_SESSION | TokenConstants.CKF_RW_SESSION);
+                nSessionId = m_Module.OpenSession(nSlotId.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
                 // After formatting, the SO PIN is still the current one, so login and SetPIN use
                 // strCurrentSOPIN as the old PIN.
-                m_Module.Login(nSessionId, TokenConstants.CKU_SO, strCurrentSOPIN);
+                m_Module.Login(nSessionId, CKU.SO, strCurrentSOPIN);
 
                 m_Logger.Debug("Function 'SetPIN' start...");
                 m_Module.SetPIN(nSessionId, strCurrentSOPIN, strSOPIN);
@@ -184,7 +184,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
                     m_Logger.Debug("Start setting user pin...");
                     // The SO logs in again with the new PIN, which proves SetPIN took effect
                     // before InitPIN sets the user PIN.
-                    m_Module.Login(nSessionId, TokenConstants.CKU_SO, strSOPIN);
+                    m_Module.Login(nSessionId, CKU.SO, strSOPIN);
 
                     m_Logger.Debug("Function 'InitPIN' start...");
                     m_Module.InitPIN(nSessionId, strUserPIN);
@@ -243,7 +243,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
             bool result = false;
 
-            if (((TokenInfoFlags)(int)tokenInfo.Flags).HasFlag(TokenInfoFlags.TOKEN_INITIALIZED))
+            if (((TokenInfoFlags)(int)tokenInfo.Flags).HasFlag(TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED))
             {
                 result = true;
             }

@@ -113,12 +113,12 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
             switch (type)
             {
-                case TInfoType.Hardware: //hardware version
+                case TInfoType.hardware: //hardware version
                     ret[0] = info.HardwareVersion.Major;
                     ret[1] = info.HardwareVersion.Minor;
                     break;
 
-                case TInfoType.Firmware: //firmware
+                case TInfoType.software: //firmware
                     ret[0] = info.FirmwareVersion.Major;
                     ret[1] = info.FirmwareVersion.Minor;
                     break;  
@@ -129,14 +129,14 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
         public string hardwareVersion()
         {            
-            byte[] ver = version(TInfoType.Hardware);
+            byte[] ver = version(TInfoType.hardware);
 
             return string.Format("{0}.{1}", ver[0], ver[1]);
         }
 
         public string softwareVersion()
         {            
-            byte[] ver = version(TInfoType.Firmware);
+            byte[] ver = version(TInfoType.software);
 
             return string.Format("{0}.{1}", ver[0], ver[1]);
         }
@@ -158,12 +158,12 @@ namespace Aladdin.CAPI.SCard.Dorsario
         public string hardwareId()
         {            
              // The serial bytes are decoded as ASCII, so any byte above 0x7F becomes '?'.
-             return System.Text.Encoding.ASCII.GetString(id(TInfoType.Hardware));
+             return System.Text.Encoding.ASCII.GetString(id(TInfoType.hardware));
         }
 
         public string softwareId()
         {            
-            return System.Text.Encoding.ASCII.GetString(id(TInfoType.Firmware));
+            return System.Text.Encoding.ASCII.GetString(id(TInfoType.software));
         }
 
         public uint color()
@@ -204,17 +204,17 @@ namespace Aladdin.CAPI.SCard.Dorsario
             
             // Remaining user tries are inferred from token flags in priority order: the first
             // matching flag wins. With none of the three flags set, zero is reported.
-            if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.ESScTokenInitialized))
+            if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_USER_PIN_INITIALIZED))
             {
                 remRc = maxRc;
             }
-            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.ESScUserPinCanBeRecovery))
+            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_USER_PIN_COUNT_LOW))
             {
                 // Subtraction is unsigned, so a profile maximum of 0 wraps to uint.MaxValue
                 // instead of going negative.
                 remRc = maxRc - 1;
             }
-            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.TokenInitUseBio))
+            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_USER_PIN_FINAL_TRY))
             {
                 remRc = 1;
             }
@@ -253,16 +253,16 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
             // Same scheme as the user count, but driven by the administrator flags and the soPinRc
             // maximum. The first matching flag decides the value.
-            if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.TokenInitSoPinExists))
+            if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_TOKEN_INITIALIZED))
             {
                 remRc = maxRc;
             }
-            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CanUnblockSoPinWithRecovery))
+            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_SO_PIN_COUNT_LOW))
             {
                 // Unsigned subtraction: a soPinRc of 0 would wrap to uint.MaxValue.
                 remRc = maxRc - 1;
             }
-            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CanUnblockSoPinWithoutRecovery))
+            else if (((Pkcs11FlagsEnum)info.Flags).HasFlag(Pkcs11FlagsEnum.CKF_SO_PIN_FINAL_TRY))
             {
                 remRc = 1;
             }

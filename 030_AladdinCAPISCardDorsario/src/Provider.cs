@@ -26,7 +26,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 			get
 			{			
 				// Callers must hold the reader lock before using this provider.
-				return LockRequierdEnum.LockRequired;
+				return LockRequierdEnum.needLock;
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 				//Ищем слот
 				UInt32 slotId = dorsarioModule.FindReaderSlot(readerSession.Reader.Name);
 				DorsarioAppletEnum appletType = dorsarioModule.IdentifyAppletType(slotId);
-				if (appletType == DorsarioAppletEnum.Dorsario) {
+				if (appletType == DorsarioAppletEnum.pki) {
 					lstApplet.Add(new Applet(m_Environment, readerSession, slotId));
 				}
 			}
@@ -71,7 +71,7 @@ namespace Aladdin.CAPI.SCard.Dorsario
 		
 		#region Data
 
-	    protected readonly ILog
+	    protected readonly log4net.ILog
 	        m_Logger = LogManager.GetLogger("ServicesLogging");
 
 	    protected readonly IEnvironment m_Environment;

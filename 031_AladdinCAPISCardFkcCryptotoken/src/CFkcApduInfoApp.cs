@@ -53,7 +53,7 @@ namespace Aladdin.CAPI.SCard.FkcCryptotoken
         // цвет корпуса флеш-токена
         public TApduColor Color()
         {
-            return TApduColor.APDU_COLOR_UNDEFINED;
+            return TApduColor.UNKNOWN;
         }
 
         // размер доступной памяти флеш-токена
@@ -108,7 +108,7 @@ namespace Aladdin.CAPI.SCard.FkcCryptotoken
             return version_serial;
         }
 
-        private ILog m_log;
+        private log4net.ILog m_log;
         private readonly IReaderSession m_reader_session;
         private readonly IApduError m_error_app;
 

@@ -59,7 +59,7 @@ namespace Aladdin.CAPI.SCard.FkcCryptotoken
 					{
 						// Открыть контейнер
 						using(Container container = store.OpenContainer(
-							info: store.GetContainerInfo(name), access: FileAccess.ReadWrite, authentication: null
+							info: store.GetContainerInfo(name), mode: FileAccess.ReadWrite, authentication: null
 						)) store.DeleteContainer(info: store.GetContainerInfo(name), authentication: null);
 					}
 				}
@@ -123,7 +123,7 @@ namespace Aladdin.CAPI.SCard.FkcCryptotoken
 		//////////////////////////////////////////////////////////////////////
 		// Закрытые переменные
 		//////////////////////////////////////////////////////////////////////
-		private ILog m_log;
+		private log4net.ILog m_log;
 
 		// Описание Applet
 		private IAppletDescription m_applet_description;

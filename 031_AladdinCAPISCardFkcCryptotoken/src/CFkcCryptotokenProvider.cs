@@ -42,7 +42,7 @@ namespace Aladdin.CAPI.SCard.FkcCryptotoken
             get
             {
                 // Always Yes, so the resource is locked for every operation.
-                return LockRequierdEnum.Yes;
+                return LockRequierdEnum.needLock;
             }
         }
 

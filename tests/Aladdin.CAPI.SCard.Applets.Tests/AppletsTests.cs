@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using Aladdin.CAPI.Environment;
+using Xunit;
+
+namespace Aladdin.CAPI.SCard.Applets.Tests
+{
+    public class AppletsTests
+    {
+        const string Fkc = "40BAE017-D859-43AA-95D9-8D7D77A03EEF";
+
+        // the provider the environment made that lists the applet
+        static IAppletProvider Provider(string id)
+        {
+            return TALEnvironment.Instance.AppletProviders.Single(p => p.SupportedApplets.Any(a => a.Id == new Guid(id)));
+        }
+
+        // Env.TAL.config names each provider; the environment creates it and lists its applet
+        // with the applet's name from the config
+        [Theory]
+        [InlineData("60CE6BFD-A1C9-4E34-9371-685829032FEF", "DORSARIO")]
+        [InlineData(Fkc, "Cryptotoken FKC")]
+        public void ProviderFromConfigListsItsApplet(string id, string name)
+        {
+            IAppletDescription applet = Assert.Single(Provider(id).SupportedApplets);
+            Assert.Equal(name, applet.DisplayName(null));
+            Assert.Equal(0u, applet.MinOperationAllowebleMemorySpace);
+        }
+
+        // FKC: found by SELECT of its AID; version and serial from the answer to 80 0A 10 00,
+        // a status word other than 9000 is the card's error
+        [Fact]
+        public void FkcAppletFoundAndItsInfoRead()
+        {
+            IAppletProvider provider = Provider(Fkc);
+            Assert.Empty(provider.GetSCardApplets(new FakeCard("6A82")));
+
+            const string Select = "00A4040008A000000448000801", Info = "0102031122334455667788" + "9000";
+            FakeCard card = new FakeCard("9000", "9000", Info, "9000", Info, "9000", "6D00");
+            IAppletInfo info = (IAppletInfo)Assert.Single(provider.GetSCardApplets(card)).GetAppletService(typeof(IAppletInfo));
+            Assert.Equal("01-02-03", info.softwareVersion());
+            Assert.Equal("11-22-33-44-55-66-77-88", info.softwareId());
+            Assert.Equal(new[] { Select, Select, "800A1000", Select, "800A1000" }, card.Commands);
+            Assert.ThrowsAny<Exception>(() => info.hardwareId());
+        }
+    }
+}
