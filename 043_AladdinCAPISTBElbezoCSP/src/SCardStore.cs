@@ -37,7 +37,7 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP
 
         #region Data
 
-        private static PasswordCache Cache = new PasswordCache(); 
+        private static CSP.PasswordCache Cache = new CSP.PasswordCache(); 
         #endregion
     }
     #endregion

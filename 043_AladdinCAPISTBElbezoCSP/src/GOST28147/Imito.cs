@@ -27,6 +27,10 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.GOST28147
      
         public override int HashSize { get { return 4; } }
         public override int KeySize { get { return 32; } } 
+
+        // создать ключ
+        public override KeyHandle ConstructKey(byte[] key) { return new BlockEngine(hContext).ConstructKey(key); }
+
         public override HashHandle Construct(KeyHandle hKey)
         {
             // создать алгоритм хэширования

@@ -25,6 +25,14 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11761
 
         public override int BlockSize { get { return 32; } }
         public override int HashSize { get { return 32; } }
+
+        // создать объект хэширования со стартовым значением (HP_HASHSTARTVECT)
+        public override HashHandle Construct() 
+        { 
+            HashHandle hHash = hContext.CreateHash(32808, KeyHandle.Zero, 0); 
+            
+            try { Handle.SetParam(hHash, 8, start, 0); } catch { hHash.Destroy(); throw; } return hHash; 
+        }
         #endregion
 
         #region Data

@@ -14,6 +14,12 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
         public KeyRecieve(CSP.Provider provider) { this.provider = provider; }
         #endregion
 
+        // расшифровать ключ на личном ключе
+        public IKey Recieve(IPrivateKey privateKey, Aladdin.ASN1.ISO.AlgorithmIdentifier parameters, byte[] encryptedKey)
+        {
+            return new Elbezo.STB11762.KeyRecieve().Recieve(privateKey, parameters, encryptedKey); 
+        }
+
         #region Data
         private CSP.Provider provider; 
         #endregion		

@@ -14,6 +14,12 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
         public KeyTransmit(CSP.Provider provider) { this.provider = provider; }
         #endregion
 
+        // зашифровать ключ на открытом ключе получателя
+        public byte[] Transmit(IPublicKey publicKey, IRand rand, IKey key, out Aladdin.ASN1.ISO.AlgorithmIdentifier parameters)
+        {
+            return new Elbezo.STB11762.KeyTransmit().Transmit(publicKey, rand, key, out parameters); 
+        }
+
         #region Data
         private CSP.Provider provider; 
         #endregion		

@@ -21,16 +21,16 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
 
         #region abstract SignData Members
 
-        public override uint AlgID { get { return ((Provider)provider).SignID; } }
+        protected override uint AlgID { get { return ((Provider)provider).SignID; } }
 
         // создать хэш-объект
-        public override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
+        protected override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
         {
             // взять параметры подписания
             Elbezo.STB11762.IParameters parameters = (Elbezo.STB11762.IParameters)keyFactory.Parameters;
 
             // взять стартовое значение
-            byte[] H = parameters.Sign.H;
+            byte[] H = parameters.Sign.ParameterBytes;
 
             // создать объект хэширования
             using (var hash = new STB11761.Hash(hContext, H))
@@ -56,16 +56,16 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
 
         #region abstract VerifyData Members
 
-        public override uint AlgID { get { return ((Provider)provider).SignID; } }
+        protected override uint AlgID { get { return ((Provider)provider).SignID; } }
 
         // создать хэш-объект
-        public override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
+        protected override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
         {
             // взять параметры подписания
             Elbezo.STB11762.IParameters parameters = (Elbezo.STB11762.IParameters)keyFactory.Parameters;
 
             // взять стартовое значение
-            byte[] H = parameters.Sign.H;
+            byte[] H = parameters.Sign.ParameterBytes;
 
             // создать объект хэширования
             using (var hash = new STB11761.Hash(hContext, H))
@@ -91,10 +91,10 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
 
         #region abstract SignData Members
 
-        public override uint AlgID { get { return ((Provider)provider).SignID; } }
+        protected override uint AlgID { get { return ((Provider)provider).SignID; } }
 
         // создать хэш-объект
-        public override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
+        protected override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
         {
             // создать объект хэширования
             using (var hash = new BelT.Hash(hContext)) 
@@ -120,10 +120,10 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP.STB11762
 
         #region abstract VerifyData Members
 
-        public override uint AlgID { get { return ((Provider)provider).SignID; } }
+        protected override uint AlgID { get { return ((Provider)provider).SignID; } }
 
         // создать хэш-объект
-        public override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
+        protected override HashHandle CreateHash(ContextHandle hContext, IKeyFactory keyFactory)
         {
             // создать объект хэширования
             using (var hash = new BelT.Hash(hContext)) 
