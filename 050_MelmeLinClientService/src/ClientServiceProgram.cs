@@ -20,6 +20,10 @@ using SYRERIX.Common.Host.Interfaces;
 
 namespace MelmeLin.Client.Service
 {
+	// The components, not the namespaces of their resources (MelmeLin.Client.Dispatcher etc.).
+	using Dispatcher = MelmeLin.Client.Components.Dispatcher;
+	using NotificationStore = MelmeLin.Client.Components.NotificationStore;
+	using TransportManager = MelmeLin.Client.Components.TransportManager;
 
 	#region ClientServiceProgram
 	public class ClientServiceProgram
