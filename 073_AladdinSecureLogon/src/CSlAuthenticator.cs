@@ -25,6 +25,8 @@ namespace Aladdin.SecureLogon
         PasswordMode_Unknown = 0 /* !< Неизвестно */,
         PasswordMode_Manual,     /* !< Создан вручную */
         PasswordMode_Random,     /* !< Создан случайно */
+        WindowsPassword = 1,     /* профиль: пароль Windows */
+        EmailAccountPassword = 2 /* профиль: пароль почтовой учётной записи */
     }
 
     /// <summary>

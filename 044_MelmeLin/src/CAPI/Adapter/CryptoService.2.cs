@@ -24,6 +24,7 @@ using SYRERIX.Common.Tracing;
 using COMEnvironment = Aladdin.CAPI.Environment;
 using KeyUsage = Aladdin.CAPI.KeyUsage;
 using IProvider = Aladdin.CAPI.IProvider;
+using ITokenModel = Aladdin.CAPI.ITokenModel;
 
 // Methods XML comments see in MelmeLin.Common.Crypto.ICryptoService
 
@@ -250,7 +251,7 @@ namespace MelmeLin.CAPI.Adapter
                         // Exchange is checked before Signature. Because of the break below, at
                         // most one key pair is returned, and a container holding both reports only
                         // the exchange key.
-                        KeyUsage[] usages = {KeyUsage.Exchange, KeyUsage.Signature};
+                        KeyUsage[] usages = {KeyUsage.keyExchange, KeyUsage.digitalSignature};
                         List<ITokenKeyPair> tokenKeyPairs = new List<ITokenKeyPair>();
                         foreach (KeyUsage usage in usages)
                         {
@@ -266,7 +267,7 @@ namespace MelmeLin.CAPI.Adapter
                                     KeyId = Helpers.ByteArrayToHexString(keyIDs[0], ""),
                                     KeySpecs = GetKeySpecs(usage),
                                     AlgType = OidToAlgType(capiContainer.GetPublicKey(keyIDs[0]).KeyFactory.Oid),
-                                    IsDsPinRequired = (capiContainer.GetKeyFlags() & KeyFlags.DsPinRequired) != 0
+                                    IsDsPinRequired = (capiContainer.GetKeyFlags() & KeyFlags.SignPin) != 0
                                 });
                                 break;
                             }
@@ -380,7 +381,7 @@ namespace MelmeLin.CAPI.Adapter
                     // The key usage determines the key parameters below, so a signature key and an
                     // exchange key of the same algorithm may get different parameters.
                     KeyUsage keyUsage = GetKeyUsage(keyPairSpecification.KeySpecification);
-                    KeyFlags keyFlags = keyPairSpecification.IsDsPinRequired.Value ? KeyFlags.DsPinRequired : KeyFlags.Default;
+                    KeyFlags keyFlags = keyPairSpecification.IsDsPinRequired.Value ? KeyFlags.SignPin : KeyFlags.None;
                     
                     IPublicKey pubkey = null;
                     IPrivateKey privkey = null;
@@ -589,7 +590,7 @@ namespace MelmeLin.CAPI.Adapter
                     KeyUsage keyUsage = GetKeyUsage(keySpec);
                     // This overload never requests a DS PIN; the returned flag is read back from
                     // the container after generation.
-                    KeyFlags keyFlags = KeyFlags.Default;
+                    KeyFlags keyFlags = KeyFlags.None;
 
                     IPublicKey pubkey = null;
                     IPrivateKey privkey = null;
@@ -639,7 +640,7 @@ namespace MelmeLin.CAPI.Adapter
                                 p => p.Name.Equals(providerName)),
                             KeySpecs = keySpec,
                             AlgType = OidToAlgType(oid),
-                            IsDsPinRequired = (capiContainer.GetKeyFlags() & KeyFlags.DsPinRequired) != 0
+                            IsDsPinRequired = (capiContainer.GetKeyFlags() & KeyFlags.SignPin) != 0
                         };
                     }
                 }

@@ -15,6 +15,9 @@ using Aladdin.CAPI.PKCS12;
 using System.Diagnostics;
 using System.Security.Cryptography.X509Certificates;
 using KeyUsage = Aladdin.CAPI.KeyUsage;
+using Container = Aladdin.CAPI.Container;
+using CertificateRequest = Aladdin.CAPI.CertificateRequest;
+using IProvider = Aladdin.CAPI.IProvider;
 
 namespace MelmeLin.CAPI.Adapter
 {
@@ -63,7 +66,7 @@ namespace MelmeLin.CAPI.Adapter
                     IPrivateKey private_key = null;
 
                     // получаем тип аутентификации при работе с устройством
-                    var authentication = GetAuthMechanism(Config, reader, token, providerName, AuthActionType.Generate);
+                    var authentication = GetAuthMechanism(Config, reader, token, providerName, AuthActionType.GenerateKeyPair);
 
                     // получаем информацию о культуре
                     ICulture culture = Config.Culture(oid);
@@ -78,7 +81,7 @@ namespace MelmeLin.CAPI.Adapter
                     var keyGenFactory = provider.Factory.GetKeyFactory(algorithm);
 
                     // создаем the system or source random generator.
-                    IRand random = Config.Rand(oid, RandType.System);
+                    IRand random = Config.Rand(oid, RandType.Default);
 
                     // получаем хранилище контейнеров
                     var containerStore = provider.GetStore(reader.Name);
@@ -122,7 +125,7 @@ namespace MelmeLin.CAPI.Adapter
 
                             // The PIN flag is read from the container before it is disposed,
                             // because the result needs it after the using block ends.
-                            isDsPinRequired = ((c.GetKeyFlags() & KeyFlags.UserProtected) == KeyFlags.UserProtected);
+                            isDsPinRequired = ((c.GetKeyFlags() & KeyFlags.SignPin) == KeyFlags.SignPin);
                         }
                     }
                     else
@@ -141,7 +144,7 @@ namespace MelmeLin.CAPI.Adapter
                             scope.Stage("Importing to pkcs12");
                             exportedKeyPair = ImportKeyPairToPKCS12(containerName, backupPassword, culture, random, capiKeyUsage, public_key, private_key);
 
-                            isDsPinRequired = ((c.GetKeyFlags() & KeyFlags.UserProtected) == KeyFlags.UserProtected);
+                            isDsPinRequired = ((c.GetKeyFlags() & KeyFlags.SignPin) == KeyFlags.SignPin);
                         }
                     }
 
@@ -302,7 +305,7 @@ namespace MelmeLin.CAPI.Adapter
 
                             using (Container cont = store.OpenContainer(containerInfo, FileAccess.Read, authentication))
                             {
-                                foreach (var keyUsage in new KeyUsage[] { KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement, KeyUsage.DigitalSignature })
+                                foreach (var keyUsage in new KeyUsage[] { KeyUsage.keyEncipherment | KeyUsage.keyAgreement, KeyUsage.digitalSignature })
                                 {
                                     byte[][] id = cont.GetKeyIDs(keyUsage);
                                     // Only the first key ID returned for a usage is considered.
@@ -319,7 +322,7 @@ namespace MelmeLin.CAPI.Adapter
                                             Provider = nortaViovider,
                                             KeySpecs = GetKeySpecs(keyUsage),
                                             AlgType = algType,
-                                            IsDsPinRequired = ((cont.GetKeyFlags() & KeyFlags.UserProtected) == KeyFlags.UserProtected),
+                                            IsDsPinRequired = ((cont.GetKeyFlags() & KeyFlags.SignPin) == KeyFlags.SignPin),
                                             PublicKeySize = GetPublicKeySize(pubKey, algType)
                                         };
                                         var capiCert = cont.GetCertificate(keyId);
@@ -452,7 +455,7 @@ namespace MelmeLin.CAPI.Adapter
                         // получаем алгоритм и параметры хэширования требуемые для данного типа ключей
                         ICulture culture = Config.Culture(oid);
                         // получаем рандом
-                        IRand random = Config.Rand(oid, RandType.System);
+                        IRand random = Config.Rand(oid, RandType.Default);
                         // The signature algorithm and its parameters come from the culture of the
                         // key's own OID, not from the provider name.
                         AlgorithmIdentifier algorithm = culture.SignParameters(oid, random);
@@ -464,7 +467,7 @@ namespace MelmeLin.CAPI.Adapter
                             var keyUsageExt = extentions
                                 .FirstOrDefault(ext => ext is KeyUsageExtension) as KeyUsageExtension;
                             if (keyUsageExt != null)
-                                keyUsage = keyUsageExt.KeyUsage;
+                                keyUsage = (KeyUsage)keyUsageExt.KeyUsage;
                         }
 
                         logger.DebugFormat("KeyUsage: '{0}'", keyUsage);
@@ -570,7 +573,7 @@ namespace MelmeLin.CAPI.Adapter
                     // получаем алгоритм и параметры хэширования требуемые для данного типа ключей
                     ICulture culture = Config.Culture(oid);
                     // получаем рандом
-                    IRand random = Config.Rand(oid, RandType.System);
+                    IRand random = Config.Rand(oid, RandType.Default);
                     AlgorithmIdentifier algorithm = culture.SignParameters(oid, random);
 
                     if (extentions != null && extentions.Length > 0)
@@ -578,7 +581,7 @@ namespace MelmeLin.CAPI.Adapter
                         var keyUsageExt = extentions
                             .FirstOrDefault(ext => ext is KeyUsageExtension) as KeyUsageExtension;
                         if (keyUsageExt != null)
-                            keyUsage = keyUsageExt.KeyUsage;
+                            keyUsage = (KeyUsage)keyUsageExt.KeyUsage;
                     }
 
                     logger.DebugFormat("KeyUsage: '{0}'", keyUsage);

@@ -20,6 +20,8 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using Aladdin.ASN1.ISO;
+using Container = Aladdin.CAPI.Container;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
 
 namespace MelmeLin.CAPI.Adapter
 {
@@ -364,7 +366,7 @@ namespace MelmeLin.CAPI.Adapter
                 var auth = GetAuthMechanism(Config, reader, token, providerName, AuthActionType.ImportKeyPair);
 
                 // Initial value only; it is replaced below once the PKCS#12 contents are known.
-                var keyUsage = KeyUsage.All;
+                var keyUsage = KeyUsage.keyExchange | KeyUsage.dataSignature;
                 var keyFlags = KeyFlags.None;
 
                 var pkcs12Provider = new Provider(Config.Factories);
@@ -385,12 +387,12 @@ namespace MelmeLin.CAPI.Adapter
                         // when none exist does the search fall back to signature-only pairs, and
                         // keyUsage keeps whichever set matched so the import below uses the same
                         // usage.
-                        keyUsage = KeyUsage.AnyEncipherment | KeyUsage.DigitalSignature;
+                        keyUsage = KeyUsage.keyExchange | KeyUsage.digitalSignature;
 
                         byte[][] keyIds = sourceContainer.GetKeyIDs(keyUsage);
                         if (keyIds == null || keyIds.Length == 0)
                         {
-                            keyUsage = KeyUsage.DigitalSignature;
+                            keyUsage = KeyUsage.digitalSignature;
                             keyIds = sourceContainer.GetKeyIDs(keyUsage);
                             if (keyIds == null || keyIds.Length == 0)
                                 throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_KEY_PAIR_NOT_FOUND, keyUsage);
@@ -555,7 +557,7 @@ namespace MelmeLin.CAPI.Adapter
                 var oracleContainerName = MakeContainerName(token, reader, signCertificate.ContainerName, store);
                 var containerInfo = store.GetContainerInfo(oracleContainerName);
 
-                var auth = GetAuthMechanism(Config, reader, token, provider.Name, AuthActionType.SignData);
+                var auth = GetAuthMechanism(Config, reader, token, provider.Name, AuthActionType.Sign);
 
                 // The container is opened read-only since signing never modifies it.
                 using (Container container = store.OpenContainer(containerInfo, FileAccess.Read, auth))

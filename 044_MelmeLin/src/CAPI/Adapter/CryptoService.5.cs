@@ -65,7 +65,7 @@ namespace MelmeLin.CAPI.Adapter
                     // backed by a MemoryStream over the caller's array.
                     using (var container = store.OpenContainer(containerInfo, FileAccess.ReadWrite, auth))
                     {
-                        var keyUsages = new[] {KeyUsage.KeyExchange, KeyUsage.Signature};
+                        var keyUsages = new[] {KeyUsage.keyExchange, KeyUsage.digitalSignature};
 
                         foreach (var keyUsage in keyUsages)
                         {
@@ -102,7 +102,7 @@ namespace MelmeLin.CAPI.Adapter
                                     // The new container takes the same key usage the pair had in
                                     // the source, under the backup password rather than the
                                     // container password.
-                                    containerNew.SetKeyPair(randNew, keyUsage, KeyFlags.KeyModification, publicKey, privateKey);
+                                    containerNew.SetKeyPair(randNew, keyUsage, KeyFlags.Exportable, publicKey, privateKey);
                                 }
                                 // This return is inside the loop, so only the first key usage that
                                 // has keys is exported. KeyExchange is tried before Signature, and
@@ -203,7 +203,7 @@ namespace MelmeLin.CAPI.Adapter
                         // SetKeyPair returns the blob that SetCertificate needs to attach the
                         // certificate to this exact key pair. The certificate must be set after
                         // the pair, inside the same container scope.
-                        var signaturePublicKeyBlob = containerNew.SetKeyPair(rand, keyUsage, KeyFlags.KeyModification,
+                        var signaturePublicKeyBlob = containerNew.SetKeyPair(rand, keyUsage, KeyFlags.Exportable,
                                                                             publicKeyNew, privateKeyNew);
                         containerNew.SetCertificate(signaturePublicKeyBlob, certNew);
                     }
@@ -288,7 +288,7 @@ namespace MelmeLin.CAPI.Adapter
                     // Chooses the crypto provider description whose name matches the store's
                     // provider. This can be null when none matches, and is passed on as is.
                     var nortaViovider = GetNortaVioviders(config).FirstOrDefault(p => p.Name.Equals(store.Provider.Name));
-                    var keyUsages = new[] { KeyUsage.KeyExchange, KeyUsage.Signature };
+                    var keyUsages = new[] { KeyUsage.keyExchange, KeyUsage.digitalSignature };
 
                     // KeyExchange is tried before Signature, and the first usage that yields a
                     // certificate wins. Null is returned only when neither does.
@@ -447,10 +447,10 @@ namespace MelmeLin.CAPI.Adapter
                 // key container on the token and decrypts there.
                 switch (usedKraCertificate.LocationStore)
                 {
-                    case CertificateLocationStore.USER:
+                    case CertificateLocationStore.CurrentUser:
                         return CertficateBackupFromArchivedKeyByUserCert(certRecipientInfo, envelopedCms, targetCertificate,
                                                                   backupPassword);
-                    case CertificateLocationStore.TOKEN:
+                    case CertificateLocationStore.Token:
                         return CertficateBackupFromArchivedKeyByTokenCert(usedKraCertificate.Token, usedKraCertificate.TokenCertificate,envelopedData,
                                                                   targetCertificate,
                                                                   backupPassword);

@@ -27,6 +27,7 @@ using Aladdin.ASN1.ISO.PKIX;
 using KeyUsage = Aladdin.CAPI.KeyUsage;
 using IProvider = Aladdin.CAPI.IProvider;
 using ProviderStore = Aladdin.CAPI.ProviderStore;
+using AlgorithmIdentifier = Aladdin.ASN1.ISO.AlgorithmIdentifier;
 
 
 namespace MelmeLin.CAPI.Adapter
@@ -172,8 +173,8 @@ namespace MelmeLin.CAPI.Adapter
                 {
                     KeyValuePair<string, Aladdin.CAPI.KeyUsage>[] keyUsage = new KeyValuePair<string, KeyUsage>[]
                     {
-                        new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.KeyExchange),
-                        new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.Signature)
+                        new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.keyExchange),
+                        new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.digitalSignature)
                     };
 
                     ICulture culture = Aladdin.CAPI.ANSI.Culture.Instance;
@@ -295,7 +296,7 @@ namespace MelmeLin.CAPI.Adapter
         {
             IRand rand =
                 GetProviderByName(Config, providerName).
-                    GetRand(RandType.SystemDefault);
+                    GetRand(RandType.Default);
 
             // A negative size fails when the array is allocated; zero returns an empty array.
             byte[] buffer = new byte[size];
@@ -435,7 +436,7 @@ namespace MelmeLin.CAPI.Adapter
                 SCardStore scardStore = (SCardStore)(store);
                 Aladdin.CAPI.CSP.Container cspContainer = (Aladdin.CAPI.CSP.Container)(container);
 
-                scardStore.SetDefaultContainer(cspContainer);
+                scardStore.SetDefaultContainer(cspContainer.Handle);
 
                 logger.Debug("<<< Set default container end");
             }
@@ -594,7 +595,7 @@ namespace MelmeLin.CAPI.Adapter
                             Id = pair.Value.Name,
                             Name = pair.Value.Name,
                             CryptoType = cryptoType,
-                            BackupKeyPair = BackupKeyPairTypes.Unsupported,
+                            BackupKeyPair = BackupKeyPairTypes.NotSupported,
                             KeySizeStep = 1024,
                             MinKeySize = 1024,
                             MaxKeySize = 1024,
@@ -610,8 +611,8 @@ namespace MelmeLin.CAPI.Adapter
                             if(providerInfo.KeyBackupSupported)
                             {
                                 nortaViovider.BackupKeyPair = providerInfo.KeyBackupNotExportable
-                                    ? BackupKeyPairTypes.NotExportable
-                                    : BackupKeyPairTypes.Exportable;
+                                    ? BackupKeyPairTypes.SupportedWithNotExportableKeyPair
+                                    : BackupKeyPairTypes.SupportedWithExportableKeyPair;
                             }
                             // A non-positive minimum name length from the provider leaves the
                             // default unchanged.
@@ -676,7 +677,7 @@ namespace MelmeLin.CAPI.Adapter
                         case cAladdinGostProvider:
                         case cNortaVio_2012_256_NZK_Provider:
                         case cInfotecs_2012_256_NZK_Provider:
-                            provider.BackupKeyPair = BackupKeyPairTypes.Unsupported;
+                            provider.BackupKeyPair = BackupKeyPairTypes.NotSupported;
                             break;
 
                         case cNortaVioProvider:
@@ -684,14 +685,14 @@ namespace MelmeLin.CAPI.Adapter
                         case cNortaVio_2012_512_Provider:
                         case cGostETokenProvider:
                         case cMsEnhancedRsaProvider:
-                            provider.BackupKeyPair = BackupKeyPairTypes.Exportable;
+                            provider.BackupKeyPair = BackupKeyPairTypes.SupportedWithExportableKeyPair;
                             break;
 
                         case cETokenBaseProvider:
                         case cMsBaseSmartCardProvider:
                         case cObmelorASEProvider:
                         case cBelromexRuTokenProvider:
-                            provider.BackupKeyPair = BackupKeyPairTypes.NotExportable;
+                            provider.BackupKeyPair = BackupKeyPairTypes.SupportedWithNotExportableKeyPair;
                             break;
                     }
                 }
@@ -716,9 +717,9 @@ namespace MelmeLin.CAPI.Adapter
             switch (keySpec)
             {
                 case KeySpecs.KeyExchange:
-                    return KeyUsage.KeyExchange;
+                    return KeyUsage.keyExchange;
                 case KeySpecs.Signature:
-                    return KeyUsage.Signature;
+                    return KeyUsage.digitalSignature;
             }
 
             throw new Exception(String.Format("Unsupported KeySpec: {0}", keySpec));
@@ -733,12 +734,10 @@ namespace MelmeLin.CAPI.Adapter
         {
             switch (keyUsage)
             {
-                case KeyUsage.Signature:
+                case KeyUsage.digitalSignature:
                     return KeySpecs.Signature;
 
-                case KeyUsage.KeyExchange:
-                // User-specified keys are treated as key exchange keys.
-                case KeyUsage.KeyUserSpecified:
+                case KeyUsage.keyExchange:
                     return KeySpecs.KeyExchange;
             }
 

@@ -18,6 +18,7 @@ using System.Text;
 using CryptographicAttributeObject = System.Security.Cryptography.CryptographicAttributeObject;
 using CryptographicAttributeObjectCollection = System.Security.Cryptography.CryptographicAttributeObjectCollection;
 using ASN1 = Aladdin.ASN1;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.CAPI.Adapter
 {
@@ -47,7 +48,7 @@ namespace MelmeLin.CAPI.Adapter
                 }
                 else if ( extension is Common.Crypto.KeyUsageExtension )
                 {
-                    Aladdin.CAPI.KeyUsage keyUsage = (extension as Common.Crypto.KeyUsageExtension).KeyUsage;
+                    Aladdin.CAPI.KeyUsage keyUsage = (Aladdin.CAPI.KeyUsage)(extension as Common.Crypto.KeyUsageExtension).KeyUsage;
                     // Key usage is always written under the fixed OID and always marked critical,
                     // whatever extension.Oid or extension.Critical say. Changing this alters the
                     // certificates produced.
@@ -189,7 +190,7 @@ namespace MelmeLin.CAPI.Adapter
                             // skipped.
                             switch( (Common.Crypto.AlternativeNameType)enc.Tag.Type )
                             {
-                                case Common.Crypto.AlternativeNameType.RFC822:
+                                case Common.Crypto.AlternativeNameType.RFC822Name:
                                 case Common.Crypto.AlternativeNameType.DNSName:
                                 case Common.Crypto.AlternativeNameType.URI:
                                     var ia5 = new IA5String( enc );
@@ -206,12 +207,12 @@ namespace MelmeLin.CAPI.Adapter
                                     if( otherName.TypeId.Value.Equals("1.3.6.1.4.1.311.20.2.3",StringComparison.InvariantCultureIgnoreCase) )
                                     {
                                         var us = new UTF8String(otherName.Value);
-                                        var ext1 = new Common.Crypto.AlternativeName
+                                        var extUserId = new Common.Crypto.AlternativeName
                                                        {
                                                            NameType = Common.Crypto.AlternativeNameType.UserID,
                                                            Value = us.Value
                                                        };
-                                        altNames.Add( ext1 );
+                                        altNames.Add( extUserId );
                                         break;
                                     }
                                     break;
@@ -553,13 +554,13 @@ namespace MelmeLin.CAPI.Adapter
             switch ((CrlReason)decodedReason.IntValue)
             {
                 case CrlReason.AACompromide:
-                    return CertificateRevocationReason.AACompromide;
+                    return CertificateRevocationReason.AaCompromise;
                 case CrlReason.AffiliationChanged:
                     return CertificateRevocationReason.AffiliationChanged;
                 case CrlReason.CaCompromise:
-                    return CertificateRevocationReason.CerificateAuthorityCompromise;
+                    return CertificateRevocationReason.CaCompromise;
                 case CrlReason.CertificateHold:
-                    return CertificateRevocationReason.CertificateHold;
+                    return CertificateRevocationReason.Hold;
                 case CrlReason.CessationOfOperation:
                     return CertificateRevocationReason.CessationOfOperation;
                 case CrlReason.KeyCompromise:
@@ -567,7 +568,7 @@ namespace MelmeLin.CAPI.Adapter
                 case CrlReason.PrivilegeWithdrawn:
                     return CertificateRevocationReason.PrivilegeWithdrawn;
                 case CrlReason.RemoveFromCrl:
-                    return CertificateRevocationReason.RemoveFromCrl;
+                    return CertificateRevocationReason.RemoveFromCRL;
                 case CrlReason.Superseded:
                     return CertificateRevocationReason.Superseded;
                 default: // CrlReason.Unspecified

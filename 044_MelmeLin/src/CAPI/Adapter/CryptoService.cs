@@ -26,6 +26,8 @@ using IReader = Aladdin.CAPI.IReader;
 using KeyUsage = Aladdin.CAPI.KeyUsage;
 using ProviderStore = Aladdin.CAPI.ProviderStore;
 using Container = Aladdin.CAPI.Container;
+using Certificate = Aladdin.CAPI.Certificate;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.CAPI.Adapter
 {
@@ -181,7 +183,7 @@ namespace MelmeLin.CAPI.Adapter
                                 var loginType = bioTypeService.getLoginType();
                                 logger.DebugFormat("IAppletBio->LoginType: '{0}'", loginType);
 
-                                if (loginType == enumAuthType.PIN)
+                                if (loginType == enumAuthType.AuthTypePIN)
                                 {
                                     return auth;
                                 }
@@ -193,7 +195,7 @@ namespace MelmeLin.CAPI.Adapter
                                     // the card asks for fingerprint login. Any other non-PIN login
                                     // type goes to vendor authentication whether or not fingers
                                     // are enrolled.
-                                    if (loginType == enumAuthType.BIO_FINGER)
+                                    if (loginType == enumAuthType.AuthTypeBIO)
                                     {
                                         if (enrolledFingers == null || enrolledFingers.Length == 0)
                                         {
@@ -270,14 +272,14 @@ namespace MelmeLin.CAPI.Adapter
 
                     // Only the key-exchange slot is searched, and the certificate is looked up by
                     // the key pair's hex KeyId.
-                    foreach (var keyUsage in new[] { KeyUsage.KeyExchange })
+                    foreach (var keyUsage in new[] { KeyUsage.keyExchange })
                     {
                         using (var cont = store.OpenContainer(info, FileAccess.Read, auth))
                         {
                             ds.Stage("Сontainer {0} opened", info.Name);
                             try
                             {
-                                Aladdin.CAPI.Certificate cert = cont.GetCertificate(keyPair.KeyId.HexStringToByteArray());
+                                Aladdin.CAPI.Certificate cert = cont.GetCertificate(Helpers.HexStringToByteArray(keyPair.KeyId));
                                 TokenCertificate cer = null;
                                 if (cert != null)
                                 {
@@ -391,7 +393,7 @@ namespace MelmeLin.CAPI.Adapter
 
                         // Signature is tried before KeyExchange, and the break keeps at most one
                         // certificate per container.
-                        foreach (var keyUsage in new[] { KeyUsage.Signature, KeyUsage.KeyExchange })
+                        foreach (var keyUsage in new[] { KeyUsage.digitalSignature, KeyUsage.keyExchange })
                         {
                             
                             var cer = GetCertificate(
@@ -432,10 +434,10 @@ namespace MelmeLin.CAPI.Adapter
             OpenContainer(token, randomResult.AuthenticatorProvider, AuthenticatorContainerName, (container, provider) =>
             {
                 // 2. Расшифровываем полученные данные закрытым ключом Authenticator
-                var rand = provider.GetRand(RandType.Csp);
+                var rand = provider.GetRand(RandType.Default);
                 // The first key-encipherment key is assumed to be the authenticator key. An empty
                 // container makes the indexing throw.
-                var privateKeys = container.GetKeyIDs(KeyUsage.KeyEncipherment);
+                var privateKeys = container.GetKeyIDs(KeyUsage.keyEncipherment);
                 var privateKey = container.GetPrivateKey(privateKeys[0]);
                 var publicKey = new Certificate(randomResult.PublicAuthenticator, provider.Factory);
                 var data = DecryptData(privateKey, publicKey, randomData);
@@ -472,7 +474,7 @@ namespace MelmeLin.CAPI.Adapter
                 var store = provider.GetStore(reader.Name);
                 var contName = MakeContainerName(token, reader, containerName, store);
                 var contInfo = store.GetContainerInfo(contName);
-                var auth = GetAuthMechanism(Config, reader, token, provider.Name, AuthActionType.ContainerAccess);
+                var auth = GetAuthMechanism(Config, reader, token, provider.Name, AuthActionType.OpenContainer);
                 // The fileAccess argument is ignored and the container is always opened read-only.
                 using (var container = store.OpenContainer(contInfo, FileAccess.Read, auth))
                 {
@@ -491,7 +493,7 @@ namespace MelmeLin.CAPI.Adapter
             var extendedData = extentions == null ? null : new Extensions(ConvertExtensions(extentions));
             // The validity period is counted from local time, so three years from now, for example
             // 2024-05-01 plus 3 gives 2027-05-01.
-            return CreateAuthenticator(token, providerName, KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment, DateTime.Now.AddYears(AuthenticatorLifeTimeYear), extendedData);
+            return CreateAuthenticator(token, providerName, KeyUsage.digitalSignature | KeyUsage.keyEncipherment, DateTime.Now.AddYears(AuthenticatorLifeTimeYear), extendedData);
         }
 
         internal byte[] CreateAuthenticator(IPhysicalToken token, string providerName, KeyUsage keyUsage, DateTime expirationDate, Extensions extensions = null)
@@ -522,7 +524,7 @@ namespace MelmeLin.CAPI.Adapter
                 logger.DebugFormat("Get KeyParameters: {0}", keyParameters != null);
                 Aladdin.CAPI.IKeyFactory keyFactory = provider.Factory.GetKeyFactory(keyParameters);
                 logger.DebugFormat("Get keyFactory: {0}", keyFactory.Oid);
-                Aladdin.CAPI.IRand rand = Config.Rand(cultureOid, RandType.Csp);
+                Aladdin.CAPI.IRand rand = Config.Rand(cultureOid, RandType.Default);
                 logger.DebugFormat("Rand: {0}", rand != null);
                 IKeyPairGenerator keyPairGenerator = GetKeyPairGenerator(provider, rand, keyFactory, keyLength);
                 logger.DebugFormat("Get keyGenerator: {0}", keyPairGenerator != null);

@@ -189,7 +189,7 @@ namespace MelmeLin.CAPI.Adapter
                 logger.Debug("Open reader session");
                 // The session is opened shared with T0 or T1 and is disposed when authentication
                 // returns, so the callback must not keep it beyond this call.
-                using (var rdrSession = (m_Reader as Reader).CreateSession(ReaderMode.Shared, CardProtocol.T01))
+                using (var rdrSession = (m_Reader as Reader).CreateSession(ReaderMode.Shared, CardProtocol.T0T1))
                 {
                     logger.DebugFormat("Detect applet by provider '{0}'", m_ProviderName);
 
@@ -269,7 +269,7 @@ namespace MelmeLin.CAPI.Adapter
 
                 if (bioService != null)
                 {
-                    enumAuthType loginType = enumAuthType.Auth_TYPE_NOT_SUPPORT;
+                    enumAuthType loginType = enumAuthType.AuthTypeUnknown;
 
                     // The bio service must be selected before its login type is read, and both run
                     // under one lock so another client cannot switch applets in between.
@@ -286,9 +286,9 @@ namespace MelmeLin.CAPI.Adapter
                     {
                         // All three login types that allow fingerprints need the callback, because
                         // only it can collect fingerprints; the plain PIN dialog cannot.
-                        case enumAuthType.ONLY_BIO_AUTH:
-                        case enumAuthType.ONLY_PIN_AUTH_AND_PIN_PROTECTED_BIO_AUTH:
-                        case enumAuthType.BIO_OR_USER_PIN_AUTH:
+                        case enumAuthType.AuthTypeBIO:
+                        case enumAuthType.AuthTypeBIOandPIN:
+                        case enumAuthType.AuthTypeBIOorPIN:
                             //------------------------------------------------
                             if (m_AuthSessionCallback == null)
                             {
@@ -296,7 +296,7 @@ namespace MelmeLin.CAPI.Adapter
                             }
 
                             //------------------------------------------------
-                            AuthFactorType type = AuthFactorType.Undefine;
+                            AuthFactorType type = AuthFactorType.Unknown;
 
                             IFinger[] enrolledFingers = null;
 
@@ -312,7 +312,7 @@ namespace MelmeLin.CAPI.Adapter
                             {
                                 logger.Debug("Fingers aren't enrolled at SmartCard.");
 
-                                if (loginType == enumAuthType.BIO_OR_USER_PIN_AUTH)
+                                if (loginType == enumAuthType.AuthTypeBIOorPIN)
                                 {
                                     //  BIO или PIN с отсутствием отпечатков пальцев в токене.
                                     //  Если отпечатки в токене не обнаружены,
@@ -339,7 +339,7 @@ namespace MelmeLin.CAPI.Adapter
 
                             // Bio only: a locked fingerprint factor throws, the PIN state is not
                             // checked.
-                            if (loginType == enumAuthType.ONLY_BIO_AUTH)
+                            if (loginType == enumAuthType.AuthTypeBIO)
                             {
                                 //  BIO only аутентификация.
                                 new LockWithAppCheck(logger, rdrSession, applet.Description).PerformFunc(
@@ -350,7 +350,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                 type = ServiceBase.GetAuthFactorType(loginType);
                             }
-                            else if (loginType == enumAuthType.ONLY_PIN_AUTH_AND_PIN_PROTECTED_BIO_AUTH)
+                            else if (loginType == enumAuthType.AuthTypeBIOandPIN)
                             {
                                 //  PIN-протектед с отпечатками пальцев в токене.
                                 //  Проверяем пины и пальцы на блокировку, если заблокированы, то бросаем исключение.
@@ -387,7 +387,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                 if (!pinIsLock && !bioIsLock)
                                 {
-                                    type = AuthFactorType.Any;
+                                    type = AuthFactorType.PinOrBio;
                                     logger.DebugFormat("AuthFactorType: '{0}'", type);
                                 }
                                 else if (!bioIsLock)
@@ -411,7 +411,7 @@ namespace MelmeLin.CAPI.Adapter
                             new LockIfNotLocked(logger, rdrSession).PerformFunc(
                                 () =>
                                 {
-                                    fingersData = bioService.getEnrolledFingersData();
+                                    fingersData = bioService.getEnrolledFingers().Select(bioService.getPublicBioData).ToArray();
                                     fingersInfo = fingersData.Select(
                                         data =>
                                         {
@@ -468,7 +468,7 @@ namespace MelmeLin.CAPI.Adapter
                             return authResult.Data;
 
                         // PIN-only cards check the PIN lock first, then prompt.
-                        case enumAuthType.ONLY_PIN_AUTH:
+                        case enumAuthType.AuthTypePIN:
                             new LockWithAppCheck(logger, rdrSession, applet.Description).PerformFunc(
                                 () =>
                                 {
@@ -479,7 +479,7 @@ namespace MelmeLin.CAPI.Adapter
 
                         // The login type stays at this value when the card gives no usable type;
                         // that is reported as an unknown auth type.
-                        case enumAuthType.Auth_TYPE_NOT_SUPPORT:
+                        case enumAuthType.AuthTypeUnknown:
                             throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_UNKNOWN_AUTH_TYPE);
 
                         default:
@@ -562,11 +562,11 @@ namespace MelmeLin.CAPI.Adapter
             // PUK and DS to DSPIN. Any other value falls through to ArgumentException.
             switch (value)
             {
-                case TAuthType.AUTH_TYPE_CODE_UNKNOWN: { return TokenAuthTypeExt.Undefine; }
-                case TAuthType.AUTH_TYPE_CODE_USER: { return TokenAuthTypeExt.User; }
-                case TAuthType.AUTH_TYPE_CODE_ADMIN: { return TokenAuthTypeExt.Admin; }
-                case TAuthType.AUTH_TYPE_CODE_TRANSPORT: { return TokenAuthTypeExt.PUK; }
-                case TAuthType.AUTH_TYPE_CODE_DS: { return TokenAuthTypeExt.DSPIN; }
+                case TAuthType.NotDefined: { return TokenAuthTypeExt.Undefine; }
+                case TAuthType.User: { return TokenAuthTypeExt.User; }
+                case TAuthType.Admin: { return TokenAuthTypeExt.Admin; }
+                case TAuthType.PUK: { return TokenAuthTypeExt.PUK; }
+                case TAuthType.DSPIN: { return TokenAuthTypeExt.DSPIN; }
             }
 
             throw new ArgumentException();
@@ -607,7 +607,7 @@ namespace MelmeLin.CAPI.Adapter
                     // Также в тесте 'Использование токена с учетной записью на устройстве со старой ОС. Windows Hello для бизнеса. Проверка разблокировки Smart-карты апплета PIV на устройстве со старой ОС'.
 
                     TokenSession tokenSession = new TokenSession(rdrSession, m_TokenId, applet);
-                    CredentialInputType inputType = CredentialInputType.Alphanumeric;
+                    CredentialInputType inputType = CredentialInputType.Existing;
                     AuthScope scope = AuthScope.Token;
                     string authObjectName = string.Empty;
 
@@ -628,7 +628,7 @@ namespace MelmeLin.CAPI.Adapter
                         // restriction for that action.
                         if (m_AuthActionType == AuthActionType.ChangePIN)
                         {
-                            inputType = CredentialInputType.Undefine;
+                            inputType = CredentialInputType.New;
                         }
                     }
 

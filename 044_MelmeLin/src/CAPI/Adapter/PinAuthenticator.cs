@@ -48,7 +48,7 @@ namespace MelmeLin.CAPI.Adapter
 
         public AuthFactorType AuthType
         {
-            get { return AuthFactorType.What; }
+            get { return AuthFactorType.Pin; }
         }
 
 

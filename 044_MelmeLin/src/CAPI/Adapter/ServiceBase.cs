@@ -42,16 +42,12 @@ namespace MelmeLin.CAPI.Adapter
         {
             switch (authType)
             {
-                case enumAuthType.AUTH_TYPE_NONE:
-                    return AuthFactorType.AuthNone;
-                case enumAuthType.AUTH_TYPE_PIN:
-                    return AuthFactorType.AuthPassword;
-                case enumAuthType.AUTH_TYPE_SYSTEM:
-                    return AuthFactorType.AuthSystem;
-                case enumAuthType.AUTH_TYPE_SMART_CARD:
-                    return AuthFactorType.AuthSmartCard;
-                case enumAuthType.AUTH_TYPE_BIOMETRICS:
-                    return AuthFactorType.AuthBiometrics;
+                case enumAuthType.AuthTypeUnknown:
+                    return AuthFactorType.Unknown;
+                case enumAuthType.AuthTypePIN:
+                    return AuthFactorType.Pin;
+                case enumAuthType.AuthTypeBIO:
+                    return AuthFactorType.Bio;
                 default:
                     throw new InvalidCastException("Invalid auth type");
             }
@@ -61,16 +57,16 @@ namespace MelmeLin.CAPI.Adapter
         {
             switch (farLevel)
             {
-                case enumFarLevel.FL_VERYHIGH:
-                    return FarLevel.VeryHigh;
-                case enumFarLevel.FL_HIGH:
-                    return FarLevel.High;
-                case enumFarLevel.FL_MEDIUM:
-                    return FarLevel.Medium;
-                case enumFarLevel.FL_LOW:
-                    return FarLevel.Low;
-                case enumFarLevel.FL_VERYLOW:
-                    return FarLevel.VeryLow;
+                case enumFarLevel.Far1000000:
+                    return FarLevel.Far1000000;
+                case enumFarLevel.Far100000:
+                    return FarLevel.Far100000;
+                case enumFarLevel.Far10000:
+                    return FarLevel.Far10000;
+                case enumFarLevel.Far1000:
+                    return FarLevel.Far1000;
+                case enumFarLevel.Far100:
+                    return FarLevel.Far100;
                 default:
                     throw new InvalidCastException("FarLevel");
             }

@@ -21,7 +21,7 @@ using Aladdin.CAPI.PKCS11;
 using MelmeLin.Common.Exceptions;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
-using static SYRERIX.Common.Helpers;
+using static MelmeLin.Common.Helpers;
 using MelmeLin.Common;
 using MelmeLin.CAPI.Adapter.Bio;
 using Aladdin.CAPI.SCard.ApduServices;
@@ -461,8 +461,8 @@ namespace MelmeLin.CAPI.Adapter
                                         label = appletInfo.label();
                                         serial = appletInfo.softwareId();
                                         version = appletInfo.softwareVersion();
-                                        memoryTotal = appletInfo.GetTotalMemory();
-                                        memoryFree = appletInfo.GetFreeMemory();
+                                        memoryTotal = appletInfo.memoryTotal();
+                                        memoryFree = appletInfo.memoryFree();
                                     }
                                 );
                             }
@@ -488,13 +488,13 @@ namespace MelmeLin.CAPI.Adapter
                         //test on format
                         var svcFmt = applet.GetAppletService(typeof(IAppletFormat));
                         if (svcFmt != null)
-                            capabilities |= Common.Tokens.Capability.Format;
+                            capabilities |= Common.Tokens.Capability.Init;
 
                         //test on auth and challenge-response support
                         IAppletAuth svcAuth = applet.GetAppletService(typeof(IAppletAuth)) as IAppletAuth;
                         if (svcAuth != null)
                         {
-                            capabilities |= Common.Tokens.Capability.Authentication;
+                            capabilities |= Common.Tokens.Capability.Auth;
 
                             new LockWithAppCheck(logger, rdrSession, applet.Description).PerformFunc(
                                 () => {
@@ -514,7 +514,7 @@ namespace MelmeLin.CAPI.Adapter
                         var svcDataObjMgr = applet.GetAppletService(typeof(IObjectManagementFunctions));
                         if (svcDataObjMgr != null)
                         {
-                            capabilities |= Common.Tokens.Capability.DataObjects;
+                            capabilities |= Common.Tokens.Capability.DataObject;
                         }
 
                         // SecurLogon capability is granted by applet id alone, not by probing
@@ -544,7 +544,7 @@ namespace MelmeLin.CAPI.Adapter
                         var authFactorType = default(AuthFactorType);
                         if (bioService != null)
                         {
-                            capabilities |= Common.Tokens.Capability.Biometric;
+                            capabilities |= Common.Tokens.Capability.BioAuth;
                             // Bio details are read only from a formatted applet. An unformatted
                             // bio applet keeps the default factor type and null finger data.
                             if (isFormatted)
@@ -552,7 +552,7 @@ namespace MelmeLin.CAPI.Adapter
                                 new LockWithAppCheck(logger, rdrSession, applet.Description).PerformFunc(
                                     () => {
                                         authFactorType = GetAuthFactorType(bioService.getLoginType());
-                                        if (authFactorType == AuthFactorType.bio_pass || authFactorType == AuthFactorType.bio_any || authFactorType == AuthFactorType.bio)
+                                        if (authFactorType == AuthFactorType.PinAndBio || authFactorType == AuthFactorType.PinOrBio || authFactorType == AuthFactorType.Bio)
                                         {
                                             maxFingers = bioService.getMaxFingers();
                                             imageQuality = bioService.getFingerQuality();
@@ -565,12 +565,12 @@ namespace MelmeLin.CAPI.Adapter
                         }
                         else
                         {
-                            authFactorType = AuthFactorType.pass;
+                            authFactorType = AuthFactorType.Pin;
                         }
 
-                        if (authFactorType == AuthFactorType.bio_pass
-                            || authFactorType == AuthFactorType.bio_any
-                            || authFactorType == AuthFactorType.bio)
+                        if (authFactorType == AuthFactorType.PinAndBio
+                            || authFactorType == AuthFactorType.PinOrBio
+                            || authFactorType == AuthFactorType.Bio)
                         {
                             new LockWithAppCheck(logger, rdrSession, applet.Description).PerformFunc(
                                 () => {
@@ -583,7 +583,7 @@ namespace MelmeLin.CAPI.Adapter
                             );
                             // For bio-only login the PIN counters are forced to null, so callers
                             // do not read them as a PIN lock state.
-                            if (authFactorType == AuthFactorType.bio)
+                            if (authFactorType == AuthFactorType.Bio)
                             {
                                 isUserLocked = null;
                                 userTrysCurrent = null;
@@ -656,15 +656,15 @@ namespace MelmeLin.CAPI.Adapter
             if (authInfo == null)
                 return;
 
-            tokenApplet.UserPinStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.User);
+            tokenApplet.UserPinStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.UserPin);
 
-            tokenApplet.DsPinStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.DigitalSign);
+            tokenApplet.DsPinStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.DigitalSignPin);
 
-            tokenApplet.PukStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.Admin);
+            tokenApplet.PukStatus = GetAuthenticatorStatusInfo(authInfo, AutheticatorTypeEnum.AdminPin);
 
-            tokenApplet.UserPinPolicy = GetAuthenticatorPolicyInfo(authInfo, AutheticatorTypeEnum.User);
+            tokenApplet.UserPinPolicy = GetAuthenticatorPolicyInfo(authInfo, AutheticatorTypeEnum.UserPin);
 
-            tokenApplet.DsPinPolicy = GetAuthenticatorPolicyInfo(authInfo, AutheticatorTypeEnum.DigitalSign);
+            tokenApplet.DsPinPolicy = GetAuthenticatorPolicyInfo(authInfo, AutheticatorTypeEnum.DigitalSignPin);
         }
 
         private AuthenticatorStatus GetAuthenticatorStatusInfo(IAuthenticatorInfo authInfo, AutheticatorTypeEnum authType)
@@ -741,7 +741,7 @@ namespace MelmeLin.CAPI.Adapter
                     //perform authentication if needed
                     try
                     {
-                        pkcs11Auth.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                        pkcs11Auth.SelectAuthObject(TAuthType.User, auth);
                         pkcs11Auth.Authenticate();
                         authWasSucceeded = true;
                     }
@@ -1303,7 +1303,7 @@ namespace MelmeLin.CAPI.Adapter
                     // Auth
                     var auth = new PasswordAuthentication(new DualFactorAuthenticaton(Config, readerSession.Session, tokenId, currentApplet, GetAuthData).PerformAuthentication);
                     var isLoginNeeded = false;
-                    authService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                    authService.SelectAuthObject(TAuthType.User, auth);
                     authService.Authenticate();
                     // This flag is only set after Authenticate returns. If login throws, no
                     // AuthReset is attempted, and the exception leaves through the lock wrapper.
@@ -1471,8 +1471,8 @@ namespace MelmeLin.CAPI.Adapter
 
                             if (serviceType.GetInterfaces().Contains(typeof(IAppletFormat))
                                 || serviceType.IsAssignableFrom(typeof(IAppletFormat)))
-                                if (!((appInfo.Capabilities & Common.Tokens.Capability.Format) == Common.Tokens.Capability.Format))
-                                    appInfo.Capabilities |= Common.Tokens.Capability.Format;
+                                if (!((appInfo.Capabilities & Common.Tokens.Capability.Init) == Common.Tokens.Capability.Init))
+                                    appInfo.Capabilities |= Common.Tokens.Capability.Init;
 
                             if (serviceType.GetInterfaces().Contains(typeof(IAppletFS))
                                 || serviceType.IsAssignableFrom(typeof(IAppletFS)))
@@ -1481,18 +1481,18 @@ namespace MelmeLin.CAPI.Adapter
 
                             if (serviceType.GetInterfaces().Contains(typeof(IAppletAuth))
                                 || serviceType.IsAssignableFrom(typeof(IAppletAuth)))
-                                if (!((appInfo.Capabilities & Common.Tokens.Capability.Authentication) == Common.Tokens.Capability.Authentication))
-                                    appInfo.Capabilities |= Common.Tokens.Capability.Authentication;
+                                if (!((appInfo.Capabilities & Common.Tokens.Capability.Auth) == Common.Tokens.Capability.Auth))
+                                    appInfo.Capabilities |= Common.Tokens.Capability.Auth;
 
                             if (serviceType.GetInterfaces().Contains(typeof(IAppletBio))
                                 || serviceType.IsAssignableFrom(typeof(IAppletBio)))
-                                if (!((appInfo.Capabilities & Common.Tokens.Capability.Biometric) == Common.Tokens.Capability.Biometric))
-                                    appInfo.Capabilities |= Common.Tokens.Capability.Biometric;
+                                if (!((appInfo.Capabilities & Common.Tokens.Capability.BioAuth) == Common.Tokens.Capability.BioAuth))
+                                    appInfo.Capabilities |= Common.Tokens.Capability.BioAuth;
 
                             if (serviceType.GetInterfaces().Contains(typeof(IObjectManagementFunctions))
                                 || serviceType.IsAssignableFrom(typeof(IObjectManagementFunctions)))
-                                if (!((appInfo.Capabilities & Common.Tokens.Capability.DataObjects) == Common.Tokens.Capability.DataObjects))
-                                    appInfo.Capabilities |= Common.Tokens.Capability.DataObjects;
+                                if (!((appInfo.Capabilities & Common.Tokens.Capability.DataObject) == Common.Tokens.Capability.DataObject))
+                                    appInfo.Capabilities |= Common.Tokens.Capability.DataObject;
                         }
 
                         // As for connected applets, SecurLogon is granted for this one id only.
@@ -1590,7 +1590,7 @@ namespace MelmeLin.CAPI.Adapter
                     var authType = appletBio.getLoginType();
                     // Applets whose login type is COMMON are rejected before any fingerprint data
                     // is sent.
-                    if (authType == enumAuthType.COMMON)
+                    if (authType == enumAuthType.AuthTypePIN)
                         throw new Exception("Invalid auth type");
 
                     // The reader lock state is recorded before enrolling, and that same state is
@@ -1906,7 +1906,7 @@ namespace MelmeLin.CAPI.Adapter
                     // This overload authenticates against the applet already bound to the session.
                     // It creates no new reader session and reuses the caller's.
                     var auth = new PasswordAuthentication(userPin);
-                    certService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                    certService.SelectAuthObject(TAuthType.User, auth);
                     certService.Authenticate();
 
                     return new TokenAdminSession(castedSession.Session, castedSession.TokenId, applet, certService);
@@ -1946,7 +1946,7 @@ namespace MelmeLin.CAPI.Adapter
                         certService.Select();
 
                         var auth = new PasswordAuthentication(userPin);
-                        certService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                        certService.SelectAuthObject(TAuthType.User, auth);
 
                         certService.Authenticate();
 
@@ -1994,7 +1994,7 @@ namespace MelmeLin.CAPI.Adapter
                         certService.Select();
 
                         var auth = new PasswordAuthentication(adminPin);
-                        certService.SelectAuthObject(TAuthType.TAUT_ADMIN, auth);
+                        certService.SelectAuthObject(TAuthType.Admin, auth);
 
                         certService.Authenticate();
 
@@ -2107,7 +2107,7 @@ namespace MelmeLin.CAPI.Adapter
 
                     // The change applies to the admin PIN of the already logged-in session.
                     // Whether it is accepted depends on the login held.
-                    auth.ChangeAuthData(TAuthType.TAUT_ADMIN, newAdminPin);
+                    auth.ChangeAuthData(TAuthType.Admin, newAdminPin);
                 }
                 catch (Exception ex)
                 {
@@ -2134,7 +2134,7 @@ namespace MelmeLin.CAPI.Adapter
                     if (auth == null)
                         throw new Exception("TokenAdminSession does not contain valid AppletAuth");
 
-                    auth.ChangeAuthData(TAuthType.TAUT_USER, newUserPin);
+                    auth.ChangeAuthData(TAuthType.User, newUserPin);
                 }
                 catch (Exception ex)
                 {
@@ -2191,7 +2191,7 @@ namespace MelmeLin.CAPI.Adapter
                         certService.Select();
 
                         var auth = new PasswordAuthentication(new DualFactorAuthenticaton(Config, readSession.Session, tokenId, applet, GetAuthData).PerformAuthentication);
-                        certService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                        certService.SelectAuthObject(TAuthType.User, auth);
                         certService.Authenticate();
                         // This only checks that the user can log in. The login is reset at once,
                         // and the session is closed by the using block.
@@ -2243,7 +2243,7 @@ namespace MelmeLin.CAPI.Adapter
                         var fixedNewLabel = TruncateStringByBytes(newLabel, cLabelEncoding, cMaxLabelSizeInBytes);
 
                         var auth = new PasswordAuthentication(new DualFactorAuthenticaton(Config, readSession.Session, tokenId, applet, GetAuthData).PerformAuthentication);
-                        certService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                        certService.SelectAuthObject(TAuthType.User, auth);
                         certService.Authenticate();
                         // The label is written while the user login is active. AuthReset follows
                         // only on success; a failed write skips it.
@@ -2288,7 +2288,7 @@ namespace MelmeLin.CAPI.Adapter
                         appInfo.Select();
 
                         var auth = new PasswordAuthentication(userPin);
-                        certService.SelectAuthObject(TAuthType.TAUT_USER, auth);
+                        certService.SelectAuthObject(TAuthType.User, auth);
                         certService.Authenticate();
                         // This sets whether the user must change the PIN, using the user PIN
                         // supplied by the caller instead of DualFactorAuthenticaton.
@@ -2345,8 +2345,8 @@ namespace MelmeLin.CAPI.Adapter
                                         DisplayName = "Root",
                                         Name = "",
                                         Parent = null,
-                                        ReadAccess = info.ReadAccess(),
-                                        WriteAccess = info.WriteAccess()
+                                        ReadAccess = (TokenAuthType)info.ReadAccess(),
+                                        WriteAccess = (TokenAuthType)info.WriteAccess()
                                     };
                                     rootDir.Childs = GetDirectories(fileService, null);
 
@@ -2396,7 +2396,7 @@ namespace MelmeLin.CAPI.Adapter
                                     // starts from the empty path.
                                     ushort[] nativeParent = !string.IsNullOrEmpty(directory.Name) ? GetNativePath(directory) : new ushort[] { };
                                     fileService.select(nativeParent);
-                                    foreach (var fNat in fileService.list(TFileType.TFILE_ELEMENTARY))
+                                    foreach (var fNat in fileService.list(TFileType.@file))
                                     {
                                         var file = new TokenFile();
                                         file.FileName = fNat.ToString();
@@ -2409,8 +2409,8 @@ namespace MelmeLin.CAPI.Adapter
                                         var selectPath = nativeParent.Concat(new ushort[] { fNat });
                                         fileService.select(selectPath.ToArray());
                                         var info = fileService.info();
-                                        file.ReadAccess = info.ReadAccess();
-                                        file.WriteAccess = info.WriteAccess();
+                                        file.ReadAccess = (TokenAuthType)info.ReadAccess();
+                                        file.WriteAccess = (TokenAuthType)info.WriteAccess();
                                         file.Size = info.GetFileSize();
                                         result.Add(file);
                                     }
@@ -2464,9 +2464,9 @@ namespace MelmeLin.CAPI.Adapter
                                     // Authentication happens only when the file's recorded read
                                     // access needs it. The password comes from the caller's
                                     // callback, keyed by that access type.
-                                    if (file.ReadAccess != TokenAuthType.None)
+                                    if (file.ReadAccess != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.TAUT_USER,
+                                        authService.SelectAuthObject(TAuthType.User,
                                              new PasswordAuthentication((info, function) => passwordCallback(file.ReadAccess)));
 
                                         authService.Authenticate();
@@ -2535,14 +2535,14 @@ namespace MelmeLin.CAPI.Adapter
                                     // Creating a directory only considers the parent's write
                                     // access. The requested rights of the new directory play no
                                     // part.
-                                    var parentWriteAccess = (parentDir != null && parentDir.WriteAccess != TokenAuthType.None)
-                                        ? parentDir.WriteAccess : TokenAuthType.None;
+                                    var parentWriteAccess = (parentDir != null && parentDir.WriteAccess != TokenAuthType.NotDefined)
+                                        ? parentDir.WriteAccess : TokenAuthType.NotDefined;
 
                                     TokenAuthType resultAuth = parentWriteAccess;
 
-                                    if (resultAuth != TokenAuthType.None)
+                                    if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.TAUT_USER,
+                                        authService.SelectAuthObject(TAuthType.User,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2550,9 +2550,9 @@ namespace MelmeLin.CAPI.Adapter
                                     #endregion
 
                                     var nativeInfo = new CAppFileInfo(
-                                         TFileType.TFILE_DF, 0,
-                                         readAccess,
-                                         writeAccess);
+                                         TFileType.dir, 0,
+                                         (TAuthType)readAccess,
+                                         (TAuthType)writeAccess);
 
                                     // The directory name must parse as a 16-bit unsigned number.
                                     // Otherwise Parse throws before anything is created.
@@ -2609,12 +2609,12 @@ namespace MelmeLin.CAPI.Adapter
 
                                     #region auth service logic
                                     var parentWriteAccess = (parentDir != null)
-                                        ? parentDir.WriteAccess : TokenAuthType.None;
+                                        ? parentDir.WriteAccess : TokenAuthType.NotDefined;
 
                                     var currentReadAccess = readAccess;
                                     var currentWriteAccess = writeAccess;
 
-                                    TokenAuthType resultAuth = TokenAuthType.None;
+                                    TokenAuthType resultAuth = TokenAuthType.NotDefined;
                                     // Admin outranks User, which outranks None. Either the
                                     // parent's or the item's write right can raise the level, for
                                     // example parent User and file Admin gives Admin. This only
@@ -2625,11 +2625,11 @@ namespace MelmeLin.CAPI.Adapter
                                     else if (parentWriteAccess == TokenAuthType.User || currentWriteAccess == TokenAuthType.User)
                                         resultAuth = TokenAuthType.User;
                                     else
-                                        resultAuth = TokenAuthType.None;
+                                        resultAuth = TokenAuthType.NotDefined;
 
-                                    if (resultAuth != TokenAuthType.None)
+                                    if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.TAUT_USER,
+                                        authService.SelectAuthObject(TAuthType.User,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2637,9 +2637,9 @@ namespace MelmeLin.CAPI.Adapter
                                     #endregion
 
                                     var nativeInfo = new CAppFileInfo(
-                                         TFileType.TFILE_ELEMENTARY, fileContent.Length,
-                                         readAccess,
-                                         writeAccess);
+                                         TFileType.@file, fileContent.Length,
+                                         (TAuthType)readAccess,
+                                         (TAuthType)writeAccess);
 
                                     // Ids must fit in 0–65535. The file is created with the
                                     // content length as its size, then selected by full path and
@@ -2703,21 +2703,21 @@ namespace MelmeLin.CAPI.Adapter
 
                                     #region auth service logic
                                     var parentWriteAccess = (file.Dir != null)
-                                        ? file.Dir.WriteAccess : TokenAuthType.None;
+                                        ? file.Dir.WriteAccess : TokenAuthType.NotDefined;
 
                                     var currentWriteAccess = file.WriteAccess;
 
-                                    TokenAuthType resultAuth = TokenAuthType.None;
+                                    TokenAuthType resultAuth = TokenAuthType.NotDefined;
                                     if (parentWriteAccess == TokenAuthType.Admin || currentWriteAccess == TokenAuthType.Admin)
                                         resultAuth = TokenAuthType.Admin;
                                     else if (parentWriteAccess == TokenAuthType.User || currentWriteAccess == TokenAuthType.User)
                                         resultAuth = TokenAuthType.User;
                                     else
-                                        resultAuth = TokenAuthType.None;
+                                        resultAuth = TokenAuthType.NotDefined;
 
-                                    if (resultAuth != TokenAuthType.None)
+                                    if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.TAUT_USER,
+                                        authService.SelectAuthObject(TAuthType.User,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2775,21 +2775,21 @@ namespace MelmeLin.CAPI.Adapter
 
                                     #region auth service logic
                                     var parentWriteAccess = (dir.Parent != null)
-                                        ? dir.Parent.WriteAccess : TokenAuthType.None;
+                                        ? dir.Parent.WriteAccess : TokenAuthType.NotDefined;
 
                                     var currentWriteAccess = dir.WriteAccess;
 
-                                    TokenAuthType resultAuth = TokenAuthType.None;
+                                    TokenAuthType resultAuth = TokenAuthType.NotDefined;
                                     if (parentWriteAccess == TokenAuthType.Admin || currentWriteAccess == TokenAuthType.Admin)
                                         resultAuth = TokenAuthType.Admin;
                                     else if (parentWriteAccess == TokenAuthType.User || currentWriteAccess == TokenAuthType.User)
                                         resultAuth = TokenAuthType.User;
                                     else
-                                        resultAuth = TokenAuthType.None;
+                                        resultAuth = TokenAuthType.NotDefined;
 
-                                    if (resultAuth != TokenAuthType.None)
+                                    if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.TAUT_USER,
+                                        authService.SelectAuthObject(TAuthType.User,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2855,7 +2855,7 @@ namespace MelmeLin.CAPI.Adapter
                 nativePath = GetNativePath(dir);
 
             fileService.select(nativePath);
-            var nativeSubDirs = fileService.list(TFileType.TFILE_DF);
+            var nativeSubDirs = fileService.list(TFileType.dir);
             var result = new List<ITokenDir>();
 
             foreach (var subDir in nativeSubDirs)
@@ -2868,8 +2868,8 @@ namespace MelmeLin.CAPI.Adapter
                     Parent = dir,
                     Name = subDir.ToString(),
                     DisplayName = String.Format("0x{0}", subDir.ToString("X")),
-                    ReadAccess = nativeInfo.ReadAccess(),
-                    WriteAccess = nativeInfo.WriteAccess()
+                    ReadAccess = (TokenAuthType)nativeInfo.ReadAccess(),
+                    WriteAccess = (TokenAuthType)nativeInfo.WriteAccess()
                 };
                 // Recursion reselects each subdirectory by full path. This keeps the card's
                 // current selection consistent when returning to the next sibling.
@@ -2953,16 +2953,16 @@ namespace MelmeLin.CAPI.Adapter
         {
             switch (nativeTokenType)
             {
-                case Aladdin.CAPI.TokenType.RuToken: return Common.Tokens.TokenType.RuToken;
-                case Aladdin.CAPI.TokenType.Token64: return Common.Tokens.TokenType.Token64;
-                case Aladdin.CAPI.TokenType.TokenGOST: return Common.Tokens.TokenType.TokenGOST;
+                case Aladdin.CAPI.TokenType.RuTokenS: return Common.Tokens.TokenType.RuTokenS;
+                case Aladdin.CAPI.TokenType.RuTokenECP: return Common.Tokens.TokenType.RuTokenECP;
+                case Aladdin.CAPI.TokenType.ESMARTGOST: return Common.Tokens.TokenType.ESMARTGOST;
                 case Aladdin.CAPI.TokenType.Unknown: return Common.Tokens.TokenType.Unknown;
-                case Aladdin.CAPI.TokenType.ASEKeyPlus: return Common.Tokens.TokenType.ASEKeyPlus;
-                case Aladdin.CAPI.TokenType.ASEKeyPlusDual: return Common.Tokens.TokenType.ASEKeyPlusDual;
-                case Aladdin.CAPI.TokenType.ASEKeyPlusMarket: return Common.Tokens.TokenType.ASEKeyPlusMarket;
-                case Aladdin.CAPI.TokenType.ASEKeyPlusIB: return Common.Tokens.TokenType.ASEKeyPlusIB;
-                case Aladdin.CAPI.TokenType.MS_Key_K: return Common.Tokens.TokenType.MS_Key_K;
-                case Aladdin.CAPI.TokenType.ruToken2151: return Common.Tokens.TokenType.ruToken2151;
+                case Aladdin.CAPI.TokenType.CardOS: return Common.Tokens.TokenType.CardOS;
+                case Aladdin.CAPI.TokenType.JavaToken: return Common.Tokens.TokenType.JavaToken;
+                case Aladdin.CAPI.TokenType.Virtual: return Common.Tokens.TokenType.Virtual;
+                case Aladdin.CAPI.TokenType.Other: return Common.Tokens.TokenType.Other;
+                case Aladdin.CAPI.TokenType.DORSARIO: return Common.Tokens.TokenType.DORSARIO;
+                case Aladdin.CAPI.TokenType.RuTokenLITE: return Common.Tokens.TokenType.RuTokenLite;
                 // Native types missing from the list map to Unknown, not an error.
                 default: return Common.Tokens.TokenType.Unknown;
             }
@@ -3084,7 +3084,7 @@ namespace MelmeLin.CAPI.Adapter
                     if (auth == null)
                         throw new Exception("TokenAdminSession does not contain valid AppletAuth");
 
-                    auth.ChangeAuthData(tokenAuthType, newPin);
+                    auth.ChangeAuthData((TAuthType)tokenAuthType, newPin);
                 }
                 catch (Exception ex)
                 {
@@ -3112,7 +3112,7 @@ namespace MelmeLin.CAPI.Adapter
                         throw new Exception("TokenAdminSession does not contain valid AppletAuth");
 
                     // Unlike ChangePin, this sets the PIN of the given type through SetPin.
-                    auth.SetPin(newPin, tokenAuthType);
+                    auth.SetPin(newPin, (TAuthType)tokenAuthType);
                 }
                 catch (Exception ex)
                 {
@@ -3141,8 +3141,8 @@ namespace MelmeLin.CAPI.Adapter
 
                 // Both user and digital-sign authenticators are selected before a single
                 // Authenticate. The login therefore covers both PINs in one step.
-                certService.SelectAuthObject(TAuthType.TAUT_USER, new PasswordAuthentication(userPin));
-                certService.SelectAuthObject(TAuthType.TAUT_DIGITAL_SIGN, new PasswordAuthentication(dsPin));
+                certService.SelectAuthObject(TAuthType.User, new PasswordAuthentication(userPin));
+                certService.SelectAuthObject(TAuthType.DSPIN, new PasswordAuthentication(dsPin));
                 certService.Authenticate();
 
                 return new TokenAdminSession(castedSession.Session, castedSession.TokenId, applet, certService); ;
@@ -3192,9 +3192,9 @@ namespace MelmeLin.CAPI.Adapter
                         throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_APPLET_DOESNT_HAVE_AUTH_SERVICE, applet.Description.Id);
 
                     var authUser = new PasswordAuthentication(userPin);
-                    certService.SelectAuthObject(TAuthType.TAUT_USER, authUser);
+                    certService.SelectAuthObject(TAuthType.User, authUser);
                     var authDigitalSing = new PasswordAuthentication(dsPin);
-                    certService.SelectAuthObject(TAuthType.TAUT_DIGITAL_SIGN, authDigitalSing);
+                    certService.SelectAuthObject(TAuthType.DSPIN, authDigitalSing);
                     certService.Authenticate();
 
                     return new TokenAdminSession(readSession, tokenId, applet, certService); ;
@@ -3252,7 +3252,7 @@ namespace MelmeLin.CAPI.Adapter
                         var auth = new PasswordAuthentication(authValue);
                         // The caller picks the authenticator type directly. Unlike the other
                         // openers, no Select is called on the auth service first.
-                        certService.SelectAuthObject(authType, auth);
+                        certService.SelectAuthObject((TAuthType)authType, auth);
 
                         certService.Authenticate();
 

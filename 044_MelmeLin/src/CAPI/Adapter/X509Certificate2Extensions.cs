@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 
 namespace MelmeLin.CAPI.Adapter
 {
-    public static class X509Certificate2Extensions
+    public static partial class X509Certificate2Extensions
     {
         public enum KeyType
         {

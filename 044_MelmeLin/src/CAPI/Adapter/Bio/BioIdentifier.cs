@@ -38,7 +38,7 @@ namespace MelmeLin.CAPI.Adapter.Bio
         public System.Drawing.Image Image
         {
             // Image and Bitmap are fetched from the wrapped finger image on every access.
-            get { return m_FingerImage.GetImage();  }
+            get { return (System.Drawing.Image)m_FingerImage.GetImage();  }
         }
 
         /// <summary>

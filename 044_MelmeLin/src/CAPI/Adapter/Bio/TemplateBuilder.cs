@@ -38,16 +38,16 @@ namespace MelmeLin.CAPI.Adapter.Bio
         {
             switch (farLevel)
             {
-                case FarLevel.FAR_LEVEL_0:
-                    return enumFarLevel.FAR_LEVEL_0;
-                case FarLevel.FAR_LEVEL_1:
-                    return enumFarLevel.FAR_LEVEL_1;
-                case FarLevel.FAR_LEVEL_2:
-                    return enumFarLevel.FAR_LEVEL_2;
-                case FarLevel.FAR_LEVEL_3:
-                    return enumFarLevel.FAR_LEVEL_3;
-                case FarLevel.FAR_LEVEL_4:
-                    return enumFarLevel.FAR_LEVEL_4;
+                case FarLevel.Far1000000:
+                    return enumFarLevel.Far1000000;
+                case FarLevel.Far100000:
+                    return enumFarLevel.Far100000;
+                case FarLevel.Far10000:
+                    return enumFarLevel.Far10000;
+                case FarLevel.Far1000:
+                    return enumFarLevel.Far1000;
+                case FarLevel.Far100:
+                    return enumFarLevel.Far100;
                 default:
                     throw new InvalidCastException("Invalid FarLevel value");
             }

@@ -88,39 +88,39 @@ namespace MelmeLin.CAPI.Adapter.Journals
             // type breaks enumeration until it is mapped.
             switch (evType)
             {
-                case SecureLogEventTypeEnum.SLET_LOG_START_WITHOUT_AUTHENTICATION:
+                case SecureLogEventTypeEnum.LMA:
                     return EventTypeEnum.LMA;
-                case SecureLogEventTypeEnum.SLET_LOG_START_WITHOUT_AUTHENTICATION_OR_NORMAL_MODE:
+                case SecureLogEventTypeEnum.LMO:
                     return EventTypeEnum.LMO;
-                case SecureLogEventTypeEnum.LMS_TYPE:
+                case SecureLogEventTypeEnum.LMS:
                     return EventTypeEnum.LMS;
-                case SecureLogEventTypeEnum.SLET_USER_INIT:
+                case SecureLogEventTypeEnum.LIU:
                     return EventTypeEnum.LIU;
-                case SecureLogEventTypeEnum.LUU_TYPE:
+                case SecureLogEventTypeEnum.LUU:
                     return EventTypeEnum.LUU;
-                case SecureLogEventTypeEnum.SLET_CARD_INIT:
+                case SecureLogEventTypeEnum.LIA:
                     return EventTypeEnum.LIA;
-                case SecureLogEventTypeEnum.LUA_TYPE:
+                case SecureLogEventTypeEnum.LUA:
                     return EventTypeEnum.LUA;
-                case SecureLogEventTypeEnum.SLET_RESET_DEVICE_JOURNAL:
+                case SecureLogEventTypeEnum.RDJ:
                     return EventTypeEnum.RDJ;
-                case SecureLogEventTypeEnum.DKM_TYPE:
+                case SecureLogEventTypeEnum.DKM:
                     return EventTypeEnum.DKM;
-                case SecureLogEventTypeEnum.SLET_UPDATE_ADMIN_KEY_STATUS:
+                case SecureLogEventTypeEnum.AKM:
                     return EventTypeEnum.AKM;
-                case SecureLogEventTypeEnum.SLET_CONTAINER_PERSONALIZATION:
+                case SecureLogEventTypeEnum.CPN:
                     return EventTypeEnum.CPN;
-                case SecureLogEventTypeEnum.CARD_LOGON_TYPE:
+                case SecureLogEventTypeEnum.CLI:
                     return EventTypeEnum.CLI;
-                case SecureLogEventTypeEnum.SLET_UPDATE_ADMIN_PIN:
+                case SecureLogEventTypeEnum.AUU:
                     return EventTypeEnum.AUU;
-                case SecureLogEventTypeEnum.LUM_TYPE:
+                case SecureLogEventTypeEnum.LUM:
                     return EventTypeEnum.LUM;
-                case SecureLogEventTypeEnum.SLET_UPDATE_CONTAINER:
+                case SecureLogEventTypeEnum.UPN:
                     return EventTypeEnum.UPN;
-                case SecureLogEventTypeEnum.SLET_RUN_SECURE_DISK:
+                case SecureLogEventTypeEnum.ERS:
                     return EventTypeEnum.ERS;
-                case SecureLogEventTypeEnum.SLET_INIT_TOKEN_CHANGED:
+                case SecureLogEventTypeEnum.ITC:
                     return EventTypeEnum.ITC;
                 default:
                     throw new ArgumentException();

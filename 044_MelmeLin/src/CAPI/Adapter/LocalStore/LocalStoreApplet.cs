@@ -63,7 +63,7 @@ namespace MelmeLin.CAPI.Adapter.LocalStore
         public string DisplayName { get { return cAppletName; } }
         public string Name { get { return cAppletName; } }
         public bool? UserBioIsLocked { get; }
-        public AuthFactorType AuthFactorType { get { return AuthFactorType.Password; } }
+        public AuthFactorType AuthFactorType { get { return AuthFactorType.Pin; } }
 
         #endregion
     }

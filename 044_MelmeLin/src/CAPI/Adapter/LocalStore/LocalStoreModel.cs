@@ -27,7 +27,7 @@ namespace MelmeLin.CAPI.Adapter.LocalStore
         public string Name     { get { return cModelName;    } }
         public string FriendlyName { get { return cModelName;} }
         public string CaseType { get { return "SCard"; } }
-        public TokenType TokenType { get { return TokenType.Emulated; } }
+        public TokenType TokenType { get { return TokenType.Virtual; } }
         /// <summary>
         /// 33554432 bytes is 32 MiB (32 × 1024 × 1024).
         /// </summary>

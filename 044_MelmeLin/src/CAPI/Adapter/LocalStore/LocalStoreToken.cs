@@ -34,7 +34,7 @@ namespace MelmeLin.CAPI.Adapter.LocalStore
         public string ModelName                 { get { return LocalStoreModel.cModelName; } }
         public string InternalModelName         { get { return LocalStoreModel.cModelName; } }
         public string ReaderName            { get; internal set; }
-        public TokenType TokenType              { get { return TokenType.Emulated; } }
+        public TokenType TokenType              { get { return TokenType.Virtual; } }
         public DateTime? ManufactureDate        { get { return null; } }
         public ITokenApplet[] Applets           { get { return new[] { DefaultApplet }; } }
         public string UniqueTokenID             { get { return TokenId; } }

@@ -28,6 +28,10 @@ using BigInteger=Aladdin.Math.BigInteger;
 using KeyUsage=Aladdin.CAPI.KeyUsage;
 using Certificate=Aladdin.CAPI.Certificate;
 using ILog = log4net.ILog;
+using IProvider = Aladdin.CAPI.IProvider;
+using Container = Aladdin.CAPI.Container;
+using Extensions = Aladdin.ASN1.ISO.PKIX.Extensions;
+using ASN1 = Aladdin.ASN1;
 
 
 namespace MelmeLin.CAPI.Adapter.SyncStub
@@ -180,7 +184,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 AlgorithmIdentifier parameters = culture.KeyParameters(cultureOID, keyUsage);
                 IKeyFactory keyFactory = provider.Factory.GetKeyFactory(parameters);
-                IRand random = Config.Rand(cultureOID, RandType.Any);
+                IRand random = Config.Rand(cultureOID, RandType.Default);
                 IKeyPairGenerator generator = CryptoService.GetInMemoryKeyPairGenerator(provider, random, keyFactory, keySize);
                 // The path is built here but not used afterwards.
                 String containerPath = String.Format(@"\\.\{0}\{1}", token.ReaderName, containerName);
@@ -253,7 +257,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 AlgorithmIdentifier parameters = culture.KeyParameters(cultureOID, keyUsage);
                 IKeyFactory keyFactory = provider.Factory.GetKeyFactory(parameters);
-                IRand random = Config.Rand(cultureOID, RandType.Any);
+                IRand random = Config.Rand(cultureOID, RandType.Default);
                 IKeyPairGenerator generator = CryptoService.GetInMemoryKeyPairGenerator(provider, random, keyFactory, keySize);
                 String containerPath = String.Format(@"\\.\{0}\{1}", token.ReaderName, containerName);
 
@@ -391,7 +395,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
                     string cultureOID = publicKey.KeyFactory.Oid;
                     ICulture culture = Config.Culture(cultureOID);
 
-                    IRand random = Config.Rand(cultureOID, RandType.Any);
+                    IRand random = Config.Rand(cultureOID, RandType.Default);
                     AlgorithmIdentifier parameters = culture.SignParameters(cultureOID, random);
                                         
 
@@ -402,7 +406,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
                         var keyUsageExtension = extentions.FirstOrDefault(ext => ext is KeyUsageExtension) as KeyUsageExtension;
                         if (keyUsageExtension != null)
                         {
-                            keyUsage = keyUsageExtension.KeyUsage;
+                            keyUsage = (KeyUsage)keyUsageExtension.KeyUsage;
                         }
                     }
 
@@ -491,7 +495,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 string cultureOID = CryptoService.GetCultureOID(providerName);
                 ICulture culture = Config.Culture(cultureOID);
-                IRand random = Config.Rand(cultureOID, RandType.Any);
+                IRand random = Config.Rand(cultureOID, RandType.Default);
 
                 // Inits provider12 with given culture, random for generation and async calback
                 provider12.SetCulture(culture, random, random);
@@ -665,8 +669,8 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
             using (MemoryStream ms = new MemoryStream())
             {
                 KeyValuePair<string, KeyUsage>[] list = new KeyValuePair<string, KeyUsage>[] {
-                new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.KeyEncipherment),
-                new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.DigitalSignature)
+                new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.keyEncipherment),
+                new KeyValuePair<string, KeyUsage>("1.2.840.113549.1.1.1", KeyUsage.digitalSignature)
             };
 
                 ICulture culture = Aladdin.CAPI.ANSI.Culture.Instance;
@@ -806,7 +810,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 KeyUsage keyUsage = CryptoService.GetKeyUsage(signCertificate.KeySpecs);
 
-                IRand random = Config.Rand(cultureOID, RandType.Any);
+                IRand random = Config.Rand(cultureOID, RandType.Default);
                 lock (m_InternalKeyPairs)
                 {
                     InternalKeyPair internalKeyPair = m_InternalKeyPairs.FirstOrDefault(p => p.TokenKeyPair.ReaderName == token.ReaderName && p.TokenKeyPair.ContainerName == signCertificate.ContainerName && p.TokenKeyPair.KeyId == signCertificate.KeyId);
@@ -854,7 +858,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
             IPublicKey publicKey = null;
             IPrivateKey privateKey = null;
             KeyFlags keyFlags = KeyFlags.None;
-            KeyUsage keyUsage = KeyUsage.KeyEncipherment;
+            KeyUsage keyUsage = KeyUsage.keyEncipherment;
 
             try
             {
@@ -869,7 +873,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 AlgorithmIdentifier parameters = culture.KeyParameters(cultureOID, keyUsage);
                 IKeyFactory keyFactory = provider.Factory.GetKeyFactory(parameters);
-                IRand random = Config.Rand(cultureOID, RandType.Any);
+                IRand random = Config.Rand(cultureOID, RandType.Default);
                 // The key size is fixed at 1024 bits for authenticators.
                 IKeyPairGenerator generator = CryptoService.GetInMemoryKeyPairGenerator(provider, random, keyFactory, 1024);
                 // The key id is two random bytes, written as four hex characters, for example
@@ -883,7 +887,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
                 ITokenKeyPair tokenKeyPair = new TokenKeyPairExt()
                 {
                     ContainerName = "Authenticator",
-                    KeySpecs = KeySpecs.Exchange,
+                    KeySpecs = KeySpecs.KeyExchange,
                     KeyId = Common.Helpers.ByteArrayToHexString(keyId, ""),
                     ReaderName = token.ReaderName,
                     Provider = GetNortaVioviders().FirstOrDefault(p => p.Name.Equals(providerName)),
@@ -918,7 +922,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
 
                 // The certificate is self-signed with CN=Authenticator, serial number 1, and is
                 // valid for three years.
-                return Aladdin.CAPI.PKI.CreateCertificate(Config.Factories, random, distinguishedName, Math.BigInteger.One, distinguishedName, publicKey, keyUsage, System.DateTime.Now, System.DateTime.Now.AddYears(3), ext, signParameters, privateKey).Encoded;
+                return Aladdin.CAPI.PKI.CreateCertificate(Config.Factories, random, distinguishedName, BigInteger.One, distinguishedName, publicKey, keyUsage, System.DateTime.Now, System.DateTime.Now.AddYears(3), ext, signParameters, privateKey).Encoded;
             }
             catch (Exception e)
             {
@@ -949,7 +953,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
             StsRandomClientResponse resp = new StsRandomClientResponse(randomResult);
 
             byte[] data = Convert.FromBase64String(randomResult.EncryptRandomStr);
-            IRand rand = provider.GetRand(RandType.Any);
+            IRand rand = provider.GetRand(RandType.Default);
             IPrivateKey privateKey = result.PrivateKey;
             Certificate cert = new Certificate(randomResult.PublicAuthenticator, provider.Factory);
             var data2 = DecryptData(privateKey, cert, data);
@@ -1038,7 +1042,7 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
         {
             switch (keySpec)
             {
-                case KeySpecs.Exchange:
+                case KeySpecs.KeyExchange:
                     return "01";
                 case KeySpecs.Signature:
                     return "02";

@@ -17,6 +17,8 @@ using Aladdin.ASN1.ISO;
 using log4net;
 using Aladdin.ASN1;
 using ILog = log4net.ILog;
+using CipherMode = System.Security.Cryptography.CipherMode;
+using CryptographicException = System.Security.Cryptography.CryptographicException;
 
 namespace MelmeLin.CAPI.Adapter.TokenAuthentication
 {

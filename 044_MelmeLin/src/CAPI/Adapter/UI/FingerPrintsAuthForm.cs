@@ -75,10 +75,10 @@ namespace MelmeLin.CAPI.Adapter.UI
             handsView.Init(_settings.Readers);
             // This only changes the text if the label contains the localized "or". It is replaced
             // by "and" only when both factors are required.
-            lblPinInfo.Text = lblPinInfo.Text.Replace(Localization.Messages.FingerPrintsAuthForm_Or, _authType == AuthFactorType.TWOF_OTP_BIO_USER ? Localization.Messages.FingerPrintsAuthForm_And : Localization.Messages.FingerPrintsAuthForm_Or);
+            lblPinInfo.Text = lblPinInfo.Text.Replace(Localization.Messages.FingerPrintsAuthForm_Or, _authType == AuthFactorType.PinAndBio ? Localization.Messages.FingerPrintsAuthForm_And : Localization.Messages.FingerPrintsAuthForm_Or);
 
             // The PIN box is shown only when the PIN is a factor and none was passed in.
-            bool needShowPinInput = ((_authType == AuthFactorType.TWOF_OTP_BIO_USER || _authType == AuthFactorType.TWOF_OTP_OR_BIO) && String.IsNullOrWhiteSpace(_pin));
+            bool needShowPinInput = ((_authType == AuthFactorType.PinAndBio || _authType == AuthFactorType.PinOrBio) && String.IsNullOrWhiteSpace(_pin));
 
             // A PIN that was passed in is put into the hidden box, so Pin returns it.
             tbPin.Text = _pin ?? String.Empty;
@@ -147,7 +147,7 @@ namespace MelmeLin.CAPI.Adapter.UI
                 // The dialog stays open only when the PIN is a required second factor and was not
                 // passed in. In every other mode the first template closes it with OK, and in the
                 // OR mode the fingerprint alone is enough.
-                if (_authType == AuthFactorType.TWOF_OTP_BIO_USER && String.IsNullOrWhiteSpace(_pin))
+                if (_authType == AuthFactorType.PinAndBio && String.IsNullOrWhiteSpace(_pin))
                 {
                     handsView.SetProcessInfo(String.IsNullOrWhiteSpace(Pin) ? Localization.Messages.FingerPrintsAuthForm_ConfirmPin : Localization.Messages.FingerPrintsAuthForm_ClieckOkProcessInfo, true);
                     return;
@@ -169,15 +169,15 @@ namespace MelmeLin.CAPI.Adapter.UI
 
             switch (_authType)
             {
-                case AuthFactorType.BIO_USER:
+                case AuthFactorType.Bio:
                     ret = !biometricIsEmpty;
                     message = ret ? String.Empty : Localization.Messages.FingerPrintsAuthForm_AttachFinger;
                     break;
-                case AuthFactorType.TWOF_OTP_BIO_USER:
+                case AuthFactorType.PinAndBio:
                     ret = !biometricIsEmpty && !isPinEmpty;
                     message = ret ? String.Empty : Localization.Messages.FingerPrintsAuthForm_AttachFingerAndEnterPin;
                     break;
-                case AuthFactorType.TWOF_OTP_OR_BIO:
+                case AuthFactorType.PinOrBio:
                     ret = !biometricIsEmpty || !isPinEmpty;
                     if (!_bioIsLocked)
                         message = ret ? String.Empty : Localization.Messages.FingerPrintsAuthForm_AttachFingerOrEnterPin;

@@ -7,6 +7,7 @@ using MelmeLin.CAPI.Adapter.Localization;
 using MelmeLin.Common.Bio;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Tokens;
+using Messages = MelmeLin.CAPI.Adapter.Localization.Messages;
 
 namespace MelmeLin.CAPI.Adapter.UI
 {

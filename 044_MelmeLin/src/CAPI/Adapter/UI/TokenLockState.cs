@@ -140,16 +140,16 @@ namespace MelmeLin.CAPI.Adapter.UI
             // PIN_AND_BIO it is set only when both are locked.
             switch (m_AuthFactorType)
             {
-                case AuthFactorType.PIN:
+                case AuthFactorType.Pin:
                     IsLocked = IsPinLocked;
                     break;
-                case AuthFactorType.BIO:
+                case AuthFactorType.Bio:
                     IsLocked = IsBioLocked;
                     break;
-                case AuthFactorType.PIN_OR_BIO:
+                case AuthFactorType.PinOrBio:
                     IsLocked = IsBioLocked || IsPinLocked;
                     break;
-                case AuthFactorType.PIN_AND_BIO:
+                case AuthFactorType.PinAndBio:
                     IsLocked = IsBioLocked && IsPinLocked;
                     break;
                 // Unknown factor types count as unlocked.
