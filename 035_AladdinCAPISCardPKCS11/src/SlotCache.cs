@@ -27,12 +27,18 @@ namespace Aladdin.CAPI.SCard.PKCS11
 
         public uint FindSlot(string reader, uint appType)
         {
-            CacheElement element;
-            lock (this) element = m_Elements.FirstOrDefault(e => e.ReaderName == reader && e.AppletType == appType);
+            // слот, не найденный в кэше (например, до первого обновления), ищется в модуле
+            CacheElement element = Find(reader, appType);
+            if (element == null) { UpdateCache(); element = Find(reader, appType); }
 
             if (element == null)
                 throw new ObjectNotFoundException(reader);
             return element.Slot;
+        }
+
+        private CacheElement Find(string reader, uint appType)
+        {
+            lock (this) return m_Elements.FirstOrDefault(e => e.ReaderName == reader && e.AppletType == appType);
         }
     }
 

@@ -91,5 +91,18 @@ namespace Aladdin.CAPI.PKCS11.Tests
             }
             finally { sessions.CloseSession(); }
         }
+    
+        [Fact]
+        public void JaCartaSlotCacheFindsNoJaCartaAppletOnAnotherToken()
+        {
+            using (JcModule module = new JcModule())
+            {
+                uint slot = module.GetSlotList(true).First(id => module.GetTokenInfo(id).Label == SoftHsm.Label);
+                string reader = module.GetSlotInfo(slot).SlotDescription;
+
+                Assert.False(module.SlotExists(reader, JcAppletEnum.modelGost2));
+                Assert.Throws<ObjectNotFoundException>(() => module.FindModelSlot(reader, JcAppletEnum.modelLaser));
+            }
+        }
     }
 }
