@@ -13,6 +13,11 @@ namespace Aladdin.CAPI.PKCS11
     {
         #region Функции модуля
 
+        // Делегаты названы по функциям PKCS #11; функции с той же сигнатурой вызываются через них
+        // (C_GetSlotInfo: C_GetTokenInfo, C_GetSessionInfo; C_CloseSession: C_CloseAllSessions,
+        // C_Logout, C_FindObjectsFinal; C_GetAttributeValue: C_SetAttributeValue), C_Init/C_Update/
+        // C_Final/C_Transform - общие для шифрования, хэширования и подписи.
+
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)] private delegate UIntPtr C_GetFunctionList(ref IntPtr ppFunctionList);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)] private delegate UIntPtr C_Initialize(IntPtr pInitArgs);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)] private delegate UIntPtr C_Finalize(IntPtr pReserved);
