@@ -102,6 +102,8 @@ namespace Aladdin.CAPI.PKCS11.Tests
 
                 Assert.False(module.SlotExists(reader, JcAppletEnum.modelGost2));
                 Assert.Throws<ObjectNotFoundException>(() => module.FindModelSlot(reader, JcAppletEnum.modelLaser));
+                // the vendor's exports are absent from a standard module
+                Assert.Throws<System.ComponentModel.Win32Exception>(() => module.GetReaderProperties(reader));
             }
         }
     }
