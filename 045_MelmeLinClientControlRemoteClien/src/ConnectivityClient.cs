@@ -1,5 +1,4 @@
 using System;
-using MelmeLin.Common.Facilities;
 using MelmeLin.Transport;
 using MelmeLin.Common.WCF;
 using log4net;

@@ -1,7 +1,5 @@
 using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Client.Interfaces;
-using MelmeLin.Client.UI.Extensibility.Attributes;
-using MelmeLin.Client.UI.Extensibility.Interfaces;
 using System;
 using System.Windows.Forms;
 

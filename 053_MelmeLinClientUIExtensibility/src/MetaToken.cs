@@ -1,14 +1,10 @@
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Client.Interfaces;
-using MelmeLin.Client.UI.Extensibility.Attributes;
-using MelmeLin.Client.UI.Extensibility.Interfaces;
 using MelmeLin.Client.UI.Extensibility.Localization;
-using MelmeLin.ClientSTS.Interfaces;
 using MelmeLin.Common;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Locale;
-using MelmeLin.CryptoCore.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +101,9 @@ namespace MelmeLin.Client.UI.Extensibility
 			{
 				if (_appletNameLocalizer == null)
 				{
-					_appletNameLocalizer = new TALAppletNameLocalizer();
+					// 056 (MelmeLin.Common.UI) is not in the build yet: its localizer is taken by name.
+					var localizerType = Type.GetType("MelmeLin.Common.UI.Locale.TALAppletNameLocalizer, MelmeLin.Common.UI");
+					if (localizerType != null) _appletNameLocalizer = (IAppletNameLocalizer)Activator.CreateInstance(localizerType);
 				}
 			}
 		}
@@ -384,7 +382,7 @@ namespace MelmeLin.Client.UI.Extensibility
         #region appletNameLocalizer
 
         static private object syncObject = new object();
-        static TALAppletNameLocalizer _appletNameLocalizer = null;
+        static IAppletNameLocalizer _appletNameLocalizer = null;
 
         #endregion appletNameLocalizer
     }

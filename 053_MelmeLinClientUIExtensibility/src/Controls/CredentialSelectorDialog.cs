@@ -57,7 +57,7 @@ namespace MelmeLin.Client.UI.Extensibility.Controls
         /// <param name="sender"></param>
         /// <param name="args"></param>
         private void EventDispatcherOnConnectedDisconnected(object sender,
-            EventDispatcher.ConnectedDisconnectedEventArgs args)
+            ConnectedDisconnectedEventArgs args)
         {
             // Before the window is created there are no controls to rebuild, so events arriving
             // early are dropped.

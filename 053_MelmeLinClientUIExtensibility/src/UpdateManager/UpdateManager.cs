@@ -1,9 +1,7 @@
-using MelmeLin.Common.UserProfile;
 using System;
 using System.ServiceModel;
 using MelmeLin.Common;
 using MelmeLin.Client.ControlRemoteClient;
-using MelmeLin.Common.ServiceModel;
 using MelmeLin.Client.Interfaces;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;

@@ -5,7 +5,6 @@ using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
-using MelmeLin.Transport.Common.ClientService.STS.Request;
 using SYRERIX.Common;
 using log4net;
 

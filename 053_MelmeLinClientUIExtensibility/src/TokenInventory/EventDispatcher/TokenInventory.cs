@@ -5,27 +5,16 @@ using System.Security.Principal;
 using System.Windows.Forms;
 using MelmeLin.Client.ControlRemoteClient;
 using MelmeLin.Common;
-using MelmeLin.Common.Helpers;
-using MelmeLin.EAPToken;
-using MelmeLin.Token;
-using MelmeLin.Token.Enums;
-using MelmeLin.Token.Events;
 using MelmeLin.Transport;
-using MelmeLin.Transport.Base;
 using SYRERIX.Common;
-using MelmeLin.Client.Interfaces.Models;
 using MelmeLin.Admin.Interfaces;
-using MelmeLin.Common.Security.Roles;
 using System.Collections.Concurrent;
 
 namespace MelmeLin.Client.UI.Extensibility.TokenInventory.EventDispatcher
 {
     using MelmeLin.Client.UI.Extensibility.TokenInventory.EventDispatcher;
     using MelmeLin.Client.UI.Extensibility.TokenInventory.PeriodicExecutor;
-    using MelmeLin.ClientSTS.Interfaces.Factory;
-    using Token;
     using System.Configuration;
-    using MelmeLin.Transport.Commands;
 
     /// <summary>
     /// Holds all tokens plus what was added and removed since the last snapshot; arrays start

@@ -41,10 +41,8 @@ using MelmeLin.Common.UserStoreSyncStubs;
 using MelmeLin.Transport;
 using MelmeLin.Transport.STS.Proxies;
 
-using MelmeLin.CryptoCore;
 
 using MelmeLin.Client.ControlRemoteClient;
-using MelmeLin.Client.ControlRemoteClient.ControlRemoteInterface;
 
 using Helpers = MelmeLin.Common.Helpers;
 
@@ -160,10 +158,11 @@ namespace MelmeLin.Client.UI.TokenInventory.EventDispatcher
             _clientManager = config.ClientManager;
             _extensionManager = config.ExtensionManager;
 
-            _tokenService = new TokenService();
+            // 057 (MelmeLin.CryptoCore) is not in the build yet: its services are taken by name.
+            _tokenService = (ITokenService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.TokenService, MelmeLin.CryptoCore", true));
             logger.Debug("TokenService created ok..");
 
-            _cryptoService = new CryptoService();
+            _cryptoService = (ICryptoService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.CryptoService, MelmeLin.CryptoCore", true));
             logger.Debug("CryptoService created ok..");
 
             _talAuditor = new TALTokenAuditor(_tokenService, _cryptoService);
