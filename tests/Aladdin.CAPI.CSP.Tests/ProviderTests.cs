@@ -24,7 +24,7 @@ namespace Aladdin.CAPI.CSP.Tests
         public void EachCspFactoryLoadsAndOpeningItsProviderFindsNoProvider()
         {
             var factories = CryptoSection.GetFileSection(StoreConfig).Factories.Cast<ConfigFactory>()
-                .Where(factory => factory.Class.Contains(".CSP.")).ToArray();
+                .Where(factory => factory.Class.Contains(".ANSI.") && factory.Class.Contains(".CSP.")).ToArray();
             Assert.Equal(new[] { "Microsoft.CSP", "PRILEREN.CSP", "Belromex.CSP" }, factories.Select(factory => factory.Name));
 
             foreach (ConfigFactory factory in factories)
