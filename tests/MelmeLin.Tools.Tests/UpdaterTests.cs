@@ -103,7 +103,8 @@ namespace MelmeLin.Tools.Tests
                     Thread.Sleep(500);
                     var client = new EventServiceClient();
                     try { progress = client.GetUpdateProgress(); client.Close(); }
-                    catch (Exception) { client.Abort(); }
+                    // Mono's Abort connects first when the channel was never made: the updater may not listen yet.
+                    catch (Exception) { try { client.Abort(); } catch (Exception) { } }
                 }
                 Assert.True(progress != null && progress.Retry, "no retry prompt");
                 var answer = new EventServiceClient();
