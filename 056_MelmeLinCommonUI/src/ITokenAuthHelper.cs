@@ -2,12 +2,8 @@ using System;
 using MelmeLin.Common.Bio;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
-using MelmeLin.Common.UI.Controls.PasswordEdit;
 using MelmeLin.Common.UI.Localization;
-using MelmeLin.Common.UI.Utils;
 using MelmeLin.CryptoCore.UI;
-using SYRERIX.Common.Linq.Enum;
-using CryptoUtils = MelmeLin.Common.UI.Utils.CryptoUtils;
 
 namespace MelmeLin.Common.UI
 {

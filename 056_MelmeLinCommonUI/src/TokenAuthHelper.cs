@@ -49,7 +49,7 @@ namespace MelmeLin.Common.UI
         /// </summary>
         public EFinger[] AllowedFingers { get; set; }
         /// <summary>
-        /// AuthFactorType, который будет показан в BioAuthForm. AuthFactorType.None - тип не указан и в BioAuthForm будет показан тип из authenticator'а.
+        /// AuthFactorType, который будет показан в BioAuthForm. AuthFactorType.Unknown - тип не указан и в BioAuthForm будет показан тип из authenticator'а.
         /// </summary>
         public AuthFactorType AuthType { get; set; }
         public BioFormFactory FormFactory { get; set; }
@@ -101,7 +101,7 @@ namespace MelmeLin.Common.UI
 
             // An empty array means no finger filter, the same as null.
             AllowedFingers = new EFinger[0];
-            AuthType = AuthFactorType.None;
+            AuthType = AuthFactorType.Unknown;
             FormFactory = new BioFormFactory(m_TokenService);
             // Defaults to showing the dialog. Full locking blocks authentication when either
             // factor is locked.
@@ -205,7 +205,7 @@ namespace MelmeLin.Common.UI
 
             // AuthType only changes what the form displays. The credential built below still
             // follows bioAuthenticator.AuthType.
-            AuthFactorType authType = this.AuthType != AuthFactorType.None ? this.AuthType : bioAuthenticator.AuthType;
+            AuthFactorType authType = this.AuthType != AuthFactorType.Unknown ? this.AuthType : bioAuthenticator.AuthType;
 
             using (FingerPrintsAuthForm form = FormFactory.CreateAuthForm(fingers, authType, m_TokenLockState.IsBioLocked))
             {
@@ -226,7 +226,7 @@ namespace MelmeLin.Common.UI
                     case AuthFactorType.Bio:
                         appletCredential = BioAuthenticator.CreateCredentials(matchTemplate);
                         break;
-                    case AuthFactorType.BioPin:
+                    case AuthFactorType.PinAndBio:
                         {
                             string pin = form.Pin;
                             appletCredential = BioAuthenticator.CreateCredentials(pin, matchTemplate);
@@ -259,7 +259,7 @@ namespace MelmeLin.Common.UI
                     // Shows the remaining attempts for the user PIN whatever the bio auth type.
                     // Returning null instead of throwing makes the caller show the fingerprint
                     // dialog again.
-                    m_TokenLockState.ShowCurrentTrys(TokenAuthType.UserPin);
+                    m_TokenLockState.ShowCurrentTrys(TokenAuthType.User);
                     Logger.Error("BIO Authentication error", ex);
                     return null;
                 }
@@ -348,12 +348,12 @@ namespace MelmeLin.Common.UI
 
                 // Stored credentials are keyed by token, applet and TokenAuthType. Non-PIN
                 // authenticators, and PIN authenticators reporting None, use UserPin.
-                TokenAuthType tokenAuthType = TokenAuthType.UserPin;
+                TokenAuthType tokenAuthType = TokenAuthType.User;
 
                 if (authenticator.AuthType == AuthFactorType.Pin)
                 {
                     PinAuthenticator pinAuthenticator = PinAuthenticator.GetAuthenticator(authenticator);
-                    if ((pinAuthenticator != null) && (pinAuthenticator.TokenAuthType != TokenAuthType.None))
+                    if ((pinAuthenticator != null) && (pinAuthenticator.TokenAuthType != TokenAuthType.NotDefined))
                         tokenAuthType = pinAuthenticator.TokenAuthType;
                 }
                 
@@ -388,7 +388,7 @@ namespace MelmeLin.Common.UI
                     return authenticator.ValidateCredentials(appletCredential);
                 }
 
-                if (authenticator.AuthType == AuthFactorType.Bio || authenticator.AuthType == AuthFactorType.BioPin || authenticator.AuthType == AuthFactorType.PinOrBio)
+                if (authenticator.AuthType == AuthFactorType.Bio || authenticator.AuthType == AuthFactorType.PinAndBio || authenticator.AuthType == AuthFactorType.PinOrBio)
                 {
                     Logger.DebugFormat("BIO authenticator. AuthType: '{0}' TokenLabel: '{1}' Persist: '{2}' AllowedFingers: '{3}' ReaderName: '{4}'", AuthType, (m_TokenLabel ?? "NULL"), m_PersistCredentials, ((AllowedFingers == null) ? "NULL" : string.Join(", ", AllowedFingers.Select(f => f.ToString()))), readerName);
 
@@ -528,13 +528,13 @@ namespace MelmeLin.Common.UI
             // type is not supported.
             switch (credentialInputType)
             {
-                case CredentialInputType.Set:
+                case CredentialInputType.New:
                     return new SetPINDialog(caption, validationCallback) { Text = _Messages.TokenAuthHelper_CreatePinDialog_SetPin_Header };
 
-                case CredentialInputType.Unknown:
+                case CredentialInputType.Existing:
                     PINDialog form = new PINDialog(caption, validationCallback);
 
-                    if (tokenAuthType == TokenAuthType.UserPinExternal)
+                    if (tokenAuthType == TokenAuthType.DSPIN)
                     {
                         form.Text = _Messages.TokenAuthHelper_CreatePinDialog_EnterDSPin_Header;
                     }

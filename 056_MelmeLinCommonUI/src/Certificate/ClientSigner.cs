@@ -34,7 +34,7 @@ namespace MelmeLin.Common.UI.Certificate
 
 			// Store certificates are signed locally with SignedCms; token certificates are signed
 			// through the crypto service on the token.
-			if (signCert.LocationStore == CertificateLocationStore.Local)
+			if (signCert.LocationStore == CertificateLocationStore.CurrentUser)
 			{
 				return Convert.ToBase64String(SignData(signCert.Certificate, data, cryptographicObject));
 			}

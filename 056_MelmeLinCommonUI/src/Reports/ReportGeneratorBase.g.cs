@@ -8,7 +8,6 @@ using System.Resources;
 using System.IO;
 using SYRERIX.Common.Tracing;
 using PostSharp.Aspects;
-using SYRERIX.Common.Tracing.Log4Net;
 using System.Reflection;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -4,6 +4,7 @@ using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices;
 using MelmeLin.Common.UI.Wizards.Tokens;
+using MelmeLin.Admin.Interfaces.Entities.EMS.NormativeDocument;
 
 namespace MelmeLin.Common.UI.Wizards
 {

@@ -24,6 +24,13 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// </summary>
         Format = 2,
 
-        TokenInitAdminInputOTP = 3
+        TokenInitAdminInputOTP = 3,
+
+        // Named by the enroll wizards (056).
+        CreateOnly,
+        FirstInit,
+        Profile,
+        EmptyUserPin,
+        Common
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.Enroll;
-using MelmeLin.Admin.Interfaces.Actions.Enroll.Applets;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;

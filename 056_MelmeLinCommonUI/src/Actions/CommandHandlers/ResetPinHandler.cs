@@ -129,7 +129,7 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
 
                 // Opening a session authenticated with the PUK is the whole operation here; the
                 // session body is empty and the session is disposed at once.
-                using (var session = ((ITokenService2)TokenService).OpenSession(WizardContext.Token.GlobalId, applet.GlobalId, TokenAuthType.Puk, enrollAppletParams.PukCode))
+                using (var session = ((ITokenService2)TokenService).OpenSession(WizardContext.Token.GlobalId, applet.GlobalId, TokenAuthType.PUK, enrollAppletParams.PukCode))
                 {
                 }
             }

@@ -144,7 +144,7 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
 				throw new Exception(Messages.Common_AppletNotFound);
 			}
 
-			if (!physicalApplet.Capabilities.HasFlag(Capability.Authentication))
+			if (!physicalApplet.Capabilities.HasFlag(Capability.Auth))
 			{
 				_logger.WarnFormat("Applet '{0}' doesn't have auth service.", physicalApplet.DisplayName);
 				return;

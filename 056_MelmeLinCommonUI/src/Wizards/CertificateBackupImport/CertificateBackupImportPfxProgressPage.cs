@@ -2,6 +2,7 @@ using System;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.UI.Localization;
+using Messages = MelmeLin.Common.UI.Localization.Messages;
 using MelmeLin.Common.UI.Wizards.CertificateBackupImport.Engine;
 using MelmeLin.Common.UI.Wizards.Tokens;
 using MelmeLin.CryptoCore;

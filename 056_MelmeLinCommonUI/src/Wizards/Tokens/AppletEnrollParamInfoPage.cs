@@ -5,7 +5,6 @@ using System.Linq;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Tokens;
-using MelmeLin.Common.UI.Exceptions;
 using MelmeLin.Common.UI.Locale;
 using MelmeLin.Common.UI.Localization;
 using MelmeLin.Interfaces;

@@ -6,7 +6,6 @@ using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Localization;
 using System.Linq;
 using System.ComponentModel;
-using MelmeLin.Common.UI.Properties;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {
@@ -51,7 +50,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             {
                 // Even on success, offline mode skips the next page; online mode keeps the default
                 // next page.
-                if (WizardContext.CRParams.ConnectionMode == CRConnectionMode.Offline)
+                if (WizardContext.CRParams.ConnectionMode == CRConnectionMode.ByPhone)
                     ++NextIndex;
             }
             else

@@ -6,13 +6,10 @@ using log4net;
 using MelmeLin.Common.Tokens;
 using MelmeLin.CryptoCore;
 using MelmeLin.Common.Exceptions;
-using MelmeLin.Common.Papi;
-using MelmeLin.Common.Ecp;
 using SYRERIX.Common.UI;
 using MelmeLin.Common.UI.Localization;
 using SYRERIX.Common.Net35Extensions;
 using System.Data.Linq;
-using MelmeLin.Common.BLL.Entities;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {

@@ -5,7 +5,6 @@ using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.Tokens;
-using MelmeLin.Common.UI.Wizards.Containers;
 using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
 

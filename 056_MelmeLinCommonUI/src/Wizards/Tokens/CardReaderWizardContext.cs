@@ -2,9 +2,7 @@ using MelmeLin.Admin.Interfaces.Entities;
 using SYRERIX.WizardFramework;
 using System.ServiceModel;
 using MelmeLin.Common.Tokens;
-using MelmeLin.IServices;
 using MelmeLin.Admin.Interfaces.Actions;
-using MelmeLin.Admin.Interfaces.Services;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Common.UI.Localization;
 
@@ -12,7 +10,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 {
     /// <summary>
     /// Context for card reader wizards. Because this is a subclass, TokenEntityType on this context
-    /// reports USBToken.
+    /// reports CardReader.
     /// </summary>
     public class CardReaderWizardContext : TokenWizardContext
     {

@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using MelmeLin.Common.Challenge;
 using MelmeLin.Common.UI.Localization;
-using MelmeLin.Common.KnownFormats;
 using MelmeLin.Common.Tokens;
 using SYRERIX.WizardFramework;
 
@@ -42,7 +40,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             // Phone (any state other than Online checked) is saved as Offline; this runs on every
             // Next, so the last choice wins when the page is revisited.
             WizardContext.CRParams.ConnectionMode =
-                rbOnline.Checked ? CRConnectionMode.Online : CRConnectionMode.Offline;
+                rbOnline.Checked ? CRConnectionMode.Online : CRConnectionMode.ByPhone;
         }
 
         /// <summary>

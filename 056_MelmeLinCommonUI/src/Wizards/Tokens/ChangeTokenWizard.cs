@@ -4,17 +4,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SYRERIX.WizardFramework;
-using MelmeLin.Admin.Common;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.Localization;
-using MelmeLin.Common.Net.Containers;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Localization;
-using MelmeLin.Common.UI.Util;
+using Resources = MelmeLin.Common.UI.Localization.Resources;
+using Messages = MelmeLin.Common.UI.Localization.Messages;
 using MelmeLin.Common.Extensibility;
-using SYRERIX.Common.Extensions;
 using MelmeLin.Admin.Interfaces.Actions.Enroll;
-using MelmeLin.Common.Misc;
 using MelmeLin.Admin.Interfaces.DataObject;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
@@ -117,7 +114,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 if (a.UnlockUserPIN)
                     values.Add(new WizardConfirmationItem(Messages.AppletEnrollParamInfoPage_UnlockPIN, (a.UnlockUserPIN ? Messages.Common_Yes : Messages.Common_No), appletName));
 
-                if (a.AuthType != AuthFactorType.None)
+                if (a.AuthType != AuthFactorType.Unknown)
                 {
                     // When fingerprints are not re-enrolled the existing ones are kept, and that
                     // row is shown in red so the choice stands out on the confirmation page.

@@ -22,7 +22,7 @@ using AuthenticatorStatus = MelmeLin.CryptoCore.Model.AuthenticatorStatus;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {
-    public class ClientEnrollManager : ClientEnrollManagerBase
+    public partial class ClientEnrollManager : ClientEnrollManagerBase
     {
         private bool m_ExecuteEnrollExtensions;
 
@@ -87,9 +87,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             {
                 if (WizardContext.TokenWizardType == TokenWizardType.Publish || WizardContext.TokenWizardType == TokenWizardType.Change)
                 {
-                    if (enrollParam.InitType == TokenInitializationType.InitAndCreate)
+                    if (enrollParam.InitType == TokenInitializationType.Format)
                     {
-                        if (enrollParam.AuthType == AuthFactorType.None)
+                        if (enrollParam.AuthType == AuthFactorType.Unknown)
                             throw new Exception("Not supported auth type.");
                         if (WizardHandler.IsAdminContext)
                         {
@@ -109,7 +109,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                     }
                     if (enrollParam.InitType == TokenInitializationType.CreateOnly)
                         return SetAppletEnrollParamType.Create;
-                    if (enrollParam.InitType == TokenInitializationType.InitOnly)
+                    if (enrollParam.InitType == TokenInitializationType.Init)
                         return enrollParam.ChangeLabel || enrollParam.ChangeUsage ? SetAppletEnrollParamType.InitAndCreate : SetAppletEnrollParamType.Create;
                 }
                 // Wizard types other than Publish and Change, and InitAndCreate with no matching
@@ -185,7 +185,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             // Admin sessions are checked first because the lock check below relies on
             // OpenAdminSessionException being set or cleared for each applet.
             var enrollAppletParams = m_WizardContext.EnrollAppletParams;
-            var existsInitAndCreate = enrollAppletParams.Any(a => a.InitType == TokenInitializationType.InitAndCreate);
+            var existsInitAndCreate = enrollAppletParams.Any(a => a.InitType == TokenInitializationType.Format);
 
             // АРМ администратора: сначала пытаемся открыть сессию с помощью СА, а если нет сертификата, то PIN
             if (m_WizardHandler.IsAdminContext && existsInitAndCreate)
@@ -193,7 +193,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 // если какие-то апплеты требуют инициализации, то делаем это всегда от имени администратора
                 OnSetAction(Localization.Messages.ClientEnrollManager_CheckAdminSession);
 
-                foreach (var enrollParam in enrollAppletParams.Where(a => a.InitType == TokenInitializationType.InitAndCreate))
+                foreach (var enrollParam in enrollAppletParams.Where(a => a.InitType == TokenInitializationType.Format))
                 {
                     try
                     {
@@ -396,7 +396,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 {
                     // если был сброшен PIN-код администратором и установлен признак вынужденной негенерации PIN-кода
                     // то необходимо установить соответствующий признак приложения в токен
-                    if (a.InitType == TokenInitializationType.InitOnly && a.EnforceUserPinChange && !String.IsNullOrEmpty(a.UserPIN))
+                    if (a.InitType == TokenInitializationType.Init && a.EnforceUserPinChange && !String.IsNullOrEmpty(a.UserPIN))
                     {
                         SYRERIX.Common.Helpers.CheckNull(WizardContext.PhysicalToken, "WizardContext.PhysicalToken");
                         SYRERIX.Common.Helpers.CheckNullOrEmpty(WizardContext.PhysicalToken.TokenId, "WizardContext.PhysicalToken.TokenId");
@@ -460,7 +460,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 
             var serverToken = new Admin.Interfaces.Entities.Token(m_WizardContext.PhysicalToken, m_WizardHandler.TokenModels);
             // State stays None until the server reports it during enrollment.
-            serverToken.State = TokenStateMask.None; // информацию о состоянии получим при выпуске
+            serverToken.State = TokenStateMask.Unknown; // информацию о состоянии получим при выпуске
 
             // A token built here is also stored in the context, so later steps use the same
             // instance.
@@ -488,7 +488,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             }
 
             // проверить, что апплет поддерживает вход администратора по C-R
-            if (!physicalApplet.Capabilities.HasFlag(Capability.AdminChangeUserCredentials))
+            if (!physicalApplet.Capabilities.HasFlag(Capability.ChangeUserCredentialsByAdmin))
             {
                 throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_APPLET_DOESNT_SUPPORT_CHANGING_USER_CREDENTIALS_BY_ADMIN, physicalApplet.DisplayName);
             }
@@ -496,7 +496,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             // открыть сессию администратору
             try
             {
-                if (physicalApplet.Capabilities.HasFlag(Capability.CRAdmAuth))
+                if (physicalApplet.Capabilities.HasFlag(Capability.ChallengeResponse))
                 {
                     // The session is opened only to prove the admin credentials work and is
                     // disposed at once; a failure is wrapped with a localized message and recorded

@@ -170,7 +170,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 
                 // Fingerprint rows apply only to applets whose authentication is not
                 // password-only.
-                if (a.AuthType != AuthFactorType.Password)
+                if (a.AuthType != AuthFactorType.Pin)
                 {
                     // When fingerprints will not be re-enrolled, the row says the current ones are
                     // kept and is shown in red, so it stands out on the confirmation page.

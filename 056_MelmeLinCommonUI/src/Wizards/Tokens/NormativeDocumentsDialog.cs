@@ -14,6 +14,7 @@ using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Common.UI;
 using MelmeLin.Common.UI.Wizards.Tokens;
+using MelmeLin.Admin.Interfaces.Entities.EMS.NormativeDocument;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {

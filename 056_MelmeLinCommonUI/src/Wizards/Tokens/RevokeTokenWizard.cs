@@ -10,9 +10,6 @@ using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Extensibility;
 using SYRERIX.WizardFramework;
-using SrvProxy = MelmeLin.Admin.Interfaces.Proxy;
-using Ci = MelmeLin.Admin.Interfaces.Entities.CommonInfo;
-using Constants = MelmeLin.Common.Constants;
 using Messages = MelmeLin.Common.UI.Localization.Messages;
 using Resources = MelmeLin.Common.UI.Localization.Resources;
 

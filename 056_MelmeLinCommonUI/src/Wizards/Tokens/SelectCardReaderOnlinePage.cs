@@ -13,7 +13,6 @@ using SYRERIX.WizardFramework;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.Entities.CardReaders;
 using MelmeLin.Common.Localization;
-using MelmeLin.Common.Localization.Enums;
 using MelmeLin.Common.Tokens;
 
 #region using PostSharp Aspects
@@ -498,7 +497,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 
 			pictureBoxProgress.Visible = inProgress;
 			pictureBoxSearch.Visible = !inProgress;
-			waitUIControl3.Mode = inProgress ? HeavyTaskExecutors.WaitUIControlMode.ProgressBar : HeavyTaskExecutors.WaitUIControlMode.Error;
+			waitUIControl3.Mode = inProgress ? HeavyTaskExecutors.WaitUIControlMode.InProgress : HeavyTaskExecutors.WaitUIControlMode.Error;
 			waitUIControl3.Caption = caption;
 			waitUIControl3.Description = description;
 			// During progress or error the wait panel replaces the list, so the list is hidden and
@@ -736,7 +735,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 			this.waitUIControl3.Caption = "Обновление подключенных ключевых носителей";
 			this.waitUIControl3.Description = "Пожалуйста подождите...";
 			this.waitUIControl3.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
-			this.waitUIControl3.Mode = MelmeLin.Common.UI.HeavyTaskExecutors.WaitUIControlMode.ProgressBar;
+			this.waitUIControl3.Mode = MelmeLin.Common.UI.HeavyTaskExecutors.WaitUIControlMode.InProgress;
 			this.waitUIControl3.Name = "waitUIControl3";
 			// 
 			// SelectCardReaderOnlinePage

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PostSharp.Aspects;
 using SYRERIX.Common.Tracing;
+using SYRERIX.WizardFramework;
 
 using System.ComponentModel;
 using System.Drawing;
@@ -15,12 +16,13 @@ using System.ServiceModel;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.Entities.Tokens;
-using MelmeLin.Admin.Interfaces.OnlineDevices;
 using MelmeLin.Common;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.HeavyTaskExecutors;
 using MelmeLin.Common.UI.Localization;
+using Resources = MelmeLin.Common.UI.Localization.Resources;
+using Messages = MelmeLin.Common.UI.Localization.Messages;
 using SYRERIX.Common.Net35Extensions;
 using SYRERIX.Common.Net35Extensions.UI;
 
@@ -252,7 +254,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
         {
             // A token counts as biometric if any applet reports BiometricMatch. Applets is
             // non-null here because ValidateImpl checked it first.
-            return physicalToken.Applets.Any(a => a.Capabilities.HasFlag(Capability.BiometricMatch));
+            return physicalToken.Applets.Any(a => a.Capabilities.HasFlag(Capability.BioAuth));
         }
 
         /// <summary>
@@ -280,7 +282,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 // when the wizard was about to go straight to it. An index of 0 or less means the
                 // page is absent or first, so nothing is skipped.
                 if (additionalFieldsPageIndex > 0 && WizardContext.Token != null &&
-                    WizardContext.Token.State != TokenStateMask.None && NextIndex == additionalFieldsPageIndex)
+                    WizardContext.Token.State != TokenStateMask.Unknown && NextIndex == additionalFieldsPageIndex)
                     NextIndex = NextIndex + 1;
             }
             catch (Exception ex)
@@ -467,7 +469,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                                         throw;
                                     }
                                     // A token not stored on the server shows as None.
-                                    var state = (TokenStateMask)(savedToken != null ? savedToken.State : TokenStateMask.None);
+                                    var state = (TokenStateMask)(savedToken != null ? savedToken.State : TokenStateMask.Unknown);
                                     ListViewItem item = new ListViewItem();
                                     item.Text = token.ModelName;
                                     item.UseItemStyleForSubItems = true;
@@ -593,7 +595,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             _lvTokens.Items.Clear();
             pictureBoxProgress.Visible = inProgress;
             pictureBoxSearch.Visible = !inProgress;
-            waitUIControl3.Mode = inProgress ? WaitUIControlMode.Indeterminate : WaitUIControlMode.ZeroState;
+            waitUIControl3.Mode = inProgress ? WaitUIControlMode.InProgress : WaitUIControlMode.Error;
             waitUIControl3.Caption = caption;
             waitUIControl3.Description = description;
             // Exactly one of the wait panel and the list is visible. The wait panel shows for both
@@ -647,7 +649,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                         var existToken = token.Token;
                         // The wrapper carries the stored token, if any, so no server call per row
                         // is needed here, unlike the background path.
-                        var state = (TokenStateMask)(existToken != null ? existToken.State : TokenStateMask.None);
+                        var state = (TokenStateMask)(existToken != null ? existToken.State : TokenStateMask.Unknown);
                         ListViewItem item = new ListViewItem();
                         item.Text = token.ModelName;
                         item.UseItemStyleForSubItems = true;
@@ -864,7 +866,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             this.waitUIControl3.Caption = "Обновление подключенных ключевых носителей";
             this.waitUIControl3.Description = "Пожалуйста подождите...";
             this.waitUIControl3.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
-            this.waitUIControl3.Mode = MelmeLin.Common.UI.HeavyTaskExecutors.WaitUIControlMode.Indeterminate;
+            this.waitUIControl3.Mode = MelmeLin.Common.UI.HeavyTaskExecutors.WaitUIControlMode.InProgress;
             this.waitUIControl3.Name = "waitUIControl3";
             // 
             // SelectTokenOnlinePage

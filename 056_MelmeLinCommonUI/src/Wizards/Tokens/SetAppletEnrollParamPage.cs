@@ -15,7 +15,6 @@ using MelmeLin.CryptoCore.UI;
 using SYRERIX.Common.Passwords;
 using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
-using SYRERIX.Common.UI.Dialogs;
 using SYRERIX.WizardFramework;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
@@ -120,7 +119,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             bool resetUserPINNotAvailable = enrollWizardAppletParams.OpenAdminSessionException != null;
 
             bool containsBiometrics = enrollWizardAppletParams.AuthType.ContainsBio();
-            bool biometricsOnly = enrollWizardAppletParams.AuthType == AuthFactorType.BIO;
+            bool biometricsOnly = enrollWizardAppletParams.AuthType == AuthFactorType.Bio;
 
             // The PIN counts as blocked only when an unlock is requested and the unlock method is
             // PUK.
@@ -139,7 +138,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             // Only PINorBIO lets the operator change the fingerprint requirement; otherwise it
             // stays as loaded.
             chbRequireEnrollFingers.Enabled = chbRequireEnrollFingers.Visible && !resetUserPINNotAvailable &&
-                                              enrollWizardAppletParams.AuthType == AuthFactorType.PINorBIO;
+                                              enrollWizardAppletParams.AuthType == AuthFactorType.PinOrBio;
 
             // This assignment decides the checkbox state shown on entry. It is forced on when the
             // PIN is blocked and a PUK is expected, even outside the admin context.
@@ -282,7 +281,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                                 // the session is disposed at once. On success UnlockUserPIN is
                                 // cleared, so a later OnValidate does not try again and the page
                                 // no longer counts as locked.
-                                using (tokenService2.OpenSession(WizardContext.Token.GlobalId, applet.GlobalId, TokenAuthType.PUKCode, currentEnrollDeviceInfo.PukCode)) { }
+                                using (tokenService2.OpenSession(WizardContext.Token.GlobalId, applet.GlobalId, TokenAuthType.PUK, currentEnrollDeviceInfo.PukCode)) { }
                                 currentEnrollDeviceInfo.UnlockUserPIN = false;
                             }
                             catch (Exception ex)

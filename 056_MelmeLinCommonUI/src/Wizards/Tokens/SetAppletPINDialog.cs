@@ -10,7 +10,6 @@ using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Localization;
-using SYRERIX.Common.UI.CustomComponents;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {
@@ -144,7 +143,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                     lblResetUserPINNotification.Visible = false;
                     // The checkbox is visible for any auth type containing bio, but editable only
                     // when the type is exactly BIO.
-                    chbRequireEnrollFingers.Enabled = EnrollAppletParams.AuthType == AuthFactorType.BIO;
+                    chbRequireEnrollFingers.Enabled = EnrollAppletParams.AuthType == AuthFactorType.Bio;
                 }
             }
             else

@@ -7,13 +7,10 @@ using SYRERIX.WizardFramework;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
-using MelmeLin.Common.Challenge;
-using MelmeLin.Common.Config;
-using MelmeLin.Common.KnownFormats;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Localization;
-using MelmeLin.Common.UI.Managers;
+using Messages = MelmeLin.Common.UI.Localization.Messages;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {
@@ -140,7 +137,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                             // A token not yet in the context is built from the connected device
                             // and marked with state None, which means unregistered.
                             newToken = new Token(physicalToken, WizardHandler.TokenModels);
-                            newToken.State = TokenStateMask.None;
+                            newToken.State = TokenStateMask.Unknown;
                         }
                         else
                         {
@@ -183,7 +180,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                                 // An unknown token is treated as new, with state None, just like
                                 // the case with no token in the context.
                                 newToken = new Token(physicalToken, WizardHandler.TokenModels);
-                                newToken.State = TokenStateMask.None;
+                                newToken.State = TokenStateMask.Unknown;
                             }
                         }
                         // A token without applets cannot be enrolled, so it is rejected whatever
@@ -203,7 +200,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                             // that page exists; otherwise, or for registered tokens, to the
                             // pre-enrollment page. A missing page gives index -1 from GetPageIndex
                             // and is skipped.
-                            NextIndex = nextPageIndex >= 0 && WizardContext.Token != null && WizardContext.Token.State == TokenStateMask.None ? nextPageIndex : Wizard.GetPageIndex(typeof(PrepareEnrollPageEx).Name);
+                            NextIndex = nextPageIndex >= 0 && WizardContext.Token != null && WizardContext.Token.State == TokenStateMask.Unknown ? nextPageIndex : Wizard.GetPageIndex(typeof(PrepareEnrollPageEx).Name);
                         }
                     }
                     catch (Exception ex)

@@ -70,9 +70,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 			AddRuleSet(
 				new[] 
 				{
-					TokenStateMask.Usage,
-					TokenStateMask.Synced,
-					TokenStateMask.Desynced,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
 				},
 				new[] 
 				{
@@ -107,9 +107,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 			AddRuleSet(
 				new[] 
 				{
-					TokenStateMask.Usage,
-					TokenStateMask.Synced,
-					TokenStateMask.Desynced,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
 				},
 				new[] 
 				{
@@ -127,9 +127,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 				new[] 
 				{
 					TokenStateMask.Assigned,
-					TokenStateMask.Usage,
-					TokenStateMask.Synced,
-					TokenStateMask.Desynced,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
 				},
 				new[] 
 				{
@@ -146,9 +146,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 			AddRuleSet(
 				new[] 
 				{
-					TokenStateMask.Usage,
-					TokenStateMask.Synced,
-					TokenStateMask.Desynced,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
+					TokenStateMask.InUsage,
 				},
 				new[] 
 				{

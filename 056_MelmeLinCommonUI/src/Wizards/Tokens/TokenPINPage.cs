@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using MelmeLin.Admin.Interfaces.Entities;
 using SYRERIX.WizardFramework;
 using MelmeLin.Admin.Interfaces;
-using MelmeLin.Common.UI.Wizards.Profiles;
 using SYRERIX.Common.Tracing;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Interfaces;
 using SYRERIX.Common.Passwords;
-using SYRERIX.Common.ContentTypes;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {

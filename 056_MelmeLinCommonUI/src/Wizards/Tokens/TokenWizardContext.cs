@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using MelmeLin.Admin.Interfaces.Entities;
 using SYRERIX.WizardFramework;
-using MelmeLin.Admin.Interfaces.Services;
 using MelmeLin.Admin.Interfaces.Actions;
 using System.ServiceModel;
-using MelmeLin.IServices;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Common.Crypto;
@@ -78,7 +76,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 		/// <summary>
 		/// Returns type of entity to work with (Smart cart, USB token, Software token).
 		/// </summary>
-		public TokenEntityType TokenEntityType { get { return GetType() == typeof(TokenWizardContext) ? TokenEntityType.SmartCard : TokenEntityType.USBToken; } }
+		public TokenEntityType TokenEntityType { get { return GetType() == typeof(TokenWizardContext) ? TokenEntityType.Token : TokenEntityType.CardReader; } }
 
 		/// <summary>
 		/// Returns target account system id.
@@ -217,7 +215,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                         validTokenStates = new TokenStateMask[] { TokenStateMask.Registered };
                         break;
                     case TokenWizardType.Sync:
-                        validTokenStates = new TokenStateMask[] { TokenStateMask.Issued, TokenStateMask.Active, TokenStateMask.Suspended };
+                        validTokenStates = new TokenStateMask[] { TokenStateMask.InUsage, TokenStateMask.InUsage, TokenStateMask.Locked };
                         break;
                 }
 

@@ -25,7 +25,18 @@ namespace MelmeLin.Admin.Interfaces.Actions.Enroll
     PIN,
 
     [EnumMember]
-    PINAndLabel
+    PINAndLabel,
+
+    // Named by the enroll wizards (056): what the manager decides per applet and the page shows.
+    [EnumMember] Create,
+    [EnumMember] InitAndCreate,
+    [EnumMember] CreateNoAdmin,
+    [EnumMember] InitAndCreateNoAdmin,
+    [EnumMember] Enroll,
+    [EnumMember] EnrollWithoutPassword,
+    [EnumMember] EditOnly,
+    [EnumMember] EditPIN,
+    [EnumMember] PINCodesOnly
   }
 
   /// <summary>
