@@ -12,14 +12,8 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Aladdin.ASD;
 using Aladdin.ASDCPI;
-using Aladdin.CAPI;
-using Aladdin.HDD;
 using MelmeLin.Common;
-using MelmeLin.Common.Actions;
-using MelmeLin.Common.Configuration;
-using MelmeLin.Common.DataTransferObjects;
 using MelmeLin.Common.Interfaces;
 using SYRERIX.Common;
 using SYRERIX.Common.Host;
@@ -28,18 +22,12 @@ namespace MelmeLin.Cryptography
 {  
     public partial class Certificate : IDisposable
     {
-        //pointer to C++ library class with ISDCertificate interface link
-        private unsafe ah* certPtr;
+        //handle of the plug-in's certificate object (ISDCertificate)
+        private IntPtr certPtr;
 
-        /// <summary>
-        /// The interface pointer is read from the first pointer-sized field at certPtr, so certPtr
-        /// has to point at a live native object whenever this property is read.
-        /// </summary>
-        internal unsafe ISDCertificate* NativePointer { get { return *(ISDCertificate**)this.certPtr; } }
+        internal IntPtr NativePointer { get { return this.certPtr; } }
 
         private bool disposed;
-
-        private unsafe SCardAuth* m_SCardAuth;
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
@@ -63,10 +51,10 @@ namespace MelmeLin.Cryptography
 {
     public partial class ClientKey : WithCounters, IDisposable
     {
-        //pointer to C++ library class with ISDClientKey interface link
-        private unsafe ai* keyPtr;
+        //handle of the plug-in's client key object (ISDClientKey)
+        private IntPtr keyPtr;
 
-        internal unsafe ISDClientKey* NativePointer { get { return *(ISDClientKey**)this.keyPtr; } }
+        internal IntPtr NativePointer { get { return this.keyPtr; } }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
@@ -91,8 +79,8 @@ namespace MelmeLin.Cryptography
         // server key sector size in bytes
         private static int sectorSize = 512;// in bytes
 
-        //pointer to C++ library class with ISDServerKey interface link
-        private unsafe ed* keyPtr;
+        //handle of the plug-in's server key object (ISDServerKey)
+        private IntPtr keyPtr;
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
@@ -117,8 +105,8 @@ namespace MelmeLin.Cryptography
          // mutex for allocate pointer
         private static Mutex mutex = new Mutex();
 
-        //pointer to C++ library class with ISDAlgorithm interface link
-        private unsafe aj* algPtr;
+        //handle of the plug-in's algorithm object (ISDAlgorithm)
+        private IntPtr algPtr;
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
@@ -140,18 +128,10 @@ namespace MelmeLin.Cryptography
 {
     public partial class ServerNortaViovider : ICryptoTransport, IDisposable
     {
-        //pointer to C++ library class with ISDServerProvider interface link
-        private unsafe ak* serverPtr;
+        //handle of the plug-in's server provider object (ISDServerProvider)
+        private IntPtr serverPtr;
 
-        // internal pointer area
-
-        private unsafe EAPDriverProvider* driverProv;
-
-        /// <summary>
-        /// Same layout rule as Certificate: the ISDServerProvider pointer is the first field at
-        /// serverPtr, which must be allocated before this is read.
-        /// </summary>
-        internal unsafe ISDServerProvider* NativePointer { get { return *(ISDServerProvider**)this.serverPtr; } }
+        internal IntPtr NativePointer { get { return this.serverPtr; } }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
@@ -178,11 +158,9 @@ namespace MelmeLin.Cryptography
         // only one instance
         private static GCHandle delegateGCH = new GCHandle();
 
-        private unsafe al* clientPtr;
+        private IntPtr clientPtr;
 
-        private unsafe ProvProxy* m_ProvProxy;
         private ICryptoTransport m_Proxy;
-        private unsafe SCardAuth* m_SCardAuth;
 
         private string BuildFileName(string FileName)
         {
@@ -400,7 +378,7 @@ namespace MelmeLin.Cryptography
         
         private static GCHandle delegateSCardPIN = new GCHandle();
 
-        private unsafe HINSTANCE__* m_library;
+        private PluginModule m_library;
 
         private PerformanceCounted m_Counters;
 
@@ -412,7 +390,7 @@ namespace MelmeLin.Cryptography
 
         private Guid m_PluginID;
 
-        private unsafe SCardAuth* m_SCardAuth;
+        private IntPtr m_Plugin;
 
         public Version Version
         {

@@ -6,7 +6,7 @@ namespace MelmeLin.Cryptography
     /// Takes a method id and an input blob and returns a pointer to the result; both are unmanaged
     /// pointers.
     /// </summary>
-    internal unsafe delegate InvokeResult* InvokeDelegate(int MethodId, ASDCPI.SDP_BLOB* DataIn);
+    internal unsafe delegate Aladdin.ASDCPI.InvokeResult* InvokeDelegate(int MethodId, Aladdin.ASDCPI.SDP_BLOB* DataIn);
     internal unsafe delegate char* InvokeSCardPIN();
 
 
