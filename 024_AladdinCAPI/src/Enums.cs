@@ -22,7 +22,10 @@ namespace Aladdin.CAPI
         PUK = 2,
         DigitalSignPin = 3,
         Bio = 4,
-        ChallengeResponse = 5
+        ChallengeResponse = 5,
+        EXTENDED_SECURITY_PIN = 6,
+        SECURITYPHRASE = 7,
+        FIPS_USER_PIN = 8
     }
 
     public enum EnumTokenInterfaces

@@ -24,7 +24,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
         #region IAppletDescription members
 
         public CAppCryptotoken(IEnvironment environment, CardSenderHolder cardSender, IReaderSession session)
-            : base(environment, session, JcAppletEnum.eToken_Gost)
+            : base(environment, session, JcAppletEnum.modelGost)
         {
             m_CardSender = cardSender;
             m_Services = new Hashtable();

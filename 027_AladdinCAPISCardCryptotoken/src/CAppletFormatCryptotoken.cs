@@ -38,7 +38,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
 
         #endregion
 
-        private ILog m_logger;
+        private log4net.ILog m_logger;
         private IReaderSession m_session;
         private CardSenderHolder m_scard;
         #region Constructors
@@ -71,6 +71,65 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
             return thread;
         }
 
+        /// <summary>
+        /// The current SO PIN is checked by a login before the token is initialized with it and
+        /// the label; then the SO PIN is changed and, if asked, the user PIN set. The result goes
+        /// only to formatStatus.
+        /// </summary>
+        public virtual void Execute(FormatParams formatParams, ProgressCallback formatStatus)
+        {
+            m_logger.Info("Format");
+            String currentSOPIN = formatParams["currentSOPIN"].Value;
+            String soPIN = formatParams["soPIN"].Value;
+            String userPIN = formatParams["userPIN"].Value;
+            String label = formatParams["label"].Value;
+            ProgressCallback status = new ProgressCallback(NoOperation);
+            status += formatStatus;
+            UInt32? slot = null;
+            using (JcModule module = new JcModule())
+            {
+                try
+                {
+                    slot = SearchSlotID(module, (Reader)m_session.Reader);
+                    module.CloseAllSessions(slot.Value);
+
+                    UInt32 hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+                    module.Login(hSession, CKU.SO, currentSOPIN);
+                    module.CloseAllSessions(slot.Value);
+
+                    module.InitToken(slot.Value, currentSOPIN, label);
+
+                    hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+                    module.Login(hSession, CKU.SO, currentSOPIN);
+                    module.SetPIN(hSession, currentSOPIN, soPIN);
+                    module.Logout(hSession);
+
+                    if (formatParams["initUserPIN"].ValueAsBoolean)
+                    {
+                        module.Login(hSession, CKU.SO, soPIN);
+                        module.InitPIN(hSession, userPIN);
+                        module.Logout(hSession);
+                    }
+                    status(m_session, true, String.Empty);
+                }
+                catch (Exception ex)
+                {
+                    String message = String.Format(Aladdin.CAPI.SCard.Localization.CommonMessage.E_INIT_APPLET, ex.Message);
+                    m_logger.Error(message);
+                    status(m_session, false, message);
+                }
+                finally
+                {
+                    if (slot.HasValue) module.CloseAllSessions(slot.Value);
+                }
+            }
+        }
+
+        // Сделать устройство текущим
+        public virtual void Select()
+        {
+        }
+
         public virtual String DisplayName(CultureInfo culture)
         {
             m_logger.Info("DisplayName");
@@ -84,9 +143,9 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
             JcModule module = new JcModule();
             // The slot is looked up by reader name and the eToken_Gost kind on every call. The
             // token counts as formatted only if its flags contain Initialized.
-            TokenInfo ti = module.GetTokenInfo(module.FindModelSlot(m_session.Reader.Name, JcAppletEnum.eToken_Gost));
+            TokenInfo ti = module.GetTokenInfo(module.FindModelSlot(m_session.Reader.Name, JcAppletEnum.modelGost));
             Boolean result = false;
-            if (((TokenInfoFlags)(int)ti.Flags & TokenInfoFlags.Initialized) == TokenInfoFlags.Initialized)
+            if (((TokenInfoFlags)(int)ti.Flags & TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED) == TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED)
                 result = true;
             return result;
         }
@@ -106,9 +165,9 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
         {
             UInt32? iSlot = new UInt32?();
             m_logger.Debug("Search slot id by reader name");
-            // The argument 1 asks for the slot list, and each slot is then queried for both its
+            // The argument true asks for slots with a token, and each slot is then queried for both its
             // slot info and its token info.
-            UInt32[] slot_list = pkcs11_module.GetSlotList(1);
+            UInt32[] slot_list = pkcs11_module.GetSlotList(true);
             for (UInt32 i = 0; i < slot_list.Length; i++)
             {
                 SlotInfo info = pkcs11_module.GetSlotInfo(slot_list[i]);

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
     /// </summary>
     public class CCryptotokenAppProvider : IAppletProvider
     {
-        private ILog _log;
+        private log4net.ILog _log;
 
 
 
@@ -37,7 +37,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
         public virtual LockRequierdEnum LockRequired
         {
             // This provider declares that it needs the auxiliary lock.
-            get { return LockRequierdEnum.AuxiliaryRequired; }
+            get { return LockRequierdEnum.needLock; }
         }
         public virtual IAppletDescription[] SupportedApplets
         {
@@ -60,7 +60,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
             {
                 // No applet is reported unless the module has an eToken_Gost slot for this reader
                 // name, and in that case an empty array is returned rather than null.
-                if (!module.SlotExists(readerSession.Reader.Name, JcAppletEnum.eToken_Gost))
+                if (!module.SlotExists(readerSession.Reader.Name, JcAppletEnum.modelGost))
                 {
                     return applets;
                 }

@@ -17,7 +17,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
         /// </summary>
         /// <param name="readerName">Имя ридера</param>
         /// <param name="slot">Слот для pkcs#11</param>
-        public CryptotokenInfo(string readerName, uint slot) : base(readerName, JcAppletEnum.eToken_Gost, slot) { }
+        public CryptotokenInfo(string readerName, uint slot) : base(readerName, JcAppletEnum.modelGost, slot) { }
 
         /// <summary>
         /// Конструтор без параметров

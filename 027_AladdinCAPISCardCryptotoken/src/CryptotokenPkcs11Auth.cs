@@ -14,12 +14,12 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
         /// Конструктор класса.
         /// </summary>
         /// <param name="session">Сессия с картой через PCSC-провайдер</param>
-        public CryptotokenPkcs11Auth(ReaderSession session) : base(session, JcAppletEnum.eToken_Gost) { }
+        public CryptotokenPkcs11Auth(ReaderSession session) : base(session, JcAppletEnum.modelGost) { }
 
         /// <summary>
         /// Конструктор класса.
         /// </summary>
-        public CryptotokenPkcs11Auth() : base(JcAppletEnum.eToken_Gost) { }
+        public CryptotokenPkcs11Auth() : base(JcAppletEnum.modelGost) { }
 
         /// <summary>
         /// Имя сервиса.

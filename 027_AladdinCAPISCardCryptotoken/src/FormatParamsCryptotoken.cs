@@ -12,16 +12,16 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
 		{
             // Each PIN parameter takes 6 to 32 characters; the label takes 1 to 32. The default
             // PIN value is the same for all three PIN entries.
-            this.Add(new AppletFormatParam("currentSOPIN", AppletFormatParamType.StringParam, "1234567890"
+            this.Add(new AppletFormatParam("currentSOPIN", AppletFormatParamType.String, "1234567890"
                                             , string.Empty, "Current so pin", 6,32));
-            this.Add(new AppletFormatParam("soPIN", AppletFormatParamType.StringParam, "1234567890"
+            this.Add(new AppletFormatParam("soPIN", AppletFormatParamType.String, "1234567890"
                                             , string.Empty, "New/current SO PIMN", 6,32));
-            this.Add(new AppletFormatParam("userPIN", AppletFormatParamType.StringParam, "1234567890"
+            this.Add(new AppletFormatParam("userPIN", AppletFormatParamType.String, "1234567890"
                                             , string.Empty, "New user PIN", 6,32));
-			this.Add(new AppletFormatParam("label", AppletFormatParamType.StringParam, "JaCarta ГОСТ"
+			this.Add(new AppletFormatParam("label", AppletFormatParamType.String, "JaCarta ГОСТ"
 												, string.Empty, "Token label", 1, 32));
             // Boolean parameters carry their default as the string "true", not as a bool.
-            this.Add(new AppletFormatParam("initUserPIN", AppletFormatParamType.BoolParam, "true"
+            this.Add(new AppletFormatParam("initUserPIN", AppletFormatParamType.Boolean, "true"
                                                 , string.Empty, "Whether to init user PIN"));
         }
 	}

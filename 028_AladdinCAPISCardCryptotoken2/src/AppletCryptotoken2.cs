@@ -36,7 +36,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         }
 
         public AppletCryptotoken2(IEnvironment environment, IReaderSession readerSession)
-            : base(environment, readerSession, JcAppletEnum.CRYPTOTOKEN2)
+            : base(environment, readerSession, JcAppletEnum.modelGost2)
         {
             m_Logger.Debug("ctor AppletCryptotoken2(ITokenEnvironment environment, IReaderSession readerSession)");
         } 
@@ -85,7 +85,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             }
             catch (Exception ex)
             {
-                issues.Add(new EnviromentIssue(EnviromentIssueType.Error, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
+                issues.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
             }
             return issues;
         }

@@ -18,13 +18,13 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         /// </summary>
         protected CPkcs11LoginProtocol m_Pkcs11LoginProtocol_ContextSpecific;
 
-        public AuthCryptotoken2() : base(JcAppletEnum.CRYPTOTOKEN2)
+        public AuthCryptotoken2() : base(JcAppletEnum.modelGost2)
         {
             m_Pkcs11LoginProtocol_ContextSpecific = new CPkcs11LoginProtocol(m_Module);
         }
 
         public AuthCryptotoken2(ReaderSession readerSession)
-            : base(readerSession, JcAppletEnum.CRYPTOTOKEN2)
+            : base(readerSession, JcAppletEnum.modelGost2)
         {
             m_Pkcs11LoginProtocol_ContextSpecific = new CPkcs11LoginProtocol(m_Module);
         }
@@ -53,7 +53,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             // NotSupportedException.
             switch (pinType)
             {
-                case TAuthType.SIGNATURE_PIN:
+                case TAuthType.DSPIN:
 
                     uint slot = JcPkcs11Module.FindModelSlot(ReaderSessionObject.Reader.Name, this.JcAppletType);
 
@@ -87,17 +87,17 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         {
             switch (authType)
             {
-                case TAuthType.USER_PIN:
+                case TAuthType.User:
 
-                    m_Pkcs11LoginProtocol_User.SetAuthenticator(TAuthType.USER_PIN, authObj);
+                    m_Pkcs11LoginProtocol_User.SetAuthenticator(TAuthType.User, authObj);
 
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_User);
 
                     break;
 
-                case TAuthType.SO_PIN:
+                case TAuthType.Admin:
 
-                    m_Pkcs11LoginProtocol_Admin.SetAuthenticator(TAuthType.SO_PIN, authObj);
+                    m_Pkcs11LoginProtocol_Admin.SetAuthenticator(TAuthType.Admin, authObj);
 
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_Admin);
 
@@ -113,9 +113,9 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
 
                     break;
 
-                case TAuthType.SIGNATURE_PIN:
+                case TAuthType.DSPIN:
 
-                    m_Pkcs11LoginProtocol_ContextSpecific.SetAuthenticator(TAuthType.SIGNATURE_PIN, authObj);
+                    m_Pkcs11LoginProtocol_ContextSpecific.SetAuthenticator(TAuthType.DSPIN, authObj);
 
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_ContextSpecific);
 
@@ -150,27 +150,27 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             CPkcs11LoginProtocol loginAuth = m_active_authenticators.First() as CPkcs11LoginProtocol;
 
             // Если протокол аутентификации не задан (не должно происходить)
-            if (loginAuth.AuthType == TAuthType.NO_AUTH)
+            if (loginAuth.AuthType == TAuthType.NotDefined)
             {
                 throw new System.ComponentModel.InvalidEnumArgumentException(CommonMessage.E_NO_AUTH_TYPE_SELECTED);
             }
 
             switch (loginAuth.AuthType)
             {
-                case TAuthType.SO_PIN:
+                case TAuthType.Admin:
 
                     switch (authType)
                     {
                         // Standard PKCS#11 SetPIN on the current session, needing the old code
                         // held by the selected protocol.
-                        case TAuthType.SO_PIN:
+                        case TAuthType.Admin:
                             m_Module.SetPIN(Pkcs11Session, loginAuth.GetPin(), newAuthData);
                             break;
 
                         case TAuthType.PUK:
                             // PUK is written through the model-specific call on the slot, not the
                             // session.
-                            UInt32 slot = (m_Module as JcModule).FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.CRYPTOTOKEN2);
+                            UInt32 slot = (m_Module as JcModule).FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelGost2);
                             (m_Module as JcModule).Cryptotoken2.SetPUK(slot, newAuthData);
                             break;
 
@@ -181,20 +181,20 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                     }
                     break;
 
-                case TAuthType.USER_PIN:
+                case TAuthType.User:
 
                     switch (authType)
                     {
-                        case TAuthType.USER_PIN:
+                        case TAuthType.User:
                             m_Module.SetPIN(Pkcs11Session, loginAuth.GetPin(), newAuthData);
                             break;
 
-                        case TAuthType.SIGNATURE_PIN:
-                            UInt32 slot = (m_Module as JcModule).FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.CRYPTOTOKEN2);
+                        case TAuthType.DSPIN:
+                            UInt32 slot = (m_Module as JcModule).FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelGost2);
 
                             // Throws if no signature code protocol was selected; a user code alone
                             // cannot change the signature code.
-                            CPkcs11LoginProtocol cpkcsAuth = m_active_authenticators.First(p => (p as CPkcs11LoginProtocol).AuthType == TAuthType.SIGNATURE_PIN) as CPkcs11LoginProtocol;
+                            CPkcs11LoginProtocol cpkcsAuth = m_active_authenticators.First(p => (p as CPkcs11LoginProtocol).AuthType == TAuthType.DSPIN) as CPkcs11LoginProtocol;
 
                             (m_Module as JcModule).Cryptotoken2.ChangeSignaturePIN(slot, cpkcsAuth.GetPin(), newAuthData);
                             break;
@@ -255,16 +255,16 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         /// </summary>
         private bool CheckCombiantionAuthenticators()
         {
-            if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.SO_PIN))
+            if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.Admin))
             {
                 if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.PUK))
                 {
-                    if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.USER_PIN))
+                    if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.User))
                     {
-                        if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.SIGNATURE_PIN))
+                        if (!(m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.DSPIN))
                         {
-                            if (!((m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.USER_PIN
-                                && (m_active_authenticators.ElementAt(1) as CPkcs11LoginProtocol).AuthType == TAuthType.SIGNATURE_PIN))
+                            if (!((m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.User
+                                && (m_active_authenticators.ElementAt(1) as CPkcs11LoginProtocol).AuthType == TAuthType.DSPIN))
                             {
                                 return true;
                             }

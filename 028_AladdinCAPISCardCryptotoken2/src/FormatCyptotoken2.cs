@@ -21,7 +21,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         /// Base code length; also passed to OpenSession.
         /// </summary>
         private const UInt32 m_MinPinAddition = 6;
-        protected readonly ILog m_logger = LogManager.GetLogger("ServicesLogging");
+        protected readonly log4net.ILog m_logger = LogManager.GetLogger("ServicesLogging");
 
         #endregion Private fields
 
@@ -75,13 +75,13 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                 CheckParamsCompatibility(formatParams);
 
                 // Existing sessions are closed first so the slot is free for the admin login.
-                slot = this.m_Module.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.CRYPTOTOKEN2);
+                slot = this.m_Module.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelGost2);
                 this.m_Module.CloseAllSessions(slot.Value);
 
                 // открываем сессию еще раз, для смены PIN
                 hSession = m_Module.OpenSession(slot.Value, m_MinPinAddition);
                 // авторизация переходом в режим SO
-                m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_SO, currentSOPIN);
+                m_Module.Login(hSession.Value, (int)CKU.SO, currentSOPIN);
                 // This login only verifies currentSOPIN before InitToken erases the token.
                 m_Module.CloseAllSessions(slot.Value);
 
@@ -114,13 +114,13 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                     hSession = m_Module.OpenSession(slot.Value, m_MinPinAddition);
 
                     // авторизация переходом в режим SO
-                    m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_SO, currentSOPIN);
+                    m_Module.Login(hSession.Value, (int)CKU.SO, currentSOPIN);
 
                     // Устанавливаем новые политики
-                    m_Module.Cryptotoken2.SetPinPolicy(slot.Value, CT2PinTypeEnum.CT2_PIN_AUTH, userPin_policy);
+                    m_Module.Cryptotoken2.SetPinPolicy(slot.Value, CT2PinTypeEnum.User, userPin_policy);
                     // Rules are set after InitToken, so the token still holds currentSOPIN at this
                     // point.
-                    m_Module.Cryptotoken2.SetPinPolicy(slot.Value, CT2PinTypeEnum.CT2_PIN_SIGN, dsPin_policy);
+                    m_Module.Cryptotoken2.SetPinPolicy(slot.Value, CT2PinTypeEnum.DigitalSign, dsPin_policy);
 
                     this.m_Module.Logout(hSession.Value);
                     m_Module.CloseAllSessions(slot.Value);
@@ -130,7 +130,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                 // открываем сессию еще раз, для смены PIN
                 hSession = m_Module.OpenSession(slot.Value, m_MinPinAddition);
                 // авторизация переходом в режим SO
-                m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_SO, currentSOPIN);
+                m_Module.Login(hSession.Value, (int)CKU.SO, currentSOPIN);
 
                 // меняем PIN SO для DS сокета
                 m_Module.SetPIN(hSession.Value, currentSOPIN, soPIN);
@@ -140,7 +140,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                 // Инит. PIN для AUTH сокета
                 if (Convert.ToBoolean(formatParams["initUserPIN"].Value))
                 {
-                    m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_SO, soPIN);
+                    m_Module.Login(hSession.Value, (int)CKU.SO, soPIN);
                     m_Module.InitPIN(hSession.Value, userPIN);
                     this.m_Module.Logout(hSession.Value);
                 }
@@ -150,14 +150,14 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                 {
                     // Requires initUserPIN to have set userPIN; CheckParamsCompatibility enforces
                     // this.
-                    m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_USER, userPIN);
+                    m_Module.Login(hSession.Value, (int)CKU.USER, userPIN);
                     m_Module.Cryptotoken2.SetSignaturePIN(slot.Value, formatParams["dsPIN"].Value);
                     this.m_Module.Logout(hSession.Value);
                 }
 
                 if (Convert.ToBoolean(formatParams["initPUK"].Value))
                 {
-                    m_Module.Login(hSession.Value, (int)PKCS11_USER_TYPES.CKU_SO, soPIN);
+                    m_Module.Login(hSession.Value, (int)CKU.SO, soPIN);
                     m_Module.Cryptotoken2.SetPUK(slot.Value, formatParams["soPUK"].Value);
                     this.m_Module.Logout(hSession.Value);
                 }
@@ -207,9 +207,9 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         {
             m_logger.Info("IsFormatted");
             JcModule _module = new JcModule();
-            TokenInfo _ti = _module.GetTokenInfo(_module.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.CRYPTOTOKEN2));
+            TokenInfo _ti = _module.GetTokenInfo(_module.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelGost2));
             Boolean _sopin = false;
-            if (((TokenInfoFlags)_ti.Flags).HasFlag(TokenInfoFlags.TOKEN_FLAGS_SO_IS_SET))
+            if (((TokenInfoFlags)_ti.Flags).HasFlag(TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED))
             {
                 _sopin = true;
             }

@@ -23,8 +23,8 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             this.Add(new AppletFormatParam("userMustChange", AppletFormatParamType.Boolean, "false", null, "User must change PIN"));
             this.Add(new AppletFormatParam("userMustChangeDSPIN", AppletFormatParamType.Boolean, "false", null, "User must change digital sign PIN"));
             // Range 6..13 keeps pinLen minus 6 within 0..7 for the policy addition.
-            this.Add(new AppletFormatParam("pinLen", AppletFormatParamType.UInt, "6", null, "Minimal user pin length", 6, 13));
-            this.Add(new AppletFormatParam("dsPinLen", AppletFormatParamType.UInt, "6", null, "Minimal digital signature PIN length", 6, 13));
+            this.Add(new AppletFormatParam("pinLen", AppletFormatParamType.Int, "6", null, "Minimal user pin length", 6, 13));
+            this.Add(new AppletFormatParam("dsPinLen", AppletFormatParamType.Int, "6", null, "Minimal digital signature PIN length", 6, 13));
             this.Add(new AppletFormatParam("numbers", AppletFormatParamType.Boolean, "false", null, "Number chars"));
             this.Add(new AppletFormatParam("numbersDSPIN", AppletFormatParamType.Boolean, "false", null, "Number chars"));
             this.Add(new AppletFormatParam("special", AppletFormatParamType.Boolean, "false", null, "Special chars"));

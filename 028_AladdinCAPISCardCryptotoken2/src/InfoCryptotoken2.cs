@@ -19,7 +19,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         public InfoCryptotoken2() { }
 
         public InfoCryptotoken2(string readerName, IAppletAuth authService, uint slot)
-            : base(readerName, JcAppletEnum.Cryptotoken2, slot)
+            : base(readerName, JcAppletEnum.modelGost2, slot)
         {
             // The extended info is read once per instance; every later answer reflects the token
             // as it was at construction.
@@ -98,19 +98,19 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             var status = new AutheticatorStatus();
             switch (authenticatorType)
             {
-                case AutheticatorTypeEnum.USER_PIN:
+                case AutheticatorTypeEnum.UserPin:
                     // Unlike the PINTrys methods, counts are filled even when IsSet is false, so
                     // callers must check IsSet before trusting them.
                     status.IsSet = ExtInfo.UserPINState.State == 1;
                     status.MaxErrorCount = ExtInfo.UserPINState.MaxErrorCount;
                     status.ErrorCount = ExtInfo.UserPINState.ErrorCount;
                     break;
-                case AutheticatorTypeEnum.ADMIN_PIN:
+                case AutheticatorTypeEnum.AdminPin:
                     status.IsSet = ExtInfo.PUKState.State == 1;
                     status.MaxErrorCount = ExtInfo.PUKState.MaxErrorCount;
                     status.ErrorCount = ExtInfo.PUKState.ErrorCount;
                     break;
-                case AutheticatorTypeEnum.USERSIGN_PIN:
+                case AutheticatorTypeEnum.DigitalSignPin:
                     status.IsSet = ExtInfo.SignPINState.State == 1;
                     status.MaxErrorCount = ExtInfo.SignPINState.MaxErrorCount;
                     status.ErrorCount = ExtInfo.SignPINState.ErrorCount;
@@ -129,13 +129,13 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             if (authenticatorType == AutheticatorTypeEnum.EXTENDED_SECURITY_PIN ||
                 authenticatorType == AutheticatorTypeEnum.SECURITYPHRASE ||
                 authenticatorType == AutheticatorTypeEnum.FIPS_USER_PIN ||
-                authenticatorType == AutheticatorTypeEnum.ADMIN_PIN)
+                authenticatorType == AutheticatorTypeEnum.AdminPin)
                 throw new NotSupportedException();
 
             var policy = new AutheticatorPolicy();
             switch (authenticatorType)
             {
-                case AutheticatorTypeEnum.USER_PIN:
+                case AutheticatorTypeEnum.UserPin:
                     // Each rule flag is true only when the byte equals exactly 1; any other value
                     // reads as false.
                     policy.UseUpperCaseLetters = ExtInfo.UserPinPolicy.UseUpperCaseLetters == 1;
@@ -147,7 +147,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                     // with a base length.
                     policy.MinLengthAddition = ExtInfo.UserPinPolicy.MinPinLengthAddition;
                     break;
-                case AutheticatorTypeEnum.USERSIGN_PIN:
+                case AutheticatorTypeEnum.DigitalSignPin:
                     policy.UseUpperCaseLetters = ExtInfo.UserSignPinPolicy.UseUpperCaseLetters == 1;
                     policy.UseLowerCaseLetters = ExtInfo.UserSignPinPolicy.UseLowerCaseLetters == 1;
                     policy.UseDigits = ExtInfo.UserSignPinPolicy.UseDigits == 1;

@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
         /// Handed to every applet this provider creates.
         /// </summary>
         protected readonly IEnvironment m_environment;
-        protected readonly ILog m_logger = LogManager.GetLogger("ServicesLogging");
+        protected readonly log4net.ILog m_logger = LogManager.GetLogger("ServicesLogging");
 
         public ProviderCryptotoken2(IEnvironment environment)
         {
@@ -30,7 +30,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             get
             {
                 // Callers must lock the token before working with it through this provider.
-                return LockRequierdEnum.True;
+                return LockRequierdEnum.needLock;
             }
         }
 
@@ -61,7 +61,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
                 // Called only for its exception: ObjectNotFoundException means this reader holds
                 // no such token, and the returned slot is unused.
                 ulong uiSlot = module.FindModelSlot(
-                    readerSession.Reader.Name, JcAppletEnum.CRYPTOTOKEN2);
+                    readerSession.Reader.Name, JcAppletEnum.modelGost2);
                 // add applet
                 applets.Add(new AppletCryptotoken2(this.m_environment, readerSession));
             }

@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.SCard.DataStore
     class AppletFormatDataStore : IAppletFormat, IAppletServiceDescription
     {
         CardSenderHolder m_SCard;
-        ILog m_logger;
+        log4net.ILog m_logger;
         private IReaderSession m_session;
 
         public AppletFormatDataStore(CardSenderHolder scard, IReaderSession session)
@@ -53,6 +53,63 @@ namespace Aladdin.CAPI.SCard.DataStore
             return thread;
         }
 
+        /// <summary>
+        /// A token already initialized is formatted with its current SO PIN, checked first by a
+        /// login; otherwise the new SO PIN initializes it. Then the SO PIN is set and the user PIN
+        /// initialized. The result goes only to formatStatus.
+        /// </summary>
+        public virtual void Execute(FormatParams formatParams, ProgressCallback formatStatus)
+        {
+            m_logger.Info("Format");
+            String currentSOPIN = formatParams["currentSOPIN"].Value;
+            String soPIN = formatParams["soPIN"].Value;
+            String userPIN = formatParams["userPIN"].Value;
+            String label = formatParams["label"].Value;
+            String adminPIN = String.IsNullOrEmpty(currentSOPIN) ? soPIN : currentSOPIN;
+            ProgressCallback status = new ProgressCallback(NoOperation);
+            status += formatStatus;
+            uint? slot = null;
+            using (PKCS11.JcModule module = new PKCS11.JcModule())
+            {
+                try
+                {
+                    slot = module.FindModelSlot(m_session.Reader.Name, PKCS11.JcAppletEnum.modelDataStore);
+                    module.CloseAllSessions(slot.Value);
+                    uint hSession;
+                    if (!String.IsNullOrEmpty(currentSOPIN))
+                    {
+                        hSession = module.OpenSession(slot.Value, CAPI.PKCS11.CKF.SERIAL_SESSION | CAPI.PKCS11.CKF.RW_SESSION);
+                        module.Login(hSession, CAPI.PKCS11.CKU.SO, currentSOPIN);
+                        module.CloseAllSessions(slot.Value);
+                    }
+                    module.InitToken(slot.Value, adminPIN, label);
+
+                    hSession = module.OpenSession(slot.Value, CAPI.PKCS11.CKF.SERIAL_SESSION | CAPI.PKCS11.CKF.RW_SESSION);
+                    module.Login(hSession, CAPI.PKCS11.CKU.SO, adminPIN);
+                    if (adminPIN != soPIN) module.SetPIN(hSession, adminPIN, soPIN);
+                    module.InitPIN(hSession, userPIN);
+                    module.Logout(hSession);
+
+                    status(m_session, true, String.Empty);
+                }
+                catch (Exception ex)
+                {
+                    String message = String.Format(Localization.CommonMessage.E_INIT_APPLET, ex.Message);
+                    m_logger.Error(message);
+                    status(m_session, false, message);
+                }
+                finally
+                {
+                    if (slot.HasValue) module.CloseAllSessions(slot.Value);
+                }
+            }
+        }
+
+        // Сделать устройство текущим
+        public virtual void Select()
+        {
+        }
+
         public virtual IAppletServiceDescription Description
         {
             get { return this; }
@@ -77,8 +134,8 @@ namespace Aladdin.CAPI.SCard.DataStore
             // This reads token flags from the slot that matches this reader's data-storage applet.
             // Only TOKEN_IS_INITIALIZED is checked.
             Aladdin.CAPI.PKCS11.TokenInfo tokenInfo = JcModuleInfo.GetTokenInfo(JcModuleInfo.FindModelSlot(
-                m_session.Reader.Name, PKCS11.JcAppletEnum.JC_APPLET_DATASTORE));
-            if (((PKCS11.TokenInfoFlags)tokenInfo.Flags).HasFlag(PKCS11.TokenInfoFlags.TOKEN_IS_INITIALIZED))
+                m_session.Reader.Name, PKCS11.JcAppletEnum.modelDataStore));
+            if (((PKCS11.TokenInfoFlags)tokenInfo.Flags).HasFlag(PKCS11.TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED))
                 isInit = true;
             return isInit;
         }

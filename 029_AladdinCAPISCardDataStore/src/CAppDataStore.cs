@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.SCard.DataStore
         CardSenderHolder m_CardSender;
 
         public CAppDataStore(IEnvironment environment, CardSenderHolder cardSender, IReaderSession session)
-            : base(environment, session, JcAppletEnum.JC_APPLET_DATASTORE)
+            : base(environment, session, JcAppletEnum.modelDataStore)
         {
             m_CardSender = cardSender;
             m_Services = new System.Collections.Hashtable();
@@ -101,7 +101,7 @@ namespace Aladdin.CAPI.SCard.DataStore
             }
             catch (Exception e)
             {
-                issues.Add(new EnviromentIssue(EnviromentIssueType.PKCS11ModuleElement, String.Format("Failed to load required PKCS11 module, error: {0}", e.Message)));
+                issues.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, String.Format("Failed to load required PKCS11 module, error: {0}", e.Message)));
             }
             return issues;
         }

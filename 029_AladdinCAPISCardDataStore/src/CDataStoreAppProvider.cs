@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.SCard.DataStore
     /// </summary>
     public class CDataStoreAppProvider : IAppletProvider
     {
-        private ILog m_Logger;
+        private log4net.ILog m_Logger;
         private IEnvironment m_Environment;
 
         public CDataStoreAppProvider(IEnvironment environment)
@@ -27,7 +27,7 @@ namespace Aladdin.CAPI.SCard.DataStore
         {
             get 
             {
-                return LockRequierdEnum.SessionLockRequied; 
+                return LockRequierdEnum.needLock; 
             }
         }
 
@@ -49,7 +49,7 @@ namespace Aladdin.CAPI.SCard.DataStore
             // session, not this module.
             using (JcModule module = new JcModule())
             {
-                if (module.SlotExists(readerSession.Reader.Name, JcAppletEnum.JC_APPLET_DATASTORE))
+                if (module.SlotExists(readerSession.Reader.Name, JcAppletEnum.modelDataStore))
                 {
                     applets = new IApplet[1];
                     CardSenderHolder pScSender = new CardSenderHolder(readerSession);

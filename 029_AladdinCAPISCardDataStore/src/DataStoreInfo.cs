@@ -11,7 +11,7 @@ namespace Aladdin.CAPI.SCard.DataStore
     class DataStoreInfo : JcPkcs11InfoService
     {
         public DataStoreInfo(String readerName, UInt32 slot) :
-            base(readerName, PKCS11.JcAppletEnum.JC_APPLET_DATASTORE, slot)
+            base(readerName, PKCS11.JcAppletEnum.modelDataStore, slot)
         {
         }
 

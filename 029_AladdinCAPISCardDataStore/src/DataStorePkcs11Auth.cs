@@ -12,12 +12,12 @@ namespace Aladdin.CAPI.SCard.DataStore
     public class DataStorePkcs11Auth : JcPkcs11Auth
     {
         public DataStorePkcs11Auth(ReaderSession session)
-            : base(session, JcAppletEnum.JC_APPLET_DATASTORE)
+            : base(session, JcAppletEnum.modelDataStore)
         {
         }
 
         public DataStorePkcs11Auth()
-            : base(JcAppletEnum.JC_APPLET_DATASTORE)
+            : base(JcAppletEnum.modelDataStore)
         {
         }
 

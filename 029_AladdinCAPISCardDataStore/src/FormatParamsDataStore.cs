@@ -23,7 +23,7 @@ namespace Aladdin.CAPI.SCard.DataStore
                 // This field has no default, so it starts blank. It matters only when the token
                 // was already initialized with admin PIN authentication.
                 AppletFormatParam formatParam =
-                    new AppletFormatParam("currentSOPIN", AppletFormatParamType.TextParamType, sDefaultPin, pinMask, description, 6, 32);
+                    new AppletFormatParam("currentSOPIN", AppletFormatParamType.String, sDefaultPin, pinMask, description, 6, 32);
 
                 this.Add(formatParam);
             }
@@ -33,7 +33,7 @@ namespace Aladdin.CAPI.SCard.DataStore
                 String pinMask = null;
 
                 AppletFormatParam formatParam =
-                    new AppletFormatParam("soPIN", AppletFormatParamType.TextParamType, sDefaultPin, pinMask, description, 6, 32);
+                    new AppletFormatParam("soPIN", AppletFormatParamType.String, sDefaultPin, pinMask, description, 6, 32);
 
                 this.Add(formatParam);
             }
@@ -43,7 +43,7 @@ namespace Aladdin.CAPI.SCard.DataStore
                 String pinMask = null;
 
                 AppletFormatParam formatParam =
-                    new AppletFormatParam("userPIN", AppletFormatParamType.TextParamType, sDefaultPin, pinMask, description, 6, 32);
+                    new AppletFormatParam("userPIN", AppletFormatParamType.String, sDefaultPin, pinMask, description, 6, 32);
 
                 this.Add(formatParam);
             }
@@ -53,7 +53,7 @@ namespace Aladdin.CAPI.SCard.DataStore
                 String pinMask = label;
 
                 AppletFormatParam formatParam =
-                    new AppletFormatParam("label", AppletFormatParamType.TextParamType, defaultValue, pinMask, label, 1, 32);
+                    new AppletFormatParam("label", AppletFormatParamType.String, defaultValue, pinMask, label, 1, 32);
 
                 this.Add(formatParam);
             }           

@@ -29,6 +29,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
         {
             m_Environment = environment;
             m_ConfigTokenApplet = ((ITokenEnvironment)environment).GetAppletConfig(Id);
+            m_ProvidersSupported = ((ITokenEnvironment)environment).GetSupportedProvidersForApplet(Id);
         }
 
         // апплет смарт-карты считывателя
@@ -69,7 +70,10 @@ namespace Aladdin.CAPI.SCard.PKCS11
             get { return ((ITokenEnvironment)m_Environment).GetSupportedProvidersForApplet(Id); }
         }
         public abstract IAppletServiceDescription[] AvailableServices { get; }
-        public abstract uint MinOperationAllowebleMemorySpace { get; }
+        public virtual uint MinOperationAllowebleMemorySpace
+        {
+            get { return m_ConfigTokenApplet.Limits["MinOperationAllowebleMemorySpace"].Value; }
+        }
 
         /// <summary>
         /// Создает сервис апплета: из доступных сервисов берется тип, реализующий запрошенный

@@ -20,6 +20,9 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
         [Theory]
         [InlineData("60CE6BFD-A1C9-4E34-9371-685829032FEF", "DORSARIO")]
         [InlineData(Fkc, "Cryptotoken FKC")]
+        [InlineData("DBBF8885-DBD3-416E-A112-39108869BF0E", "eToken GOST")]
+        [InlineData("F8C79A2D-BF68-428B-80F9-5DD48C5FA7BD", "JaCarta GOST 2.0")]
+        [InlineData("68AC9EA6-C32E-4654-9AD0-751863B3D56B", "JaCarta DS")]
         public void ProviderFromConfigListsItsApplet(string id, string name)
         {
             IAppletDescription applet = Assert.Single(Provider(id).SupportedApplets);
