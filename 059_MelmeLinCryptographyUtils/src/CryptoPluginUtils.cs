@@ -12,6 +12,9 @@ using log4net;
 
 namespace MelmeLin.Cryptography.Utils
 {
+    // the resources of this assembly, not MelmeLin.Cryptography.Messages
+    using Messages = MelmeLin.Cryptography.Utils.Localization.Messages;
+
     /// <summary>
     /// Вспомогательные методы для работы с криптопровайдером
     /// </summary>

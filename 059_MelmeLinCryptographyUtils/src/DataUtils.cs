@@ -10,6 +10,9 @@ using log4net;
 
 namespace MelmeLin.Cryptography.Utils
 {
+    // the resources of this assembly, not MelmeLin.Cryptography.Messages
+    using Messages = MelmeLin.Cryptography.Utils.Localization.Messages;
+
     /// <summary>
     /// Block format: each encrypted block is written as a 4-byte little-endian length followed by
     /// that many cipher bytes.

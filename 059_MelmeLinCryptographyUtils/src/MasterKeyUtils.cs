@@ -5,19 +5,22 @@ using System.Text;
 using System.Xml.Linq;
 using System.Xml;
 using log4net;
-using SYRERIX.Common.Interfaces;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using SYRERIX.Common;
 using MelmeLin.Cryptography;
 using MelmeLin.Common;
-using MelmeLin.Admin.Interfaces.DataObject.Server;
+using MelmeLin.Admin.Interfaces;
+using Project = MelmeLin.Admin.Interfaces.DataObject.Server;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Cryptography.Utils.Localization;
 using MelmeLin.Common.Interfaces;
 
 namespace MelmeLin.Cryptography.Utils
 {
+  // the resources of this assembly, not MelmeLin.Cryptography.Messages
+  using Messages = MelmeLin.Cryptography.Utils.Localization.Messages;
+
   /// <summary>
   /// Класс, предоставляющий методы для работы с мастер-ключом
   /// </summary>
