@@ -60,11 +60,11 @@ namespace MelmeLin.Client.UI.Extensibility
                 Logger.DebugFormat("EventDispatcher returned {0} tokens", allTokens.Length);
 
                 // A token qualifies only when it has both a server object and a TAL object, is
-                // linked, its server state is exactly Enabled, and at least one applet needs new
+                // linked, its server state is exactly InUsage, and at least one applet needs new
                 // credentials.
                 MetaToken[] tokensRequired = allTokens.Where(
                     token => token.HasServerObject && token.HasTalObject && token.Linked &&
-                    token.ServerToken.State == TokenStateMask.Enabled &&
+                    token.ServerToken.State == TokenStateMask.InUsage &&
                     token.ServerToken.Applets.Any(a => a.NeedCredentialsChange)).ToArray();
                 Logger.DebugFormat("We only have {0} tokens after filtering", tokensRequired.Length);
 

@@ -5,6 +5,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Locale;
+using MelmeLin.CryptoCore.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -220,11 +221,11 @@ namespace MelmeLin.Client.UI.Extensibility
 							DisplayName = talApplet.DisplayName,
                             Label = talApplet.Label,
                             ContainsPin = talApplet.AuthFactorType.ContainsPin(),
-                            SupportCR = Convert.ToBoolean(talApplet.Capabilities & Capability.CommandResponse),
-                            SupportDSPin = Convert.ToBoolean(talApplet.Capabilities & Capability.WritablePin),
+                            SupportCR = Convert.ToBoolean(talApplet.Capabilities & Capability.ChallengeResponse),
+                            SupportDSPin = Convert.ToBoolean(talApplet.Capabilities & Capability.DsPin),
                             SupportPuk = Convert.ToBoolean(talApplet.Capabilities & Capability.Puk),
-                            SupportAuth = Convert.ToBoolean(talApplet.Capabilities & Capability.Authentication),
-                            SupportContainerAuth = Convert.ToBoolean(talApplet.Capabilities & Capability.ContainerAuthentication)
+                            SupportAuth = Convert.ToBoolean(talApplet.Capabilities & Capability.Auth),
+                            SupportContainerAuth = Convert.ToBoolean(talApplet.Capabilities & Capability.ContainerAuth)
                         };
 
 						// Once the server knows any applets, a device applet it does not list is
@@ -285,20 +286,20 @@ namespace MelmeLin.Client.UI.Extensibility
                 {
                     switch (applet.AuthFactorType)
                     {
-                        case AuthFactorType.Password:
+                        case AuthFactorType.Pin:
                             // Compared with true so a null lock state counts as not locked.
                             if (applet.UserIsLocked == true)
                                 return true;
                             break;
-                        case AuthFactorType.Biometrical:
+                        case AuthFactorType.Bio:
                             if (applet.UserBioIsLocked == true)
                                 return true;
                             break;
-                        case AuthFactorType.PasswordAndBiometrical:
+                        case AuthFactorType.PinAndBio:
                             if (applet.UserIsLocked == true && applet.UserBioIsLocked == true)
                                 return true;
                             break;
-                        case AuthFactorType.PasswordOrBiometrical:
+                        case AuthFactorType.PinOrBio:
                             if (applet.UserIsLocked == true || applet.UserBioIsLocked == true)
                                 return true;
                             break;

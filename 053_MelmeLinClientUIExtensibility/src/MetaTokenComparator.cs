@@ -38,9 +38,9 @@ namespace MelmeLin.Client.UI.Extensibility
 				if (!y.HasServerObject) return 1;
 				ITokenEntity w = x.ServerToken;
 				ITokenEntity z = y.ServerToken;
-				if (w.State == TokenStateMask.Blocked)
+				if (w.State == TokenStateMask.Locked)
 				{
-					if (z.State == TokenStateMask.Blocked)
+					if (z.State == TokenStateMask.Locked)
 					{
 						if (x.HasTalObject)
 						{
@@ -52,7 +52,7 @@ namespace MelmeLin.Client.UI.Extensibility
 					}
 					return 1;
 				}
-				if (z.State == TokenStateMask.Blocked) return -1;
+				if (z.State == TokenStateMask.Locked) return -1;
 				if (x.Linked)
 				{
 					if (!y.Linked) return 1;

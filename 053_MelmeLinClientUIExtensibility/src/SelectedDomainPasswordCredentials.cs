@@ -12,7 +12,7 @@ namespace MelmeLin.Client.UI.Extensibility
 		{
 			get
 			{
-				return EClientCredentialType.Password;
+				return EClientCredentialType.Domain;
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace MelmeLin.Client.UI.Extensibility
 		{
 			get
 			{
-				return EClientCredentialType.UserName;
+				return EClientCredentialType.Password;
 			}
 		}
 

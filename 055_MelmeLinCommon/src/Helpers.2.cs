@@ -179,22 +179,22 @@ namespace MelmeLin.Common
                 action();
         }
 
-        public static void RaiseEventSyncAndSafe(EventHandler handler, object sender)
+        public static void RaiseEventSyncAndSafe(this EventHandler handler, object sender)
         {
             RaiseSafe(handler, false, sender, EventArgs.Empty);
         }
 
-        public static void RaiseEventSyncAndSafe<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        public static void RaiseEventSyncAndSafe<T>(this EventHandler<T> handler, object sender, T args) where T : EventArgs
         {
             RaiseSafe(handler, false, sender, args);
         }
 
-        public static void RaiseEventAsyncAndSafe(EventHandler handler, object sender)
+        public static void RaiseEventAsyncAndSafe(this EventHandler handler, object sender)
         {
             RaiseSafe(handler, true, sender, EventArgs.Empty);
         }
 
-        public static void RaiseEventAsyncAndSafe<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        public static void RaiseEventAsyncAndSafe<T>(this EventHandler<T> handler, object sender, T args) where T : EventArgs
         {
             RaiseSafe(handler, true, sender, args);
         }

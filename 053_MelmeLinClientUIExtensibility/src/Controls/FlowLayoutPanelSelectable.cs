@@ -203,7 +203,7 @@ namespace MelmeLin.Client.UI.Extensibility.Controls {
             if (credentials == null) return;
             Control controlForFocus = null;
             switch (credentials.CredentialType) {
-                case EClientCredentialType.Domain:
+                case EClientCredentialType.Windows:
                     foreach (var control in Controls) {
                         controlForFocus = control as DomainCredentialsControl;
                         if (controlForFocus != null) {
@@ -219,7 +219,7 @@ namespace MelmeLin.Client.UI.Extensibility.Controls {
                         }
                     }
                     break;
-                case EClientCredentialType.DomainPassword:
+                case EClientCredentialType.Domain:
                     foreach (var control in Controls) {
                         controlForFocus = control as DomainPasswordCredentialsControl;
                         if (controlForFocus != null) {

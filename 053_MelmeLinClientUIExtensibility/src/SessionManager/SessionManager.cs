@@ -17,6 +17,7 @@ using SYRERIX.Common.Host;
 using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
 using log4net;
+using Messages = MelmeLin.Client.UI.Extensibility.Localization.Messages;
 
 namespace MelmeLin.Client.UI.Extensibility.SessionManager
     {
@@ -632,7 +633,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
 
             // Only an authentication failure or an emergency close with an error requests a
             // session close. Other reasons just produce the notification.
-            if (args.Error != null && (args.Reason == EAuthErrorReason.AuthenticationFailure || args.Reason == EAuthErrorReason.EmergencyClosed))
+            if (args.Error != null && (args.Reason == EAuthErrorReason.InvalidCredential || args.Reason == EAuthErrorReason.GeneralException))
             {
                 NeedCloseSession(args.Error);
             }
@@ -748,7 +749,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
                             AuthenticatePassword(selector);
                             break;
 
-                        case EClientCredentialType.DomainPassword:
+                        case EClientCredentialType.Domain:
                             AuthenticateDomainPassword(selector);
                             break;
                     }
@@ -938,7 +939,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
                         credentials = new SelectedTokenCredentials(tokenInfo);
                         break;
 
-                    case EClientCredentialType.DomainPassword:
+                    case EClientCredentialType.Domain:
                         throw new NotSupportedException();
 
                     case EClientCredentialType.Password:
@@ -1079,7 +1080,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
                         selector = SelectedPasswordCredentials.Unpack(savedCredDataStr);
                         break;
 
-                    case EClientCredentialType.DomainPassword:
+                    case EClientCredentialType.Domain:
                         selector = SelectedDomainPasswordCredentials.Unpack(savedCredDataStr);
                         break;
 
@@ -1208,7 +1209,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
             // Domain password and plain password share one field, which the WS client reads
             // through the same delegate.
             _lastpPasswordCredentials = pc.PasswordCredentials;
-            CurrentContext.WsProxy.Authenticate(EClientCredentialType.DomainPassword);
+            CurrentContext.WsProxy.Authenticate(EClientCredentialType.Domain);
         }
 
         /// <summary>

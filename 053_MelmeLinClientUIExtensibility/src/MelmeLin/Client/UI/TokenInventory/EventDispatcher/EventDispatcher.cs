@@ -45,6 +45,8 @@ using MelmeLin.Transport.STS.Proxies;
 using MelmeLin.Client.ControlRemoteClient;
 
 using Helpers = MelmeLin.Common.Helpers;
+using SessionManager = MelmeLin.Client.UI.Extensibility.SessionManager;
+using StateManager = MelmeLin.Client.UI.Extensibility.StateManager;
 
 #endregion
 
