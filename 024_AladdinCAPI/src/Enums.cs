@@ -25,7 +25,10 @@ namespace Aladdin.CAPI
         ChallengeResponse = 5,
         EXTENDED_SECURITY_PIN = 6,
         SECURITYPHRASE = 7,
-        FIPS_USER_PIN = 8
+        FIPS_USER_PIN = 8,
+        ValidatorPin = 9,
+        Logon = 10,
+        SecretCode = 11
     }
 
     public enum EnumTokenInterfaces

@@ -27,14 +27,14 @@ namespace Aladdin.CAPI.SCard.SF
         /// </summary>
         private const UInt32 RTM3PLUS_VERSION = 0x3010902;
 
-        public AppletSF(Aladdin.CAPI.Environment.IEnvironment environment)
+        public AppletSF(Aladdin.CAPI.IEnvironment environment)
             : base(environment)
         {
              m_Logger.Debug("ctor AppletSF(ITokenEnvironment environment)"); 
         }
 
-        public AppletSF(Aladdin.CAPI.Environment.IEnvironment environment, IReaderSession readerSession)
-            : base(environment, readerSession, JcAppletEnum.SF)
+        public AppletSF(Aladdin.CAPI.IEnvironment environment, IReaderSession readerSession)
+            : base(environment, readerSession, JcAppletEnum.modelSF)
         {
              m_Logger.Debug("ctor AppletSF(ITokenEnvironment environment, IReaderSession readerSession)"); 
         }
@@ -87,7 +87,7 @@ namespace Aladdin.CAPI.SCard.SF
             }
             catch (Exception ex)
             {
-                result.Add(new EnviromentIssue(EnviromentIssueType.FatalError, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
+                result.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, String.Format("Failed to load required PKCS11 module, error: {0}", ex.Message)));
             }
             
             
@@ -155,7 +155,7 @@ namespace Aladdin.CAPI.SCard.SF
                 // A fresh module is created here to read the extended info of the slot that
                 // belongs to this reader.
                 JcModule moduleTmp = new JcModule();
-                SfExtInfo sfInfo = moduleTmp.SF.GetExtInfo(moduleTmp.FindModelSlot( m_ReaderSession.Reader.Name, JcAppletEnum.SF));
+                JC_F2_EXTENDED_INFO sfInfo = moduleTmp.SF.GetExtInfo(moduleTmp.FindModelSlot( m_ReaderSession.Reader.Name, JcAppletEnum.modelSF));
                 // для 3.1 второй ревизии журнал не поддерживается, определять номер ревизии пока по содержимому FileSF_ExtInfo не умеем,
                 // по этой причине определяем возможности журнала по версии ПО.
                 if (sfInfo.Version >= RTM3PLUS_VERSION)

@@ -18,12 +18,12 @@ namespace Aladdin.CAPI.SCard.SF
     internal class AuthSF : JcPkcs11Auth
     {
         protected CPkcs11LoginProtocol m_SfLoginProtocol_Admin = null;
-        public AuthSF() : base(JcAppletEnum.SF)
+        public AuthSF() : base(JcAppletEnum.modelSF)
         {
             m_SfLoginProtocol_Admin = new SfLoginProtocol(m_Module);
         }
         public AuthSF(ReaderSession readerSession)
-            : base(readerSession, JcAppletEnum.SF)
+            : base(readerSession, JcAppletEnum.modelSF)
         {
             m_SfLoginProtocol_Admin = new SfLoginProtocol(m_Module);
         }        
@@ -45,18 +45,18 @@ namespace Aladdin.CAPI.SCard.SF
         {
             switch (authType)
             {
-                case TAuthType.UserPin:
-                    m_Pkcs11LoginProtocol_User.SetAuthenticator(TAuthType.UserPin, authObj);
+                case TAuthType.User:
+                    m_Pkcs11LoginProtocol_User.SetAuthenticator(TAuthType.User, authObj);
                     m_active_authenticators.Add(m_Pkcs11LoginProtocol_User);
                     break;
-                case TAuthType.SoPin:
-                    m_SfLoginProtocol_Admin.SetAuthenticator(TAuthType.SoPin, authObj);
+                case TAuthType.Admin:
+                    m_SfLoginProtocol_Admin.SetAuthenticator(TAuthType.Admin, authObj);
                     m_active_authenticators.Add(m_SfLoginProtocol_Admin);
                     break;
                 // The unblock code goes through the administrator protocol, so SoPin and Puk share
                 // one protocol object, and the later SetAuthenticator call sets its type.
-                case TAuthType.Puk:
-                    m_SfLoginProtocol_Admin.SetAuthenticator(TAuthType.Puk, authObj);
+                case TAuthType.PUK:
+                    m_SfLoginProtocol_Admin.SetAuthenticator(TAuthType.PUK, authObj);
                     m_active_authenticators.Add(m_SfLoginProtocol_Admin);
                     break;
                 default:
@@ -82,16 +82,16 @@ namespace Aladdin.CAPI.SCard.SF
             // The combination check has already passed, so exactly one authenticator is active
             // here and its type decides which changes are allowed.
             CPkcs11LoginProtocol loginProtocol = (m_active_authenticators.First() as CPkcs11LoginProtocol);
-            if (loginProtocol.AuthType == TAuthType.None)
+            if (loginProtocol.AuthType == TAuthType.NotDefined)
             {
                 throw new InvalidEnumArgumentException(CommonMessage.E_NO_AUTH_TYPE_SELECTED);
             }
             switch (loginProtocol.AuthType)
             {
-                case TAuthType.UserPin:                                                                            
+                case TAuthType.User:                                                                            
                     switch (authType)
                     {
-                        case TAuthType.UserPin:                                                                                                
+                        case TAuthType.User:                                                                                                
                             m_Module.SetPIN(Pkcs11Session, loginProtocol.GetPin(), newAuthData);                                                           
                             break;
                         default:
@@ -101,19 +101,19 @@ namespace Aladdin.CAPI.SCard.SF
                                     loginProtocol.AuthType.ToString(), authType.ToString()));
                     }
                     break;
-                case TAuthType.SoPin:
+                case TAuthType.Admin:
                     switch (authType)
                     {
-                        case TAuthType.SoPin:
+                        case TAuthType.Admin:
                             m_Module.SetPIN(Pkcs11Session, loginProtocol.GetPin(), newAuthData);                                                                               
                             break;
                         // Changing the unblock code needs an administrator login first; a user
                         // login cannot reach this branch.
-                        case TAuthType.Puk:
+                        case TAuthType.PUK:
                             // The unblock code is not changed through the PKCS#11 SetPIN call but
                             // through the module's own slot for the SF applet, so the module must
                             // be a JcModule here.
-                            uint sfSlotID = (m_Module as JcModule).FindModelSlot(m_ReaderSession.Reader.Name, JcAppletEnum.SF);
+                            uint sfSlotID = (m_Module as JcModule).FindModelSlot(m_ReaderSession.Reader.Name, JcAppletEnum.modelSF);
                             (m_Module as JcModule).Cryptotoken2.SetPUK(sfSlotID, newAuthData);
                             break;
                         default:
@@ -133,7 +133,7 @@ namespace Aladdin.CAPI.SCard.SF
             // passes the combination check; the reset afterwards keeps the unblock credential from
             // lingering for later calls.
             AuthReset();
-            SelectAuthObject(TAuthType.Puk, new PasswordAuthentication(adminPin));
+            SelectAuthObject(TAuthType.PUK, new PasswordAuthentication(adminPin));
             Authenticate();
             AuthReset();
         }
@@ -161,15 +161,15 @@ namespace Aladdin.CAPI.SCard.SF
             // Exactly one active authenticator of type SoPin, Puk or UserPin is the only accepted
             // combination; returns true for any invalid set, including an empty one or two
             // selections.
-            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.SoPin)
+            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.Admin)
             {
                 return false;
             }
-            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.Puk)
+            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.PUK)
             {
                 return false;
             }
-            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.UserPin)
+            if (m_active_authenticators.Count == 1 && (m_active_authenticators.First() as CPkcs11LoginProtocol).AuthType == TAuthType.User)
             {
                 return false;
             }

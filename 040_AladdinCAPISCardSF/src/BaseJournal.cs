@@ -24,7 +24,7 @@ namespace Aladdin.CAPI.SCard.SF
         public BaseJournal(string readerName)
         {
             Module = new PKCS11.JcModule();
-            uint slotID = Module.FindModelSlot(readerName, PKCS11.JcAppletEnum.Unknown);
+            uint slotID = Module.FindModelSlot(readerName, PKCS11.JcAppletEnum.unknown);
             // The flag value 2 is passed through to OpenSession as given; the session stays open
             // until disposal.
             Session = Module.OpenSession(slotID, 2u);

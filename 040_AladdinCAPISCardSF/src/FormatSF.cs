@@ -13,7 +13,7 @@ namespace Aladdin.CAPI.SCard.SF
     [DebugAspect]
     class FormatSF : IAppletFormat, IAppletService, IAppletServiceDescription
     {
-        private readonly ILog m_Logger = LogManager.GetLogger("ServicesLogging");
+        private readonly log4net.ILog m_Logger = LogManager.GetLogger("ServicesLogging");
         private readonly IReaderSession m_ReaderSession = null;
         private readonly IEnvironment m_Environment = null;
 

@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.ComponentModel;
 using System.Globalization;
 using Aladdin.CAPI.SCard.SF.Localization;
-using Aladdin.CAPI.SCard.SF.Tsl;
 
 namespace Aladdin.CAPI.SCard.SF
 {
@@ -24,7 +23,7 @@ namespace Aladdin.CAPI.SCard.SF
         { }
 
         public InfoSF(string readerName, uint slot)
-            : base(readerName, JcAppletEnum.SF, slot)
+            : base(readerName, JcAppletEnum.modelSF, slot)
         {
             // Snapshot taken at construction; later counter changes on the token are not seen
             // until a new instance is made.
@@ -96,7 +95,7 @@ namespace Aladdin.CAPI.SCard.SF
         {
             // The listed types throw NotSupportedException, while any other value falls to the
             // default branch and throws InvalidEnumArgumentException.
-            if (authenticatorType == AutheticatorTypeEnum.AdminKey ||
+            if (authenticatorType == AutheticatorTypeEnum.AdminPin ||
                 authenticatorType == AutheticatorTypeEnum.ValidatorPin ||
             authenticatorType == AutheticatorTypeEnum.Logon ||
             authenticatorType == AutheticatorTypeEnum.SecretCode)
@@ -112,7 +111,7 @@ namespace Aladdin.CAPI.SCard.SF
                     status.MaxErrorCount = ExtInfo.UserPINState.MaxErrorCount;
                     status.ErrorCount = ExtInfo.UserPINState.ErrorCount;
                     break;
-                case AutheticatorTypeEnum.AdminTokenPin:
+                case AutheticatorTypeEnum.PUK:
                     status.IsSet = ExtInfo.PUKState.Exists == 0x01;
                     status.MaxErrorCount = ExtInfo.PUKState.MaxErrorCount;
                     status.ErrorCount = ExtInfo.PUKState.ErrorCount;
@@ -128,10 +127,10 @@ namespace Aladdin.CAPI.SCard.SF
         /// </summary>
         public IAutheticatorPolicy GetPinPolicy(AutheticatorTypeEnum authenticatorType)
         {
-            if (authenticatorType == AutheticatorTypeEnum.AdminKey ||
+            if (authenticatorType == AutheticatorTypeEnum.AdminPin ||
                 authenticatorType == AutheticatorTypeEnum.ValidatorPin ||
                 authenticatorType == AutheticatorTypeEnum.Logon ||
-                authenticatorType == AutheticatorTypeEnum.AdminTokenPin ||
+                authenticatorType == AutheticatorTypeEnum.PUK ||
                 authenticatorType == AutheticatorTypeEnum.SecretCode)
             {
                 throw new NotSupportedException();

@@ -16,7 +16,7 @@ namespace Aladdin.CAPI.SCard.SF
 
         public override void Clear()
         {           
-            Module.SF.ClearLog(Session, SfLogTypeEnum.RecordBasedAudit);
+            Module.SF.ClearLog(Session, SfLogTypeEnum.NSD);
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Aladdin.CAPI.SCard.SF
 
         public override UInt32 GetSize()
         {
-            JC_SF_JOURNAL_SIZES sz = GetJournalSizes();
+            JC_F2_LOG_SIZES sz = GetJournalSizes();
             return sz.ulNSDSize;
         }
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Aladdin.CAPI;
-using Aladdin.CAPI.Common;
 using Aladdin.CAPI.SCard;
-using Aladdin.CAPI.Builder;
 using Aladdin.CAPI.SCard.PKCS11;
 using Aladdin.CAPI.SCard.Localization;
 
@@ -21,9 +19,9 @@ namespace Aladdin.CAPI.SCard.SF
 	{
         protected readonly log4net.ILog m_Logger = log4net.LogManager.GetLogger("ServicesLogging");
 
-        protected readonly Aladdin.CAPI.Environment.IEnvironment m_Environment;
+        protected readonly Aladdin.CAPI.IEnvironment m_Environment;
 
-        public ProviderSF(Aladdin.CAPI.Environment.IEnvironment environment)
+        public ProviderSF(Aladdin.CAPI.IEnvironment environment)
         {
             m_Logger.Info("ctor ProviderSF(ITokenEnvironment environment)"); 
             this.m_Environment = environment;
@@ -32,7 +30,7 @@ namespace Aladdin.CAPI.SCard.SF
         /// <summary>
         /// Callers must take a thread lock before using this provider.
         /// </summary>
-        virtual public LockRequierdEnum LockRequired { get { return LockRequierdEnum.ThreadLockRequierd; } }
+        virtual public LockRequierdEnum LockRequired { get { return LockRequierdEnum.needLock; } }
 
 		public IAppletDescription[] SupportedApplets
 		{
@@ -53,7 +51,7 @@ namespace Aladdin.CAPI.SCard.SF
             {
                 // Used only as a presence test: ObjectNotFoundException means no SF applet in this
                 // reader, and the result is then empty.
-                module.FindModelSlot(readerSession.Reader.Name, JcAppletEnum.SF);
+                module.FindModelSlot(readerSession.Reader.Name, JcAppletEnum.modelSF);
 
                 applets.Add(new AppletSF(m_Environment, readerSession));
             }

@@ -23,7 +23,7 @@ namespace Aladdin.CAPI.SCard.SF
 
         public override void Clear()
         {
-            Module.SF.ClearLog(Session, SfLogTypeEnum.SecurityAudit);
+            Module.SF.ClearLog(Session, SfLogTypeEnum.SECURE);
         }
 
         public override EventSecureLog_3_5_3[] Read(uint startOffset, uint count, out uint endOffset)
@@ -58,7 +58,7 @@ namespace Aladdin.CAPI.SCard.SF
 
         public override UInt32 GetSize()
         {
-            JC_SF_JOURNAL_SIZES sz = GetJournalSizes();
+            JC_F2_LOG_SIZES sz = GetJournalSizes();
             return sz.ulSecureSize;
         }
     }

@@ -33,7 +33,7 @@ namespace Aladdin.CAPI.SCard.SF
             JcModule module = new JcModule();
             List<ITokenFeature> features = new List<ITokenFeature>();
 
-            uint slot = module.FindModelSlot(readerSession.Reader.Name, JcAppletEnum.SF);
+            uint slot = module.FindModelSlot(readerSession.Reader.Name, JcAppletEnum.modelSF);
             JC_F2_EXTENDED_INFO extInfo = module.SF.GetExtInfo(slot);
             features.Add(ReadProgramVersion(extInfo));
             features.Add(ReadPubCdRomSize(extInfo));
@@ -69,38 +69,38 @@ namespace Aladdin.CAPI.SCard.SF
 
         private ITokenFeature ReadUsbConnectionCount(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.UsbConnectionCount, Message.FEATURE_USB_CONNECTION_COUNT, typeof(uint), extInfo.USBConnectionCount);
+            return new TokenFeature(FeatureTypeEnum.SfUsbConnectionCount, Message.FEATURE_USB_CONNECTION_COUNT, typeof(uint), extInfo.USBConnectionCount);
         }
 
         private ITokenFeature ReadTotalActivityTime(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.TotalActivityTime, Message.FEATURE_TOTAL_ACTIVITY_TIME, typeof(uint), extInfo.TotalWorkTime);
+            return new TokenFeature(FeatureTypeEnum.SfTotalActivityTime, Message.FEATURE_TOTAL_ACTIVITY_TIME, typeof(uint), extInfo.TotalWorkTime);
         }
 
         private ITokenFeature ReadNotUnmountPrivDriveApduCnt(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.NotUnmountPrivDriveErrorCount, Message.FEATURE_NOT_UNMOUNT_PRIV_DRIVE_APDU_COUNT, typeof(uint), extInfo.APDUCancelCount);
+            return new TokenFeature(FeatureTypeEnum.SfNotUnmountPrivDriveApduCnt, Message.FEATURE_NOT_UNMOUNT_PRIV_DRIVE_APDU_COUNT, typeof(uint), extInfo.APDUCancelCount);
         }
 
         private ITokenFeature ReadProgramVersion(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.ProgramVersion, Message.FEATURE_PROGRAM_VERSION_NAME, typeof(uint), extInfo.Version);
+            return new TokenFeature(FeatureTypeEnum.SfProgramVersion, Message.FEATURE_PROGRAM_VERSION_NAME, typeof(uint), extInfo.Version);
         }
 
         private ITokenFeature ReadPubCdRomSize(JC_F2_EXTENDED_INFO extInfo)
         {
             // A size of zero is reported as null instead of 0.
-            return new TokenFeature(FeatureTypeEnum.PubCdRomSize, Message.FEATURE_PUB_CD_ROM_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PublicCDSize * m_BlockSize));
+            return new TokenFeature(FeatureTypeEnum.SfPubCdRomSize, Message.FEATURE_PUB_CD_ROM_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PublicCDSize * m_BlockSize));
         }
 
         private ITokenFeature ReadPubDriveSize(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.PubDriveSize, Message.FEATURE_PUB_DRIVE_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PublicRWSize * m_BlockSize));
+            return new TokenFeature(FeatureTypeEnum.SfPubDriveSize, Message.FEATURE_PUB_DRIVE_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PublicRWSize * m_BlockSize));
         }
 
         private ITokenFeature ReadPrivCdRomSize(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.PrivCdRomSize, Message.FEATURE_PRIV_CD_ROM_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PrivateCDSize * m_BlockSize));
+            return new TokenFeature(FeatureTypeEnum.SfPrivCdRomSize, Message.FEATURE_PRIV_CD_ROM_SIZE_NAME, typeof(ulong), ValueIfNotNull(extInfo.PrivateCDSize * m_BlockSize));
         }
 
         private ITokenFeature ReadPrivDriveSize(JC_F2_EXTENDED_INFO extInfo)
@@ -108,12 +108,12 @@ namespace Aladdin.CAPI.SCard.SF
             // Private size = total − public CD − public RW − private CD − 10 MB; in unsigned
             // arithmetic this wraps around if the parts exceed the total. The result is not passed
             // through ValueIfNotNull.
-            return new TokenFeature(FeatureTypeEnum.PrivDriveSize, Message.FEATURE_PRIV_DRIVE_SIZE_NAME, typeof(ulong), (extInfo.TotalMemory * m_BlockSize - extInfo.PublicCDSize * m_BlockSize - extInfo.PublicRWSize * m_BlockSize - extInfo.PrivateCDSize * m_BlockSize - m_MemOffcet));
+            return new TokenFeature(FeatureTypeEnum.SfPrivDriveSize, Message.FEATURE_PRIV_DRIVE_SIZE_NAME, typeof(ulong), (extInfo.TotalMemory * m_BlockSize - extInfo.PublicCDSize * m_BlockSize - extInfo.PublicRWSize * m_BlockSize - extInfo.PrivateCDSize * m_BlockSize - m_MemOffcet));
         }
 
         private ITokenFeature ReadTotalMemory(JC_F2_EXTENDED_INFO extInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.FlashMemorySize, Message.FEATURE_TOTAL_FLASH_SIZE_NAME, typeof(ulong), (extInfo.TotalMemory * m_BlockSize));
+            return new TokenFeature(FeatureTypeEnum.SfTotalFlashMemorySize, Message.FEATURE_TOTAL_FLASH_SIZE_NAME, typeof(ulong), (extInfo.TotalMemory * m_BlockSize));
         }
 
         /// <summary>
@@ -139,30 +139,30 @@ namespace Aladdin.CAPI.SCard.SF
 
         private ITokenFeature ReadJournalEnabled(JC_F2_LOGGING_INFO logInfo)
         {
-            return new TokenFeature(FeatureTypeEnum.EnabledAllJournals, Message.FEATURE_JOURNALS_ENABLED, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled);
+            return new TokenFeature(FeatureTypeEnum.SfJournalEnabled, Message.FEATURE_JOURNALS_ENABLED, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled);
         }
 
         private ITokenFeature ReadJournalNsdSize(JC_F2_LOGGING_INFO logInfo)
         {
             // When journals are disabled the size is null and the level is never converted.
-            return new TokenFeature(FeatureTypeEnum.JournalNsdSize, Message.FEATURE_JOURNAL_NSD_SIZE_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
+            return new TokenFeature(FeatureTypeEnum.SfJournalNsdSize, Message.FEATURE_JOURNAL_NSD_SIZE_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
         }
 
         private ITokenFeature ReadJournalSecEventsSize(JC_F2_LOGGING_INFO logInfo)
         {
             // Reads the size from NSDSettings, as the NSD size feature does.
-            return new TokenFeature(FeatureTypeEnum.JournalSecEventsSize, Message.FEATURE_JOURNAL_SEC_EVENTS_SIZE_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
+            return new TokenFeature(FeatureTypeEnum.SfJournalSecEventsSize, Message.FEATURE_JOURNAL_SEC_EVENTS_SIZE_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
         }
 
         private ITokenFeature ReadJournalServiceOperationsSize(JC_F2_LOGGING_INFO logInfo)
         {
             // Also reads the size from NSDSettings.
-            return new TokenFeature(FeatureTypeEnum.JournalServiceOperationsSize, Message.FEATURE_JOURNAL_SERVICE_OPERATIONS_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
+            return new TokenFeature(FeatureTypeEnum.SfJournalServiceOperationsSize, Message.FEATURE_JOURNAL_SERVICE_OPERATIONS_NAME, typeof(ulong), logInfo.Enabled == (uint)JcLogEnabled.Enabled ? ConvertMaxSizeToSizeOfBytes(logInfo.NSDSettings.MaxSize) : (object)null);
         }
 
         private ITokenFeature ReadTokenType(JcModule module, uint slot)
         {
-            return new TokenFeature(FeatureTypeEnum.TokenType, Message.FEATURE_TOKEN_TYPE_NAME, typeof(SfTokenTypeEnum), module.SF.GetTokenType(slot));
+            return new TokenFeature(FeatureTypeEnum.SfTokenType, Message.FEATURE_TOKEN_TYPE_NAME, typeof(SfTokenTypeEnum), module.SF.GetTokenType(slot));
         }
 
         private object ValueIfNotNull(ulong val)
