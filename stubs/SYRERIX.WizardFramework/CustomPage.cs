@@ -56,6 +56,12 @@ namespace SYRERIX.WizardFramework
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Wizard Wizard { get; internal set; }
 
+        /// <summary>The wizard that shows the page, as pages of the framework name it.</summary>
+        protected Wizard m_Parent
+        {
+            get { return Wizard; }
+        }
+
         /// <summary>The banner in the page header.</summary>
         public Image HorizontalBanner
         {

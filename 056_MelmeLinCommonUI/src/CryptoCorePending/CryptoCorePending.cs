@@ -171,6 +171,38 @@ namespace MelmeLin.CryptoCore
         }
     }
 
+    /// <summary>The token service of the adapter; the applet types come from it.</summary>
+    public class TokenService
+    {
+        public IAppletType[] GetSupportedApplets()
+        {
+            return new IAppletType[0];
+        }
+    }
+
+    /// <summary>A PIN and the authenticator it is for.</summary>
+    public class PinCredential : IAppletCredential
+    {
+        public string Pin { get; set; }
+        public TokenAuthType TokenAuthType { get; set; }
+    }
+
+    /// <summary>A PIN authenticator of a token.</summary>
+    public class PinAuthenticator
+    {
+        public TokenAuthType TokenAuthType { get; private set; }
+
+        public static IAppletCredential CreateCredentials(string pin, TokenAuthType tokenAuthType = TokenAuthType.User)
+        {
+            return new PinCredential { Pin = pin, TokenAuthType = tokenAuthType };
+        }
+
+        public static PinAuthenticator GetAuthenticator(IAuthenticator authenticator)
+        {
+            return authenticator.AuthType == AuthFactorType.Pin ? new PinAuthenticator { TokenAuthType = TokenAuthType.User } : null;
+        }
+    }
+
     /// <summary>A fingerprint authenticator; 055's token service hands out none that 056 can tell apart.</summary>
     public class BioAuthenticator
     {

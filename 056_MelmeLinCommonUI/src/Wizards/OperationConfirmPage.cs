@@ -144,7 +144,7 @@ namespace MelmeLin.Common.UI.Wizards
                     // Item i becomes row i, with its key in column 0 and its value in column 1.
                     // Keys are cut to 30 characters and values to 45, while tooltips keep the full
                     // text.
-                    string text = MelmeLin.Common.UI.Helpers.TruncateString(values[i].Key, 30);
+                    string text = MelmeLin.Common.Helpers.TruncateString(values[i].Key, 30);
 
                     // key
                     Label lblName = new Label();
@@ -156,7 +156,7 @@ namespace MelmeLin.Common.UI.Wizards
                     // value
                     Label lbl = new Label();
                     lbl.AutoSize = true;
-                    lbl.Text = MelmeLin.Common.UI.Helpers.TruncateString(values[i].Value, 45);
+                    lbl.Text = MelmeLin.Common.Helpers.TruncateString(values[i].Value, 45);
                     lbl.ForeColor = values[i].Color;
 
                     toolTip1.SetToolTip(lbl, values[i].Value);

@@ -53,7 +53,7 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
             if (currentAppletParams == null)
                 throw new Exception(Messages.Common_AppletsNotFound);
 
-            using (TokenAuthHelper tokenAuthHelper = GetTokenAuthHelper(handlerContext.TokenService, currentAppletParams, handlerContext.WindowHandle))
+            using (TokenAuthHelper tokenAuthHelper = GetTokenAuthHelper(handlerContext.TokenService, currentAppletParams, (System.Windows.Forms.IWin32Window)handlerContext.WindowHandle))
             {
                 // The handler is attached before any crypto call so PIN prompts raised by
                 // CreateAuthenticator go to this helper; the finally block detaches it, so the

@@ -71,7 +71,7 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
 
                 _logger.Debug("Find first applet");
 
-                var windowHandle = handlerContext.WindowHandle;
+                var windowHandle = (IWin32Window)handlerContext.WindowHandle;
                 var tokenEnrollHelper = new TokenEnrollHelper(windowHandle, handlerContext.TokenService, applet)
                 {
 

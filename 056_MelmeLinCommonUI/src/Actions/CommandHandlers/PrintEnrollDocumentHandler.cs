@@ -74,7 +74,7 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
 			        // not printed.
 			        foreach (var doc in command.Documents)
 			            m_printingHelper.PrintDocumentWithErrorHandling(
-                            doc, context.WindowHandle, false);
+                            doc, (IWin32Window)context.WindowHandle, false);
 			    }
                 commandResult = new PrintEnrollDocumentCommandResult();
 			}

@@ -11,6 +11,7 @@ using MelmeLin.Common.UI.Wizards.Tokens;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
+using ExceptionHelper = SYRERIX.Common.UI.ExceptionHelper;
 
 using log4net;
 

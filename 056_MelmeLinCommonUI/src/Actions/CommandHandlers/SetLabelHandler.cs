@@ -56,13 +56,13 @@ namespace MelmeLin.Common.UI.Actions.CommandHandlers
 			    {
 					command = (SetLabelCommand)handlerContext.Command;
 					UnblockUserPinWithPukCode(handlerContext.TokenService, enrollAppletParams);
-					SetLabel(handlerContext.TokenService, enrollAppletParams, handlerContext.WindowHandle);
+					SetLabel(handlerContext.TokenService, enrollAppletParams, (IWin32Window)handlerContext.WindowHandle);
 				}
 
 			    if (!WizardContext.SkipDorsarioNotInitialized(_logger, enrollAppletParams))
 			    {
 					command = (SetLabelCommand)handlerContext.Command;
-					SetLabel(handlerContext.TokenService, enrollAppletParams, handlerContext.WindowHandle);
+					SetLabel(handlerContext.TokenService, enrollAppletParams, (IWin32Window)handlerContext.WindowHandle);
 				}
 
 			    // Reached even when both branches were skipped, so the applets are always reread

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.UI.Localization;
+using ErrorMessages = MelmeLin.Common.UI.Localization.ErrorMessages;
 using System;
 
 namespace MelmeLin.Common.UI.Wizards.CryptoDevices

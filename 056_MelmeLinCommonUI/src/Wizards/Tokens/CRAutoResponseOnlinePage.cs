@@ -48,9 +48,8 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
         {
             if (WizardContext.Exception == null)
             {
-                // Even on success, offline mode skips the next page; online mode keeps the default
-                // next page.
-                if (WizardContext.CRParams.ConnectionMode == CRConnectionMode.ByPhone)
+                // On success the online mode passes over the page of the by-phone response.
+                if (WizardContext.CRParams.ConnectionMode == CRConnectionMode.Online)
                     ++NextIndex;
             }
             else

@@ -36,9 +36,9 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 		public override void OnActive()
 		{
             // Back is disabled on this page; the PIN is applied from Finish.
-            Wizard.DisableButton(Wizard.EButtons.Back);
-            Wizard.EnableButton(Wizard.EButtons.Cancel);
-            Wizard.EnableButton(Wizard.EButtons.Finish);
+            Wizard.DisableButton(SYRERIX.WizardFramework.Wizard.EButtons.Back);
+            Wizard.EnableButton(SYRERIX.WizardFramework.Wizard.EButtons.Cancel);
+            Wizard.EnableButton(SYRERIX.WizardFramework.Wizard.EButtons.Finish);
 
             base.OnActive();
 		}

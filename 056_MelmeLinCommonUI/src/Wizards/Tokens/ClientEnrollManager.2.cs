@@ -48,5 +48,16 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 return false;
             }
         }
+
+        /// <summary>
+        /// Runs the enroll extension that a plug-in registered under "TOKEN_ENROLL_EXTENSION", if any.
+        /// </summary>
+        private void ExecuteEnrollExtensionImpl()
+        {
+            var extensionManager = m_WizardHandler.ExtensionManager;
+            var extension = extensionManager == null ? null : extensionManager.GetExtension<IEnrollWizardExtension>("TOKEN_ENROLL_EXTENSION");
+            if (extension != null)
+                extension.ExecuteEnrollExtension(this);
+        }
     }
 }

@@ -91,7 +91,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             }
 
             // дополнительные значения для автоматического выпуска из портала
-            if (GetPageIndex(typeof(AdditionalTokenFieldsPage).Name) >= 0 && context.Token != null && context.Token.State == TokenState.New)
+            if (GetPageIndex(typeof(AdditionalTokenFieldsPage).Name) >= 0 && context.Token != null && context.Token.State == TokenStateMask.Unknown)
             {
                 // These three portal fields appear only when the portal page was added to the
                 // wizard, which happens only when a proxy was given, and only for a token still in

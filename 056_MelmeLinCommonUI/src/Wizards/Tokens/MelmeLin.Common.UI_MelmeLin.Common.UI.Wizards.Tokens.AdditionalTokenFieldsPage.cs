@@ -119,7 +119,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             {
               // An authorization fault is swallowed here, leaving count at 0 and cryptoDevices
               // null.
-              if (ex.Detail.ID != Admin.Interfaces.EAPException.E_EAP_AUTHORIZATION_MANAGER_ERROR)
+              if (ex.Detail.ID != EAPException.E_EAP_AUTHORIZATION_MANAGER_ERROR)
                 throw;
             }
 

@@ -61,7 +61,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens {
                         var value = new Label();
                         value.AutoSize = true;
                         // Shown through TruncateString(48). The tooltip keeps the full value.
-                        value.Text = (confirmationItem.Value.TruncateString(48));
+                        value.Text = (Helpers.TruncateString(confirmationItem.Value, 48));
                         value.ForeColor = confirmationItem.Color;
                         toolTip1.SetToolTip(value, confirmationItem.Value);
                         tableLayoutPanel1.Controls.Add(value, 1, indexRow);

@@ -25,6 +25,7 @@ using Resources = MelmeLin.Common.UI.Localization.Resources;
 using Messages = MelmeLin.Common.UI.Localization.Messages;
 using SYRERIX.Common.Net35Extensions;
 using SYRERIX.Common.Net35Extensions.UI;
+using Action = System.Action;
 
 namespace MelmeLin.Common.UI.Wizards.Tokens
 {
@@ -456,7 +457,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                                         // A permission error on one token skips only that token,
                                         // after a message. Any other fault is rethrown and ends
                                         // the whole listing through the outer catch.
-                                        if (fex.Detail.ID == (int) EAPException.E_EAP_AUTHORIZATION_MANAGER_CONTAINER_PERMISSION_ERROR)
+                                        if (fex.Detail.ID == EAPException.E_EAP_AUTHORIZATION_MANAGER_CONTAINER_PERMISSION_ERROR)
                                         {
                                             ErrorMessageBox2.Show(this,
                                                        new Exception(

@@ -52,7 +52,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             // UpdateView, which reads Applet, Wizard and EnrollAppletParams.
             EnrollAppletParams = enrollAppletParams;
             Applet = applet;
-            IsAdminContext = wizard.Handler.IsAdminContext;
+            IsAdminContext = ((IWizard)wizard).Handler.IsAdminContext;
             Wizard = wizard;
 
             UpdateUI();
@@ -196,7 +196,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
             }
             else
             {
-                IExtensionManager extManager = Wizard.Handler.ExtensionManager;
+                IExtensionManager extManager = ((IWizard)Wizard).Handler.ExtensionManager;
                 if (extManager != null)
                 {
                     try

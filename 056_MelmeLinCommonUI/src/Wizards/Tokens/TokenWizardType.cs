@@ -64,5 +64,10 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
         /// Регистрация и назначение токена
         /// </summary>
         RegisterAndAssign,
+
+        /// <summary>
+        /// Добавление нового токена
+        /// </summary>
+        AddNew,
     }
 }
