@@ -12,7 +12,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 
 using Aladdin.CAPI;
-using Aladdin.CAPI.CAPI;
 using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.PCSC;
 using Aladdin.CAPI.SCard.PKCS11;
@@ -26,7 +25,7 @@ namespace Aladdin.CAPI.SCard.Laser
 	#region AppletFormatLaser
 	partial class AppletFormatLaser : IAppletFormat, IAppletServiceDescription
 	{
-		ILog m_logger;
+		log4net.ILog m_logger;
 		IReaderSession m_session;
 		CardSenderHolder m_SCard;
 		FormatParams m_FormatParams;
@@ -154,7 +153,7 @@ namespace Aladdin.CAPI.SCard.Laser
 			uint? result = new uint?();
 			m_logger.Debug("Search slot id by reader name");
 
-			var slotsPresentGemplus = pkcs11Module.GetSlotList(1);
+			var slotsPresentGemplus = pkcs11Module.GetSlotList(true);
 
 			//смотрим в списке только объект запуска форматирования
 			for (uint i = 0; i < slotsPresentGemplus.Length; i++)
@@ -209,10 +208,10 @@ namespace Aladdin.CAPI.SCard.Laser
 			{
 				// A 3DES admin key is reported as CKR_USER_PIN_NOT_INITIALIZED and not logged into
 				// here.
-				case TLaserKOType.E_AUTHKEY_3DES:
+				case TLaserKOType.Laser3DESKO:
 					throw new PKCS11Exception(CKR_USER_PIN_NOT_INITIALIZED);
 
-				case TLaserKOType.E_AUTHKEY_PIN:
+				case TLaserKOType.LaserPINKO:
 				{
 					// An empty admin PIN means the applet was initialized earlier with a PIN that
 					// was not given, so formatting is refused.
@@ -225,7 +224,7 @@ namespace Aladdin.CAPI.SCard.Laser
 				}
 				break;
 
-				case TLaserKOType.E_AUTHKEY_CHALL_RESP:
+				case TLaserKOType.LaserPINChallengeResponseKO:
 				{
 					// Only protocols of type IChallengeResponseSequence are run; if none is found,
 					// no login happens and no error is raised.
@@ -325,13 +324,13 @@ namespace Aladdin.CAPI.SCard.Laser
 		[return: MarshalAs(UnmanagedType.U1)] public virtual bool IsFormatted()
 		{
 			m_logger.Info("IsFormatted");
-			Reader reader = m_session.Reader;
+			Reader reader = (Reader)m_session.Reader;
 			JcModule laserModule = new JcModule();
-			TokenInfo tockInfo = (TokenInfo)laserModule.GetTokenInfo(laserModule.FindModelSlot(reader.Name, JcAppletEnum.Laser));
+			TokenInfo tockInfo = (TokenInfo)laserModule.GetTokenInfo(laserModule.FindModelSlot(reader.Name, JcAppletEnum.modelLaser));
 
 			// The token counts as formatted only if the CKF_TOKEN_INITIALIZED flag is set in the
 			// token info.
-			if ((tockInfo.Flags & (uint)TokenInfoFlags.CKF_TOKEN_INITIALIZED) == (uint)TokenInfoFlags.CKF_TOKEN_INITIALIZED)
+			if ((tockInfo.Flags & (uint)TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED) == (uint)TokenInfoFlags.FLAG_CKF_TOKEN_INITIALIZED)
 				return true;
 			return false;
 		}

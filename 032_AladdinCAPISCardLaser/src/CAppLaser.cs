@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Aladdin.CAPI;
-using Aladdin.CAPI.CAPI;
 using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.PCSC;
 using Aladdin.CAPI.SCard.PKCS11;
@@ -49,7 +48,7 @@ namespace Aladdin.CAPI.SCard.Laser
 			return false;
 		}
 
-		public CAppLaser(IEnvironment environment, CardSenderHolder cardSender, IReaderSession session) : base(environment, session, JcAppletEnum.Laser)
+		public CAppLaser(IEnvironment environment, CardSenderHolder cardSender, IReaderSession session) : base(environment, session, JcAppletEnum.modelLaser)
 		{
 			m_CardSender = cardSender;
 			m_Services = new Hashtable();
@@ -164,13 +163,46 @@ namespace Aladdin.CAPI.SCard.Laser
 			catch (Exception exc)
 			{
 				result.Add(new EnviromentIssue(
-					EnviromentIssueType.ETRequired,
+					EnviromentIssueType.PKCS11LoadFailed,
 					string.Format("Failed to load required PKCS11 module, error: {0}", exc.Message)
 					));
 			}
 			return result;
 		}
 
+
+		/// <summary>
+		/// Services of the applet on the reader's card, made once each: info and authentication
+		/// through PKCS#11, the APDU ones (file system, APDU authentication and info, secure logon)
+		/// with the Laser applet id; null for a type the applet has no service of.
+		/// </summary>
+		public override IAppletService GetAppletService(Type serviceType)
+		{
+			m_Logger.Debug("GetAppletService");
+			const ushort appletId = 0x2101;
+			if (m_Services.ContainsKey(serviceType)) return (IAppletService)m_Services[serviceType];
+
+			IAppletService service = null;
+			if (typeof(IAppletInfo) == serviceType)
+				service = isJacarta3() ? new LaserPkcs11Info_JC3(m_ReaderSession.Reader.Name, Slot) : new LaserPkcs11Info(m_ReaderSession.Reader.Name, Slot);
+			else if (typeof(CAppletInfo) == serviceType)
+				service = isJacarta3() ? new LaserApduInfo_JC3(this, m_CardSender, appletId) : new LaserApduInfo(this, m_CardSender, appletId);
+			else if (typeof(IAppletFS) == serviceType)
+				service = new CFileSystem(this, m_CardSender, appletId);
+			else if (typeof(IAppletFormat) == serviceType)
+				service = new AppletFormatLaser(m_CardSender, m_ReaderSession, m_Environment);
+			else if (typeof(ISlAuthenticatorsService) == serviceType)
+				service = new CSlAuthenticatorsService(m_CardSender, appletId);
+			else if (typeof(CLaserAuth) == serviceType)
+				service = new CLaserAuth(m_CardSender, appletId);
+			else if (typeof(IAppletAuth) == serviceType || typeof(CPkcs11Auth) == serviceType)
+			{
+				if (m_AuthService == null) m_AuthService = new CLaserPkcs11Auth((ReaderSession)m_CardSender);
+				return m_AuthService;
+			}
+			if (service != null) m_Services[serviceType] = service;
+			return service;
+		}
 
         public override uint MinOperationAllowebleMemorySpace
         {

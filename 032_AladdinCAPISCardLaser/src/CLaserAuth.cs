@@ -8,7 +8,7 @@ namespace Aladdin.CAPI.SCard.Laser
 {
 	partial class CLaserAuth : IAppletAuth, IAppletServiceDescription
 	{
-        private ILog _log;
+        private log4net.ILog _log;
 		UInt16 m_appletId;
 		CardSenderHolder m_SCard;
 
@@ -96,7 +96,7 @@ namespace Aladdin.CAPI.SCard.Laser
 			m_activeAuthenticators.Clear();
 			switch (authType)
 			{
-				case TAuthType.atAdmin:
+				case TAuthType.Admin:
 					switch (this.ReadAdminKOType())
 					{
 						case TLaserKOType.LaserPINKO:
@@ -110,7 +110,7 @@ namespace Aladdin.CAPI.SCard.Laser
 					}
 					break;
 
-				case TAuthType.atUser:
+				case TAuthType.User:
 					switch (this.ReadUserKOType())
 					{
 						case TLaserKOType.LaserPINKO:
@@ -120,7 +120,7 @@ namespace Aladdin.CAPI.SCard.Laser
 					}
 					break;
 
-				case TAuthType.atPinCardOs: break;
+				case TAuthType.NotDefined: break;
 			}
 		}
 

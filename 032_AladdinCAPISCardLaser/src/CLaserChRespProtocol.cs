@@ -9,7 +9,7 @@ namespace Aladdin.CAPI.SCard.Laser
 {
 	partial class CLaserChRespProtocol : IChallengeResponseSequence
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		CardSenderHolder m_SCard;
 		AuthSequenceStep m_collectChallenge;

@@ -8,7 +8,7 @@ namespace Aladdin.CAPI.SCard.Laser
 {
 	partial class CLaserPinProtocol : IPinSequence
 	{
-        private ILog _log;
+        private log4net.ILog _log;
 
 		AuthSequenceStep m_stepReceivePin;
 		AuthSequenceStep m_stepApplyPin;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Aladdin.CAPI;
-using Aladdin.CAPI.CAPI;
 using Aladdin.CAPI.SCard;
 using Aladdin.CAPI.SCard.PCSC;
 using Aladdin.CAPI.SCard.PKCS11;
@@ -19,13 +18,13 @@ namespace Aladdin.CAPI.SCard.Laser
 
 		#region Constructors
 		public CLaserPkcs11Auth(ReaderSession session)
-			: base(session, JcAppletEnum.Laser)
+			: base(session, JcAppletEnum.modelLaser)
 		{
 			m_ChallRespProtocol = new LaserPkcs11ChallResp(session, this);
 		}
 
 		public CLaserPkcs11Auth()
-			: base(JcAppletEnum.Laser)
+			: base(JcAppletEnum.modelLaser)
 		{
 		}
 		#endregion
@@ -42,14 +41,14 @@ namespace Aladdin.CAPI.SCard.Laser
 		{
 			uint slot;
 			JcModule jcModule = m_Module as JcModule;
-			slot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.Laser);
+			slot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelLaser);
 			TokenInfo tokenInfo = m_Module.GetTokenInfo(slot);
 			// Does nothing unless the user PIN is locked; auth state is reset before and after so
 			// no SO login is left active.
 			if (tokenInfo.UserPinLocked)
 			{
 				AuthReset();											// reset all authentication parameters
-				SelectAuthObject(TAuthType.AuthPIN_SO, new PasswordAuthentication(adminPin));	// default PIN to unblock user PIN
+				SelectAuthObject(TAuthType.Admin, new PasswordAuthentication(adminPin));	// default PIN to unblock user PIN
 				Authenticate();											// authenticate using PIN
 				jcModule.Laser.UnblockUserPin(slot);						// unblock user PIN
 				AuthReset();											// reset all authentication parameters
@@ -65,13 +64,13 @@ namespace Aladdin.CAPI.SCard.Laser
 			uint slot;
 			JcModule jcModule = m_Module as JcModule;
 			
-            slot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.Laser);
+            slot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelLaser);
 			TokenInfo info = m_Module.GetTokenInfo(slot);
 			if (info.UserPinLocked)
 			{
 				IChallengeResponseSequence ChallRespProto = null;		// A/R protocol buffer
 				AuthReset();											// reset all authentication parameters
-				SelectAuthObject(TAuthType.AuthPIN_SO, new PasswordAuthentication(adminPin));	// admin PIN to unblock user PIN
+				SelectAuthObject(TAuthType.Admin, new PasswordAuthentication(adminPin));	// admin PIN to unblock user PIN
 				IAuthProtocol[] protocols = GetAuthenticators();
 
 				// If several challenge-response protocols exist, the last one found is used.
@@ -102,9 +101,9 @@ namespace Aladdin.CAPI.SCard.Laser
 		{
 			// SO authentication goes to challenge-response only when the card's admin is
 			// personalized that way; every other case uses the base handling.
-			if (authType == TAuthType.AuthPIN_SO && this.AdminChallResp() == true)
+			if (authType == TAuthType.Admin && this.AdminChallResp() == true)
 			{
-				m_ChallRespProtocol.SetAuthenticator(TAuthType.AuthPIN_SO, authObj);
+				m_ChallRespProtocol.SetAuthenticator(TAuthType.Admin, authObj);
 			}
 			else
 			{
@@ -118,7 +117,7 @@ namespace Aladdin.CAPI.SCard.Laser
 		private bool AdminChallResp()
 		{
 			JcModule jcModule = (JcModule)m_Module;
-			uint nSlot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.Laser);
+			uint nSlot = jcModule.FindModelSlot(this.m_ReaderSession.Reader.Name, JcAppletEnum.modelLaser);
 			JC_PKI_PERSONALIZATION_INFO persInfo = jcModule.Laser.GetComplexity(nSlot);
 
 			return persInfo.AdminIsChalResp == 1;

@@ -3,7 +3,6 @@ using Aladdin.CAPI.SCard.ApduServices;
 using Aladdin.CAPI.SCard.PCSC;
 using Aladdin.CAPI.SCard.PKCS11;
 using System.Runtime.InteropServices;
-using Aladdin.CAPI.CAPI;
 using log4net;
 namespace Aladdin.CAPI.SCard.Laser
 {
@@ -55,7 +54,7 @@ namespace Aladdin.CAPI.SCard.Laser
 			get
 			{
 				JcModule jcModule = new JcModule();
-				uint nSlot = jcModule.FindModelSlot(m_ReaderName, JcAppletEnum.Laser);
+				uint nSlot = jcModule.FindModelSlot(m_ReaderName, JcAppletEnum.modelLaser);
 				JC_PKI_PERSONALIZATION_INFO persInfo = jcModule.Laser.GetComplexity(nSlot);
 
 				return persInfo.AdminIsChalResp == 1;

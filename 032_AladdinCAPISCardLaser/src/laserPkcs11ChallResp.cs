@@ -42,7 +42,7 @@ namespace Aladdin.CAPI.SCard.Laser
 		}
 
 		public LaserPkcs11ChallResp(IReaderSession readerSession, AppSessionService sessionService)
-			: base(readerSession, JcAppletEnum.Laser, sessionService)
+			: base(readerSession, JcAppletEnum.modelLaser, sessionService)
 		{
 			m_CollectChallenge = ReceiveChallenge;
 			m_ApplyResponse = ApplyResponse;

@@ -40,7 +40,7 @@ namespace Aladdin.CAPI.SCard.Laser
         }
 
         public LaserPkcs11Info(string readerName, uint slot)
-            : base(readerName, JcAppletEnum.Laser, slot)
+            : base(readerName, JcAppletEnum.modelLaser, slot)
 		{
 		}
 

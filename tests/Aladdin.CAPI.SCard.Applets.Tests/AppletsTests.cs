@@ -23,6 +23,7 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
         [InlineData("DBBF8885-DBD3-416E-A112-39108869BF0E", "eToken GOST")]
         [InlineData("F8C79A2D-BF68-428B-80F9-5DD48C5FA7BD", "JaCarta GOST 2.0")]
         [InlineData("68AC9EA6-C32E-4654-9AD0-751863B3D56B", "JaCarta DS")]
+        [InlineData("7F258209-7691-4B2C-A5E9-33CFCAE47023", "JaCarta Laser")]
         public void ProviderFromConfigListsItsApplet(string id, string name)
         {
             IAppletDescription applet = Assert.Single(Provider(id).SupportedApplets);

@@ -31,6 +31,9 @@ namespace Aladdin.CAPI.SCard.ApduServices
 
         public virtual uint memoryTotal() { throw new NotSupportedException(); }
 
+        // JaCarta-3: total memory by the platform's own query (in the native libapdu)
+        public virtual uint memoryTotal_JC3() { throw new NotSupportedException(); }
+
         /// <summary>
         /// hardware: IC type (CPLC bytes 2-3); software: OS release level (bytes 8-9)
         /// </summary>
