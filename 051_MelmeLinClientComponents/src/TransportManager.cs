@@ -231,7 +231,7 @@ namespace MelmeLin.Client.Components
                 ClientAssemblyVersion = ClientVersionContext.GetInstance().ClientAssemblyVersionStr,
                 ClientTransportVersion = ClientVersionContext.GetInstance().ClientTransportVersionStr,
                 GetUserNameAndPassword = type => GetUserNameAndPassword(),
-                PriorityCredentialType = isDomain ? EClientCredentialType.Domain : EClientCredentialType.Password,
+                PriorityCredentialType = isDomain ? EClientCredentialType.Token : EClientCredentialType.Token,
                 WorkstationFullName = Helpers.GetWorkStationFullName(),
                 DnsName = Helpers.DnsName,
                 OSVersion = Environment.OSVersion.ToString(),

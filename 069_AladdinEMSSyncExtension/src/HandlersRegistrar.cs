@@ -3,7 +3,7 @@ using MelmeLin.Common.Extensibility;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.WCF;
 using MelmeLin.Admin.Interfaces.Actions;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 using Aladdin.EMS.SyncExtension.CommandHandlers;
 using Aladdin.EMS.SyncExtension.Workstation.CommandHandlers;
@@ -56,11 +56,13 @@ namespace Aladdin.EMS.SyncExtension
                 (ITokenCommandHandler)new EnumCertHandler(),
                 new ContainerControlledLifetimeManager());
 
+#if CRYPTOCORE
             //Генерация ключевой пары
             extensionManager.RegisterInstance(
                 typeof(GenerateKeyPairHandler).FullName,
                 (ITokenCommandHandler)new GenerateKeyPairHandler(),
                 new ContainerControlledLifetimeManager());
+#endif
 
             // Restores a certificate from backup. The matching message says a certificate must be
             // present after the key container is restored.

@@ -5,12 +5,9 @@ using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
-using MelmeLin.Common.Utils;
-using Aladdin.EMS.SyncExtension.Loader.Extensions.CommandHandlers;
-using Aladdin.EMS.SyncExtension.Loader.Services;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 using Aladdin.EMS.SyncExtension.Localization;
 
 namespace Aladdin.EMS.SyncExtension.CommandHandlers

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.Sync;
-using MelmeLin.Common.Services;
 using MelmeLin.Common.Tokens;
 using Aladdin.EMS.SyncExtension.Localization;
 using SYRERIX.Common;

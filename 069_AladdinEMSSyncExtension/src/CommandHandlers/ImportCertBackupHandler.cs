@@ -6,7 +6,6 @@ using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UserStoreSyncStubs;
-using SYRERIX.Common.Localization;
 using SYRERIX.Common.Tracing;
 using Messages = Aladdin.EMS.SyncExtension.Localization.Messages;
 

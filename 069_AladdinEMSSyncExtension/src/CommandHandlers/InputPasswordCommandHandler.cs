@@ -3,7 +3,6 @@ using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.UserInput;
-using Aladdin.EMS.SyncExtension.Tokens;
 using SYRERIX.Common;
 using SYRERIX.Common.Tracing;
 using log4net;

@@ -5,7 +5,6 @@ using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UserStoreSyncStubs;
-using SYRERIX.Common.Localization;
 using SYRERIX.Common.Tracing;
 
 namespace Aladdin.EMS.SyncExtension.CommandHandlers

@@ -1,7 +1,6 @@
 using System;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.Sync;
-using Aladdin.EMS.SyncExtension.Tokens;
 using SYRERIX.Common.Tracing;
 
 namespace Aladdin.EMS.SyncExtension.CommandHandlers

@@ -2,7 +2,6 @@ using System.IO;
 using log4net;
 using System.Security.Cryptography.X509Certificates;
 using MelmeLin.Admin.Interfaces.Actions.WorkstationSync;
-using MelmeLin.Common.CoreUtility;
 
 namespace Aladdin.EMS.SyncExtension.Workstation.Certificates
 {

@@ -48,11 +48,11 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
             // current-user store, and other stores yield no results.
             if (IsServiceHandler)
             {
-                if (command.Store == (int)CertificateObjectStore.WindowsLocalMachine)
+                if (command.Store == (int)CertificateObjectStore.Machine)
                 {
-                    commandResult.DeleteCertificateObjectResults = DeleteCertificatesFromStore(CertificateObjectStore.WindowsLocalMachine, command.DeletedCertificateObjects, errors);
+                    commandResult.DeleteCertificateObjectResults = DeleteCertificatesFromStore(CertificateObjectStore.Machine, command.DeletedCertificateObjects, errors);
                 }
-                else if (command.Store == (int)CertificateObjectStore.WindowsCurrentUser)
+                else if (command.Store == (int)CertificateObjectStore.User)
                 {
                     // Blocks for up to the configured number of minutes; a null reply is treated
                     // as the agent timing out.
@@ -84,10 +84,10 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
             }
             else
             {
-                if (command.Store == (int)CertificateObjectStore.WindowsCurrentUser)
+                if (command.Store == (int)CertificateObjectStore.User)
                 {
                     commandResult.UserName = Environment.UserName;
-                    commandResult.DeleteCertificateObjectResults = DeleteCertificatesFromStore(CertificateObjectStore.WindowsCurrentUser, command.DeletedCertificateObjects, errors);
+                    commandResult.DeleteCertificateObjectResults = DeleteCertificatesFromStore(CertificateObjectStore.User, command.DeletedCertificateObjects, errors);
                 }
             }
 
@@ -99,14 +99,14 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
 
         private ICollection<DeleteCertificateObjectResult> DeleteCertificatesFromStore(CertificateObjectStore certificateObjectStore, ICollection<DeleteCertificateObject> deletedCertificateObjects, List<string> errors)
         {
-            var store = certificateObjectStore == CertificateObjectStore.WindowsLocalMachine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
+            var store = certificateObjectStore == CertificateObjectStore.Machine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
             var deleteCertificateResults = new List<DeleteCertificateObjectResult>();
             // A null or empty request returns an empty result without opening the store.
             if (deletedCertificateObjects != null && deletedCertificateObjects.Any())
             {
 
                 Log.DebugFormat("Opening {0}-store", store);
-                string userName = certificateObjectStore == CertificateObjectStore.WindowsCurrentUser ? Environment.UserName : null;
+                string userName = certificateObjectStore == CertificateObjectStore.User ? Environment.UserName : null;
                 // Only the personal ("My") store of the chosen location is searched.
                 var certStore = new X509Store(StoreName.My, store);
                 certStore.Open(OpenFlags.ReadWrite);
@@ -123,7 +123,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
                             // Every certificate matching the thumbprint is removed, and the result
                             // is reported once per requested object.
                             certStore.RemoveRange(certificateCollection);
-                            deleteCertificateResults.Add(new DeleteCertificateObjectResult(certificateObject, DeleteCertificateObjectStatus.Success) { UserName = userName });
+                            deleteCertificateResults.Add(new DeleteCertificateObjectResult(certificateObject, DeleteCertificateObjectStatus.Deleted) { UserName = userName });
                         }
                         else
                         {
@@ -172,7 +172,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
                                     File.Delete(file);
                                 }
                                 Log.DebugFormat("Certificate {0} from file {1} has been deleted", deletedCertificateObject.Thumbprint, file);
-                                deleteCertificateResults.Add(new DeleteCertificateObjectResult(deletedCertificateObject, DeleteCertificateObjectStatus.Success) { File = file });
+                                deleteCertificateResults.Add(new DeleteCertificateObjectResult(deletedCertificateObject, DeleteCertificateObjectStatus.Deleted) { File = file });
                             }
                             catch (Exception exc)
                             {

@@ -46,13 +46,13 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
       {
         // Each store flag is tested independently. A failure or timeout in one store does not stop
         // the others from being read.
-        if ((cmd.Stores & (int)CertificateObjectStores.LocalMachine) == (int)CertificateObjectStores.LocalMachine)
+        if ((cmd.Stores & (int)CertificateObjectStore.Machine) == (int)CertificateObjectStore.Machine)
         {
           Log.Debug("Enumeration LocalMachine certificates");
-          installedCertificateObjects.AddRange(GetCertificatesFromStore(CertificateObjectStore.LocalMachine, errors));
+          installedCertificateObjects.AddRange(GetCertificatesFromStore(CertificateObjectStore.Machine, errors));
         }
 
-        if ((cmd.Stores & (int)CertificateObjectStores.CurrentUser) == (int)CertificateObjectStores.CurrentUser)
+        if ((cmd.Stores & (int)CertificateObjectStore.User) == (int)CertificateObjectStore.User)
         {
           Log.Debug("Request enumeration CurrentUser certificates");
           // The user store is read through the agent. The timeout is interpreted as minutes.
@@ -73,17 +73,17 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
           }
         }
 
-        if ((cmd.Stores & (int)CertificateObjectStores.File) == (int)CertificateObjectStores.File)
+        if ((cmd.Stores & (int)CertificateObjectStore.File) == (int)CertificateObjectStore.File)
         {
           Log.Debug("Enumeration File certificates");
           installedCertificateObjects.AddRange(GetCertificatesFromFile(cmd.SyncFileCertificatesPaths, cmd.SyncFileCertificatesIncludeSubPaths, errors));
         }
       }
-      else if ((cmd.Stores & (int)CertificateObjectStores.CurrentUser) == (int)CertificateObjectStores.CurrentUser)
+      else if ((cmd.Stores & (int)CertificateObjectStore.User) == (int)CertificateObjectStore.User)
       {
         Log.Debug("Enumeration CurrentUser certificates");
         result.UserNames = new[] { Environment.UserName };
-        installedCertificateObjects.AddRange(GetCertificatesFromStore(CertificateObjectStore.CurrentUser, errors));
+        installedCertificateObjects.AddRange(GetCertificatesFromStore(CertificateObjectStore.User, errors));
       }
 
       // Errors stays null rather than an empty list when nothing went wrong.
@@ -94,7 +94,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
 
     private List<InstalledCertificateObject> GetCertificatesFromStore(CertificateObjectStore certificateObjectStore, List<string> errors)
     {
-      var location = certificateObjectStore == CertificateObjectStore.LocalMachine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
+      var location = certificateObjectStore == CertificateObjectStore.Machine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
 
       var installedCertificateObjectList = new List<InstalledCertificateObject>();
 
@@ -110,7 +110,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
         {
           Store = (int)certificateObjectStore,
           Thumbprint = c.Thumbprint,
-          UserName = certificateObjectStore == CertificateObjectStore.CurrentUser ? Environment.UserName : null,
+          UserName = certificateObjectStore == CertificateObjectStore.User ? Environment.UserName : null,
         });
       }
       // Close is skipped if the store throws during enumeration.

@@ -44,11 +44,11 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
 
       if (IsServiceHandler)
       {
-        if (command.Store == (int)CertificateObjectStore.LocalMachine)
+        if (command.Store == (int)CertificateObjectStore.Machine)
         {
-          commandResult.InstalledCertificateObjectContents = GetCertificatesFromStore(CertificateObjectStore.LocalMachine, command.NewCertificateObjects, errors);
+          commandResult.InstalledCertificateObjectContents = GetCertificatesFromStore(CertificateObjectStore.Machine, command.NewCertificateObjects, errors);
         }
-        else if (command.Store == (int)CertificateObjectStore.CurrentUser)
+        else if (command.Store == (int)CertificateObjectStore.User)
         {
           // The user store is read by forwarding the same command to the user agent. The agent's
           // wait timeout is taken as minutes, so a value of 2 means a two-minute wait.
@@ -81,8 +81,8 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
           commandResult.InstalledCertificateObjectContents = GetCertificatesFromFile(command.SyncFileCertificatesPaths, command.SyncFileCertificatesIncludeSubPaths, command.NewCertificateObjects, errors);
         }
       }
-      else if (command.Store == (int) CertificateObjectStore.CurrentUser)
-        commandResult.InstalledCertificateObjectContents = GetCertificatesFromStore(CertificateObjectStore.CurrentUser, command.NewCertificateObjects, errors);
+      else if (command.Store == (int) CertificateObjectStore.User)
+        commandResult.InstalledCertificateObjectContents = GetCertificatesFromStore(CertificateObjectStore.User, command.NewCertificateObjects, errors);
 
       // Errors stays null rather than an empty list when nothing went wrong.
       commandResult.Errors = errors.Any() ? errors : null;
@@ -96,7 +96,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
     /// </summary>
     private List<InstalledCertificateObjectContent> GetCertificatesFromStore(CertificateObjectStore certificateObjectStore, ICollection<ReadCertificateObject> newCertificateObjects, List<string> errors)
     {
-      var location = certificateObjectStore == CertificateObjectStore.LocalMachine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
+      var location = certificateObjectStore == CertificateObjectStore.Machine ? StoreLocation.LocalMachine : StoreLocation.CurrentUser;
 
       Log.DebugFormat("Opening {0}-store", location);
 
@@ -127,7 +127,7 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CommandHandlers
                 Store = (int)certificateObjectStore,
                 Thumbprint = certificate.Thumbprint,
                 Body = certificate.RawData,
-                UserName = certificateObjectStore == CertificateObjectStore.CurrentUser ? Environment.UserName : null, 
+                UserName = certificateObjectStore == CertificateObjectStore.User ? Environment.UserName : null, 
                 HasPrivateKey = certificate.HasPrivateKey 
               });
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.WorkstationSync;
 using MelmeLin.Admin.Interfaces.Entities.EMS;
-using MelmeLin.Common.Messages.Data.EMS.Objects;
 using log4net;
 using Aladdin.EMS.SyncExtension.Workstation.CryptoDevices;
 
