@@ -102,9 +102,7 @@ namespace MelmeLin.Client.UI.Extensibility
 			{
 				if (_appletNameLocalizer == null)
 				{
-					// 056 (MelmeLin.Common.UI) is not in the build yet: its localizer is taken by name.
-					var localizerType = Type.GetType("MelmeLin.Common.UI.Locale.TALAppletNameLocalizer, MelmeLin.Common.UI");
-					if (localizerType != null) _appletNameLocalizer = (IAppletNameLocalizer)Activator.CreateInstance(localizerType);
+					_appletNameLocalizer = new TALAppletNameLocalizer();
 				}
 			}
 		}
@@ -383,7 +381,7 @@ namespace MelmeLin.Client.UI.Extensibility
         #region appletNameLocalizer
 
         static private object syncObject = new object();
-        static IAppletNameLocalizer _appletNameLocalizer = null;
+        static TALAppletNameLocalizer _appletNameLocalizer = null;
 
         #endregion appletNameLocalizer
     }
