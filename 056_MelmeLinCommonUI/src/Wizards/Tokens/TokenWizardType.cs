@@ -69,5 +69,8 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
         /// Добавление нового токена
         /// </summary>
         AddNew,
+
+        // Named by the token sync step (070): restoring the local key.
+        RestoreLocalKey,
     }
 }

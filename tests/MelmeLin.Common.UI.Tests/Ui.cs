@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace MelmeLin.Common.UI.Tests
+{
+    /// <summary>An object of interface T whose called members answer from the given functions (else default).</summary>
+    class Fake<T> : RealProxy
+    {
+        private readonly Dictionary<string, Func<object[], object>> m_Members = new Dictionary<string, Func<object[], object>>();
+
+        public Fake() : base(typeof(T)) { }
+
+        public Fake<T> On(string member, Func<object[], object> answer)
+        {
+            m_Members[member] = answer;
+            return this;
+        }
+
+        public T Object { get { return (T)GetTransparentProxy(); } }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            var args = call.Args;
+            Func<object[], object> answer;
+            object result = null;
+            if (m_Members.TryGetValue(call.MethodName, out answer))
+            {
+                try { result = answer(args); }
+                catch (Exception ex) { return new ReturnMessage(ex, call); }
+            }
+            else
+            {
+                var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                if (type.IsValueType && type != typeof(void))
+                    result = Activator.CreateInstance(type);
+            }
+            return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+        }
+    }
+
+    /// <summary>Runs a form on its own UI thread and reaches into it.</summary>
+    static class Ui
+    {
+        public static Thread Run(Func<Form> create)
+        {
+            var thread = new Thread(() => Application.Run(create()));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        public static Form WaitForm(Func<Form, bool> match, int timeout = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < timeout)
+            {
+                var form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.IsHandleCreated && f.Visible && match(f));
+                if (form != null)
+                    return form;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("No such window");
+        }
+
+        public static R On<R>(Control control, Func<R> func)
+        {
+            return (R)control.Invoke(func);
+        }
+
+        public static void Do(Control control, Action action)
+        {
+            control.Invoke(action);
+        }
+
+        /// <summary>Waits until the condition, read on the control's thread, holds.</summary>
+        public static void WaitFor(Control control, Func<bool> condition, int timeout = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!On(control, condition))
+            {
+                if (watch.ElapsedMilliseconds > timeout)
+                    throw new TimeoutException();
+                Thread.Sleep(100);
+            }
+        }
+
+        public static IEnumerable<Control> All(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+
+        /// <summary>Clicks a link label as the user does.</summary>
+        public static void ClickLink(LinkLabel label)
+        {
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(label, new object[] { new LinkLabelLinkClickedEventArgs(label.Links.Count > 0 ? label.Links[0] : null) });
+        }
+
+        /// <summary>The visible control of that name in the form.</summary>
+        public static Control Find(Control form, string name)
+        {
+            return All(form).First(c => c.Name == name && c.Visible);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using MelmeLin.Admin.Interfaces.Entities;
+using MelmeLin.Common.Exceptions;
+using MelmeLin.Common.UI.Localization;
+using MelmeLin.Common.UI.Wizards;
+using MelmeLin.Common.UI.Wizards.Tokens;
+using SYRERIX.Common.UI;
+using Xunit;
+
+namespace MelmeLin.Common.UI.Tests
+{
+    public class WizardTests
+    {
+        private static Fake<IWizardHandler> Handler(Action<TokenWizardContext> execute)
+        {
+            return new Fake<IWizardHandler>()
+                .On("get_TokenModels", a => new TokenModel[0])
+                .On("Execute", a => { execute((TokenWizardContext)a[0]); return null; });
+        }
+
+        private static string FinishText(Form wizard)
+        {
+            Ui.WaitFor(wizard, () => Ui.All(wizard).OfType<OperationFinishPage>().Any(p => p.Visible));
+            return Ui.On(wizard, () => Ui.Find(wizard, "labelCompletedText").Text);
+        }
+
+        [Fact]
+        public void RevokeWizard_HandsTheChosenReasonToTheHandler_AndFinishesWithItsResult()
+        {
+            TokenWizardContext executed = null;
+            RevokeTokenWizard wizard = null;
+            Ui.Run(() => wizard = new RevokeTokenWizard(new Token { GlobalId = "T-1" }, Handler(c => executed = c).Object));
+            Ui.WaitForm(f => f == wizard);
+
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => ((ComboBox)Ui.Find(wizard, "cmbRevokeReason")).SelectedItem = TokenRevokeReason.Termination);
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => wizard.NextPage());
+
+            Assert.Equal(Messages.RevokeTokenWizard_FinishDescription, FinishText(wizard));
+            Assert.Equal(TokenRevokeReason.Termination, executed.RevokeReason);
+            Assert.Equal("T-1", executed.RevokedToken.GlobalId);
+            Ui.Do(wizard, () => wizard.Close());
+        }
+
+        [Fact]
+        public void FailedWizard_ShowsTheLocalizedError_OnTheFinishPageAndInTheDetailsDialog()
+        {
+            var error = new ProfileMgrException(ProfileMgrException.E_EAP_PROFILE_PROFILE_LINK_CHECK_FAILED);
+            RevokeTokenWizard wizard = null;
+            Ui.Run(() => wizard = new RevokeTokenWizard(new Token { GlobalId = "T-2" }, Handler(c => { throw error; }).Object));
+            Ui.WaitForm(f => f == wizard);
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => ((ComboBox)Ui.Find(wizard, "cmbRevokeReason")).SelectedItem = TokenRevokeReason.Compromise);
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => wizard.NextPage());
+
+            string text = FinishText(wizard);
+            Assert.Equal(error.GetExceptionMessage(), text);
+            Assert.Equal(Messages.OperationFinishPage_WizardError, Ui.On(wizard, () => Ui.Find(wizard, "labelThankyou").Text));
+
+            wizard.BeginInvoke(new Action(() => Ui.ClickLink((LinkLabel)Ui.Find(wizard, "lnkShowExceptionDetails"))));
+            var box = Ui.WaitForm(f => f.Text == Messages.OperationFinishPage_Error);
+            Assert.Contains(Ui.On(box, () => Ui.All(box).Select(c => c.Text).ToArray()), t => t.Contains(error.Message));
+            Ui.Do(box, () => box.Close());
+            Ui.Do(wizard, () => wizard.Close());
+        }
+    }
+}
