@@ -13,10 +13,10 @@ namespace Aladdin.CAPI.SCard.Pro
     /// Describes one token applet by its fixed Id and decides whether its PKCS#11 work goes to
     /// etPKCS11.dll or jcPKCS11-2.dll.
     /// </summary>
-    class CAppPro : IApplet, IAppletDescription
+    partial class CAppPro : IApplet, IAppletDescription
     {
         Hashtable m_services;
-        private ILog _log;
+        private log4net.ILog _log;
         private string[] _providersSupported;
         private CardSenderHolder m_cardSender;
         private IReaderSession m_session;
@@ -72,7 +72,7 @@ namespace Aladdin.CAPI.SCard.Pro
                         // When checkEnviroment has not chosen etPKCS11, a live reader still falls
                         // back to it unless the jc module reports a slot of this applet type on
                         // that reader. The cast assumes the holder is a ReaderSession.
-                        return !(new PKCS11.JcModule().SlotExists(((ReaderSession)holder).Reader.Name, PKCS11.JcAppletEnum.ETPROTLV));
+                        return !(new PKCS11.JcModule().SlotExists(((ReaderSession)holder).Reader.Name, PKCS11.JcAppletEnum.model_eTokenPro));
                     }
                 }
                 return result;
@@ -180,7 +180,7 @@ namespace Aladdin.CAPI.SCard.Pro
             {
                 // Only when neither module loads is a Fatal issue returned; in every other case
                 // the returned list is empty.
-                result.Add(new EnviromentIssue(EnviromentIssueType.Fatal, string.Format("Failed to load PKCS11 module {0} or {1}",
+                result.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, string.Format("Failed to load PKCS11 module {0} or {1}",
                     "etPKCS11.dll", "jcPKCS11-2.dll")));
                 return result;
             }

@@ -40,10 +40,10 @@ namespace Aladdin.CAPI.SCard.Pro
 	/// Format service for one applet family. Formatting runs on its own thread and reports through
 	/// the progress callback.
 	/// </summary>
-	internal class AppletFormatPro : IAppletFormat, IAppletServiceDescription
+	internal partial class AppletFormatPro : IAppletFormat, IAppletServiceDescription
 	{
 #region private data
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private Module m_module;
 		private IReaderSession m_session;
@@ -138,10 +138,10 @@ namespace Aladdin.CAPI.SCard.Pro
 	/// Same contract as AppletFormatPro, except that the extended function-list pointer has the
 	/// type JC_FUNCTION_LIST.
 	/// </summary>
-	internal class AppletFormatPro2 : IAppletFormat, IAppletServiceDescription
+	internal partial class AppletFormatPro2 : IAppletFormat, IAppletServiceDescription
 	{
 #region private data
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private Module m_module;
 		private IReaderSession m_session;
@@ -230,37 +230,37 @@ namespace Aladdin.CAPI.SCard.Pro
 		{
 			// The default PINs are ten characters long, inside the 4 to 16 range and longer than
 			// the default pinLen of 6.
-			base.Add(new AppletFormatParam("soPIN", AppletFormatParamType.AF_STRING, "1234567890", "", "Admin pin", 4, 16));
-			base.Add(new AppletFormatParam("label", AppletFormatParamType.AF_STRING, "eToken", "", "Token label (32 chars max)", 1, 32));
-			base.Add(new AppletFormatParam("userPIN", AppletFormatParamType.AF_STRING, "1234567890", "", "User pin", 4, 16));
+			base.Add(new AppletFormatParam("soPIN", AppletFormatParamType.String, "1234567890", "", "Admin pin", 4, 16));
+			base.Add(new AppletFormatParam("label", AppletFormatParamType.String, "eToken", "", "Token label (32 chars max)", 1, 32));
+			base.Add(new AppletFormatParam("userPIN", AppletFormatParamType.String, "1234567890", "", "User pin", 4, 16));
 			// A value of 0 in the age and warning entries turns that rule off, as their
 			// descriptions say. Values go up to 1000 days.
-			base.Add(new AppletFormatParam("minPinAge", AppletFormatParamType.AF_NUMERIC, "0", "", "Minimum user pin usage period in days (0 - DONTCARE)", 0, 1000));
-			base.Add(new AppletFormatParam("maxPinAge", AppletFormatParamType.AF_NUMERIC, "0", "", "Maximum user pin usage period in days (0 - DONTCARE)", 0, 1000));
-			base.Add(new AppletFormatParam("warnPeriod", AppletFormatParamType.AF_NUMERIC, "0", "", "Password expiry warning period (0 - DO NOT WARN)", 0, 1000));
-			base.Add(new AppletFormatParam("pinLen", AppletFormatParamType.AF_NUMERIC, "6", "", "Minimum user pin len", 4, 16));
-			base.Add(new AppletFormatParam("historySize", AppletFormatParamType.AF_NUMERIC, "10", "", "Password history size", 0, 16));
-			base.Add(new AppletFormatParam("repeated", AppletFormatParamType.AF_NUMERIC, "0", "3", "The number of times that each character can be repeated in the password.", 0, 16));
+			base.Add(new AppletFormatParam("minPinAge", AppletFormatParamType.Int, "0", "", "Minimum user pin usage period in days (0 - DONTCARE)", 0, 1000));
+			base.Add(new AppletFormatParam("maxPinAge", AppletFormatParamType.Int, "0", "", "Maximum user pin usage period in days (0 - DONTCARE)", 0, 1000));
+			base.Add(new AppletFormatParam("warnPeriod", AppletFormatParamType.Int, "0", "", "Password expiry warning period (0 - DO NOT WARN)", 0, 1000));
+			base.Add(new AppletFormatParam("pinLen", AppletFormatParamType.Int, "6", "", "Minimum user pin len", 4, 16));
+			base.Add(new AppletFormatParam("historySize", AppletFormatParamType.Int, "10", "", "Password history size", 0, 16));
+			base.Add(new AppletFormatParam("repeated", AppletFormatParamType.Int, "0", "3", "The number of times that each character can be repeated in the password.", 0, 16));
 			// When this is false, the numbers, upper, lower, special and repeated entries set
 			// complexity by hand.
-			base.Add(new AppletFormatParam("mixChars", AppletFormatParamType.AF_BOOLEAN, "false", "", "false for manual complexity settings (numbers, upper, lower, special, repeated)"));
+			base.Add(new AppletFormatParam("mixChars", AppletFormatParamType.Boolean, "false", "", "false for manual complexity settings (numbers, upper, lower, special, repeated)"));
 			// The values 0, 1 and 2 stand for DONTCARE, FORBID and ENFORCE, as the description
 			// text says.
-			base.Add(new AppletFormatParam("numbers", AppletFormatParamType.AF_NUMERIC, "0", "", "Number chars - relevant only when mixChars is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
-			base.Add(new AppletFormatParam("upper", AppletFormatParamType.AF_NUMERIC, "0", "", "Upper case chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
-			base.Add(new AppletFormatParam("lower", AppletFormatParamType.AF_NUMERIC, "0", "", "Lower case chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
-			base.Add(new AppletFormatParam("special", AppletFormatParamType.AF_NUMERIC, "0", "", "Special chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
-			base.Add(new AppletFormatParam("etckSecAuthConditional", AppletFormatParamType.AF_NUMERIC, "0", "", "0 - 5: NEVER/CONDITIONAL/ALWAYS/MANDATORY/USER", 0, 5));
-			base.Add(new AppletFormatParam("etckCacheMode", AppletFormatParamType.AF_NUMERIC, "0", "", "0 - 2: OFF/LOGIN/ON", 0, 2));
+			base.Add(new AppletFormatParam("numbers", AppletFormatParamType.Int, "0", "", "Number chars - relevant only when mixChars is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
+			base.Add(new AppletFormatParam("upper", AppletFormatParamType.Int, "0", "", "Upper case chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
+			base.Add(new AppletFormatParam("lower", AppletFormatParamType.Int, "0", "", "Lower case chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
+			base.Add(new AppletFormatParam("special", AppletFormatParamType.Int, "0", "", "Special chars - relevant only when mixChars  is false (0 - 2: DONTCARE/FORBID/ENFORCE)", 0, 2));
+			base.Add(new AppletFormatParam("etckSecAuthConditional", AppletFormatParamType.Int, "0", "", "0 - 5: NEVER/CONDITIONAL/ALWAYS/MANDATORY/USER", 0, 5));
+			base.Add(new AppletFormatParam("etckCacheMode", AppletFormatParamType.Int, "0", "", "0 - 2: OFF/LOGIN/ON", 0, 2));
 			// Allowed range is 1 to 15 attempts, with a default of 10. The admin entry below uses
 			// the same range.
-			base.Add(new AppletFormatParam("maxAttemptsUser", AppletFormatParamType.AF_NUMERIC, "10", null, "Max failed user pin attempts before pin lock", 1, 15));
-			base.Add(new AppletFormatParam("maxAttemptsUserA", AppletFormatParamType.AF_NUMERIC, "10", null, "Max failed admin pin attempts before pin lock", 1, 15));
-			base.Add(new AppletFormatParam("userMustChange", AppletFormatParamType.AF_BOOLEAN, "false", null, "User must change pin after next logon"));
-			base.Add(new AppletFormatParam("loadFIPS", AppletFormatParamType.AF_BOOLEAN, "false", null, "Load FIPS support"));
-			base.Add(new AppletFormatParam("loadRSA2k", AppletFormatParamType.AF_BOOLEAN, "true", null, "Load RSA2k support"));
-			base.Add(new AppletFormatParam("currentInitializationKey", AppletFormatParamType.AF_STRING, "default", null, "Current initialization key"));
-			base.Add(new AppletFormatParam("newInitializationKey", AppletFormatParamType.AF_STRING, "default", null, "New initialization key"));
+			base.Add(new AppletFormatParam("maxAttemptsUser", AppletFormatParamType.Int, "10", null, "Max failed user pin attempts before pin lock", 1, 15));
+			base.Add(new AppletFormatParam("maxAttemptsUserA", AppletFormatParamType.Int, "10", null, "Max failed admin pin attempts before pin lock", 1, 15));
+			base.Add(new AppletFormatParam("userMustChange", AppletFormatParamType.Boolean, "false", null, "User must change pin after next logon"));
+			base.Add(new AppletFormatParam("loadFIPS", AppletFormatParamType.Boolean, "false", null, "Load FIPS support"));
+			base.Add(new AppletFormatParam("loadRSA2k", AppletFormatParamType.Boolean, "true", null, "Load RSA2k support"));
+			base.Add(new AppletFormatParam("currentInitializationKey", AppletFormatParamType.String, "default", null, "Current initialization key"));
+			base.Add(new AppletFormatParam("newInitializationKey", AppletFormatParamType.String, "default", null, "New initialization key"));
 		}
 	}
 }

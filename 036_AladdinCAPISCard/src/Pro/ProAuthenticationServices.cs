@@ -12,7 +12,7 @@ namespace Aladdin.CAPI.SCard.Pro
 {
 	internal partial class CProPinProtocol : IPinSequence
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private AuthSequenceStep m_stepReceivePin;
 		private AuthSequenceStep m_stepApplyPin;
@@ -81,7 +81,7 @@ namespace Aladdin.CAPI.SCard.Pro
 			m_SCard = scard;
 			_log = LogManager.GetLogger("ServicesLogging");
 			// Stays AT_PASSWORD until SetAuthenticator supplies another type.
-			m_authType = TAuthType.AT_PASSWORD;
+			m_authType = TAuthType.User;
 			m_stepReceivePin = new AuthSequenceStep(ReceivePin);
 			m_stepApplyPin = new AuthSequenceStep(ApplyPin);
 			m_findPinPredicate = new CIdentityFind("PIN").CheckName;
@@ -137,7 +137,7 @@ namespace Aladdin.CAPI.SCard.Pro
 
 	internal partial class CProChRespProtocol : IChallengeResponseSequence
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private CardSenderHolder m_SCard;
 		private AuthSequenceStep m_collectChallenge;

@@ -11,9 +11,9 @@ namespace Aladdin.CAPI.SCard.Pro
 	/// <summary>
 	/// Authentication service for this applet family. Authenticate runs only the PIN sequence.
 	/// </summary>
-	internal class CProAuth : IAppletAuth, IAppletServiceDescription
+	internal partial class CProAuth : IAppletAuth, IAppletServiceDescription
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private CProPinProtocol m_pinAuth;
 		private CProChRespProtocol m_chrespAuth;
@@ -68,8 +68,8 @@ namespace Aladdin.CAPI.SCard.Pro
 		{
 			_log.Debug("SetAuthObject");
 			m_pinAuth.SetAuthenticator(authType, authObj);
-			if (TAuthType.AT_CHALLENGE_RESPONSE == authType)
-				m_chrespAuth.SetAuthenticator(TAuthType.AT_CHALLENGE_RESPONSE, authObj);
+			if (TAuthType.Admin == authType)
+				m_chrespAuth.SetAuthenticator(TAuthType.Admin, authObj);
 		}
 
 		public virtual void ClearAuthObjects()
@@ -103,9 +103,9 @@ namespace Aladdin.CAPI.SCard.ProJava
 	/// <summary>
 	/// Same behaviour as CProAuth, built on the ProJava protocols.
 	/// </summary>
-	internal class CProJavaAuth : IAppletAuth, IAppletServiceDescription
+	internal partial class CProJavaAuth : IAppletAuth, IAppletServiceDescription
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private UInt16 m_appletId;
 		private CardSenderHolder m_SCard;
@@ -156,8 +156,8 @@ namespace Aladdin.CAPI.SCard.ProJava
 		{
 			_log.Debug("SelectAuthObject");
 			m_pinAuth.SetAuthenticator(authType, authObj);
-			if (TAuthType.AT_CHALLENGE_RESPONSE == authType)
-				m_chrespAuth.SetAuthenticator(TAuthType.AT_CHALLENGE_RESPONSE, authObj);
+			if (TAuthType.Admin == authType)
+				m_chrespAuth.SetAuthenticator(TAuthType.Admin, authObj);
 		}
 
 		public virtual void ClearAuthObjects()

@@ -54,10 +54,10 @@ namespace Aladdin.CAPI.SCard.ProJava
     /// Same selection logic as the Pro applet, but the reader probe asks about TOKEN_PRO_JAVA
     /// slots, and the format service depends on the chosen library.
     /// </summary>
-    class CAppProJava : IApplet, IAppletDescription
+    partial class CAppProJava : IApplet, IAppletDescription
     {
         Hashtable m_services;
-        private ILog _log;
+        private log4net.ILog _log;
         private string[] _providersSupported;
         private CardSenderHolder m_cardSender;
         private IReaderSession m_session;
@@ -105,7 +105,7 @@ namespace Aladdin.CAPI.SCard.ProJava
                     {
                         // On a live reader with no jc slot for this applet, etPKCS11 is assumed.
                         // That result picks both the format service and the module type.
-                        return !(new PKCS11.JcModule().SlotExists(((ReaderSession)holder).Reader.Name, PKCS11.JcAppletEnum.TOKEN_PRO_JAVA));
+                        return !(new PKCS11.JcModule().SlotExists(((ReaderSession)holder).Reader.Name, PKCS11.JcAppletEnum.model_eTokenProJava));
                     }
                 }
                 return result;
@@ -210,7 +210,7 @@ namespace Aladdin.CAPI.SCard.ProJava
             else
             {
                 // Fatal only when neither module can be loaded.
-                result.Add(new EnviromentIssue(EnviromentIssueType.Fatal, string.Format("Failed to load PKCS11 module {0} or {1}",
+                result.Add(new EnviromentIssue(EnviromentIssueType.PKCS11LoadFailed, string.Format("Failed to load PKCS11 module {0} or {1}",
                     "etPKCS11.dll", "jcPKCS11-2.dll")));
                 return result;
             }
@@ -303,9 +303,9 @@ namespace Aladdin.CAPI.SCard.Pro
     using Aladdin.CAPI;
     using Aladdin.CAPI.Environment;
 
-    public class CAppProvider : IAppletProvider
+    public partial class CAppProvider : IAppletProvider
     {
-        private ILog _log;
+        private log4net.ILog _log;
         private ITokenEnvironment _environment;
 
         public CAppProvider(ITokenEnvironment environment)
@@ -320,7 +320,7 @@ namespace Aladdin.CAPI.SCard.Pro
         /// </summary>
         public virtual LockRequierdEnum LockRequired
         {
-            get { return LockRequierdEnum.NonLockRequiered; }
+            get { return LockRequierdEnum.notUsed; }
         }
 
         public virtual IAppletDescription[] SupportedApplets

@@ -15,7 +15,7 @@ namespace Aladdin.CAPI.SCard.ProJava
 	using Pro;
 	internal partial class CProJavaPinProtocol : IPinSequence
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private AuthSequenceStep m_stepReceivePin;
 		private AuthSequenceStep m_stepApplyPin;
@@ -74,7 +74,7 @@ namespace Aladdin.CAPI.SCard.ProJava
 		{
 			m_SCard = scard;
 			_log = LogManager.GetLogger("ServicesLogging");
-			m_authType = TAuthType.AT_PASSWORD;
+			m_authType = TAuthType.User;
 			m_stepReceivePin = new AuthSequenceStep(ReceivePin);
 			m_stepApplyPin = new AuthSequenceStep(ApplyPin);
 			m_findPinPredicate = new CIdentityFind("PIN").CheckName;
@@ -121,7 +121,7 @@ namespace Aladdin.CAPI.SCard.ProJava
 
 	internal partial class CProJavaChRespProtocol : IChallengeResponseSequence
 	{
-		private ILog _log;
+		private log4net.ILog _log;
 
 		private CardSenderHolder m_SCard;
 		private AuthSequenceStep m_collectChallenge;
