@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using MelmeLin.Admin.Interfaces.ServerInterface;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;

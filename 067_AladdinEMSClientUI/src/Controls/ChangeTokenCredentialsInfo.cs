@@ -1,8 +1,6 @@
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Client.UI.Extensibility;
-using MelmeLin.Client.UI.Extensions;
 using MelmeLin.Common.Tokens;
-using MelmeLin.Common.Tokens.Extensions;
 
 
 namespace Aladdin.EMS.Client.UI.Controls

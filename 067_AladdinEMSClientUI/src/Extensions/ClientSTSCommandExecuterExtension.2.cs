@@ -1,30 +1,15 @@
 using MelmeLin.Client.UI.Extensibility;
-using MelmeLin.Client.UI.Impl;
 using MelmeLin.Common;
-using MelmeLin.Client.ControlClient;
-using MelmeLin.Client.ControlClient.Impl;
-using MelmeLin.Client.ControlClient.Exceptions;
 using MelmeLin.Client.Interfaces;
 using MelmeLin.Client.UI;
-using MelmeLin.Client.UI.Misc;
-using MelmeLin.Client.UI.Views;
-using Aladdin.EMS.Client.DomainObjects.STS;
-using Aladdin.EMS.Client.Impl;
-using Aladdin.EMS.Client.UI.Attributes;
-using Aladdin.EMS.Client.DomainObjects;
-using Aladdin.EMS.Client.DomainObjects.Admin;
-using Aladdin.EMS.Client.DomainObjects.Utilities;
-using Aladdin.EMS.Client.ServicesClient.Exceptions;
-using MelmeLin.Client.UI.Localization;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Aladdin.EMS.Client.UI.Localization;
 using ClientSTSCommand = MelmeLin.Client.UI.Extensibility.IClientSTSCommandExecuterExtension;
-using Aladdin.EMS.Client.UI.Views;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Aladdin.EMS.Client.UI.Extensions
@@ -178,7 +163,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				// An unrecognized command code is not treated as an error: it only raises an
 				// informational notification naming the code and token, raised asynchronously so
 				// the caller is not blocked.
-				Helpers.RaiseEventAsyncAndSafe(be, this, new ExtensionInfoEventArgs
+				Helpers.RaiseEventAsyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs
 					{
 						Text = String.Format(Resources.ExecuterExtension_DoCommandPattern, commandCode, token.TokenId),
 						Icon = ToolTipIcon.Info

@@ -5,25 +5,20 @@ using System.Security;
 using System.Windows.Forms;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Entities;
-using MelmeLin.ClientSTS.Interfaces;
 using MelmeLin.Client.UI.Extensibility;
+using SessionManager = MelmeLin.Client.UI.Extensibility.SessionManager;
 using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;
-using MelmeLin.Common.Net;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
-using MelmeLin.Common.UI.Application;
 using MelmeLin.Common.UI.Wizards.Tokens;
-using MelmeLin.Helpers;
 using MelmeLin.Transport;
-using MelmeLin.Transport.Common;
 using Aladdin.EMS.Common;
 using Aladdin.EMS.Client.UI.Controls;
 using Aladdin.EMS.Client.UI.Localization;
 using Aladdin.EMS.Client.UI.Wizards;
 using SYRERIX.Common;
-using SYRERIX.Common.Net.HelperClasses;
 using Log4net = log4net.ILog;
 
 namespace Aladdin.EMS.Client.UI.Extensions
@@ -246,8 +241,8 @@ namespace Aladdin.EMS.Client.UI.Extensions
                             throw wizard.TokenWizardContext.Exception;
                         }
 
-                        MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(PostTokenReplace, null);
-                        MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(OnExtensionInfo, this, new ExtensionInfoEventArgs { Text = string.Format(Resources.ExecuterExtension_ReplaceCommandSuccessPattern, gemaltoUnifiedTokenModelName, tokenId), Icon = ToolTipIcon.Info });
+                        MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
+                        MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs { Text = string.Format(Resources.ExecuterExtension_ReplaceCommandSuccessPattern, gemaltoUnifiedTokenModelName, tokenId), Icon = ToolTipIcon.Info });
 
                         // An empty sync report is left out of the notification. Any report that is
                         // not null is still raised in the event below.
@@ -267,7 +262,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                         if (wizard.TokenWizardContext.SyncReport != null)
                         {
                             Logger.Debug("SyncReport created locally");
-                            MelmeLin.Common.Helpers.RaiseEventAsyncAndSafe(PostTokenSynchronized, mainHandle, new SyncReportEventArgs { Report = wizard.TokenWizardContext.SyncReport });
+                            MelmeLin.Common.Helpers.RaiseEventAsyncAndSafe(OnSyncReportArrived, mainHandle, new SyncReportEventArgs { Report = wizard.TokenWizardContext.SyncReport });
                             Logger.Debug("SyncReport event raised");
                         }
                     }
@@ -288,7 +283,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             {
                 Logger.Error("Error at ReplaceToken", ex);
                 AddNotification(ApplicationNotificationType.ReplacingTokenFailedWithErrorMessage, ex.Message);
-                MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(OnExtensionInfo, this, new ExtensionInfoEventArgs { Text = string.Format(Resources.ExecuterExtension_ReplaceCommandFailedPattern, ex.Message), Icon = ToolTipIcon.Error, Ex = ex, ExplicityShow = true });
+                MelmeLin.Common.Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs { Text = string.Format(Resources.ExecuterExtension_ReplaceCommandFailedPattern, ex.Message), Icon = ToolTipIcon.Error, Ex = ex, ExplicityShow = true });
             }
         }
     }

@@ -9,6 +9,7 @@ using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.UI.Wizards;
 using MelmeLin.Common.UI.Wizards.Tokens;
 using Aladdin.EMS.Client.UI.Wizards;
+using Aladdin.EMS.Client.UI.Controls;
 using MelmeLin.Transport;
 using MelmeLin.Common;
 using Aladdin.EMS.Common;
@@ -40,7 +41,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 //Проверяем, что токен подключен
                 if (!token.HasTalObject)
                 {
-                    Helpers.RaiseEventSyncAndSafe(be, this, new ExtensionInfoEventArgs()
+                    Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs()
                     {
                         Text = Localization.Resources.ExecuterExtension_UnlockUnavaliableWithoutConnectedTokenMsg,
                         Icon = System.Windows.Forms.ToolTipIcon.Error
@@ -80,9 +81,9 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     // incorrect PIN.
                     if (ShowDialogSafety(challengeWizard, mainHandle) == System.Windows.Forms.DialogResult.OK)
                     {
-                        // Handlers of bf are raised only after a successful unlock, before the
+                        // Handlers of OnRefreshTokens are raised only after a successful unlock, before the
                         // notification is added.
-                        Helpers.RaiseEventSyncAndSafe(bf, null);
+                        Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
 
                         AddNotification(ApplicationNotificationType.UnlockTokenByChallengeResponseFinished, tokenName, tokenId, modelName);
                         return true;
@@ -111,7 +112,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 }   
                 
                 // ExplicityShow is set so the error is shown to the user and not only logged.
-                Helpers.RaiseEventSyncAndSafe(be, this, new ExtensionInfoEventArgs()
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs()
                 {
                     Text = string.Format(Localization.Resources.ExecuterExtension_PhysicalUnlockFailedPattern, ex.Message),
                     Icon = System.Windows.Forms.ToolTipIcon.Error,
@@ -165,7 +166,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     // unlock runs inside the dialog through the callback.
                     if (ShowDialogSafety(pukDialog, mainHandle) == System.Windows.Forms.DialogResult.OK)
                     {
-                        Helpers.RaiseEventSyncAndSafe(bf, null);
+                        Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
                             
                         AddNotification(isDsPinUnlock ? ApplicationNotificationType.UnlockDSPinTokenByPUKFinished : ApplicationNotificationType.UnlockTokenByPUKFinished, tokenName, tokenId, modelName);
                         return true;
@@ -186,7 +187,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 
                 var message = isDsPinUnlock ? Localization.Resources.ExecuterExtension_UnlockDsPinByPUKFailedPattern : Localization.Resources.ExecuterExtension_UnlockByPUKFailedPattern;
 
-                Helpers.RaiseEventSyncAndSafe(be, this, new ExtensionInfoEventArgs()
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs()
                 {
                     Text = string.Format(message,
                         ex.Message),
@@ -235,7 +236,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     // the user cancelled or entered a wrong PIN.
                     if (ShowDialogSafety(changePinDlg, mainHandle) == System.Windows.Forms.DialogResult.OK)
                     {
-                        Helpers.RaiseEventSyncAndSafe(bf, null);
+                        Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
 
                         AddNotification(ApplicationNotificationType.ChangeUserPinTokenFinished, tokenName, tokenId, modelName);
                         return true;
@@ -251,7 +252,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 // The token fields may still be null here when the failure came before they were
                 // read.
                 AddNotification(ApplicationNotificationType.ChangeUserPinTokenError, ex.Message, tokenName, tokenId, modelName);
-                Helpers.RaiseEventSyncAndSafe(be, this, new ExtensionInfoEventArgs()
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs()
                 {
                     Text = string.Format(Localization.Resources.ExecuterExtension_ChangeUserPINFailedPattern,
                         ex.Message),
@@ -347,7 +348,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 {
                     if (ShowDialogSafety(changeDsPinDialog, mainHandle) == System.Windows.Forms.DialogResult.OK)
                     {
-                        Helpers.RaiseEventSyncAndSafe(bf, null);
+                        Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
 
                         AddNotification(isTryingToChangeDsPin ? ApplicationNotificationType.ChangeDSPinTokenFinished : ApplicationNotificationType.SetDSPinTokenFinished, tokenName, tokenId, modelName);
                         return true;
@@ -367,7 +368,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 // If the failure happened before the status was read, the flag is still false, so
                 // it is reported as a set error.
                 AddNotification(isTryingToChangeDsPin ? ApplicationNotificationType.ChangeDSPinTokenError : ApplicationNotificationType.SetDSPinTokenError, ex.Message, tokenName, tokenId, modelName);
-                Helpers.RaiseEventSyncAndSafe(be, this, new ExtensionInfoEventArgs()
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs()
                 {
                     Text = string.Format(isTryingToChangeDsPin ? Localization.Resources.ExecuterExtension_ChangeDSPINFailedPattern : Localization.Resources.ExecuterExtension_SetDSPINFailedPattern,
                         ex.Message),

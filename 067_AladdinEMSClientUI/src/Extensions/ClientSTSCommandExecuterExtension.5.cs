@@ -2,14 +2,12 @@ using System;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.DataObject;
-using MelmeLin.Client.Events;
 using System.Linq;
 using System.Windows.Forms;
 using log4net;
 using PostSharp.Aspects;
 using MelmeLin.Common.UI;
 using MelmeLin.Common.Tokens;
-using Aladdin.EMS.Client.Module;
 using MelmeLin.Common;
 using Aladdin.EMS.Common;
 using Aladdin.EMS.Client.UI.Controls;
@@ -109,7 +107,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 // no longer reach ShowTooltip.
                 enrollManager.ShowCurrentState -= ShowTooltip;
                 
-                SafelyInvoke(TokenListChanged, null);
+                SafelyInvoke(OnRefreshTokens, null);
 
                 // Connected tokens are re-read after the list refresh so the success message can
                 // include the label; if the token is no longer connected, the short message
@@ -134,7 +132,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     SyncReportEventArgs args = new SyncReportEventArgs() { Report = enrollManager.WizardContext.SyncReport };
                     // Published asynchronously via mainHandle so subscribers do not run on this
                     // call path.
-                    SafelyInvokeAsync<SyncReportEventArgs>(SyncCompleted, mainHandle, args);
+                    SafelyInvokeAsync<SyncReportEventArgs>(OnSyncReportArrived, mainHandle, args);
                     Logger.Debug("SyncReport event raised");
                 }                
             }
@@ -216,7 +214,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     if (ShowDialogSafety(wizard, mainHandle) == DialogResult.OK && wizard.TokenWizardContext.Exception == null)
                     {
 
-                        SafelyInvoke(TokenListChanged, null);
+                        SafelyInvoke(OnRefreshTokens, null);
 
                         var tokenOperable = m_TokenService.GetConnectedTokens(false).FirstOrDefault(t => t.TokenId == TokenId);
                         if (tokenOperable == null)
@@ -234,7 +232,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                         {
                             Logger.Debug("SyncReport created locally");
                             SyncReportEventArgs args = new SyncReportEventArgs() { Report = wizard.TokenWizardContext.SyncReport };
-                            SafelyInvokeAsync<SyncReportEventArgs>(SyncCompleted, mainHandle, args);
+                            SafelyInvokeAsync<SyncReportEventArgs>(OnSyncReportArrived, mainHandle, args);
                             Logger.Debug("SyncReport event raised");
                         }
                     }

@@ -13,7 +13,7 @@ using Aladdin.EMS.Client.UI.Wizards;
 using Aladdin.EMS.Common;
 using SYRERIX.Common;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Helpers = MelmeLin.Common.Helpers;
 
 namespace Aladdin.EMS.Client.UI.Extensions
@@ -65,7 +65,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 			        // Marks the token busy before the update event so that listeners and later
 			        // calls see it in progress, and so the InProcess check above rejects re-entry.
 			        token.InProcess = true;
-			        Helpers.RaiseEventSyncAndSafe(bh, this, new TokenUpdateEventArgs { Token = token });
+			        Helpers.RaiseEventSyncAndSafe(OnTokenUpdate, this, new TokenUpdateEventArgs { Token = token });
 
 			        try
 			        {
@@ -74,7 +74,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        // sync proved unnecessary or the fault limit was reached.
 				        syncFault = true;
 
-				        Helpers.RaiseEventSyncAndSafe(be, this,
+				        Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 				                              new ExtensionInfoEventArgs
 				                              {
 					                                  Text =
@@ -88,7 +88,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        bool showIsNotRequired = false;
 				        SyncReport report = SyncTokenImplemetation(token, out showIsNotRequired);
 
-				        Helpers.RaiseEventSyncAndSafe(be, this,
+				        Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 				                              new ExtensionInfoEventArgs
 				                              {
 					                                  Text =
@@ -177,7 +177,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        // both cases.
 				        if (source != ECommandSource.Manual)
 				        {
-					        Helpers.RaiseEventSyncAndSafe(be, this,
+					        Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 					                              new ExtensionInfoEventArgs
 					                              {
 						                                  Text =
@@ -211,7 +211,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        BatchProcessComplete(false);
 			        }
 
-			        Helpers.RaiseEventSyncAndSafe(bh, this, new TokenUpdateEventArgs { Token = token });
+			        Helpers.RaiseEventSyncAndSafe(OnTokenUpdate, this, new TokenUpdateEventArgs { Token = token });
 		        }
 	    }
 
@@ -279,7 +279,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 			    // error tip and no started notification.
 			    if (token.ServerToken == null)
 			    {
-				    Helpers.RaiseEventSyncAndSafe(be, this,
+				    Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 				                          new ExtensionInfoEventArgs
 				                          {
 					                              Text = Resources.ExecuterExtension_RevokeUnavaliableWithoutConnectionMsg,
@@ -305,7 +305,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 						    throw wizard.TokenWizardContext.Exception;
 					    }
 
-					    Helpers.RaiseEventSyncAndSafe(bf, null);
+					    Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
 
 					    AddNotification(ApplicationNotificationType.RevokeCommandComplete);
 				    }
@@ -317,7 +317,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 		    }
 		    catch (Exception e)
 		    {
-			    Helpers.RaiseEventSyncAndSafe(be, this,
+			    Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 			                          new ExtensionInfoEventArgs
 			                          {
 				                              Text = string.Format(Resources.ExecuterExtension_RevokeFailedPattern, e.Message),
@@ -340,7 +340,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             {
                 if (token.ServerToken == null)
                 {
-                    Helpers.RaiseEventSyncAndSafe(be, this,
+                    Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                                           new ExtensionInfoEventArgs
                                               {
                                                   Text = Resources.ExecuterExtension_OperationUnavaliableWithoutConnectionMsg,
@@ -367,8 +367,8 @@ namespace Aladdin.EMS.Client.UI.Extensions
                                     MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     m_clientManager.LockToken(token.TokenId, model);
-                    Helpers.RaiseEventSyncAndSafe(bf, null);
-                    Helpers.RaiseEventSyncAndSafe(be, this,
+                    Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
+                    Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                                           new ExtensionInfoEventArgs
                                               {
                                                   Text =
@@ -385,7 +385,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             catch (Exception e)
             {
                 Logger.Error("Error at LockToken", e);
-                Helpers.RaiseEventSyncAndSafe(be, this,
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                                       new ExtensionInfoEventArgs
                                           {
                                               Text =

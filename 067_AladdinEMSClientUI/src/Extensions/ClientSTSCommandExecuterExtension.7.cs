@@ -8,7 +8,6 @@ using System.Security.Principal;
 using PostSharp.Aspects;
 
 using SYRERIX.Common;
-using SYRERIX.Common.Ioc;
 using log4net;
 
 using MelmeLin.Transport;
@@ -17,6 +16,7 @@ using MelmeLin.Common.Crypto;
 using AdminEntities = MelmeLin.Admin.Interfaces.Entities;
 using AdminActions = MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Client.UI.Extensibility;
+using SessionManager = MelmeLin.Client.UI.Extensibility.SessionManager;
 using UserStoreSyncStubs = MelmeLin.Common.UserStoreSyncStubs;
 using Helpers = MelmeLin.Common.Helpers;
 
@@ -92,7 +92,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
         // Each command is registered with the correlator before it is raised, so a handler that
         // answers synchronously finds its correlation id.
         _correlator.Register(commandEventArgs.CorrelationId, false);
-        Helpers.RaiseEventSyncAndSafe(GetCommandEvent, this, commandEventArgs);
+        Helpers.RaiseEventSyncAndSafe(bi, this, commandEventArgs);
       });
 
       // With no command raised, nothing would report the batch as finished, so it is completed
@@ -239,7 +239,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
           // The token is marked and published before the command is raised, so listeners see the
           // pending sync state first.
           token.NeedSync = ESyncNeedState.YES;
-          Helpers.RaiseEventSyncAndSafe(HandleTokenUpdate,
+          Helpers.RaiseEventSyncAndSafe(OnTokenUpdate,
               this, new TokenUpdateEventArgs { Token = token });
 
           cmdTokens.Add(token.TokenId);
@@ -247,7 +247,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
         catch (Exception ex)
         {
           token.NeedSync = ESyncNeedState.Error;
-          Helpers.RaiseEventSyncAndSafe(HandleTokenUpdate,
+          Helpers.RaiseEventSyncAndSafe(OnTokenUpdate,
               this, new TokenUpdateEventArgs { Token = token });
           Logger.ErrorFormat("CheckNeedToSynchronize throws exception for token {0} in state {1}: {2}",
             token.TokenId, token.ServerToken.State, ex.Message);
@@ -266,7 +266,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                                    CheckUserSession = true
                                };
         _correlator.Register(commandEventArgs.CorrelationId, false);
-        Helpers.RaiseEventSyncAndSafe(GetCommandEvent, this, commandEventArgs);
+        Helpers.RaiseEventSyncAndSafe(bi, this, commandEventArgs);
       });
 
       // With no sync command raised, the batch is completed here, because no command reply will
@@ -321,7 +321,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                                  CheckUserSession = true
                                };
         _correlator.Register(commandEventArgs.CorrelationId, false);
-        Helpers.RaiseEventSyncAndSafe(GetCommandEvent, this, commandEventArgs);
+        Helpers.RaiseEventSyncAndSafe(bi, this, commandEventArgs);
       });
 
       registerTokens.ForEach(t =>
@@ -336,7 +336,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                                    CorrelationId = Guid.NewGuid().ToString()
                                  };
         _correlator.Register(commandEventArgs.CorrelationId, false);
-        Helpers.RaiseEventSyncAndSafe(GetCommandEvent, this, commandEventArgs);
+        Helpers.RaiseEventSyncAndSafe(bi, this, commandEventArgs);
       });
 
       // The batch is completed only when neither an assign nor a register command was raised.
@@ -438,7 +438,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             TokenId = token.TokenId
           };
 
-        Helpers.RaiseEventSyncAndSafe(GetCommandEvent, this, commandEventArgs);
+        Helpers.RaiseEventSyncAndSafe(bi, this, commandEventArgs);
       }
     }
 

@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
-using MelmeLin.Admin.Interfaces.Objects;
-using MelmeLin.Admin.Interfaces.Services;
 using MelmeLin.Client.Interfaces;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Common;
@@ -46,7 +44,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             {
                 // Every completion requests a delayed restart and reports that batch processing is
                 // no longer starting. Only the fast-switch flag varies with the caller.
-                Helpers.RaiseEventSyncAndSafe(BatchProcessCompleted, this, new TimerSettingsEventArgs { DelayedStart = true, BatchProcessingStart = false, MustChangeFast = needSwitchFast });
+                Helpers.RaiseEventSyncAndSafe(bj, this, new TimerSettingsEventArgs { DelayedStart = true, BatchProcessingStart = false, MustChangeFast = needSwitchFast });
             }
             catch
             {
@@ -255,7 +253,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 var report = syncmanager.WizardContext.SyncReport;
                 Logger.Debug("SyncReport created locally");
                 // Raised asynchronously so subscribers cannot delay the completion check below.
-                Helpers.RaiseEventAsyncAndSafe(SyncReportReceived, mainHandle, new SyncReportEventArgs { Report = report });
+                Helpers.RaiseEventAsyncAndSafe(OnSyncReportArrived, mainHandle, new SyncReportEventArgs { Report = report });
                 Logger.Debug("SyncReport event raised");
                 // User-store tokens are treated as finished after a single pass. Other tokens ask
                 // the server whether another round is still needed.

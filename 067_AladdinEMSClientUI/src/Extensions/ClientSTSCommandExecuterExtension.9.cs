@@ -42,7 +42,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             if (m_ProgressDialog != null && m_ProgressDialog.Visible)
                 m_ProgressDialog.ShowCurrentState(state);
             else
-                Helpers.RaiseEventSyncAndSafe(OnInformStatus, this, new ExtensionInfoEventArgs
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this, new ExtensionInfoEventArgs
                 {
                     Text = state,
                     Icon = ToolTipIcon.Info
@@ -186,9 +186,9 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 // OnDataChanged and the completion notice follow the server call, so they fire
                 // only if it returned without throwing.
                 m_clientManager.AssignCardReader(data);
-                Helpers.RaiseEventSyncAndSafe(OnDataChanged, null);
+                Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
                 AddNotification(ApplicationNotificationType.AssignCardReader_Complete, serverToken);
-                Helpers.RaiseEventSyncAndSafe(OnInformStatus, this,
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                     new ExtensionInfoEventArgs
                     {
                         Text = string.Format(Resources.ExecuterExtension_ManualAssignCardReaderFinished, serverToken),
@@ -199,7 +199,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             {
                 Logger.Error("Error at AssignCardReader", ex);
                 AddNotification(ApplicationNotificationType.AssignCardReader_Error, ex.Message, serverToken);
-                Helpers.RaiseEventSyncAndSafe(OnInformStatus, this,
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                     new ExtensionInfoEventArgs
                     {
                         Text =
@@ -245,14 +245,14 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 {
                     m_clientManager.AssignCardReader(data);
                 }
-                Helpers.RaiseEventSyncAndSafe(OnDataChanged, null);
+                Helpers.RaiseEventSyncAndSafe(OnRefreshTokens, null);
 
                 AddNotification(onlyRegister ? 
                         ApplicationNotificationType.RegisterCardReader_Complete : 
                         ApplicationNotificationType.AssignCardReader_Complete, 
                     serverToken);
                 
-                Helpers.RaiseEventSyncAndSafe(OnInformStatus, this,
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                     new ExtensionInfoEventArgs
                     {
                         Text = string.Format(onlyRegister ?
@@ -271,7 +271,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     ex.Message,
                     serverToken);
 
-                Helpers.RaiseEventSyncAndSafe(OnInformStatus, this,
+                Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
                     new ExtensionInfoEventArgs
                     {
                         Text = string.Format(onlyRegister ? 

@@ -8,16 +8,13 @@ using MelmeLin.Client.ControlRemoteClient;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
-using MelmeLin.Common.Dispatchers;
-using MelmeLin.Common.Helpers;
+using Helpers = MelmeLin.Common.Helpers;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Transport;
-using MelmeLin.Transport.Commands;
 using Aladdin.EMS.Client.UI.Controls;
 using SYRERIX.Common;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Actions;
-using MelmeLin.Transport.Commands.Actions;
 using log4net;
 
 #endregion

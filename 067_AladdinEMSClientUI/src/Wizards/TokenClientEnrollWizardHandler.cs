@@ -6,12 +6,12 @@ namespace Aladdin.EMS.Client.UI.Wizards
     class TokenClientEnrollWizardHandler : ClientWizardHandler
     {
         // для взаимодействия со службой
-        public TokenClientEnrollWizardHandler(EAP.Transport.IClientManager client)
+        public TokenClientEnrollWizardHandler(MelmeLin.Transport.IClientManager client)
             : base(client)
         {
         }
         // для взаимодействия с компонентом управления
-        public TokenClientEnrollWizardHandler(EAP.Transport.IClientManager client, EAP.Client.Interfaces.IControlManager controlClient)
+        public TokenClientEnrollWizardHandler(MelmeLin.Transport.IClientManager client, MelmeLin.Client.Interfaces.IControlManager controlClient)
             : base(client, controlClient)
         {
         }

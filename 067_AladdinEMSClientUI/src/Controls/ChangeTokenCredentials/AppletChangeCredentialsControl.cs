@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using MelmeLin.Client.Admin.Interfaces;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Localization;
 using MelmeLin.Common.Tokens;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using MelmeLin.Client.Admin.Interfaces;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
