@@ -1,6 +1,6 @@
 using MelmeLin.Common.Extensibility;
 using MelmeLin.Common.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 using MelmeLin.Common.UI.Wizards.Tokens;
 using Aladdin.EMS.TokenExtension.LASER;
 using Aladdin.EMS.TokenExtension.PRO;

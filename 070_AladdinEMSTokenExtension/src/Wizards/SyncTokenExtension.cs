@@ -19,6 +19,8 @@ using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Admin.Interfaces.Actions;
 using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.Actions.Enroll;
+// TOKEN is a category of the platform's map (055), not of the EMS one (068)
+using EventCategoriesMap = MelmeLin.Common.EventCategoriesMap;
 
 
 namespace Aladdin.EMS.TokenExtension.Wizards
@@ -56,7 +58,7 @@ namespace Aladdin.EMS.TokenExtension.Wizards
             // when restoring a local key; otherwise the auth helper starts with none.
             if ((clientEnrollManager.WizardContext.EnrollAppletParams != null &&
                     clientEnrollManager.WizardContext.EnrollAppletParams.Any(a => 
-                        a.InitType == TokenInitializationType.Recreate || a.InitType == TokenInitializationType.Undefined)) ||
+                        a.InitType == TokenInitializationType.Format || a.InitType == TokenInitializationType.None)) ||
                     clientEnrollManager.WizardContext.TokenWizardType == TokenWizardType.RestoreLocalKey)
             {
                 tokenCredentials = clientEnrollManager.WizardContext.GetTokenCredentials();

@@ -129,6 +129,11 @@ namespace MelmeLin.Admin.Interfaces.Actions.Sync
     TakenUnderControlAsExternal,
     [EnumMember]
     CreateDeniedByConnector,
+    // Named by the token sync step (070): the server's token authenticator generation.
+    [EnumMember]
+    TokenAuthGenStarted,
+    [EnumMember]
+    TokenAuthGenFinished,
   }
 
   /// <summary>
