@@ -86,42 +86,42 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
             ProgressCallback status = new ProgressCallback(NoOperation);
             status += formatStatus;
             UInt32? slot = null;
-            using (JcModule module = new JcModule())
+            JcModule module = null;
+            try
             {
-                try
+                module = new JcModule();
+                slot = SearchSlotID(module, (Reader)m_session.Reader);
+                module.CloseAllSessions(slot.Value);
+
+                UInt32 hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+                module.Login(hSession, CKU.SO, currentSOPIN);
+                module.CloseAllSessions(slot.Value);
+
+                module.InitToken(slot.Value, currentSOPIN, label);
+
+                hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+                module.Login(hSession, CKU.SO, currentSOPIN);
+                module.SetPIN(hSession, currentSOPIN, soPIN);
+                module.Logout(hSession);
+
+                if (formatParams["initUserPIN"].ValueAsBoolean)
                 {
-                    slot = SearchSlotID(module, (Reader)m_session.Reader);
-                    module.CloseAllSessions(slot.Value);
-
-                    UInt32 hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
-                    module.Login(hSession, CKU.SO, currentSOPIN);
-                    module.CloseAllSessions(slot.Value);
-
-                    module.InitToken(slot.Value, currentSOPIN, label);
-
-                    hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
-                    module.Login(hSession, CKU.SO, currentSOPIN);
-                    module.SetPIN(hSession, currentSOPIN, soPIN);
+                    module.Login(hSession, CKU.SO, soPIN);
+                    module.InitPIN(hSession, userPIN);
                     module.Logout(hSession);
-
-                    if (formatParams["initUserPIN"].ValueAsBoolean)
-                    {
-                        module.Login(hSession, CKU.SO, soPIN);
-                        module.InitPIN(hSession, userPIN);
-                        module.Logout(hSession);
-                    }
-                    status(m_session, true, String.Empty);
                 }
-                catch (Exception ex)
-                {
-                    String message = String.Format(Aladdin.CAPI.SCard.Localization.CommonMessage.E_INIT_APPLET, ex.Message);
-                    m_logger.Error(message);
-                    status(m_session, false, message);
-                }
-                finally
-                {
-                    if (slot.HasValue) module.CloseAllSessions(slot.Value);
-                }
+                status(m_session, true, String.Empty);
+            }
+            catch (Exception ex)
+            {
+                String message = String.Format(Aladdin.CAPI.SCard.Localization.CommonMessage.E_INIT_APPLET, ex.Message);
+                m_logger.Error(message);
+                status(m_session, false, message);
+            }
+            finally
+            {
+                if (slot.HasValue) module.CloseAllSessions(slot.Value);
+                if (module != null) module.Dispose();
             }
         }
 

@@ -69,39 +69,39 @@ namespace Aladdin.CAPI.SCard.DataStore
             ProgressCallback status = new ProgressCallback(NoOperation);
             status += formatStatus;
             uint? slot = null;
-            using (PKCS11.JcModule module = new PKCS11.JcModule())
+            PKCS11.JcModule module = null;
+            try
             {
-                try
+                module = new PKCS11.JcModule();
+                slot = module.FindModelSlot(m_session.Reader.Name, PKCS11.JcAppletEnum.modelDataStore);
+                module.CloseAllSessions(slot.Value);
+                uint hSession;
+                if (!String.IsNullOrEmpty(currentSOPIN))
                 {
-                    slot = module.FindModelSlot(m_session.Reader.Name, PKCS11.JcAppletEnum.modelDataStore);
-                    module.CloseAllSessions(slot.Value);
-                    uint hSession;
-                    if (!String.IsNullOrEmpty(currentSOPIN))
-                    {
-                        hSession = module.OpenSession(slot.Value, CAPI.PKCS11.CKF.SERIAL_SESSION | CAPI.PKCS11.CKF.RW_SESSION);
-                        module.Login(hSession, CAPI.PKCS11.CKU.SO, currentSOPIN);
-                        module.CloseAllSessions(slot.Value);
-                    }
-                    module.InitToken(slot.Value, adminPIN, label);
-
                     hSession = module.OpenSession(slot.Value, CAPI.PKCS11.CKF.SERIAL_SESSION | CAPI.PKCS11.CKF.RW_SESSION);
-                    module.Login(hSession, CAPI.PKCS11.CKU.SO, adminPIN);
-                    if (adminPIN != soPIN) module.SetPIN(hSession, adminPIN, soPIN);
-                    module.InitPIN(hSession, userPIN);
-                    module.Logout(hSession);
+                    module.Login(hSession, CAPI.PKCS11.CKU.SO, currentSOPIN);
+                    module.CloseAllSessions(slot.Value);
+                }
+                module.InitToken(slot.Value, adminPIN, label);
 
-                    status(m_session, true, String.Empty);
-                }
-                catch (Exception ex)
-                {
-                    String message = String.Format(Localization.CommonMessage.E_INIT_APPLET, ex.Message);
-                    m_logger.Error(message);
-                    status(m_session, false, message);
-                }
-                finally
-                {
-                    if (slot.HasValue) module.CloseAllSessions(slot.Value);
-                }
+                hSession = module.OpenSession(slot.Value, CAPI.PKCS11.CKF.SERIAL_SESSION | CAPI.PKCS11.CKF.RW_SESSION);
+                module.Login(hSession, CAPI.PKCS11.CKU.SO, adminPIN);
+                if (adminPIN != soPIN) module.SetPIN(hSession, adminPIN, soPIN);
+                module.InitPIN(hSession, userPIN);
+                module.Logout(hSession);
+
+                status(m_session, true, String.Empty);
+            }
+            catch (Exception ex)
+            {
+                String message = String.Format(Localization.CommonMessage.E_INIT_APPLET, ex.Message);
+                m_logger.Error(message);
+                status(m_session, false, message);
+            }
+            finally
+            {
+                if (slot.HasValue) module.CloseAllSessions(slot.Value);
+                if (module != null) module.Dispose();
             }
         }
 

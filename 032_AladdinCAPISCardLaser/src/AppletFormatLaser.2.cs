@@ -26,43 +26,43 @@ namespace Aladdin.CAPI.SCard.Laser
 			ProgressCallback status = new ProgressCallback(NoOperation);
 			status += formatStatus;
 			uint? slot = null;
-			using (JcModule module = new JcModule())
+			JcModule module = null;
+			try
 			{
-				try
+				module = new JcModule();
+				RemoveObmelorContainers();
+				slot = SearchSlotID(module, (Reader)m_session.Reader);
+				module.CloseAllSessions(slot.Value);
+
+				uint hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+				LoginByAdminPinOr3des(slot.Value, hSession, module, currentSOPIN);
+				module.CloseAllSessions(slot.Value);
+
+				module.InitToken(slot.Value, currentSOPIN, formatParams["label"].Value);
+
+				hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
+				module.Login(hSession, CKU_SO, currentSOPIN);
+				module.SetPIN(hSession, currentSOPIN, soPIN);
+				module.Logout(hSession);
+
+				if (formatParams["initUserPIN"].ValueAsBoolean)
 				{
-					RemoveObmelorContainers();
-					slot = SearchSlotID(module, (Reader)m_session.Reader);
-					module.CloseAllSessions(slot.Value);
-
-					uint hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
-					LoginByAdminPinOr3des(slot.Value, hSession, module, currentSOPIN);
-					module.CloseAllSessions(slot.Value);
-
-					module.InitToken(slot.Value, currentSOPIN, formatParams["label"].Value);
-
-					hSession = module.OpenSession(slot.Value, CKF.SERIAL_SESSION | CKF.RW_SESSION);
-					module.Login(hSession, CKU_SO, currentSOPIN);
-					module.SetPIN(hSession, currentSOPIN, soPIN);
+					module.Login(hSession, CKU_SO, soPIN);
+					module.InitPIN(hSession, formatParams["userPIN"].Value);
 					module.Logout(hSession);
-
-					if (formatParams["initUserPIN"].ValueAsBoolean)
-					{
-						module.Login(hSession, CKU_SO, soPIN);
-						module.InitPIN(hSession, formatParams["userPIN"].Value);
-						module.Logout(hSession);
-					}
-					status(m_session, true, String.Empty);
 				}
-				catch (Exception ex)
-				{
-					string message = String.Format(Aladdin.CAPI.SCard.Localization.CommonMessage.E_INIT_APPLET, ex.Message);
-					m_logger.Error(message);
-					status(m_session, false, message);
-				}
-				finally
-				{
-					if (slot.HasValue) module.CloseAllSessions(slot.Value);
-				}
+				status(m_session, true, String.Empty);
+			}
+			catch (Exception ex)
+			{
+				string message = String.Format(Aladdin.CAPI.SCard.Localization.CommonMessage.E_INIT_APPLET, ex.Message);
+				m_logger.Error(message);
+				status(m_session, false, message);
+			}
+			finally
+			{
+				if (slot.HasValue) module.CloseAllSessions(slot.Value);
+				if (module != null) module.Dispose();
 			}
 		}
 

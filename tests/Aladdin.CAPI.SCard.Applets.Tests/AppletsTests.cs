@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Aladdin.CAPI.Environment;
+using Aladdin.CAPI.SCard.PCSC;
 using Xunit;
 
 namespace Aladdin.CAPI.SCard.Applets.Tests
@@ -46,6 +47,26 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             Assert.Equal("11-22-33-44-55-66-77-88", info.softwareId());
             Assert.Equal(new[] { Select, Select, "800A1000", Select, "800A1000" }, card.Commands);
             Assert.ThrowsAny<Exception>(() => info.hardwareId());
+        }
+
+        // pcscd with no reader attached: pcsc-lite lists none; on a reader without a token the
+        // JaCarta providers find no slot for it in the jcPKCS11 module (SoftHSM2 here) and
+        // Dorsario's module is absent: no applet (without the service: no context)
+        [Fact]
+        public void NoTokenOnReaderWithoutOne()
+        {
+            FakeCard session = new FakeCard();
+            try
+            {
+                Assert.Empty(PCSC.CardSystem.Instance.EnumerateReaders(Scope.Any));
+                session.Reader = PCSC.CardSystem.Instance.GetReader("No Such Reader 00 00");
+            }
+            catch (SCardEstablishContextException e) { Assert.Equal(unchecked((int)0x8010001D), e.ErrorCode); return; }
+
+            foreach (string id in new[] { "DBBF8885-DBD3-416E-A112-39108869BF0E", "F8C79A2D-BF68-428B-80F9-5DD48C5FA7BD",
+                "68AC9EA6-C32E-4654-9AD0-751863B3D56B", "7F258209-7691-4B2C-A5E9-33CFCAE47023", "60CE6BFD-A1C9-4E34-9371-685829032FEF" })
+                Assert.Empty(Provider(id).GetSCardApplets(session));
+            Assert.Empty(session.Commands);
         }
     }
 }

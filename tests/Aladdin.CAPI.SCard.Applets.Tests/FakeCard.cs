@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
 
         public FakeCard(params string[] answers) { this.answers = new Queue<string>(answers); }
 
-        public IReader Reader { get { return null; } }
+        public IReader Reader { get; set; }
         public void Lock() { locked = true; }
         public void Unlock() { locked = false; }
         public bool IsLocked() { return locked; }
