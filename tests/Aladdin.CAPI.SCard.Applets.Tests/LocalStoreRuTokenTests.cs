@@ -7,26 +7,26 @@ using Xunit;
 
 namespace Aladdin.CAPI.SCard.Applets.Tests
 {
-    // 033 LocalStore, 038 RuToken ECP, 039 RuToken S as Env.TAL.config names them
+    // a reader the test names, holding the card it is given; it answers no command
+    class Reader : IReaderSession, IReader, ICard
+    {
+        readonly bool card;
+        public Reader(string name, bool card) { Name = name; this.card = card; }
+        public string Name { get; private set; }
+        IReader IReaderSession.Reader { get { return this; } }
+        IReader ICard.Reader { get { return this; } }
+        public ICardType Type { get { return null; } }
+        public ICard GetCard() { return card ? this : null; }
+        public void Lock() {} public void Unlock() {} public bool IsLocked() { return false; }
+        public byte[] SendControl(int code, byte[] data, int max) { throw new NotSupportedException(); }
+        public byte[] SendCommand(byte[] data, int max) { throw new IOException(); }
+    }
+
+    // 033 LocalStore, 036 eToken PRO / PRO Java, 038 RuToken ECP, 039 RuToken S as Env.TAL.config names them
     public class LocalStoreRuTokenTests
     {
         const string Local = "1245AAFB-1859-56A1-34D9-1D7D77AAAEEA", Ecp = "62FCB7BC-C125-4488-B409-0F21D18848C6",
-            RtS = "3C8E1A52-5E0B-4E2B-9B1D-6F2A4C7D8E15";
-
-        // a reader the test names, holding the card it is given; it answers no command
-        class Reader : IReaderSession, IReader, ICard
-        {
-            readonly bool card;
-            public Reader(string name, bool card) { Name = name; this.card = card; }
-            public string Name { get; private set; }
-            IReader IReaderSession.Reader { get { return this; } }
-            IReader ICard.Reader { get { return this; } }
-            public ICardType Type { get { return null; } }
-            public ICard GetCard() { return card ? this : null; }
-            public void Lock() {} public void Unlock() {} public bool IsLocked() { return false; }
-            public byte[] SendControl(int code, byte[] data, int max) { throw new NotSupportedException(); }
-            public byte[] SendCommand(byte[] data, int max) { throw new IOException(); }
-        }
+            RtS = "3C8E1A52-5E0B-4E2B-9B1D-6F2A4C7D8E15", Pro = "4376D672-750E-4EE0-89C3-41EE2F58E296";
 
         static IAppletProvider Provider(string id)
         {
@@ -37,9 +37,11 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
         [InlineData(Local, "LocalStore")]
         [InlineData(Ecp, "Rutoken ECP")]
         [InlineData(RtS, "Rutoken S")]
+        [InlineData(Pro, "eToken PRO")]
+        [InlineData("DDF0C439-B4DB-4FE3-A876-D62474FC2C7B", "eToken PRO Java")]
         public void ProviderFromConfigListsItsApplet(string id, string name)
         {
-            IAppletDescription applet = Assert.Single(Provider(id).SupportedApplets);
+            IAppletDescription applet = Assert.Single(Provider(id).SupportedApplets, a => a.Id == new Guid(id));
             Assert.Equal(name, applet.DisplayName(null));
             Assert.Empty(applet.SupportedProviders);
         }
@@ -95,6 +97,14 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             IApplet s = Assert.Single(Provider(RtS).GetSCardApplets(new Reader("Belromex Rutoken S 0", true)));
             Assert.Equal(EnviromentIssueType.PKCS11LoadFailed, Assert.Single(s.Description.checkEnviroment()).IssueType);
             Assert.Empty(s.Description.AvailableServices);
+        }
+
+        // eToken PRO / PRO Java: etPKCS11 is absent, and the JaCarta module (absent, or SoftHSM2
+        // here) has no slot of the applets for the reader
+        [Fact]
+        public void ProWithoutToken()
+        {
+            Assert.Empty(Provider(Pro).GetSCardApplets(new Reader("Reader 0", true)));
         }
     }
 }

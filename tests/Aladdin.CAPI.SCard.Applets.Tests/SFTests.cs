@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Aladdin.CAPI.SCard.Applets.Tests
 {
-    // 040 JaCarta Flash2 as Env.TAL.config names it; the JaCarta module jcPKCS11-2.dll is absent
+    // 040 JaCarta Flash2 as Env.TAL.config names it
     public class SFTests
     {
         static IAppletProvider Provider()
@@ -25,15 +25,17 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             Assert.Equal(AppletFormatParamType.Int, format["nsdSize"].ParamType);
         }
 
-        // without the module the environment check reports it, no service is offered, and no
-        // reader is searched for the applet
+        // on a reader without the token: the JaCarta module's slot cache has no slot of the applet
+        // for it (SoftHSM2 as the module), or the module itself is absent
         [Fact]
-        public void WithoutModuleNoServicesAndNoApplet()
+        public void NoAppletOnReaderWithoutToken()
         {
-            IAppletDescription applet = Assert.Single(Provider().SupportedApplets);
-            Assert.Equal(EnviromentIssueType.PKCS11LoadFailed, Assert.Single(applet.checkEnviroment()).IssueType);
-            Assert.Empty(applet.AvailableServices);
-            Assert.Throws<FileNotFoundException>(() => Provider().GetSCardApplets(new FakeCard()));
+            Exception e = Record.Exception(() => Assert.Empty(Provider().GetSCardApplets(new Reader("Reader 0", true))));
+            if (e != null)
+            {
+                Assert.IsType<FileNotFoundException>(e);
+                Assert.Equal(EnviromentIssueType.PKCS11LoadFailed, Assert.Single(Assert.Single(Provider().SupportedApplets).checkEnviroment()).IssueType);
+            }
         }
     }
 }

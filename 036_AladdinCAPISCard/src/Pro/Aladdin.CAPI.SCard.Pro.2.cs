@@ -116,6 +116,18 @@ namespace Aladdin.CAPI.SCard.Pro
 		{
 			if (UseSafeNet) return new EtModule(); else return new JcModule();
 		}
+
+		// аплет есть на смарт-карте: его модуль PKCS#11 загружается и имеет слот аплета для считывателя
+		internal bool FoundOnReader()
+		{
+			if (System.Linq.Enumerable.Any(checkEnviroment())) return false;
+			if (!_useSafeNet) using (JcModule module = new JcModule()) return module.SlotExists(m_session.Reader.Name, JcAppletEnum.model_eTokenPro);
+			using (EtModule module = new EtModule())
+			{
+				try { module.GetSlotIdByReaderName(m_session.Reader.Name); return true; }
+				catch (ObjectNotFoundException) { return false; }
+			}
+		}
 	}
 
 	partial class AppletFormatPro

@@ -39,6 +39,18 @@ namespace Aladdin.CAPI.SCard.ProJava
 			if (service != null) m_services[serviceType] = service;
 			return service;
 		}
+
+		// аплет есть на смарт-карте: его модуль PKCS#11 загружается и имеет слот аплета для считывателя
+		internal bool FoundOnReader()
+		{
+			if (checkEnviroment().Any()) return false;
+			if (!_useSafeNet) using (JcModule module = new JcModule()) return module.SlotExists(m_session.Reader.Name, JcAppletEnum.model_eTokenProJava);
+			using (EtModule module = new EtModule())
+			{
+				try { module.GetSlotIdByReaderName(m_session.Reader.Name); return true; }
+				catch (ObjectNotFoundException) { return false; }
+			}
+		}
 	}
 
 	partial class CProJavaAuth
@@ -108,23 +120,12 @@ namespace Aladdin.CAPI.SCard.Pro
 			List<IApplet> applets = new List<IApplet>();
 
 			CAppPro pro = new CAppPro(_environment, cardSender, readerSession);
-			if (HasSlot(pro, pro.UseSafeNet, readerSession.Reader.Name, JcAppletEnum.model_eTokenPro)) applets.Add(pro);
+			if (pro.FoundOnReader()) applets.Add(pro);
 
 			ProJava.CAppProJava proJava = new ProJava.CAppProJava(_environment, cardSender, readerSession);
-			if (HasSlot(proJava, proJava.UseSafeNet, readerSession.Reader.Name, JcAppletEnum.model_eTokenProJava)) applets.Add(proJava);
+			if (proJava.FoundOnReader()) applets.Add(proJava);
 
 			return applets.ToArray();
-		}
-
-		private bool HasSlot(IAppletDescription applet, bool useSafeNet, string readerName, JcAppletEnum model)
-		{
-			if (applet.checkEnviroment().Any()) return false;
-			if (!useSafeNet) using (JcModule module = new JcModule()) return module.SlotExists(readerName, model);
-			using (EtModule module = new EtModule())
-			{
-				try { module.GetSlotIdByReaderName(readerName); return true; }
-				catch (ObjectNotFoundException) { return false; }
-			}
 		}
 	}
 }
