@@ -227,11 +227,9 @@ namespace MelmeLin.CAPI.Adapter
                         container.SetCertificate(keyId, certificate);
                     }
 
-                    // GetBuffer returns the whole underlying array, which can be longer than the
-                    // written length, so trailing unused bytes may be included.
-                    byte[] result = ms.GetBuffer();
-                    // The container is removed from the in-memory store after its bytes are
-                    // captured, so the returned buffer still holds the certificate and key.
+                    // A copy of the written bytes: the container is removed from the in-memory
+                    // store afterwards, so the returned bytes still hold the certificate and key.
+                    byte[] result = ms.ToArray();
                     memStore.DeleteContainer(containerInfo, authentication);
                     return result;
                 }
