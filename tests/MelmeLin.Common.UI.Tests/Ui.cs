@@ -7,6 +7,8 @@ using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Windows.Forms;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MelmeLin.Common.UI.Tests
 {
     /// <summary>An object of interface T whose called members answer from the given functions (else default).</summary>
@@ -28,6 +30,7 @@ namespace MelmeLin.Common.UI.Tests
         {
             var call = (IMethodCallMessage)msg;
             var args = call.Args;
+            var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
             Func<object[], object> answer;
             object result = null;
             if (m_Members.TryGetValue(call.MethodName, out answer))
@@ -35,12 +38,10 @@ namespace MelmeLin.Common.UI.Tests
                 try { result = answer(args); }
                 catch (Exception ex) { return new ReturnMessage(ex, call); }
             }
-            else
-            {
-                var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                if (type.IsValueType && type != typeof(void))
-                    result = Activator.CreateInstance(type);
-            }
+            else if (type.IsValueType && type != typeof(void))
+                result = Activator.CreateInstance(type);
+            if (type == typeof(void))
+                result = null;
             return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
         }
     }
@@ -48,13 +49,21 @@ namespace MelmeLin.Common.UI.Tests
     /// <summary>Runs a form on its own UI thread and reaches into it.</summary>
     static class Ui
     {
-        public static Thread Run(Func<Form> create)
+        private static Control s_Host;
+
+        /// <summary>Shows the form on the one UI thread of the tests (Mono's WinForms keeps the first UI thread's synchronization context).</summary>
+        public static void Run(Func<Form> create)
         {
-            var thread = new Thread(() => Application.Run(create()));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            return thread;
+            if (s_Host == null)
+            {
+                var ready = new ManualResetEvent(false);
+                var thread = new Thread(() => { s_Host = new Control(); s_Host.CreateControl(); ready.Set(); Application.Run(); });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.IsBackground = true;
+                thread.Start();
+                ready.WaitOne();
+            }
+            Do(s_Host, () => create().Show());
         }
 
         public static Form WaitForm(Func<Form, bool> match, int timeout = 20000)
@@ -87,7 +96,8 @@ namespace MelmeLin.Common.UI.Tests
             while (!On(control, condition))
             {
                 if (watch.ElapsedMilliseconds > timeout)
-                    throw new TimeoutException();
+                    throw new TimeoutException(string.Join(", ", Application.OpenForms.Cast<Form>().ToArray()
+                        .Select(f => f.Text + ": " + string.Join(" ", On(f, () => All(f).Where(c => c.Visible && c is SYRERIX.WizardFramework.CustomPage).Select(c => c.GetType().Name).ToArray())))));
                 Thread.Sleep(100);
             }
         }

@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.Entities;
+using MelmeLin.Common.UI.Reports;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.UI.Wizards;
@@ -42,6 +45,29 @@ namespace MelmeLin.Common.UI.Tests
             Assert.Equal(Messages.RevokeTokenWizard_FinishDescription, FinishText(wizard));
             Assert.Equal(TokenRevokeReason.Termination, executed.RevokeReason);
             Assert.Equal("T-1", executed.RevokedToken.GlobalId);
+            Ui.Do(wizard, () => wizard.Close());
+        }
+
+        [Fact]
+        public void SyncReport_OfTheWizardsResult_IsRenderedIntoTheReportViewer()
+        {
+            var report = new SyncReport { UserName = "user-4", TokenId = "T-4", Items = new[] { new SyncReportItem { ProfileName = "Profile-4" } } };
+            RevokeTokenWizard wizard = null;
+            Ui.Run(() => wizard = new RevokeTokenWizard(new Token { GlobalId = "T-4" }, Handler(c => c.SyncReport = report).Object));
+            Ui.WaitForm(f => f == wizard);
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => ((ComboBox)Ui.Find(wizard, "cmbRevokeReason")).SelectedItem = TokenRevokeReason.Compromise);
+            Ui.Do(wizard, () => wizard.NextPage());
+            Ui.Do(wizard, () => wizard.NextPage());
+            FinishText(wizard);
+
+            wizard.BeginInvoke(new Action(() => Ui.ClickLink((LinkLabel)Ui.Find(wizard, "lnkShowSyncReport"))));
+            var viewer = (ReportViewer)Ui.WaitForm(f => f is ReportViewer);
+            Assert.Equal(Messages.SyncReportGenerator_SyncReportGenerator_Title, Ui.On(viewer, () => viewer.Text));
+            string html = File.ReadAllText(viewer.ReportFileName);
+            Assert.Contains("<td>user-4</td>", html);
+            Assert.Contains("<td>Profile-4</td>", html);
+            Ui.Do(viewer, () => viewer.Close());
             Ui.Do(wizard, () => wizard.Close());
         }
 
