@@ -68,5 +68,19 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
                 Assert.Empty(Provider(id).GetSCardApplets(session));
             Assert.Empty(session.Commands);
         }
+
+        // services are offered only when the applet's PKCS#11 module loads: Dorsario's is absent,
+        // jcPKCS11 (SoftHSM2 here) loads for JaCarta GOST 2.0
+        [Fact]
+        public void ServicesOnlyWithTheModule()
+        {
+            IAppletDescription dorsario = Assert.Single(Provider("60CE6BFD-A1C9-4E34-9371-685829032FEF").SupportedApplets);
+            Assert.Equal(EnviromentIssueType.PKCS11LoadFailed, Assert.Single(dorsario.checkEnviroment()).IssueType);
+            Assert.Empty(dorsario.AvailableServices);
+
+            IAppletDescription gost2 = Assert.Single(Provider("F8C79A2D-BF68-428B-80F9-5DD48C5FA7BD").SupportedApplets);
+            Assert.Empty(gost2.checkEnviroment());
+            Assert.Contains(gost2.AvailableServices, service => service.ServiceType == typeof(IAppletFormat));
+        }
     }
 }
