@@ -6,6 +6,7 @@ using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common.UI.Reports;
 using MelmeLin.Common.Exceptions;
+using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.UI.Wizards;
 using MelmeLin.Common.UI.Wizards.Tokens;
@@ -45,6 +46,36 @@ namespace MelmeLin.Common.UI.Tests
             Assert.Equal(Messages.RevokeTokenWizard_FinishDescription, FinishText(wizard));
             Assert.Equal(TokenRevokeReason.Termination, executed.RevokeReason);
             Assert.Equal("T-1", executed.RevokedToken.GlobalId);
+            Ui.Do(wizard, () => wizard.Close());
+        }
+
+        [Fact]
+        public void ChallengeResponseWizard_UnlocksOnlineWithTheServersResponse_AndSetsTheNewPin()
+        {
+            var applet = new Fake<ITokenApplet>().On("get_AppletId", a => "A1").On("get_Name", a => "App").On("get_Label", a => "L").Object;
+            var physical = new Fake<IPhysicalToken>().On("get_TokenId", a => "P-1").On("get_Applets", a => new[] { applet }).Object;
+            var session = new Fake<ITokenSession>().Object;
+            object[] changed = null, generated = null;
+            var tokens = new Fake<ITokenService>()
+                .On("OpenAdminSessionCR", a => ((OnResponse)a[2])("CH-1") == "RESP-1" && (string)a[1] == "A1" ? session : null)
+                .On("ChangeUserPin", a => changed = a);
+            var handler = Handler(c => { })
+                .On("get_TokenService", a => tokens.Object)
+                .On("GenerateResponseByChallenge", a => { generated = a; return "RESP-1"; });
+            var server = new Token { Id = 5, GlobalId = "P-1" };
+            server.Applets.Add(new Applet { Id = 9, GlobalId = "A1" });
+            ChallengeResponseWizard wizard = null;
+            Ui.Run(() => wizard = new ChallengeResponseWizard(physical, server, handler.Object, true, "A1"));
+            Ui.WaitForm(f => f == wizard);
+            for (int i = 0; i < 3; i++)
+                Ui.Do(wizard, () => wizard.NextPage());
+            Ui.WaitFor(wizard, () => Ui.All(wizard).OfType<CRTokenPINPage>().Any(p => p.Visible));
+            Ui.Do(wizard, () => { Ui.Find(wizard, "textBoxPassword").Text = "12345678"; Ui.Find(wizard, "textBoxConfirm").Text = "12345678"; });
+            Ui.Do(wizard, () => wizard.NextPage());
+
+            Assert.Equal(Messages.ChallengeResponseWizard_FinishDescription, FinishText(wizard));
+            Assert.Equal(new object[] { "CH-1", 5, 9 }, generated);
+            Assert.Equal(new object[] { session, "12345678" }, changed);
             Ui.Do(wizard, () => wizard.Close());
         }
 
