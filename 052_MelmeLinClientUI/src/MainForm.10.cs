@@ -166,11 +166,11 @@ namespace MelmeLin.Client.UI
             // is shown, then the flag is cleared.
             if (_manualUpdateCheckInProgress)
             {
-                ShowSmartBalloonTip(string.Format(Localization.Messages.MainForm_CheckUpdate_ServiceError, serviceName), ToolTipIcon.Error, "EAP-TotP");
+                ShowSmartBalloonTip(string.Format(Localization.Messages.MainForm_CheckUpdate_ServiceError, serviceName), ToolTipIcon.Error);
             }
 
-            _updateMonitor.ResetTimeout();
-            menuCheckUpdate.Text = Localization.Messages.MainForm_MenuCheckUpdate_Wait;
+            _updateMonitor.SetDefaultTimeout();
+            menuCheckUpdate.Text = Localization.Messages.MainForm_MenuCheckUpdate_Text;
 
             _manualUpdateCheckInProgress = false;
 

@@ -216,13 +216,13 @@ namespace MelmeLin.Client.UI
                     int eventType = 0;
                     switch (args.SessionAction)
                     {
-                        case ESessionAction.Disable:
+                        case ESessionAction.Closed:
                             type = 8;
                             break;
-                        case ESessionAction.Error:
+                        case ESessionAction.OpenFailed:
                             type = 9;
                             break;
-                        case ESessionAction.Enable:
+                        case ESessionAction.Opened:
                             type = 7;
                             break;
                     }
@@ -248,7 +248,7 @@ namespace MelmeLin.Client.UI
                     Notification notification = new Notification()
                     {
                         EventCategotyCode = EventCategoriesMap.CLIENT_UI,
-                        UserExternalId = args.SessionAction == ESessionAction.Enable ? GetAuthUserExternalId() : null,
+                        UserExternalId = args.SessionAction == ESessionAction.Opened ? GetAuthUserExternalId() : null,
                         Type = type,
                         Arg1 = args.Arg1,
                         Arg2 = args.Arg2,

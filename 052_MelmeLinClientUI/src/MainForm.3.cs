@@ -6,14 +6,9 @@ using PostSharp.Aspects;
 
 using MelmeLin.Common;
 using MelmeLin.Client.UI.Aspects;
-using MelmeLin.Client.UI.Controls;
-using MelmeLin.Client.UI.Dialogs;
 using MelmeLin.Client.UI.Extensibility;
-using MelmeLin.Client.UI.Extensibility.Managers;
 using MelmeLin.Client.UI.Extensibility.StateManager;
-using MelmeLin.Client.UI.Extensibility.Statuses;
 using MelmeLin.Client.UI.Extensibility.SessionManager;
-using MelmeLin.Client.UI.ListItems;
 using MelmeLin.Client.UI.Localization;
 
 using SYRERIX.Common.UI;
@@ -51,21 +46,21 @@ namespace MelmeLin.Client.UI
             {
                 // The dispatcher counts as connected only while the session is Open; New, Closed
                 // and Error all clear the flag.
-                CurrentContext.EventDispatcher.ConnectedToServer = sessionState == ESessionState.Open;
+                CurrentContext.EventDispatcher.ConnectedToServer = sessionState == ESessionState.Opened;
 
                 switch (sessionState)
                 {
-                    case ESessionState.New:
+                    case ESessionState.Opeinig:
                         break;
                     case ESessionState.Closed:
                         // Closed and Error refresh with true, Open with false, and New leaves the
                         // dispatcher alone; any other state value throws.
                         CurrentContext.EventDispatcher.Refresh(true);
                         break;
-                    case ESessionState.Error:
+                    case ESessionState.Closing:
                         CurrentContext.EventDispatcher.Refresh(true);
                         break;
-                    case ESessionState.Open:
+                    case ESessionState.Opened:
                         CurrentContext.EventDispatcher.Refresh(false);
                         break;
                     default:
@@ -75,7 +70,7 @@ namespace MelmeLin.Client.UI
 
             switch (sessionState)
             {
-                case ESessionState.Open:
+                case ESessionState.Opened:
                     // The args are cast to SessionAuthInfoEventArgs on the Open path only; args of
                     // another type would throw an InvalidCastException here.
                     SetTitle(
@@ -132,11 +127,11 @@ namespace MelmeLin.Client.UI
                     {
                         // Marks the error as a logon error only when the session was opened to log
                         // the user on.
-                        var logOnError = args.OpenSessionReason.HasValue && args.OpenSessionReason.Value == EOpenSessionReason.LogOnUser;
+                        var logOnError = args.OpenSessionReason.HasValue && args.OpenSessionReason.Value == EOpenSessionReason.ByAppStart;
 
                         // A failure while the session was still New is reported as a logon error;
                         // otherwise it is reported as the session closing.
-                        if(args.LastState == ESessionState.New)
+                        if(args.LastState == ESessionState.Opeinig)
                             ShowSmartBalloonTip(
                                 string.Format(Messages.MainForm_LogonErrorPattern, args.Error.Message),
                                 ToolTipIcon.Warning,
@@ -152,7 +147,7 @@ namespace MelmeLin.Client.UI
 
                 // Error falls through the switch without changing the title, animation or
                 // notifications.
-                case ESessionState.New:
+                case ESessionState.Opeinig:
                     StartTrayAnimation();
                     break;
             }
@@ -171,7 +166,7 @@ namespace MelmeLin.Client.UI
                 try
                 {
                     // Uses args.CurrentState here, not the session manager's state.
-                    if (args.CurrentState == ESessionState.Open && args.AuthInfo != null)
+                    if (args.CurrentState == ESessionState.Opened && args.AuthInfo != null)
                     {
                         Proxy.Client.SetUserSession(args.AuthInfo.UserExternalId);
                     }
@@ -198,9 +193,9 @@ namespace MelmeLin.Client.UI
             {
                 try
                 {
-                    if (currentState.ConnectedToService == EConnectionState.Pass)
+                    if (currentState.ConnectedToService == EConnectionState.Yes)
                     {
-                        if (currentState.ConnectedToServer == EConnectionState.Pass)
+                        if (currentState.ConnectedToServer == EConnectionState.Yes)
                         {
                             Proxy.Client.SetConnectedServerName(currentState.ServerName);
                         }

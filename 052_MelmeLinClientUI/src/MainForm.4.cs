@@ -112,7 +112,7 @@ namespace MelmeLin.Client.UI
             {
                 case Extensibility.SessionManager.ESessionState.Closed:
                     return Messages.ESessionState_Closed;
-                case Extensibility.SessionManager.ESessionState.Opening:
+                case Extensibility.SessionManager.ESessionState.Opeinig:
                     return Messages.ESessionState_Opeinig;
                 case Extensibility.SessionManager.ESessionState.Opened:
                     return Messages.ESessionState_Opened;

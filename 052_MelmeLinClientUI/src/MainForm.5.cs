@@ -3,12 +3,9 @@ using System.Windows.Forms;
 
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Client.UI.Extensibility.StateManager;
-using MelmeLin.Client.UI.Extensibility.Stub;
 
 using MelmeLin.Transport.STS;
 
-using MelmeLin.ClientSTS.Interfaces;
-using MelmeLin.Admin.Interfaces.Data;
 
 using SYRERIX.Common.UI;
 
@@ -17,7 +14,6 @@ using log4net;
 using SYRERIX.Common;
 
 using Messages = MelmeLin.Client.UI.Localization.Messages;
-using MelmeLin.Client.UI.Extensions;
 using MelmeLin.Common.UI.Extensions;
 
 namespace MelmeLin.Client.UI
@@ -30,7 +26,7 @@ namespace MelmeLin.Client.UI
         /// records and monitoring follow from the current state, while notifications are raised
         /// only on a transition from the last state.
         /// </summary>
-        private void UpdateControls(StateManager.StateInfo currentState, StateManager.StateInfo lastState)
+        private void UpdateControls(StateInfo currentState, StateInfo lastState)
         {
             Helpers.CheckNull(currentState, "currentState");
             Helpers.CheckNull(lastState, "lastState");
@@ -42,7 +38,7 @@ namespace MelmeLin.Client.UI
             
             switch (currentState.ConnectedToService)
             { 
-                case StateManager.EConnectionState.NotConnected:
+                case EConnectionState.No:
 
                     SetLabelsNA(Messages.E_EAP_AGENT_STATE_NOT_CONNECTED); 
                     
@@ -53,8 +49,8 @@ namespace MelmeLin.Client.UI
                     // produce no repeated notifications.
                     switch (lastState.ConnectedToService)
                     {
-                        case StateManager.EConnectionState.NotDefined:
-                        case StateManager.EConnectionState.Connected:
+                        case EConnectionState.Unknown:
+                        case EConnectionState.Yes:
                         {
                             // Monitoring is suspended while the client service is unreachable and
                             // resumed once it reconnects.
@@ -66,7 +62,7 @@ namespace MelmeLin.Client.UI
                             // The proxy client is cast to RemoteClientBase to read its Url; a
                             // client of any other type throws InvalidCastException here.
                             dispStr = string.Format(Messages.E_EAP_AGENT_EVENTLOG_CLIENTSERVICE_DISCONNECTED,
-                                ((EAP.Common.WCF.RemoteClientBase)Proxy.Client).Url);
+                                ((MelmeLin.Common.WCF.RemoteClientBase)Proxy.Client).Url);
                             AddRecordToEventlog(ToolTipIcon.Error, dispStr);
                             break;
                         }
@@ -77,12 +73,12 @@ namespace MelmeLin.Client.UI
                     UpdateManagerOnManualUpdateClientCheckFinished(this, EventArgs.Empty);
 
                     break;
-                case StateManager.EConnectionState.Connected:
+                case EConnectionState.Yes:
                     UpdateClientServiceStatusInfo(currentState); 
 
                     // A first Connected state after NotDefined is silent; only recovery from
                     // NotConnected is announced.
-                    if (lastState.ConnectedToService == StateManager.EConnectionState.NotConnected)
+                    if (lastState.ConnectedToService == EConnectionState.No)
                     {
                         ShowSmartBalloonTip(Messages.E_EAP_AGENT_BALLOON_CLIENT_SERVICE_CONNECTED, ToolTipIcon.Info);
                         AddRecordToEventlog(ToolTipIcon.Info, Messages.E_EAP_AGENT_BALLOON_CLIENT_SERVICE_CONNECTED);
@@ -95,13 +91,13 @@ namespace MelmeLin.Client.UI
 
                     switch (currentState.ConnectedToServer)
                     {
-                        case EConnectionState.Connected:
+                        case EConnectionState.Yes:
                             SetServerConnectedLabel(Messages.E_EAP_AGENT_SERVER_CONNECTION_HAVE);
                             SetServerNodeLabel(currentState.ServerName);
 
                             // The server connection flag is raised only for a session opened by
                             // the user, but it is always cleared on a server disconnect.
-                            if (CurrentContext.SessionManager.Session == SessionManager.ESessionState.OpenedByUser)
+                            if (CurrentContext.SessionManager.Session == Extensibility.SessionManager.ESessionState.Opened)
                                 CurrentContext.EventDispatcher.ConnectedToServer = true;
 
 
@@ -109,11 +105,11 @@ namespace MelmeLin.Client.UI
                             {
                                 // On the first known server state the restore is logged without a
                                 // balloon tip.
-                                case EConnectionState.NotDefined:
+                                case EConnectionState.Unknown:
                                     AddRecordToEventlog(ToolTipIcon.Info, Messages.E_EAP_AGENT_BALLOON_SERVER_CONNECTON_RESTORED);
 
                                     break;
-                                case EConnectionState.NotConnected:
+                                case EConnectionState.No:
                                     ShowSmartBalloonTip(Messages.E_EAP_AGENT_BALLOON_SERVER_CONNECTON_RESTORED, ToolTipIcon.Info);
                                     AddRecordToEventlog(ToolTipIcon.Info, Messages.E_EAP_AGENT_BALLOON_SERVER_CONNECTON_RESTORED);  
                                     // Together with the refresh below, a recovery from
@@ -123,14 +119,14 @@ namespace MelmeLin.Client.UI
                             }
 
                             break;
-                        case EConnectionState.NotConnected:
+                        case EConnectionState.No:
                             SetServerConnectedLabel(Messages.E_EAP_AGENT_SERVER_CONNECTION_DOESNTHAVE);
                             SetServerNodeLabel(Messages.E_EAP_AGENT_NA);
 
                             CurrentContext.EventDispatcher.ConnectedToServer = false;
 
 
-                            if (lastState.ConnectedToServer == EConnectionState.Connected)
+                            if (lastState.ConnectedToServer == EConnectionState.Yes)
                             {
                                 ShowSmartBalloonTip(Messages.E_EAP_AGENT_BALLOON_SERVER_DISCONNECTED, ToolTipIcon.Warning);
                                 AddRecordToEventlog(ToolTipIcon.Warning, Messages.E_EAP_AGENT_MODE_DESC_NOTCONNECTED);
@@ -140,7 +136,7 @@ namespace MelmeLin.Client.UI
 
                     // Refreshes on every update with a known previous server state; the first
                     // update after startup skips it.
-                    if (lastState.ConnectedToServer != EConnectionState.NotDefined)
+                    if (lastState.ConnectedToServer != EConnectionState.Unknown)
                     {
                         CurrentContext.EventDispatcher.Refresh(false); 
                     }
@@ -153,12 +149,12 @@ namespace MelmeLin.Client.UI
 
             // Update menu items are enabled only while the client service is connected, whatever
             // the server state.
-            bool isContextPermitted = currentState.ConnectedToService == EConnectionState.Connected;
+            bool isContextPermitted = currentState.ConnectedToService == EConnectionState.Yes;
 
             ToggleUpdateMenuItems(isContextPermitted);
         }
 
-        private void UpdateClientServiceStatusInfo(StateManager.StateInfo status)
+        private void UpdateClientServiceStatusInfo(StateInfo status)
         {
         }
         
@@ -173,13 +169,13 @@ namespace MelmeLin.Client.UI
                     this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question)
                     == DialogResult.Yes)
                 {
-                    if (CurrentContext.SessionManager.Session == SessionManager.ESessionState.OpenedByUser)
+                    if (CurrentContext.SessionManager.Session == Extensibility.SessionManager.ESessionState.Opened)
                     {
                         CurrentContext.EventDispatcher.CloseSession();
                         
                         // The label is set directly, without waiting for the session manager to
                         // report the change.
-                        UpdateSessionLabels(SessionManager.ESessionState.NotOpend);    
+                        UpdateSessionLabels(Extensibility.SessionManager.ESessionState.Closed);    
                     }   
                 }
             }

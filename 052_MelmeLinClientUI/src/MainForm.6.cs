@@ -13,7 +13,6 @@ using MelmeLin.Common.UI.Extensions;
 using MelmeLin.Transport;
 using MelmeLin.Transport.STS;
 using MelmeLin.Common.Localization;
-using MelmeLin.Common.ExceptionHandling;
 
 namespace MelmeLin.Client.UI
 {
@@ -119,7 +118,7 @@ namespace MelmeLin.Client.UI
 		{
 			Notification n = new Notification();
 			n.EventCategotyCode = EventCategoriesMap.CLIENT_UI;
-            n.Type = (int)NotificationType.ClientStarted;
+            n.Type = (int)NotificationType.ClientAgentStart;
 			// The list is shared with SendLocalNotifications, so it is only touched under this
 			// lock; the notice waits here until a connected send takes it.
 			lock (m_NotificationsToSend)
@@ -155,11 +154,10 @@ namespace MelmeLin.Client.UI
 		/// <param name="calledByUser"></param>
 		public void ShowBalloonTip(int timeout, string tipTitle, string tipText, ToolTipIcon tipIcon, Exception ex, bool explicitShow, bool calledByUser)
 		{
-			notifyIconEAPAgent.BalloonTipTimeout = timeout;
-			notifyIconEAPAgent.BalloonTipTitle = tipTitle;
-			notifyIconEAPAgent.BalloonTipText = tipText;
-			notifyIconEAPAgent.BalloonTipIcon = tipIcon;
-			ShowBalloonTip(timeout);
+			notifyTrayIcon.BalloonTipTitle = tipTitle;
+			notifyTrayIcon.BalloonTipText = tipText;
+			notifyTrayIcon.BalloonTipIcon = tipIcon;
+			ShowTrayNotification(timeout, tipTitle, tipText, tipIcon, ex, explicitShow, calledByUser);
 		}
 		#endregion
 

@@ -47,7 +47,7 @@ namespace MelmeLin.Client.UI
         /// <param name="clientState">Строка состояния</param>
         private void SetLabelsNA(string clientState)
         {
-            SetClientState(clientState);
+            ResetStatusLabels(clientState);
         }
 
         /// <summary>

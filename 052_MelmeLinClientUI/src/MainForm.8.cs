@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using MelmeLin.Common.UI;
-using MelmeLin.ClientSTS.ControlClient;
+using MelmeLin.Client.UI.Aspects;
 using MelmeLin.Client.UI.Extensibility;
 using PostSharp.Aspects;
 using log4net;
@@ -97,7 +97,7 @@ namespace MelmeLin.Client.UI
         [ExecutionTrace]
         private void stripOpenSession_Click(object sender, EventArgs e)
         {
-            CurrentContext.SessionManager.NeedOpenSession(SessionManager.EOpenSessionReason.UserCommand);
+            CurrentContext.SessionManager.NeedOpenSession(Extensibility.SessionManager.EOpenSessionReason.ByUser);
         }
         #endregion
 
@@ -117,12 +117,12 @@ namespace MelmeLin.Client.UI
             // Any state not listed makes the click do nothing.
             switch (CurrentContext.SessionManager.Session)
             {
-                case SessionManager.ESessionState.Initializing:
-                case SessionManager.ESessionState.Active:
+                case Extensibility.SessionManager.ESessionState.Opeinig:
+                case Extensibility.SessionManager.ESessionState.Opened:
                     CloseSession();
                     break;
-                case SessionManager.ESessionState.Closed:
-                    CurrentContext.SessionManager.NeedOpenSession(SessionManager.EOpenSessionReason.UserCommand);
+                case Extensibility.SessionManager.ESessionState.Closed:
+                    CurrentContext.SessionManager.NeedOpenSession(Extensibility.SessionManager.EOpenSessionReason.ByUser);
                     break;
             }
         }

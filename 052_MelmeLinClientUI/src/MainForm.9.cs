@@ -3,14 +3,11 @@ using System.Linq;
 using System.Windows.Forms;
 using MelmeLin.Client;
 using MelmeLin.Client.UI.Extensibility;
-using MelmeLin.Client.UI.Extensibility.Aspect;
-using MelmeLin.Client.UI.Extensibility.Config;
+using MelmeLin.Client.UI.Aspects;
 using MelmeLin.Client.UI.Extensibility.Controls;
 using MelmeLin.Client.UI.Extensibility.StateManager;
 using MelmeLin.Client.UI.Localization;
-using MelmeLin.Client.UI.Resources;
 using MelmeLin.Common;
-using MelmeLin.Common.DataObjects;
 using MelmeLin.Common.UI;
 using MelmeLin.Common.UI.Extensions;
 using MelmeLin.Common.UI.Reports;
@@ -21,15 +18,6 @@ namespace MelmeLin.Client.UI
 {
 	public partial class MainForm : SPIForm, IClientUIExtensionSite
 	{
-        private SyncReport m_LastSyncReport;
-        private ClientBaloonHelper _baloonHelper;
-        private StateInfo _lastState;
-	    private ToolStripMenuItem ToolStripMenuItemLastSyncReport;
-	    private ToolStripMenuItem ToolStripMenuItemShowMessage;
-	    private ToolStripMenuItem ToolStripMenuItemInfo;
-	    private ToolStripMenuItem ToolStripMenuItemWarning;
-	    private ToolStripMenuItem ToolStripMenuItemError;
-	    private ToolStripMenuItem menuPerformUpdate;
 
         #region last sync report
 
@@ -190,7 +178,7 @@ namespace MelmeLin.Client.UI
         {
             if (CanShowBaloon(ToolTipIcon.Info))
             {
-                ShowBaloon(Messages.E_EAP_AGENT_CAPTION, MelmeLin.Client.UI.Localization.Messages.UPDATE_COMPLETED, ToolTipIcon.Info);
+                ShowBalloonTip(5000, Messages.E_EAP_AGENT_CAPTION, MelmeLin.Client.UI.Localization.Messages.UPDATE_COMPLETED, ToolTipIcon.Info, null, false, false);
             }
 
             // Clearing Tag and hiding the item returns the menu to its state before an update was
@@ -205,7 +193,7 @@ namespace MelmeLin.Client.UI
         {
             if (CanShowBaloon(ToolTipIcon.Info))
             {
-                ShowBaloon(Messages.E_EAP_AGENT_CAPTION, MelmeLin.Client.UI.Localization.Messages.UPDATE_READY, ToolTipIcon.Info);
+                ShowBalloonTip(5000, Messages.E_EAP_AGENT_CAPTION, MelmeLin.Client.UI.Localization.Messages.UPDATE_READY, ToolTipIcon.Info, null, false, false);
             }
 
             // Tag holds the ready update, and the menu text appends its version to the localized

@@ -13,8 +13,6 @@ namespace MelmeLin.Client.UI
 	using MelmeLin.Client;
 	using MelmeLin.Client.Interfaces;
 	using MelmeLin.Client.UI.Extensibility;
-	using MelmeLin.Client.UI.Extensibility.EventHandler;
-	using MelmeLin.Client.UI.Extensibility.SendDataRecoverer;
 	using MelmeLin.Client.UI.Extensibility.StateManager;
 	using MelmeLin.Client.UI.Extensibility.UpdateManager;
 	using MelmeLin.Common;
@@ -34,6 +32,7 @@ namespace MelmeLin.Client.UI
 
 	using Microsoft.TeamFoundation.Samples.Ticker;
 	using Microsoft.Win32;
+	using Helpers = MelmeLin.Common.Helpers;
 
 
 	public partial class MainForm : SPIForm, IClientUIExtensionSite, IDisposable
@@ -245,7 +244,7 @@ namespace MelmeLin.Client.UI
 			{
 				if (Config.OpenSessionOnResume)
 				{
-					CurrentContext.SessionManager.NeedOpenSession(Extensibility.SessionManager.EOpenSessionReason.WakeUp);
+					CurrentContext.SessionManager.NeedOpenSession(Extensibility.SessionManager.EOpenSessionReason.ByResume);
 				}
 			}
 		}

@@ -12,6 +12,7 @@ using SYRERIX.Common.Tracing;
 using SYRERIX.Common.UI;
 using log4net;
 using PostSharp.Aspects;
+using EConnectionState = MelmeLin.Client.UI.Extensibility.StateManager.EConnectionState;
 
 namespace MelmeLin.Client.UI
 {
@@ -69,8 +70,8 @@ namespace MelmeLin.Client.UI
 			lblServerNodeValue.Text = Messages.E_EAP_AGENT_NA;
 			// The session link and label show UnAuthenticated, and the link is disabled below, so
 			// no open or close action can be started while the state is unknown.
-			llOpenCloseSession.Text = GetLinkSessionManageString(SessionManager.ESessionState.UnAuthenticated);
-			lbSession.Text = GetSessionStateString(SessionManager.ESessionState.UnAuthenticated);
+			llOpenCloseSession.Text = GetLinkSessionManageString(Extensibility.SessionManager.ESessionState.Closed);
+			lbSession.Text = GetSessionStateString(Extensibility.SessionManager.ESessionState.Closed);
 			lbAccountSystem.Text = Messages.E_EAP_AGENT_NA;
 			lbUser.Text = Messages.E_EAP_AGENT_NA;
 			lblAuthType.Text = Messages.E_EAP_AGENT_NA;
@@ -210,12 +211,12 @@ namespace MelmeLin.Client.UI
 				// is appended; with no known state, only the generic error is shown.
 				if (_lastState != null)
 				{
-					if (_lastState.ConnectedToService != EConnectionState.Connected)
+					if (_lastState.ConnectedToService != EConnectionState.Yes)
 					{
 						message.Append(" ");
 						message.Append(Messages.MainForm_PerformUpdateCheck_CheckServiceConnection);
 					}
-					else if (_lastState.ConnectedToServer != EConnectionState.Connected)
+					else if (_lastState.ConnectedToServer != EConnectionState.Yes)
 					{
 						message.Append(" ");
 						message.Append(Messages.MainForm_PerformUpdateCheck_CheckServerConnection);
@@ -251,13 +252,13 @@ namespace MelmeLin.Client.UI
 		{
 			// Both items need a live service connection; Check Update is also held off while a
 			// manual check runs.
-			menuPerformUpdate.Enabled = enable && _lastState != null && _lastState.ConnectedToService == EConnectionState.Connected;
-			menuCheckUpdate.Enabled = enable && _lastState != null &&  _lastState.ConnectedToService == EConnectionState.Connected && !_manualUpdateCheckInProgress;
+			menuPerformUpdate.Enabled = enable && _lastState != null && _lastState.ConnectedToService == EConnectionState.Yes;
+			menuCheckUpdate.Enabled = enable && _lastState != null &&  _lastState.ConnectedToService == EConnectionState.Yes && !_manualUpdateCheckInProgress;
 		}
 
 		private sealed class SessionUserSync
 		{
-			public SessionManager.SessionStateErrorArgs args;
+			public Extensibility.SessionManager.SessionStateErrorArgs args;
 
 			internal void ApplySessionUser()
 			{
@@ -266,9 +267,9 @@ namespace MelmeLin.Client.UI
 					// An authenticated state with null AuthInfo, or any other state, leaves the
 					// service's user session unchanged; only UnAuthenticated clears it by sending
 					// null.
-					if (args.CurrentState == SessionManager.ESessionState.Authenticated && args.AuthInfo != null)
+					if (args.CurrentState == Extensibility.SessionManager.ESessionState.Opened && args.AuthInfo != null)
 						Proxy.Client.SetUserSession(args.AuthInfo.UserExternalId);
-					else if(args.CurrentState == SessionManager.ESessionState.UnAuthenticated)
+					else if(args.CurrentState == Extensibility.SessionManager.ESessionState.Closed)
 						Proxy.Client.SetUserSession(null);
 				}
 				catch (Exception ex)
@@ -290,9 +291,9 @@ namespace MelmeLin.Client.UI
 				{
 					// With no service connection nothing is sent; when the service is connected
 					// but the server is not, an empty name clears the stored server.
-					if (currentState.ConnectedToService == EConnectionState.Connected)
+					if (currentState.ConnectedToService == EConnectionState.Yes)
 					{
-						if (currentState.ConnectedToServer == EConnectionState.Connected)
+						if (currentState.ConnectedToServer == EConnectionState.Yes)
 						{
 							Proxy.Client.SetConnectedServerName(currentState.ServerName);
 						}

@@ -2,8 +2,6 @@ using System;
 using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using MelmeLin.Client.ControlClient;
-using MelmeLin.Client.ControlClient.WCFProxies.UM;
 using MelmeLin.Client.UI.Extensibility;
 using log4net;
 using MelmeLin.Common;
@@ -12,6 +10,7 @@ using System.Drawing.Imaging;
 using SYRERIX.Common;
 using SYRERIX.Common.UI;
 using MelmeLin.Transport;
+using Helpers = MelmeLin.Common.Helpers;
 
 namespace MelmeLin.Client.UI
 {
@@ -106,7 +105,7 @@ namespace MelmeLin.Client.UI
                     // The process terminates itself with exit code 0 after the message loop ends,
                     // so Main never returns normally on this path and the using block's Dispose is
                     // not reached.
-                    var handle = Helpers.OpenProcess(Helpers.ProcessAccessFlags.PROCESS_TERMINATE, false, System.Diagnostics.Process.GetCurrentProcess().Id);
+                    var handle = Helpers.OpenProcess((int)ProcessAccessFlags.Terminate, false, System.Diagnostics.Process.GetCurrentProcess().Id);
 
                     if (handle != IntPtr.Zero)
                     {
@@ -137,7 +136,7 @@ namespace MelmeLin.Client.UI
                 Notification notification = new Notification
                 {
                     EventCategotyCode = EventCategoriesMap.CLIENT_UI,
-                    Type = (int)EClientUIEventTypes.NOT_CLIENT_UI_CLOSED
+                    Type = (int)NotificationType.ClientAgentFinish
 
                 };
 

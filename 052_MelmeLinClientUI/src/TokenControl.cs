@@ -13,6 +13,7 @@ using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
 using SYRERIX.Common;
 using log4net;
+using Messages = MelmeLin.Client.UI.Localization.Messages;
 
 namespace MelmeLin.Client.UI
 {
@@ -233,7 +234,7 @@ namespace MelmeLin.Client.UI
                     pictureBoxState.Image = null;
                     switch (token.NeedSync)
                     {
-                        case ESyncNeedState.Unknown:
+                        case ESyncNeedState.NeedSync:
                             // Sync icons appear only for a connected, server-linked token that has
                             // a user, as IsSyncInfoAllowed checks.
                             if (IsSyncInfoAllowed(token))
@@ -245,7 +246,7 @@ namespace MelmeLin.Client.UI
                             }
                             break;
 
-                        case ESyncNeedState.NotNeed:
+                        case ESyncNeedState.NotNeedSync:
                             if (IsSyncInfoAllowed(token))
                             {
                                 pictureBoxState.Image = Images.OKSyncro;
@@ -256,7 +257,7 @@ namespace MelmeLin.Client.UI
                             }
                             break;
 
-                        case ESyncNeedState.SyncOff:
+                        case ESyncNeedState.CheckCanSyncFault:
                             if (IsSyncInfoAllowed(token))
                             {
                                 pictureBoxState.Image = Images.ErrorSyncro;
@@ -267,7 +268,7 @@ namespace MelmeLin.Client.UI
                             }
                             break;
 
-                        case ESyncNeedState.SyncError:
+                        case ESyncNeedState.NeedSyncAndFaultState:
                             if (IsSyncInfoAllowed(token))
                             {
                                 pictureBoxState.Image = Images.ErrorSyncro;
@@ -324,14 +325,14 @@ namespace MelmeLin.Client.UI
             // unknown states show nothing, other states show only when linked, with a
             // not-connected suffix. For a present token, unlocked or unknown are always shown,
             // other states show the state when linked and the alien text otherwise.
-            if (token.ConnectedState == TokenClientState.NotAvailable)
+            if (token.ConnectedState == TokenClientState.Offline)
                 lbSmartStatus.Text = Messages.TokenControl_AssignToken_NotAvaliable;
             else if (token.HasServerObject)
             {
                 var status = token.ServerToken.State;
                 if (!token.HasTalObject)
                 {
-                    if (status == TokenStateMask.Unlocked || status == TokenStateMask.Unknown)
+                    if (status == TokenStateMask.InUsage || status == TokenStateMask.Unknown)
                     {
                         lbSmartStatus.Text = string.Empty;
                     }
@@ -339,18 +340,18 @@ namespace MelmeLin.Client.UI
                     else
                     {
                         lbSmartStatus.Text = token.Linked
-                            ? $"{token.ServerToken.State.ConvertToString()} ({Messages.E_EAP_AGENT_NOT_CONNECTED})"
+                            ? $"{LocalizedEnumConverter.ConvertToString(token.ServerToken.State)} ({Messages.E_EAP_AGENT_NOT_CONNECTED})"
                             : string.Empty;
                     }
                 }
                 else
                 {
-                    if (status == TokenStateMask.Unlocked || status == TokenStateMask.Unknown)
-                        lbSmartStatus.Text = token.ServerToken.State.ConvertToString();
+                    if (status == TokenStateMask.InUsage || status == TokenStateMask.Unknown)
+                        lbSmartStatus.Text = LocalizedEnumConverter.ConvertToString(token.ServerToken.State);
                     else
                     { 
                         lbSmartStatus.Text = token.Linked
-                            ? token.ServerToken.State.ConvertToString()
+                            ? LocalizedEnumConverter.ConvertToString(token.ServerToken.State)
                             : Messages.TokenControl_AssignToken_Alien;
                     }
                 }                   
@@ -361,7 +362,7 @@ namespace MelmeLin.Client.UI
                 // fetched, else the unknown state text.
                 lbSmartStatus.Text = token.ObtainingServerInfo
                     ? Messages.TokenControl_AssignToken_Detecting
-                    : TokenStateMask.Unknown.ConvertToString();
+                    : LocalizedEnumConverter.ConvertToString(TokenStateMask.Unknown);
             }
         }
 
@@ -409,7 +410,7 @@ namespace MelmeLin.Client.UI
 
         private bool IsSyncInfoAllowed(MetaToken token)
         {
-            return token.ConnectedState == TokenClientState.Connected &&
+            return token.ConnectedState == TokenClientState.Online &&
                    token.HasServerObject &&
                    token.ServerToken.UserId != null &&
                    token.Linked;

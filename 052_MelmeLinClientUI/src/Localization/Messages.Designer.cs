@@ -1199,5 +1199,50 @@ namespace MelmeLin.Client.UI.Localization
                 return ResourceManager.GetString("TokenSelectorDialog_TokensListUpdating", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MainForm_CheckUpdate_ServiceError.
+        /// </summary>
+        internal static string MainForm_CheckUpdate_ServiceError {
+            get {
+                return ResourceManager.GetString("MainForm_CheckUpdate_ServiceError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MENU_PERFORM_UPDATE.
+        /// </summary>
+        internal static string MENU_PERFORM_UPDATE {
+            get {
+                return ResourceManager.GetString("MENU_PERFORM_UPDATE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MENU_PERFORM_UPDATE_NOW.
+        /// </summary>
+        internal static string MENU_PERFORM_UPDATE_NOW {
+            get {
+                return ResourceManager.GetString("MENU_PERFORM_UPDATE_NOW", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to UPDATE_COMPLETED.
+        /// </summary>
+        internal static string UPDATE_COMPLETED {
+            get {
+                return ResourceManager.GetString("UPDATE_COMPLETED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to UPDATE_READY.
+        /// </summary>
+        internal static string UPDATE_READY {
+            get {
+                return ResourceManager.GetString("UPDATE_READY", resourceCulture);
+            }
+        }
     }
 }

@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Forms;
+using MelmeLin.Client.UI.Extensibility;
+using MelmeLin.Common.Crypto;
+using MelmeLin.Common.Tokens;
+using MelmeLin.Common.Tokens.Authentication;
+using MelmeLin.Common.UI;
+using MelmeLin.Transport;
+using MelmeLin.Transport.STS.ProxyConfig;
+using SYRERIX.Common.Tracing;
+
+namespace MelmeLin.Client.UI
+{
+    public static partial class Proxy
+    {
+        /// <summary>
+        /// Настройки прокси пользователя: адреса STS и федерации из Config. Логин и пароль
+        /// передает менеджер сессий (GetUserNameAndPassword прокси), токен - GetTokenAuthentication.
+        /// </summary>
+        [Trace(TraceLevel.OnlyErrors)]
+        private static WsTrustUserProxyConfig GetWsTrustUserProxyConfig(Form mainForm)
+        {
+            return new WsTrustUserProxyConfig
+            {
+                StsAddress = Config.BaseStsAddress,
+                BlServiceAddress = Config.ServiceAddressFederation,
+                EstablishSecurityContext = Config.EstablishSecurityContext,
+                UseLegacyEndpoint = Config.UseLegacyEndpoint,
+                DisableCrlValidation = Config.DisableCrlValidation,
+                NeedReconfiguration = Config.NeedReconfiguration,
+                ClientAssemblyVersion = ClientVersionContext.GetInstance().ClientAssemblyVersionStr,
+                ClientTransportVersion = ClientVersionContext.GetInstance().ClientTransportVersionStr,
+                WorkstationFullName = Config.WorkstationFullName,
+                GetTokenAuthentication = info => GetTokenAuthentication(mainForm, info)
+            };
+        }
+
+        /// <summary>
+        /// Ответ токена на вызов STS; PIN запрашивает TokenAuthHelper (056) поверх окна клиента.
+        /// Сервисы токенов и криптографии и StsClientTokenAuthentication - из 057 (MelmeLin.CryptoCore),
+        /// которого пока нет в сборке: они берутся по имени, как в 053.
+        /// </summary>
+        private static IStsClientTokenAuthentication GetTokenAuthentication(Form mainForm, TokenInfo info)
+        {
+            var tokenService = (ITokenService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.TokenService, MelmeLin.CryptoCore", true));
+            var cryptoService = (ICryptoService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.CryptoService, MelmeLin.CryptoCore", true));
+            _tokenAuthHelper = new TokenAuthHelper(mainForm, tokenService, info.Label ?? string.Empty);
+            return (IStsClientTokenAuthentication)Activator.CreateInstance(
+                Type.GetType("MelmeLin.CryptoCore.TokenAuthentication.StsClientTokenAuthentication, MelmeLin.CryptoCore", true),
+                tokenService, cryptoService, info.TokenId, new AuthDelegate(_tokenAuthHelper.OnAuthHandler), _tokenAuthHelper);
+        }
+    }
+}
