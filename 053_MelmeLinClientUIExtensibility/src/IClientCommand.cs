@@ -33,7 +33,9 @@ namespace MelmeLin.Client.UI.Extensibility
         SessionUnlock,
         AppStart,
         UiCall,
-        ManualRefresh
+        ManualRefresh,
+        // Commands relayed by the client service (067 checks the user store on them).
+        Service
     }
 
     /// <summary>

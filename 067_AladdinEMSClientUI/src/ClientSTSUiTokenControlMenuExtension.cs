@@ -81,7 +81,7 @@ namespace Aladdin.EMS.Client.UI
                     null, OnChangeUserPIN)
                 {
                     Tag = new ChangeUserPINTokenCommand() { AppletId = applet.AppletId, TokenId = tokenId },
-                    Enabled = (token.ConnectedState == TokenClientState.Connected && !userIsLocked) && containsPin && (applet.SupportAuth || !applet.SupportContainerAuth),
+                    Enabled = (token.ConnectedState == TokenClientState.Online && !userIsLocked) && containsPin && (applet.SupportAuth || !applet.SupportContainerAuth),
                 };
 
                 authtMenuItems.Add(m_changeUserPIN);
@@ -98,7 +98,7 @@ namespace Aladdin.EMS.Client.UI
                             null, OnSetOrChangeDSPIN)
                         {
                             Tag = new SetOrChangeDSPINTokenCommand() { AppletId = applet.AppletId, TokenId = tokenId },
-                            Enabled = token.ConnectedState == TokenClientState.Connected && !userIsLocked && !dsPinIsLocked && dsPinIsSet.HasValue && dsPinIsSet.Value,
+                            Enabled = token.ConnectedState == TokenClientState.Online && !userIsLocked && !dsPinIsLocked && dsPinIsSet.HasValue && dsPinIsSet.Value,
                         };
 
                         authtMenuItems.Add(m_changeDsPIN);
@@ -111,7 +111,7 @@ namespace Aladdin.EMS.Client.UI
                             null, OnSetOrChangeDSPIN)
                         {
                             Tag = new SetOrChangeDSPINTokenCommand() { AppletId = applet.AppletId, TokenId = tokenId },
-                            Enabled = token.ConnectedState == TokenClientState.Connected && !userIsLocked && !dsPinIsLocked && dsPinIsSet.HasValue && !dsPinIsSet.Value,
+                            Enabled = token.ConnectedState == TokenClientState.Online && !userIsLocked && !dsPinIsLocked && dsPinIsSet.HasValue && !dsPinIsSet.Value,
                         };
 
                         authtMenuItems.Add(m_setDsPIN);
@@ -127,7 +127,7 @@ namespace Aladdin.EMS.Client.UI
                         null, OnCrUnlock)
                     {
                         Tag = new UnlockTokenCommand() { AppletId = applet.AppletId, TokenId = tokenId },
-                        Enabled = token.ConnectedState == TokenClientState.Connected & userIsLocked && applet.SupportCR,
+                        Enabled = token.ConnectedState == TokenClientState.Online & userIsLocked && applet.SupportCR,
                     };
 
                     authtMenuItems.Add(m_crUnlock);
@@ -142,7 +142,7 @@ namespace Aladdin.EMS.Client.UI
                         // A PUK unlock can clear either a locked user PIN or a locked DS PIN. It
                         // also needs the profile to allow physical unlock.
                         Tag = new UnlockByPUKTokenCommand() { AppletId = applet.AppletId, TokenId = tokenId },
-                        Enabled = token.ConnectedState == TokenClientState.Connected && (userIsLocked || dsPinIsLocked) && clientSettings.ClientProfileSettings.EnablePhysicalUnlock,
+                        Enabled = token.ConnectedState == TokenClientState.Online && (userIsLocked || dsPinIsLocked) && clientSettings.ClientProfileSettings.EnablePhysicalUnlock,
                     };
 
                     authtMenuItems.Add(m_unlockPUK);
@@ -163,7 +163,7 @@ namespace Aladdin.EMS.Client.UI
             if (token.IsOtpToken)
             {
                 // OTP token lock
-                if (token.ServerToken.State == TokenStateMask.Active && clientSettings.ClientProfileSettings.EnableLock)
+                if (token.ServerToken.State == TokenStateMask.InUsage && clientSettings.ClientProfileSettings.EnableLock)
                 {
                     m_temporaryBlock.Enabled = true;
                     p.Add(m_temporaryBlock);
@@ -173,7 +173,7 @@ namespace Aladdin.EMS.Client.UI
             {
                 // Enrol, sync, block, loss and replace can only be enabled while the token is
                 // disconnected. A connected token still lists them, but greyed out.
-                if (token.ConnectedState == TokenClientState.Disconnected)
+                if (token.ConnectedState == TokenClientState.Offline)
                 {
                     if (token.HasServerObject)
                     {
@@ -184,7 +184,7 @@ namespace Aladdin.EMS.Client.UI
                             switch (token.ServerToken.State)
                             {
                                 // lock token (active)
-                                case TokenStateMask.Active:
+                                case TokenStateMask.InUsage:
                                     if (token.Linked)
                                     {
                                         m_temporaryBlock.Enabled = clientSettings.ClientProfileSettings.EnableLock;
@@ -192,7 +192,7 @@ namespace Aladdin.EMS.Client.UI
                                         m_replace.Enabled = clientSettings.ClientProfileSettings.EnableReplace;
                                     }
                                     break;
-                                case TokenStateMask.Blocked:
+                                case TokenStateMask.Locked:
                                     if (token.Linked)
                                     {
                                         m_revoke.Enabled = clientSettings.ClientProfileSettings.EnableDamageLossReport;
@@ -207,29 +207,29 @@ namespace Aladdin.EMS.Client.UI
                         {
                             switch (token.ServerToken.State)
                             {
-                                case TokenStateMask.New:
+                                case TokenStateMask.Unknown:
                                     // Enrolment is allowed when the policy allows self-enrolment,
                                     // with or without requests. Any other value of the policy
                                     // keeps it off.
                                     m_enroll.Enabled = clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.AllowSelfEnrollAndRequest
-                                        || clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.AllowSelfEnroll;
+                                        || clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.Enable;
                                     break;
                                 case TokenStateMask.Registered:
                                     m_enroll.Enabled = clientSettings.ClientProfileSettings.SelfPublishRegistered == SelfEnrollTypes.AllowSelfEnrollAndRequest
-                                        || clientSettings.ClientProfileSettings.SelfPublishRegistered == SelfEnrollTypes.AllowSelfEnroll;
+                                        || clientSettings.ClientProfileSettings.SelfPublishRegistered == SelfEnrollTypes.Enable;
                                     break;
                                 // enroll token
-                                case TokenStateMask.NotActivated:
+                                case TokenStateMask.Assigned:
                                     // An activation-pending token can only be enrolled once it is
                                     // linked.
                                     if (token.Linked)
                                     {
                                         m_enroll.Enabled = clientSettings.ClientProfileSettings.SelfPublishAssigned == SelfEnrollTypes.AllowSelfEnrollAndRequest
-                                            || clientSettings.ClientProfileSettings.SelfPublishAssigned == SelfEnrollTypes.AllowSelfEnroll;
+                                            || clientSettings.ClientProfileSettings.SelfPublishAssigned == SelfEnrollTypes.Enable;
                                     }
                                     break;
                                 // lock token (active)
-                                case TokenStateMask.Active:
+                                case TokenStateMask.InUsage:
                                     if (token.Linked)
                                     {
                                         m_temporaryBlock.Enabled = clientSettings.ClientProfileSettings.EnableLock;
@@ -312,7 +312,7 @@ namespace Aladdin.EMS.Client.UI
                                         }
                                     }
                                     break;
-                                case TokenStateMask.Blocked:
+                                case TokenStateMask.Locked:
                                     if (token.Linked)
                                     {
                                         m_revoke.Enabled = clientSettings.ClientProfileSettings.EnableDamageLossReport;
@@ -322,7 +322,7 @@ namespace Aladdin.EMS.Client.UI
                                         m_sync.Enabled = clientSettings.ClientProfileSettings.EnableSyncForLockedToken;
                                     }
                                     break;
-                                case TokenStateMask.Lost:
+                                case TokenStateMask.Revoked:
                                     // A lost token only offers sync. It needs both the policy
                                     // switch and a linked token; unlinked lost tokens get nothing.
                                     m_sync.Enabled = clientSettings.ClientProfileSettings.EnableSyncForRevokedToken && token.Linked;
@@ -335,7 +335,7 @@ namespace Aladdin.EMS.Client.UI
                     else if (token.HasTalObject)
                     {
                         m_enroll.Enabled = clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.AllowSelfEnrollAndRequest
-                            || clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.AllowSelfEnroll;
+                            || clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.Enable;
                     }
                 }
 
@@ -380,7 +380,7 @@ namespace Aladdin.EMS.Client.UI
                 if(token.ServerToken == null)
                 {
                     if (clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.AllowSelfEnrollAndRequest 
-                        || clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.AllowSelfEnroll)
+                        || clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Enable)
                         m_assignCardReader.Enabled = true;
                 }
 
@@ -389,7 +389,7 @@ namespace Aladdin.EMS.Client.UI
                     if (token.ServerToken.State == TokenStateMask.Registered)
                     {
                         if(clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.AllowSelfEnrollAndRequest
-                            || clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.AllowSelfEnroll)
+                            || clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Enable)
                             m_assignCardReader.Enabled = true;
                     }
                 }

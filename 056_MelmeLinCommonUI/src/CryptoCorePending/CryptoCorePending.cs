@@ -1,4 +1,4 @@
-// The members of the crypto façade MelmeLin.CryptoCore (057) that 056 calls, over 055's crypto
+// The members of the crypto façade MelmeLin.CryptoCore (057) that 056 (and 053, 067) call, over 055's crypto
 // interfaces, while 057 is not in the build. 057 wraps the adapter (044) for token lock states,
 // PIN policies and the fingerprint forms; here only what 055's interfaces give is known: no lock
 // state or policy is read, and there is no fingerprint form. When 057 is built, this folder goes
@@ -46,6 +46,22 @@ namespace MelmeLin.CryptoCore.Model
         {
             return null;
         }
+
+        public static AuthenticatorPolicy GetDsPinPolicy(this ITokenApplet tokenApplet)
+        {
+            return null;
+        }
+
+        public static DsPinStatus GetDsPinStatus(this ITokenApplet tokenApplet)
+        {
+            return null;
+        }
+    }
+
+    public class DsPinStatus
+    {
+        public Boolean IsSet { get; set; }
+        public Boolean IsLocked { get; set; }
     }
 }
 
@@ -75,6 +91,7 @@ namespace MelmeLin.CryptoCore.UI
         public bool? IsPukLocked { get; private set; }
         public uint? PUKTrysCurrent { get; private set; }
         public uint? PUKTrysMax { get; private set; }
+        public uint? UserTrysCurrent { get; private set; }
 
         public void Refresh()
         {

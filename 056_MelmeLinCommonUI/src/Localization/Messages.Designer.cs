@@ -1380,6 +1380,69 @@ namespace MelmeLin.Common.UI.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to PinDialog_ChangeDSPIN_Title.
+        /// </summary>
+        public static string PinDialog_ChangeDSPIN_Title {
+            get {
+                return ResourceManager.GetString("PinDialog_ChangeDSPIN_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_DSPIN.
+        /// </summary>
+        public static string PinDialog_DSPIN {
+            get {
+                return ResourceManager.GetString("PinDialog_DSPIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_IncorrectDSPIN.
+        /// </summary>
+        public static string PinDialog_IncorrectDSPIN {
+            get {
+                return ResourceManager.GetString("PinDialog_IncorrectDSPIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_PinConfirmText.
+        /// </summary>
+        public static string PinDialog_PinConfirmText {
+            get {
+                return ResourceManager.GetString("PinDialog_PinConfirmText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_SetDSPIN_Title.
+        /// </summary>
+        public static string PinDialog_SetDSPIN_Title {
+            get {
+                return ResourceManager.GetString("PinDialog_SetDSPIN_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_Text_DsPin.
+        /// </summary>
+        public static string PinDialog_Text_DsPin {
+            get {
+                return ResourceManager.GetString("PinDialog_Text_DsPin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PinDialog_UserPIN.
+        /// </summary>
+        public static string PinDialog_UserPIN {
+            get {
+                return ResourceManager.GetString("PinDialog_UserPIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to PinDialog_IncorrectUserPIN.
         /// </summary>
         public static string PinDialog_IncorrectUserPIN {

@@ -12,6 +12,11 @@ namespace Aladdin.EMS.Client.UI.Controls
     {
         public Applet         ServerApplet;
         public ITokenApplet   TalApplet;
+        public string         TokenId;
+        public string         ModelName;
+        public string         ModelId;
+        public bool           ChangeUserPin;
+        public bool           ChangeAdminKey;
    }
 
     /// <summary>

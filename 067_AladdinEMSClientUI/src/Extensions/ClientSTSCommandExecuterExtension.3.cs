@@ -168,7 +168,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 && commandCode != CommandCodes.UNLOCK_BY_PUK
                 && commandCode != CommandCodes.CHANGE_USER_PIN
                 && commandCode != CommandCodes.SET_OR_CHANGE_DS_PIN
-                && token.ConnectedState == TokenClientState.NoConnection) // Не требуем pin для разблокировки и кр 
+                && token.ConnectedState == TokenClientState.Offline) // Не требуем pin для разблокировки и кр 
             {
                 throw new Exception(Resources.ExecuterExtension_DoCommandFailedWithoutConnection);
             }
@@ -229,7 +229,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     throw new ClientMgrException(ClientMgrException.E_EAP_CM_USER_NOT_HAVE_RIGHT_REPLACE);
                 }
 
-                using (var wizard = new ChangeTokenWizard(token.ServerToken, new TokenClientEnrollWizardHandler(m_clientManager), false, true))
+                using (var wizard = new ChangeTokenWizard((Token)token.ServerToken, new TokenClientEnrollWizardHandler(m_clientManager), false, true))
                 {
                     // OK only means the wizard closed normally. An exception stored in the wizard
                     // context is rethrown, so it gives the failure notification instead of

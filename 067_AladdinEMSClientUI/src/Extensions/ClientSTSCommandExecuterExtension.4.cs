@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MelmeLin.CryptoCore.Model;
 using MelmeLin.Client.UI.Extensibility;
+using SessionManager = MelmeLin.Client.UI.Extensibility.SessionManager;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
 using MelmeLin.Common.UI.Localization;
@@ -73,7 +74,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 bool autoUnlockSupported = CurrentContext.SessionManager.Session == SessionManager.ESessionState.Opened && cs.ClientProfileSettings.EnableAutoPhysicalUnlock;
                 using (MelmeLin.Common.UI.Wizards.Tokens.ChallengeResponseWizard challengeWizard =
                     new ChallengeResponseWizard(token.TalToken,
-                                                token.ServerToken,
+                                                (MelmeLin.Admin.Interfaces.Entities.Token)token.ServerToken,
                                                 new TokenClientChallengeResponseWizardHandler(m_clientManager),
                                                 autoUnlockSupported, appletId))
                 {
@@ -304,7 +305,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                     PinConfirmText = Messages.PinDialog_PinConfirmText,
                     PinRequirementsFormat = Messages.PinDialog_SetQualityRules_Requirements,
                     PinRequirementsDefault = Messages.PinDialog_SetQualityRules_DefinedByToken,
-                    PinReconfirm = EAP.Common.UI.Localization.Messages.WIZ_PIN_RECONFIRM,
+                    PinReconfirm = MelmeLin.Common.UI.Localization.Messages.WIZ_PIN_RECONFIRM,
                     IncorrectPin = Messages.PinDialog_IncorrectDSPIN
                 };
 

@@ -51,7 +51,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 
                 // создание и настройка менеджера
                 ClientEnrollManager enrollManager = new ClientEnrollManager(new TokenClientEnrollWizardHandler(m_clientManager), 
-                    user.Id, token.ServerToken, token.TalToken, true, mainHandle);
+                    user.Id, (Token)token.ServerToken, token.TalToken, true, mainHandle);
                 
                 enrollManager.ShowCurrentState += ShowTooltip;
 
@@ -205,7 +205,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 User user = m_clientManager.GetUserByExternalId(userExternalID);
 
                 var wizard = new EnrollTokenWizard(user.Id, new TokenClientEnrollWizardHandler(m_clientManager),
-                    token.ServerToken, token.TalToken, trusted: false, visual: false);
+                    (Token)token.ServerToken, token.TalToken, null);
 
                 using (wizard)
                 {

@@ -112,7 +112,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        // date and the attempt is not treated as a fault.
 				        if (showIsNotRequired)
 				        {
-					        token.NeedSync = ESyncNeedState.NoNeed;
+					        token.NeedSync = ESyncNeedState.NotNeedSync;
 					        token.SyncFaultCount = 0;
 					        syncFault = false;
 				        }
@@ -121,9 +121,9 @@ namespace Aladdin.EMS.Client.UI.Extensions
 					        // Device connection and application start begin a fresh counting
 					        // cycle: the counter is reset and the token is marked as possibly
 					        // needing sync again.
-					        if (source == ECommandSource.DeviceConnected || source == ECommandSource.AppStart)
+					        if (source == ECommandSource.DeviceDetector || source == ECommandSource.AppStart)
 					        {
-						        token.NeedSync = ESyncNeedState.Probaly;
+						        token.NeedSync = ESyncNeedState.NeedSync;
 						        token.SyncFaultCount = 0;
 
 						        Logger.DebugFormat("token.SyncFaultCount set to 0 because source is {0}", source);
@@ -135,12 +135,12 @@ namespace Aladdin.EMS.Client.UI.Extensions
 						        // timer or manual sync after a successful one does not count.
 						        switch (token.NeedSync)
 						        {
-							        case ESyncNeedState.Probaly:
+							        case ESyncNeedState.NeedSync:
 								        token.SyncFaultCount++;
 								        break;
 						        }
 
-						        token.NeedSync = ESyncNeedState.Probaly;
+						        token.NeedSync = ESyncNeedState.NeedSync;
 					        }
 
 					        // Once the limit is reached the counter restarts at zero and the fault
@@ -175,7 +175,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 				        // A manual sync is not shown this balloon; only automatic sources get an
 				        // explicitly shown error tip, and the failure notification is added in
 				        // both cases.
-				        if (source != ECommandSource.Manual)
+				        if (source != ECommandSource.UiCall)
 				        {
 					        Helpers.RaiseEventSyncAndSafe(OnStateChanged, this,
 					                              new ExtensionInfoEventArgs
@@ -245,12 +245,12 @@ namespace Aladdin.EMS.Client.UI.Extensions
 					    Logger.DebugFormat("RunSyncAfterTimer: {0}", settings.ClientProfileSettings.RunSyncAfterTimer);
 					    allowed = settings.ClientProfileSettings.RunSyncAfterTimer;
 					    break;
-				    case ECommandSource.DeviceConnected:
+				    case ECommandSource.DeviceDetector:
 					    Logger.DebugFormat("RunSyncAfterDeviceConnected: {0}",
 					                       settings.ClientProfileSettings.RunSyncAfterDeviceConnected);
 					    allowed = settings.ClientProfileSettings.RunSyncAfterDeviceConnected;
 					    break;
-				    case ECommandSource.TokenSessionUnlocked:
+				    case ECommandSource.SessionUnlock:
 					    Logger.DebugFormat("RunSyncAfterSessionUnlocked: {0}",
 					                       settings.ClientProfileSettings.RunSyncAfterSessionUnlocked);
 					    allowed = settings.ClientProfileSettings.RunSyncAfterSessionUnlocked;
@@ -293,7 +293,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 			    AddNotification(ApplicationNotificationType.RevokeCommandStarted);
 
 			    using (
-				    var wizard = new RevokeTokenWizard(token.ServerToken, new TokenClientRevokeWizardHandler(m_clientManager),
+				    var wizard = new RevokeTokenWizard((Token)token.ServerToken, new TokenClientRevokeWizardHandler(m_clientManager),
 				                                       false))
 			    {
 				    if (ShowDialogSafety(wizard, mainHandle) == DialogResult.OK)
@@ -404,7 +404,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 
 			// A detached token is ignored; an attached one goes through the normal sync check as a
 			// single-item batch.
-			if (token.ConnectedState != TokenClientState.Detached)
+			if (token.ConnectedState != TokenClientState.Offline)
 			{
 				CheckTokensForSync(new[] { token }, source, clientSettings);
 			}
@@ -415,7 +415,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 		{
 			SYRERIX.Common.Helpers.CheckNull(token, "Token");
 
-			if (token.ConnectedState != TokenClientState.Detached)
+			if (token.ConnectedState != TokenClientState.Offline)
 			{
 				throw new NotImplementedException();
 			}

@@ -47,29 +47,29 @@ namespace Aladdin.EMS.Client.UI.Extensions
         if (!token.HasTalObject)
           continue;
 
-        if (token.ConnectedState != TokenClientState.CONNECTED)
+        if (token.ConnectedState != TokenClientState.Online)
           continue;
 
         // Tokens the server does not know are enrolled only under the not-registered self-publish
         // setting.
         if (!token.HasServerObject)
         {
-          if (clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.Automatic)
+          if (clientSettings.ClientProfileSettings.SelfPublishNotRegistered == SelfEnrollTypes.Auto)
             cmdTokens.Add(token.TokenId);
           continue;
         }
 
         switch (token.ServerToken.State)
         {
-          case AdminEntities.TokenStateMask.NotActive:
-            if (clientSettings.ClientProfileSettings.SelfPublishRegistered != SelfEnrollTypes.Automatic)
+          case AdminEntities.TokenStateMask.Registered:
+            if (clientSettings.ClientProfileSettings.SelfPublishRegistered != SelfEnrollTypes.Auto)
               continue;
             cmdTokens.Add(token.TokenId);
             break;
           case AdminEntities.TokenStateMask.Assigned:
             // Assigned tokens are re-enrolled only when linked.
             if (token.Linked &&
-              clientSettings.ClientProfileSettings.SelfPublishAssigned == SelfEnrollTypes.Automatic)
+              clientSettings.ClientProfileSettings.SelfPublishAssigned == SelfEnrollTypes.Auto)
               cmdTokens.Add(token.TokenId);
             break;
           default :
@@ -180,7 +180,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                   // error.
                   if (Enum.IsDefined(typeof(AdminActions.WorkstationSync.UserStoreSyncState), syncState))
                   {
-                    syncNeed = syncState != (int) AdminActions.WorkstationSync.UserStoreSyncState.Done;
+                    syncNeed = syncState != (int) AdminActions.WorkstationSync.UserStoreSyncState.SyncNotNeed;
                   }
                   else
                   {
@@ -200,7 +200,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 int syncState = m_clientManager.CheckNeedToSynchronizeUserStore(token.TokenId, true);
                 if (Enum.IsDefined(typeof (AdminActions.WorkstationSync.UserStoreSyncState), syncState))
                 {
-                  syncNeed = syncState == (int) AdminActions.WorkstationSync.UserStoreSyncState.Sync;
+                  syncNeed = syncState == (int) AdminActions.WorkstationSync.UserStoreSyncState.SyncNeed;
                 }
                 else
                 {
@@ -238,7 +238,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
   
           // The token is marked and published before the command is raised, so listeners see the
           // pending sync state first.
-          token.NeedSync = ESyncNeedState.YES;
+          token.NeedSync = ESyncNeedState.NeedSync;
           Helpers.RaiseEventSyncAndSafe(OnTokenUpdate,
               this, new TokenUpdateEventArgs { Token = token });
 
@@ -246,7 +246,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
         }
         catch (Exception ex)
         {
-          token.NeedSync = ESyncNeedState.Error;
+          token.NeedSync = ESyncNeedState.NeedSyncAndFaultState;
           Helpers.RaiseEventSyncAndSafe(OnTokenUpdate,
               this, new TokenUpdateEventArgs { Token = token });
           Logger.ErrorFormat("CheckNeedToSynchronize throws exception for token {0} in state {1}: {2}",
@@ -291,19 +291,19 @@ namespace Aladdin.EMS.Client.UI.Extensions
         // This branch must stay ahead of the register-only branch, or such readers would only be
         // registered.
         if (token.ServerToken == null &&
-            clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Automatic &&
-            clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Automatic)
+            clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Auto &&
+            clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Auto)
         {
           assignTokens.Add(token.TokenId);
         }
         else if (token.ServerToken != null &&
-                 token.ServerToken.State == AdminEntities.TokenStateMask.NotActive &&
-                 clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Automatic)
+                 token.ServerToken.State == AdminEntities.TokenStateMask.Registered &&
+                 clientSettings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Auto)
         {
           assignTokens.Add(token.TokenId);
         }
         else if (token.ServerToken == null &&
-                 clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Automatic)
+                 clientSettings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Auto)
         {
           registerTokens.Add(token.TokenId);
         }
@@ -361,7 +361,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
       // server are examined.
       var changeTokensFiltered = from token in tokens
                   where (token.HasServerObject && token.HasTalObject && token.Linked && 
-                    token.ServerToken.State == AdminEntities.TokenStateMask.Active &&
+                    token.ServerToken.State == AdminEntities.TokenStateMask.InUsage &&
                     token.ServerToken.Applets.Any(a => a.NeedCredentialsChange))
                   select token;
 
@@ -445,7 +445,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
     [ServerExtensionExceptionHandlingAspect]
     public void SessionStateChanged(SessionManager.ESessionState currentState)
     {
-      if (currentState == SessionManager.ESessionState.UnSigned)
+      if (currentState == SessionManager.ESessionState.Closed)
       {
         // Signing out forgets every attempt, so after the next sign-in each flagged applet is due
         // at once.

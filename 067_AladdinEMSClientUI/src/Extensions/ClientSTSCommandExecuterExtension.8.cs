@@ -20,6 +20,7 @@ using MelmeLin.Common.UI.Wizards;
 using MelmeLin.Common.UI.Wizards.Tokens;
 using MelmeLin.Common.UserStoreSyncStubs;
 using MelmeLin.Transport;
+using Notification = MelmeLin.Transport.Notification;
 using Aladdin.EMS.Client.UI.Wizards;
 using Aladdin.EMS.Common;
 using log4net;
@@ -58,22 +59,22 @@ namespace Aladdin.EMS.Client.UI.Extensions
         /// </summary>
         private static void ResetTokenNeedSyncIfNeed(MetaToken token)
         {
-            if (token.NeedSync == ESyncNeedState.Write || token.NeedSync == ESyncNeedState.Read)
+            if (token.NeedSync == ESyncNeedState.NeedSync || token.NeedSync == ESyncNeedState.CheckCanSyncFault)
             {
                 if (token.HasServerObject)
                 {
-                    if (token.ServerToken.State == TokenStateMask.Temporary)
+                    if (token.ServerToken.State == TokenStateMask.Locked)
                     {
                         //кейс временного токена
                     }
                     else
                     {
-                        token.NeedSync = ESyncNeedState.None;
+                        token.NeedSync = ESyncNeedState.NotNeedSync;
                     }
                 }
                 else //Если токена на сервере не осталось
                 {
-                    token.NeedSync = ESyncNeedState.None;
+                    token.NeedSync = ESyncNeedState.NotNeedSync;
                 }
             }
         }

@@ -3,12 +3,14 @@ using System.Linq;
 using System.Windows.Forms;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Client.UI.Extensibility;
+using SessionManager = MelmeLin.Client.UI.Extensibility.SessionManager;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.UserStoreSyncStubs;
 using MelmeLin.Transport;
 using Aladdin.EMS.Client.UI.Localization;
+using Resources = Aladdin.EMS.Client.UI.Localization.Resources;
 using Aladdin.EMS.Common;
 using Helpers = MelmeLin.Common.Helpers;
 
@@ -78,7 +80,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 return false;
             }
 
-            if (Equals(token.ServerToken.State, TokenStateMask.Active))
+            if (Equals(token.ServerToken.State, TokenStateMask.InUsage))
             {
                 return true;                
             }
@@ -152,7 +154,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
             
             try
             {
-                if (CurrentContext.SessionManager.Session != SessionManager.ESessionState.SESSION_OPENNED)
+                if (CurrentContext.SessionManager.Session != SessionManager.ESessionState.Opened)
                     throw new ClientMgrException(ClientMgrException.E_EAP_CM_USER_SESSION_NOT_OPENED);
 
                 // The token is dereferenced before the try when its TokenId is read, so this check
@@ -172,11 +174,11 @@ namespace Aladdin.EMS.Client.UI.Extensions
                 }
                 // A reader with no server object counts as not registered, so the unregistered
                 // self-assignment setting decides.
-                if (token.ServerToken == null && settings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.NotAllowed)
+                if (token.ServerToken == null && settings.ClientProfileSettings.SelfAssignmentNotRegisteredReaders == SelfEnrollTypes.Disable)
                     throw new ClientMgrException(ClientMgrException.E_EAP_CM_USER_NOT_HAVE_RIGHT_ASSIGN_CARD_READER);
                 // Registered readers are gated only while in the Assigned state; a registered
                 // reader in any other state skips this rights check.
-                if (token.ServerToken != null && token.ServerToken.State == TokenStateMask.Assigned && settings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.NotAllowed)
+                if (token.ServerToken != null && token.ServerToken.State == TokenStateMask.Assigned && settings.ClientProfileSettings.SelfAssignmentRegisteredReaders == SelfEnrollTypes.Disable)
                     throw new ClientMgrException(ClientMgrException.E_EAP_CM_USER_NOT_HAVE_RIGHT_ASSIGN_CARD_READER);
 
                 var data = new CardReader();
@@ -225,7 +227,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 
             try
             {
-                if (CurrentContext.SessionManager.Session != SessionManager.ESessionState.SESSION_OPENNED)
+                if (CurrentContext.SessionManager.Session != SessionManager.ESessionState.Opened)
                     throw new ClientMgrException(ClientMgrException.E_EAP_CM_USER_SESSION_NOT_OPENED);
 
                 SYRERIX.Common.Helpers.CheckNull(token, "CardReader");

@@ -18,7 +18,7 @@ namespace Aladdin.EMS.Client.UI.Wizards
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(ClientSyncManager));
 
-        public ClientSyncManager(IWizardHandler handler, Token serverToken, IPhysicalToken physicalToken, IWin32Window parentForm)
+        public ClientSyncManager(IWizardHandler handler, ITokenEntity serverToken, IPhysicalToken physicalToken, IWin32Window parentForm)
         {
             m_WizardHandler = handler;
             m_WizardContext = new TokenWizardContext
@@ -26,7 +26,7 @@ namespace Aladdin.EMS.Client.UI.Wizards
                 UserId = serverToken.UserId.GetValueOrDefault(),
                 TokenWizardType = TokenWizardType.Sync,
                 TokenAlreadySelected = true,
-                Token = serverToken,
+                Token = (Token)serverToken,
                 PhysicalToken = physicalToken
             };
             m_ParentForm = parentForm;

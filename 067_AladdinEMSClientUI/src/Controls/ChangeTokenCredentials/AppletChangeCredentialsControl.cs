@@ -7,6 +7,7 @@ using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
 using MelmeLin.CryptoCore.UI;
 using Aladdin.EMS.Client.UI.Localization;
+using Resources = Aladdin.EMS.Client.UI.Localization.Resources;
 using SYRERIX.Common;
 using SYRERIX.Common.Net35Extensions.UI;
 using SYRERIX.Common.Tracing;
@@ -172,16 +173,16 @@ namespace Aladdin.EMS.Client.UI.Controls.ChangeTokenCredentials
 			bool isLocked = false;
 			switch (_appletInfo.TalApplet.AuthFactorType)
 			{
-				case AuthFactorType.PIN:
+				case AuthFactorType.Pin:
 					isLocked = userLocked;
 					break;
-				case AuthFactorType.BIO:
+				case AuthFactorType.Bio:
 					isLocked = userBioLocked;
 					break;
-				case AuthFactorType.ANY:
+				case AuthFactorType.PinOrBio:
 					isLocked = userLocked || userBioLocked;
 					break;
-				case AuthFactorType.ALL:
+				case AuthFactorType.PinAndBio:
 					isLocked = userLocked && userBioLocked;
 					break;
 			}
@@ -204,7 +205,7 @@ namespace Aladdin.EMS.Client.UI.Controls.ChangeTokenCredentials
 			dialog.PreventShowErrorDialog = false;
 			using (var session = _tokenService.OpenSession(_tokenId, _appletInfo.TalApplet.AppletId))
 			{
-				var lockState = new TokenLockState(session, AuthFactorType.PIN);
+				var lockState = new TokenLockState(session, AuthFactorType.Pin);
 				// Checks before logging in so that no try is used up on an already-locked PIN.
 				if (lockState.IsLocked)
 					throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_USER_PIN_IS_LOCKED);

@@ -9,6 +9,7 @@ using MelmeLin.Common.Tokens;
 using MelmeLin.Common.UI;
 using MelmeLin.Common.UI.HeavyTaskExecutors;
 using Aladdin.EMS.Client.UI.Localization;
+using Resources = Aladdin.EMS.Client.UI.Localization.Resources;
 using SYRERIX.Common;
 using SYRERIX.Common.Net35Extensions.UI;
 using SYRERIX.Common.Tracing;
