@@ -104,6 +104,32 @@ namespace Aladdin.CAPI.SCard.Cryptotoken
             return new List<EnviromentIssue>();
         }
 
+        /// <summary>
+        /// Services of the applet on the reader's card, made once each: info, authentication and
+        /// format through PKCS#11 over the applet's card sender, APDU PIN authentication; the
+        /// other listed services as JcApplet makes them.
+        /// </summary>
+        public override IAppletService GetAppletService(Type serviceType)
+        {
+            m_Logger.Info("GetAppletService");
+            if (m_Services.ContainsKey(serviceType)) return (IAppletService)m_Services[serviceType];
+
+            IAppletService service;
+            if (typeof(IAppletInfo) == serviceType || typeof(JcPkcs11InfoService) == serviceType)
+                service = new CryptotokenInfo(m_ReaderSession.Reader.Name, Slot);
+            else if (typeof(IAppletFormat) == serviceType)
+                service = new CAppletFormatCryptotoken(m_CardSender, m_ReaderSession);
+            else if (typeof(IAppletAuth) == serviceType || typeof(CPkcs11Auth) == serviceType)
+                service = new CryptotokenPkcs11Auth((ReaderSession)m_CardSender);
+            else if (typeof(CTokenPinAuth) == serviceType)
+                service = new CTokenPinAuth(m_CardSender, this, m_ConfigTokenApplet);
+            else
+                service = base.GetAppletService(serviceType);
+
+            if (service != null) m_Services[serviceType] = service;
+            return service;
+        }
+
         public override UInt32 MinOperationAllowebleMemorySpace
         {
             // The indexer on Limits requires a "MinOperationAllowebleMemorySpace" entry in the

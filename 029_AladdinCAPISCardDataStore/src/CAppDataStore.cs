@@ -106,6 +106,32 @@ namespace Aladdin.CAPI.SCard.DataStore
             return issues;
         }
 
+        /// <summary>
+        /// Services of the applet on the reader's card, made once each: info (JaCarta-3 or not),
+        /// authentication and format through PKCS#11 over the applet's card sender, APDU PIN
+        /// authentication; the other listed services as JcApplet makes them.
+        /// </summary>
+        public override IAppletService GetAppletService(Type serviceType)
+        {
+            m_Logger.Info("GetAppletService");
+            if (m_Services.ContainsKey(serviceType)) return (IAppletService)m_Services[serviceType];
+
+            IAppletService service;
+            if (typeof(IAppletInfo) == serviceType || typeof(JcPkcs11InfoService) == serviceType)
+                service = isJacarta3() ? new DataStoreInfo_JC3(m_ReaderSession.Reader.Name, Slot) : new DataStoreInfo(m_ReaderSession.Reader.Name, Slot);
+            else if (typeof(IAppletFormat) == serviceType)
+                service = new AppletFormatDataStore(m_CardSender, m_ReaderSession);
+            else if (typeof(IAppletAuth) == serviceType || typeof(CPkcs11Auth) == serviceType)
+                service = new DataStorePkcs11Auth((PCSC.ReaderSession)m_CardSender);
+            else if (typeof(CTokenPinAuth) == serviceType)
+                service = new CTokenPinAuth(m_CardSender, this, m_ConfigTokenApplet);
+            else
+                service = base.GetAppletService(serviceType);
+
+            if (service != null) m_Services[serviceType] = service;
+            return service;
+        }
+
         public override UInt32 MinOperationAllowebleMemorySpace
         {
             get
