@@ -124,7 +124,8 @@ namespace MelmeLin.Common.WCF
             bind.OpenTimeout = OpenTimeout;
             bind.SendTimeout = SendTimeout;
             bind.ReceiveTimeout = ReceiveTimeout;
-            var rq= bind.ReliableSession;
+            // Mono's NetTcpBinding has no reliable session: the settings then go nowhere.
+            var rq= bind.ReliableSession ?? new OptionalReliableSession();
             rq.Enabled = true;
             // TimeSpan(days, hours, minutes, seconds): an idle reliable session is dropped after 2
             // hours.
