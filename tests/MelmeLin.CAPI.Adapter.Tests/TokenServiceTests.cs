@@ -21,6 +21,22 @@ namespace MelmeLin.CAPI.Adapter.Tests
         }
 
         [Fact]
+        public void AdminResponseComesFromTheAppletsGenerator()
+        {
+            // JaCarta Laser: the challenge encrypted by 3DES (ECB) under the admin key
+            const string laser = "7F258209-7691-4B2C-A5E9-33CFCAE47023", key = "0123456789abcdef01234567";
+            string response = new TokenService().GenerateResponse("1122334455667788", key, laser);
+            using (var des = System.Security.Cryptography.TripleDES.Create())
+            {
+                des.Mode = System.Security.Cryptography.CipherMode.ECB; des.Padding = System.Security.Cryptography.PaddingMode.None;
+                byte[] expected = des.CreateEncryptor(System.Text.Encoding.UTF8.GetBytes(key), null)
+                    .TransformFinalBlock(new byte[] { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 }, 0, 8);
+                Assert.Equal(BitConverter.ToString(expected).Replace("-", ""), response);
+            }
+            Assert.ThrowsAny<Exception>(() => new TokenService().GenerateResponse("1122334455667788", key, Guid.NewGuid().ToString()));
+        }
+
+        [Fact]
         public void StubServiceGivesConfiguredTokensWithModelsAndApplets()
         {
             string dir = Path.Combine(Path.GetTempPath(), "stub-" + Guid.NewGuid().ToString("N"));
