@@ -1,6 +1,6 @@
 /* Stand-in for the Windows CryptoAPI (advapi32.dll, and the crypt32.dll store calls), which does
- * not exist here: exactly the functions Aladdin.CAPI.CSP (013) and Aladdin.CAPI.ANSI.Microsoft.CSP
- * (007) import, answering as a Windows machine on which none of the named providers is installed.
+ * not exist here: exactly the functions Aladdin.CAPI.CSP (013), Aladdin.CAPI.ANSI.Microsoft.CSP
+ * (007) and Aladdin.SecureLogon (073; its context call is the ANSI form under Mono) import, answering as a Windows machine on which none of the named providers is installed.
  * Acquiring a context fails with NTE_KEYSET_NOT_DEF (a provider name is given) or
  * NTE_PROV_TYPE_NOT_DEF (only a type), so no handle ever exists and every other call fails as on
  * an invalid handle. Nothing is computed and no key is made. The error code is left in errno,
@@ -24,6 +24,12 @@ static int fail(int code) { errno = code; return 0; }
 
 /* advapi32.dll: provider contexts */
 int CryptAcquireContextW(HANDLE_T *phProv, const WCHAR_T *container, const WCHAR_T *provider,
+                         uint32_t type, uint32_t flags)
+{
+    if (phProv) *phProv = 0;
+    return fail(provider ? NTE_KEYSET_NOT_DEF : NTE_PROV_TYPE_NOT_DEF);
+}
+int CryptAcquireContextA(HANDLE_T *phProv, const char *container, const char *provider,
                          uint32_t type, uint32_t flags)
 {
     if (phProv) *phProv = 0;
@@ -72,6 +78,10 @@ int CryptDecrypt(HANDLE_T hKey, HANDLE_T hHash, int final, uint32_t flags, uint8
 
 /* advapi32.dll: hashes and signatures */
 int CryptCreateHash(HANDLE_T hProv, uint32_t alg, HANDLE_T hKey, uint32_t flags, HANDLE_T *phHash)
+{
+    return fail(NTE_BAD_UID);
+}
+int CryptDeriveKey(HANDLE_T hProv, uint32_t alg, HANDLE_T hBaseData, uint32_t flags, HANDLE_T *phKey)
 {
     return fail(NTE_BAD_UID);
 }

@@ -55,5 +55,14 @@ namespace MelmeLin.CAPI.Adapter.Tests
             // the key pair is sealed under the export password
             Assert.ThrowsAny<Exception>(() => Service.ExportKeysBackupFromPkcs12Container(exported, "wrong", "backup2"));
         }
+    
+        [Fact]
+        public void SecurLogonProfilePasswordGoesToCryptoApi()
+        {
+            // the profile password is RC4-sealed by CryptoAPI's Enhanced provider, which no machine here has
+            var error = Assert.Throws<Aladdin.CAPI.CryptographicException>(() =>
+                Service.EncryptSecurLogonProfilePassword("S-1-5-21-1004336348-1177238915-682003330-512", "Pa$$w0rd"));
+            Assert.Equal(unchecked((int)0x80090019), error.ErrorCode);
+        }
     }
 }
