@@ -1,6 +1,5 @@
 using Aladdin.CAPI;
 using Aladdin.CAPI.ANSI;
-using Aladdin.CAPI.Biometric.Providers;
 using Aladdin.CAPI.Environment;
 using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
@@ -17,7 +16,10 @@ using System.Security.Cryptography;
 using pkix = Aladdin.ASN1.ISO.PKIX;
 using asn1 = Aladdin.ASN1;
 using SYRERIX.Common;
-using MelmeLin.Common.Tokens.Services;
+using IProvider = Aladdin.CAPI.IProvider;
+using KeyUsage = Aladdin.CAPI.KeyUsage;
+using Certificate = Aladdin.CAPI.Certificate;
+using CertificateInfo = MelmeLin.Common.Crypto.CertificateInfo;
 
 namespace MelmeLin.CryptoCore {
   using log4net;
@@ -29,6 +31,8 @@ namespace MelmeLin.CryptoCore {
   using System.IO;
   using MelmeLin.CryptoCore.Utils;
   using MelmeLin.Admin.Interfaces.Entities.EMS;
+  using CertificateRequest = Aladdin.CAPI.CertificateRequest;
+  using Container = Aladdin.CAPI.Container;
 
   /// <summary>
   /// Facade over the adapter's crypto service. It also provides static helpers that parse
@@ -87,14 +91,14 @@ namespace MelmeLin.CryptoCore {
     }
 
     public ITokenKeyPair GenerateKeyPair(IPhysicalToken token, string providerName, KeySpecs keySpec, int keySize, string containerName) {
-      // AlgTypes.Unknown lets the adapter choose the algorithm from the provider.
-      return GenerateKeyPair(token, providerName, keySpec, keySize, containerName, AlgTypes.Unknown);
+      // AlgTypes.DEFAULT lets the adapter choose the algorithm from the provider.
+      return GenerateKeyPair(token, providerName, keySpec, keySize, containerName, AlgTypes.DEFAULT);
     }
 
 
 
     public ITokenKeyPair GenerateKeyPairWithExport(IPhysicalToken token, string providerName, KeySpecs keySpec, int keySize, string containerName, string backupPassword, out byte[] exportedKeyPair) {
-      return GenerateKeyPairWithExport(token, providerName, keySpec, keySize, containerName, backupPassword, out exportedKeyPair, AlgTypes.Unknown);
+      return GenerateKeyPairWithExport(token, providerName, keySpec, keySize, containerName, backupPassword, out exportedKeyPair, AlgTypes.DEFAULT);
     }
 
     public ITokenKeyPair[] EnumerateKeyPairs(IPhysicalToken token) {
@@ -401,7 +405,7 @@ namespace MelmeLin.CryptoCore {
         List<NortaViovider> nortaVioviders = new List<NortaViovider>();
         nortaVioviders.AddRange(
           (from pair in config.Factories.Providers
-           let cryptoType = (pair.Value is Aladdin.CAPI.ANSI.IProviderRSA) ? CryptographyTypes.RSA : CryptographyTypes.GOST3410
+           let cryptoType = (pair.Value is Aladdin.CAPI.ANSI.IProviderRSA) ? CryptographyTypes.RSA : CryptographyTypes.GOST
            select new NortaViovider()
            {
              Id = pair.Value.Name,
@@ -482,8 +486,8 @@ namespace MelmeLin.CryptoCore {
     internal static KeyUsage GetKeyUsage(KeySpecs keySpec) {
       // Only DS and CE specs are accepted, and any other value, including None, throws.
       switch (keySpec) {
-        case KeySpecs.DsKeySpec: return KeyUsage.DigitalSignature;
-        case KeySpecs.CeKeySpec: return KeyUsage.KeyEncipherment;
+        case KeySpecs.Signature: return KeyUsage.digitalSignature;
+        case KeySpecs.KeyExchange: return KeyUsage.keyEncipherment;
       }
       throw new Exception(string.Format("Unsupported KeySpec: {0}", keySpec));
     }
@@ -495,11 +499,11 @@ namespace MelmeLin.CryptoCore {
     /// <returns>Назначение открытого ключа в EAP.Common</returns>
     internal static KeySpecs GetKeySpecs(KeyUsage keyUsage) {
       switch (keyUsage) {
-        case KeyUsage.DigitalSignature: return KeySpecs.DsKeySpec;
+        case KeyUsage.digitalSignature: return KeySpecs.Signature;
         // This is an exact match. Combinations other than these two values, such as signing plus
         // encipherment, throw.
-        case KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement:
-        case KeyUsage.KeyEncipherment: return KeySpecs.CeKeySpec;
+        case KeyUsage.keyEncipherment | KeyUsage.keyAgreement:
+        case KeyUsage.keyEncipherment: return KeySpecs.KeyExchange;
       }
       throw new Exception(string.Format("Unsupported KeyUsage: {0}", keyUsage));
     }
@@ -514,13 +518,13 @@ namespace MelmeLin.CryptoCore {
     internal static KeySpecs GetFlagKeySpecs(KeyUsage keyUsage) {
       // The combined HasFlag already requires KeyEncipherment, so the second test alone decides
       // the result.
-      if (keyUsage.HasFlag(KeyUsage.KeyEncipherment | KeyUsage.KeyAgreement) || keyUsage.HasFlag(KeyUsage.KeyEncipherment))
-        return KeySpecs.CeKeySpec;
+      if (keyUsage.HasFlag(KeyUsage.keyEncipherment | KeyUsage.keyAgreement) || keyUsage.HasFlag(KeyUsage.keyEncipherment))
+        return KeySpecs.KeyExchange;
       // Encipherment is checked first, so a key allowing both encipherment and signing is reported
       // as CeKeySpec.
-      if (keyUsage.HasFlag(KeyUsage.DigitalSignature) || keyUsage.HasFlag(KeyUsage.KeyCertificateSigning) || keyUsage.HasFlag(KeyUsage.CrlSigning))
-        return KeySpecs.DsKeySpec;
-      return KeySpecs.None;
+      if (keyUsage.HasFlag(KeyUsage.digitalSignature) || keyUsage.HasFlag(KeyUsage.certificateSignature) || keyUsage.HasFlag(KeyUsage.crlSignature))
+        return KeySpecs.Signature;
+      return KeySpecs.Other;
     }
 
     /// <summary>
@@ -635,9 +639,9 @@ namespace MelmeLin.CryptoCore {
       } else if (encodable.Tag == asn1.Tag.BMPString) {
         value = new asn1.BMPString(encodable).Value;
       } else if (encodable.Tag == asn1.Tag.OctetString) {
-        value = new asn1.OctetString(encodable).Value.ByteArrayToHexString("");
+        value = MelmeLin.Common.Helpers.ByteArrayToHexString(new asn1.OctetString(encodable).Value, "");
       } else if (encodable.Tag == asn1.Tag.BitString) {
-        value = new asn1.BitString(encodable).Value.ByteArrayToHexString("");
+        value = MelmeLin.Common.Helpers.ByteArrayToHexString(new asn1.BitString(encodable).Value, "");
       } else if (encodable.Tag == asn1.Tag.TeletexString) {
         value = new asn1.TeletexString(encodable).Value;
       } else if (encodable.Tag == asn1.Tag.UniversalString) {
@@ -692,7 +696,7 @@ namespace MelmeLin.CryptoCore {
         action();
       }
       catch (Exception ex) {
-        logger.ErrorFormat(string.Format("Error at parse extension. Oid:{0}, ExtValue:{1}", oid, extValue.ByteArrayToHexString("")), ex);
+        logger.ErrorFormat(string.Format("Error at parse extension. Oid:{0}, ExtValue:{1}", oid, MelmeLin.Common.Helpers.ByteArrayToHexString(extValue, "")), ex);
         return new ExtensionError() { Oid = oid, Error = MelmeLin.Common.Helpers.GetInnerExceptionsMessage(ex) };
       }
 
@@ -852,7 +856,7 @@ namespace MelmeLin.CryptoCore {
             var bc = new pkix.CE.BasicConstraints(extension.ExtnValue);
             BasicContraintsExtension apiExtension = new BasicContraintsExtension()
             {
-              SubjectType = (bc.CA.Value) ? BasicContraintsSubjectType.CA : BasicContraintsSubjectType.EndSubject,
+              SubjectType = (bc.CA.Value) ? BasicContraintsSubjectType.CA : BasicContraintsSubjectType.EndEntity,
               PathLenConstraint = bc.PathLenConstraint == null ? null : (int?)bc.PathLenConstraint.Value.IntValue
             };
             list.Add(apiExtension);
@@ -957,30 +961,30 @@ namespace MelmeLin.CryptoCore {
     private static CertificateRevocationReason GetRevocationReason(
         Aladdin.ASN1.ISO.PKIX.RevokedCertificate revokedCertificate) {
       if (revokedCertificate.CRLEntryExtensions == null)
-        return CertificateRevocationReason.NoReason;
+        return CertificateRevocationReason.Unspecified;
 
       var reasonExtesion =
           revokedCertificate.CRLEntryExtensions.OfType<Aladdin.ASN1.ISO.PKIX.Extension>().
           FirstOrDefault(x => string.Equals(x.ExtnID.Value, "2.5.29.21"));
 
       if (reasonExtesion == null)
-        return CertificateRevocationReason.NoReason;
+        return CertificateRevocationReason.Unspecified;
 
       var reasonValue =
           (Aladdin.ASN1.ISO.PKIX.CE.CrlReason)new Aladdin.ASN1.Integer(reasonExtesion.ExtnValue).IntValue;
 
       switch (reasonValue) {
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CacompromiseCrlReason: return CertificateRevocationReason.CACompromise;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CessationOfOperationCrlReason: return CertificateRevocationReason.CessationOfOperation;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.KeyCompromiseCrlReason: return CertificateRevocationReason.KeyCompromise;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.RemoveFromCrlCrlReason: return CertificateRevocationReason.RemoveFromCRL;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.AffiliationChangedCrlReason: return CertificateRevocationReason.AffiliationChanged;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.UnspecifiedCrlReason: return CertificateRevocationReason.NoReason;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CertificateHoldCrlReason: return CertificateRevocationReason.CertificateHolded;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.SuperseededCrlReason: return CertificateRevocationReason.SuppercededCertificate;
-        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.PrivilegeWithdrawnCrlReason: return CertificateRevocationReason.PrivilegeWithdrawn;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CaCompromise: return CertificateRevocationReason.CaCompromise;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CessationOfOperation: return CertificateRevocationReason.CessationOfOperation;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.KeyCompromise: return CertificateRevocationReason.KeyCompromise;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.RemoveFromCrl: return CertificateRevocationReason.RemoveFromCRL;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.AffiliationChanged: return CertificateRevocationReason.AffiliationChanged;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.Unspecified: return CertificateRevocationReason.Unspecified;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.CertificateHold: return CertificateRevocationReason.Hold;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.Superseded: return CertificateRevocationReason.Superseded;
+        case Aladdin.ASN1.ISO.PKIX.CE.CrlReason.PrivilegeWithdrawn: return CertificateRevocationReason.PrivilegeWithdrawn;
       }
-      return CertificateRevocationReason.NoReason;
+      return CertificateRevocationReason.Unspecified;
     }
 
     #endregion Internal-методы
@@ -1075,7 +1079,7 @@ namespace MelmeLin.CryptoCore {
             throw new System.Exception(string.Format(Messages.CryptoService_CryptoCoreCertLoadError, ex.Message, certificate.GetInfo()));
         }
 
-        // A certificate whose usage has neither encipherment nor signing bits gets KeySpecs.None.
+        // A certificate whose usage has neither encipherment nor signing bits gets KeySpecs.Other.
         // Its KeyId then becomes the numeric value of None.
         var keyUsage = capiCertificate.KeyUsage;
 
@@ -1088,13 +1092,13 @@ namespace MelmeLin.CryptoCore {
             case AlgTypeEnum.RSA:
                 provider = GetNortaVioviders(config).First(c => c.Name == CryptoService.cMsBaseSmartCardProvider);
                 break;
-            case AlgTypeEnum.GOST_34_10_2001:
+            case AlgTypeEnum.GOST_3410_2001:
                 provider = GetNortaVioviders(config).FirstOrDefault(c => c.Name == CryptoService.cNortaVioProvider);
                 break;
-            case AlgTypeEnum.GOST_34_10_2012_256:
+            case AlgTypeEnum.GOST_3410_2012_256:
                 provider = GetNortaVioviders(config).FirstOrDefault(c => c.Name == CryptoService.cNortaVio_2012_256_Provider);
                 break;
-            case AlgTypeEnum.GOST_34_10_2012_512:
+            case AlgTypeEnum.GOST_3410_2012_512:
                 provider = GetNortaVioviders(config).FirstOrDefault(c => c.Name == CryptoService.cNortaVio_2012_512_Provider);
                 break;
             default:
@@ -1133,7 +1137,7 @@ namespace MelmeLin.CryptoCore {
     /// <param name="providerName">Имя криптопровайдера</param>
     /// <returns>Тип криптографии соответствующий данному криптопровайдеру</returns>
     public static CryptographyTypes GetCryptographyTypeByProviderName(string providerName) {
-      CryptographyTypes cryptoType = CryptographyTypes.Unknown;
+      CryptographyTypes cryptoType = CryptographyTypes.Other;
       switch (providerName) {
         case CryptoService.cBelromexRuTokenProvider:
         case CryptoService.cETokenBaseProvider:
@@ -1150,11 +1154,11 @@ namespace MelmeLin.CryptoCore {
         case CryptoService.cNortaVioProvider:
         case CryptoService.cGostETokenProvider:
         case CryptoService.cInfotecsProvider:
-          cryptoType = CryptographyTypes.GOST3410;
+          cryptoType = CryptographyTypes.GOST;
           break;
 
         default:
-          cryptoType = CryptographyTypes.Unknown;
+          cryptoType = CryptographyTypes.Other;
           break;
       }
       return cryptoType;
@@ -1167,20 +1171,20 @@ namespace MelmeLin.CryptoCore {
     /// <returns>Тип криптографии Ключевой пары, определяемый по Oid-алгоритма.</returns>
     public static CryptographyTypes GetCryptographyTypeByAlgOid(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate)
     {
-        CryptographyTypes cryptoType = CryptographyTypes.Unknown;
+        CryptographyTypes cryptoType = CryptographyTypes.Other;
 
         switch (MelmeLin.CAPI.Adapter.CryptoService.OidToAlgType(certificate.PublicKey.Oid.Value))
         {
             case AlgTypeEnum.RSA:
                 cryptoType = CryptographyTypes.RSA;
                 break;
-            case AlgTypeEnum.GOST_34_10_2001:
-            case AlgTypeEnum.GOST_34_10_2012_256:
-            case AlgTypeEnum.GOST_34_10_2012_512:
-                cryptoType = CryptographyTypes.GOST3410;
+            case AlgTypeEnum.GOST_3410_2001:
+            case AlgTypeEnum.GOST_3410_2012_256:
+            case AlgTypeEnum.GOST_3410_2012_512:
+                cryptoType = CryptographyTypes.GOST;
                 break;
             default:
-                cryptoType = CryptographyTypes.Unknown;
+                cryptoType = CryptographyTypes.Other;
                 break;
         }
         

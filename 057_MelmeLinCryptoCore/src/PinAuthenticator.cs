@@ -79,7 +79,7 @@ namespace MelmeLin.CryptoCore
         /// <summary> Создание учетных данных </summary>
         /// <param name="pin"> Значение PIN-кода </param>
         /// <returns> Учетные данные </returns>
-        public static IAppletCredential CreateCredentials(string pin, TokenAuthType tokenAuthType = TokenAuthType.UserPin)
+        public static IAppletCredential CreateCredentials(string pin, TokenAuthType tokenAuthType = TokenAuthType.User)
         {
             // The public TokenAuthType is mapped to the internal enum before the call; the default
             // builds a user PIN credential.

@@ -20,6 +20,11 @@ using MelmeLin.Cryptography;
 using MelmeLin.CryptoCore.Model;
 using MelmeLin.CryptoCore.Utils;
 
+using IProvider = MelmeLin.Common.Tokens.IProvider;
+using ITokenModel = MelmeLin.Common.Tokens.ITokenModel;
+using ILog = log4net.ILog;
+using Helpers = MelmeLin.Common.Helpers;
+
 namespace MelmeLin.CryptoCore
 {
     /// <summary> Сервис для работы с токенами и приложениями. </summary>
@@ -449,7 +454,7 @@ namespace MelmeLin.CryptoCore
                 // The credential is always built as a user PIN, matching the TokenAuthType passed
                 // to the event.
                 var credentials = PinAuthenticator.CreateCredentials(userPin);
-                OnCredentialsPresent(tokenId, appletId, TokenAuthType.UserPin, credentials);
+                OnCredentialsPresent(tokenId, appletId, TokenAuthType.User, credentials);
             }
 
             return session;
@@ -587,6 +592,16 @@ namespace MelmeLin.CryptoCore
         public void DeleteFile(string serial, ITokenFile file, Func<TokenAuthType, string> passwordCallback)
         {
             internalTokenService.DeleteFile(serial, file, passwordCallback);
+        }
+
+        public ITokenFile CreateFile(IPhysicalToken token, string fileName, byte[] fileContent)
+        {
+            return internalTokenService.CreateFile(token, fileName, fileContent);
+        }
+
+        public void DeleteFile(IPhysicalToken token, ITokenFile file)
+        {
+            internalTokenService.DeleteFile(token, file);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods")]

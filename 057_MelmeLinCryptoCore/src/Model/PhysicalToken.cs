@@ -4,6 +4,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
 using SYRERIX.Common;
+using Helpers = MelmeLin.Common.Helpers;
 
 
 namespace MelmeLin.CryptoCore.Model

@@ -22,8 +22,14 @@ using MelmeLin.Common.UserStoreSyncStubs;
 
 using log4net;
 
+using ServiceBase = MelmeLin.CAPI.Adapter.ServiceBase;
+using InternalKeyPair = MelmeLin.CAPI.Adapter.SyncStub.InternalKeyPair;
+
 namespace MelmeLin.CryptoCore.SyncStub
 {
+    // CAPI. is Aladdin.CAPI here, not the adapter's MelmeLin.CAPI
+    using CAPI = Aladdin.CAPI;
+
     public partial class CryptoServiceInMemoryStub : ServiceBase, ICryptoService
     {
         private static readonly ILog logger = LogManager.GetLogger(typeof(CryptoService));
@@ -65,12 +71,12 @@ namespace MelmeLin.CryptoCore.SyncStub
 
         public event AuthDelegate OnAuthRequired;
 
-        protected IAuthResult GetAuthData(string readerName, ITokenSession session, string appletId, IAuthenticator authenticator)
+        protected override IAuthResult GetAuthData(string readerName, ITokenSession session, string appletId, IAuthenticator authenticator)
         {
             return OnAuthRequired(readerName, session, appletId, authenticator);
         }
 
-        protected bool IsAuthRequired
+        protected override bool IsAuthRequired
         {
             get
             {

@@ -89,7 +89,7 @@ namespace MelmeLin.CryptoCore.UI
         }
 
         /// <see cref="MelmeLin.CAPI.Adapter.UI.TokenLockState.ShowCurrentTrys(MelmeLin.CAPI.Adapter.TokenAuthType)" />
-        public void ShowCurrentTrys(TokenAuthType tokenAuthType = TokenAuthType.Logon)
+        public void ShowCurrentTrys(TokenAuthType tokenAuthType = TokenAuthType.User)
         {
             // The public TokenAuthType is mapped to the adapter's own enum before the call; a new
             // member added to the public enum needs a matching case in the converter. With no

@@ -19,20 +19,20 @@ namespace MelmeLin.CryptoCore.Utils
         {
             switch (algType)
             {
-                case AlgTypeEnum.None:
-                    return AlgTypes.None;
+                case AlgTypeEnum.DEFAULT:
+                    return AlgTypes.DEFAULT;
 
-                case AlgTypeEnum.RsaPublic:
-                    return AlgTypes.RsaPublic;
+                case AlgTypeEnum.RSA:
+                    return AlgTypes.RSA;
 
-                case AlgTypeEnum.RsaPrivate:
-                    return AlgTypes.RsaPrivate;
+                case AlgTypeEnum.GOST_3410_2001:
+                    return AlgTypes.GOST_3410_2001;
 
-                case AlgTypeEnum.GostPublicKey:
-                    return AlgTypes.GostPublicKey;
+                case AlgTypeEnum.GOST_3410_2012_256:
+                    return AlgTypes.GOST_3410_2012_256;
 
-                case AlgTypeEnum.GostPrivateKey:
-                    return AlgTypes.GostPrivateKey;
+                case AlgTypeEnum.GOST_3410_2012_512:
+                    return AlgTypes.GOST_3410_2012_512;
             }
 
             // Reached only when no case matched, so adding an enum member without a case here
@@ -48,20 +48,20 @@ namespace MelmeLin.CryptoCore.Utils
         {
             switch (algType)
             {
-                case AlgTypes.None:
-                    return AlgTypeEnum.None;
+                case AlgTypes.DEFAULT:
+                    return AlgTypeEnum.DEFAULT;
 
-                case AlgTypes.RsaPublic:
-                    return AlgTypeEnum.RsaPublic;
+                case AlgTypes.RSA:
+                    return AlgTypeEnum.RSA;
 
-                case AlgTypes.RsaPrivate:
-                    return AlgTypeEnum.RsaPrivate;
+                case AlgTypes.GOST_3410_2001:
+                    return AlgTypeEnum.GOST_3410_2001;
 
-                case AlgTypes.GostPublicKey:
-                    return AlgTypeEnum.GostPublicKey;
+                case AlgTypes.GOST_3410_2012_256:
+                    return AlgTypeEnum.GOST_3410_2012_256;
 
-                case AlgTypes.GostPrivateKey:
-                    return AlgTypeEnum.GostPrivateKey;
+                case AlgTypes.GOST_3410_2012_512:
+                    return AlgTypeEnum.GOST_3410_2012_512;
             }
 
             throw new InvalidCastException();
@@ -75,20 +75,20 @@ namespace MelmeLin.CryptoCore.Utils
         {
             switch (tokenAuthType)
             {
-                case TokenAuthTypeExt.Pkcs12:
-                    return TokenAuthType.Pkcs12;
+                case TokenAuthTypeExt.Undefine:
+                    return TokenAuthType.NotDefined;
 
-                case TokenAuthTypeExt.Rutoken:
-                    return TokenAuthType.Rutoken;
+                case TokenAuthTypeExt.User:
+                    return TokenAuthType.User;
 
-                case TokenAuthTypeExt.AglKey:
-                    return TokenAuthType.AglKey;
+                case TokenAuthTypeExt.Admin:
+                    return TokenAuthType.Admin;
 
-                case TokenAuthTypeExt.EmvCard:
-                    return TokenAuthType.EmvCard;
+                case TokenAuthTypeExt.PUK:
+                    return TokenAuthType.PUK;
 
-                case TokenAuthTypeExt.Biometric:
-                    return TokenAuthType.Biometric;
+                case TokenAuthTypeExt.DSPIN:
+                    return TokenAuthType.DSPIN;
 
                 default:
                     throw new InvalidCastException();
@@ -102,20 +102,20 @@ namespace MelmeLin.CryptoCore.Utils
         {
             switch (tokenAuthType)
             {
-                case TokenAuthType.Pkcs12:
-                    return TokenAuthTypeExt.Pkcs12;
+                case TokenAuthType.NotDefined:
+                    return TokenAuthTypeExt.Undefine;
 
-                case TokenAuthType.Rutoken:
-                    return TokenAuthTypeExt.Rutoken;
+                case TokenAuthType.User:
+                    return TokenAuthTypeExt.User;
 
-                case TokenAuthType.AglKey:
-                    return TokenAuthTypeExt.AglKey;
+                case TokenAuthType.Admin:
+                    return TokenAuthTypeExt.Admin;
 
-                case TokenAuthType.EmvCard:
-                    return TokenAuthTypeExt.EmvCard;
+                case TokenAuthType.PUK:
+                    return TokenAuthTypeExt.PUK;
 
-                case TokenAuthType.Biometric:
-                    return TokenAuthTypeExt.Biometric;
+                case TokenAuthType.DSPIN:
+                    return TokenAuthTypeExt.DSPIN;
 
                 default:
                     throw new InvalidCastException();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.CryptoCore.Model;
 using System.Linq;
