@@ -27,6 +27,10 @@ namespace MelmeLin.CryptoCore.Model
         public Boolean IsSet { get; set; }
         public UInt32 MaxErrorCount { get; set; }
         public UInt32 ErrorCount { get; set; }
+        public Boolean IsLocked
+        {
+            get { return ErrorCount >= MaxErrorCount; }
+        }
     }
 
     public static class TokenAppletExtention
@@ -52,16 +56,10 @@ namespace MelmeLin.CryptoCore.Model
             return null;
         }
 
-        public static DsPinStatus GetDsPinStatus(this ITokenApplet tokenApplet)
+        public static AuthenticatorStatus GetDsPinStatus(this ITokenApplet tokenApplet)
         {
             return null;
         }
-    }
-
-    public class DsPinStatus
-    {
-        public Boolean IsSet { get; set; }
-        public Boolean IsLocked { get; set; }
     }
 }
 
