@@ -10,7 +10,6 @@ using MelmeLin.Common.UI.Localization;
 using MelmeLin.Common.UI.Wizards;
 using MelmeLin.Common.UI.Wizards.Tokens;
 using Aladdin.EMS.Client.UI.Wizards;
-using Aladdin.EMS.Client.UI.Controls;
 using MelmeLin.Transport;
 using MelmeLin.Common;
 using Aladdin.EMS.Common;

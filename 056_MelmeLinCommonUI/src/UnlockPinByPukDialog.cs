@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using MelmeLin.Common.Tokens;
 using SYRERIX.Common.Net35Extensions.UI;
 
-namespace Aladdin.EMS.Client.UI.Controls
+namespace MelmeLin.Common.UI
 {
     /// <summary>
     /// Ввод PUK-кода апплета. OK выполняет разблокировку обратным вызовом; при ошибке диалог

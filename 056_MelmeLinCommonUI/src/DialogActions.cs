@@ -3,11 +3,11 @@ using System.Windows.Forms;
 using MelmeLin.Common.Tokens;
 using SYRERIX.Common.Tracing;
 
-namespace Aladdin.EMS.Client.UI.Controls
+namespace MelmeLin.Common.UI
 {
     /// <summary>
-    /// Действия диалогов PIN-кодов над апплетом токена: выполняются внутри диалога (его обратным
-    /// вызовом), ошибка токена оставляет диалог открытым.
+    /// Действия диалогов PIN-кодов над апплетом токена (клиент 067, обработчики команд 069):
+    /// выполняются внутри диалога (его обратным вызовом), ошибка токена оставляет диалог открытым.
     /// </summary>
     public static class DialogActions
     {
