@@ -100,6 +100,9 @@ namespace MelmeLin.Client.UI
 
         private void UpdateSessionLabels(Extensibility.SessionManager.ESessionState state)
         {
+            lbSession.Text = GetSessionStateString(state);
+            llOpenCloseSession.Text = GetLinkSessionManageString(state);
+            llOpenCloseSession.Enabled = llOpenCloseSession.Text.Length > 0;
         }
 
         /// <summary>

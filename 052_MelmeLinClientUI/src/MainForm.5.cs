@@ -156,6 +156,10 @@ namespace MelmeLin.Client.UI
 
         private void UpdateClientServiceStatusInfo(StateInfo status)
         {
+            lbClientServiceStatus.Text = Proxy.GetLocalName(status.ServiceStatus);
+            lbStationAuthState.Text = status.WorkstationAuthState.HasValue
+                ? MelmeLin.Common.Localization.LocalizedEnumConverter.ConvertToString(status.WorkstationAuthState.Value)
+                : Messages.E_EAP_AGENT_NA;
         }
         
         /// <summary>
@@ -228,10 +232,12 @@ namespace MelmeLin.Client.UI
         #region Control Text setters
         private void SetServerConnectedLabel(string text)
         {
+            lbServerConnected.Text = text;
         }
 
         private void SetServerNodeLabel(string text)
         {
+            lblServerNodeValue.Text = text;
         }
         #endregion
         #endregion
