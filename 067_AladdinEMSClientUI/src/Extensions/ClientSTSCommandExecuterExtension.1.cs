@@ -53,11 +53,6 @@ namespace Aladdin.EMS.Client.UI.Extensions
             AddNotification(notifType, arg1, arg2, arg3, null);
         }
 
-        private void AddNotification(ApplicationNotificationType notifType, string error, string arg1, string arg2, string arg3, string arg4, string arg5)
-        {
-            AddNotification(notifType, error, arg1, arg2, arg3, arg4);
-        }
-
         #endregion
 
         #region change applet credentials
