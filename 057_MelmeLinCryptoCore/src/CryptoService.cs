@@ -582,6 +582,16 @@ namespace MelmeLin.CryptoCore {
       return MelmeLin.CAPI.Adapter.CryptoService.GetEncodedCertificateExtensions(certificateExtensions);
     }
 
+    internal static pkix.Extension[] ConvertExtensions(CertificateExtension[] certificateExtensions)
+    {
+      return new pkix.Extensions(asn1.Encodable.Decode(GetEncodedCertificateExtensions(certificateExtensions))).ToArray<pkix.Extension>();
+    }
+
+    internal static IKeyPairGenerator GetInMemoryKeyPairGenerator(IProvider provider, IRand rand, IKeyFactory keyFactory, int keySize)
+    {
+      return MelmeLin.CAPI.Adapter.CryptoService.GetInMemoryKeyPairGenerator(provider, rand, keyFactory, keySize);
+    }
+
     /// <summary>
     /// Получение объектов расширений сертификата из закодированной последовательности
     /// </summary>

@@ -170,7 +170,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                 var cAlg = CryptoService.GetProviderByName(Config, providerName);
                 var parameters = culture.KeyParameters(cultureOID, keyUsage);
                 var keyFactory = cAlg.Factory.GetKeyFactory(parameters);
-                var rand = Config.Rand(cultureOID);
+                var rand = Config.Rand(cultureOID, CAPI.RandType.Default);
 
                 var generator = CryptoService.GetInMemoryKeyPairGenerator(cAlg, rand, keyFactory, keySize);
 
@@ -249,7 +249,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                 CAPI.IProvider cAlg = CryptoService.GetProviderByName(Config, providerName);
                 AlgorithmIdentifier parameters = culture.KeyParameters(cultureOID, keyUsage);
                 CAPI.IKeyFactory keyFactory = cAlg.Factory.GetKeyFactory(parameters);
-                CAPI.IRand rand = Config.Rand(cultureOID);
+                CAPI.IRand rand = Config.Rand(cultureOID, CAPI.RandType.Default);
 
                 CAPI.IKeyPairGenerator generator = CryptoService.GetInMemoryKeyPairGenerator(cAlg, rand, keyFactory, keySize);
 
@@ -405,7 +405,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                     var algID = publicKey.KeyFactory.Oid;
 
                     CAPI.ICulture culture = Config.Culture(algID);
-                    CAPI.IRand rand = Config.Rand(algID);
+                    CAPI.IRand rand = Config.Rand(algID, CAPI.RandType.Default);
 
                     AlgorithmIdentifier parameters = culture.SignParameters(algID, rand);
 
@@ -417,7 +417,7 @@ namespace MelmeLin.CryptoCore.SyncStub
 
                         if (ku != null)
                         {
-                            keyUsage = ku.KeyUsage;
+                            keyUsage = (CAPI.KeyUsage)ku.KeyUsage;
                         }
                     }
 
@@ -493,7 +493,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                     var algID = publicKey.KeyFactory.Oid;
 
                     CAPI.ICulture culture = Config.Culture(algID);
-                    CAPI.IRand rand = Config.Rand(algID);
+                    CAPI.IRand rand = Config.Rand(algID, CAPI.RandType.Default);
 
                     AlgorithmIdentifier parameters = culture.SignParameters(algID, rand);
 
@@ -609,7 +609,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                 CAPI.PKCS12.Provider pkcs12Provider = new CAPI.PKCS12.Provider(Config.Factories);
                 string algID = CryptoService.GetCultureOID(providerName);
                 CAPI.ICulture culture = Config.Culture(algID);
-                CAPI.IRand rand = Config.Rand(algID);
+                CAPI.IRand rand = Config.Rand(algID, CAPI.RandType.Default);
                 pkcs12Provider.SetCulture(culture, rand, rand);
 
                 // keysBackup is opened read-write but changes go only into this stream, never back
@@ -809,8 +809,8 @@ namespace MelmeLin.CryptoCore.SyncStub
                 // Both entries share the RSA OID; only the second, signature usage, is read below.
                 KeyValuePair<string, CAPI.KeyUsage>[] keyUsages =
                 {
-                    new KeyValuePair<string, CAPI.KeyUsage>("1.2.840.113549.1.1.1", CAPI.KeyUsage.KeyAgreement),
-                    new KeyValuePair<string, CAPI.KeyUsage>("1.2.840.113549.1.1.1", CAPI.KeyUsage.Signature)
+                    new KeyValuePair<string, CAPI.KeyUsage>("1.2.840.113549.1.1.1", CAPI.KeyUsage.keyAgreement),
+                    new KeyValuePair<string, CAPI.KeyUsage>("1.2.840.113549.1.1.1", CAPI.KeyUsage.digitalSignature)
                 };
 
                 CAPI.ICulture culture = CAPI.ANSI.Culture.Instance;
@@ -951,7 +951,7 @@ namespace MelmeLin.CryptoCore.SyncStub
 
                 var keyUsage = CryptoService.GetKeyUsage(signCertificate.KeySpecs);
 
-                var rand = Config.Rand(cultureOID);
+                var rand = Config.Rand(cultureOID, CAPI.RandType.Default);
 
                 lock (m_InternalKeyPairs)
                 {
@@ -1006,7 +1006,7 @@ namespace MelmeLin.CryptoCore.SyncStub
             CAPI.IPublicKey pubkey = null;
             CAPI.IPrivateKey privkey = null;
             CAPI.KeyFlags kf = CAPI.KeyFlags.None;
-            CAPI.KeyUsage ku = CAPI.KeyUsage.KeyAgreement;
+            CAPI.KeyUsage ku = CAPI.KeyUsage.keyAgreement;
             try
             {
                 CAPI.IProvider cAlg = CryptoService.GetProviderByName(Config, providerName);
@@ -1023,7 +1023,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                     (CAPI.KeyUsage)ku);
                 CAPI.IKeyFactory keyFactory =
                     cAlg.Factory.GetKeyFactory(parameters);
-                CAPI.IRand rand = Config.Rand(algID);
+                CAPI.IRand rand = Config.Rand(algID, CAPI.RandType.Default);
 
                 // The key size is fixed at 1024 bits, whatever the provider.
                 CAPI.IKeyPairGenerator generator = CryptoService.GetInMemoryKeyPairGenerator(cAlg, rand, keyFactory, 1024);
@@ -1096,7 +1096,7 @@ namespace MelmeLin.CryptoCore.SyncStub
             byte[] enc = Convert.FromBase64String(randomResult.EncryptRandomStr);
             // Randomness comes from the provider named in the server's result, not the one the
             // authenticator was created with.
-            CAPI.IRand rand = nortaViovider.GetRand(CAPI.RandType.Token);
+            CAPI.IRand rand = nortaViovider.GetRand(CAPI.RandType.Default);
             CAPI.IPrivateKey privateKey = keyChainKeyPair.PrivateKey;
             CAPI.Certificate cert = new CAPI.Certificate(randomResult.PublicAuthenticator, nortaViovider.Factory);
             byte[] ResRand1 = DecryptData(privateKey, cert, enc);
