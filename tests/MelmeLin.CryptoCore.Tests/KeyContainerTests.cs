@@ -1,11 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using Aladdin.ASN1;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS7;
 using Aladdin.CAPI;
 using Aladdin.CAPI.Environment;
 using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Exceptions;
 using MelmeLin.Common.Tokens;
+using MelmeLin.Common.Tokens.Authentication;
+using MelmeLin.CryptoCore.TokenAuthentication;
 using Xunit;
 using KeyUsage = Aladdin.CAPI.KeyUsage;
 
@@ -79,6 +86,37 @@ namespace MelmeLin.CryptoCore.Tests
             byte[] exported = Service.ExportCertificateBackup(keys, certificate.Body, KeySpecs.Signature, Rsa, "exported", "backup", "export");
             Assert.Equal(certificate.Body, Service.GetCertificateFromPkcs12Container(exported, "export").Body);
             Assert.ThrowsAny<Exception>(() => Service.ExportKeysBackupFromPkcs12Container(exported, "wrong", "backup2"));
+        }
+
+        [Fact]
+        public void ServerRandomIsDecryptedAndTheSignedAnswerVerified()
+        {
+            // the software token's authenticator key and certificate; the server's certificate
+            byte[] token = Service.CreateSelfsignedCertificate("Authenticator", null);
+            var server = new StsServerTokenAuthentication(
+                new X509Certificate2(Service.CreateSelfsignedCertificate("STS", null), string.Empty, X509KeyStorageFlags.Exportable),
+                new StsAuthenticatorInfo { Authenticator = Read(token, string.Empty, (c, id) => c.GetCertificate(id).Encoded), Provider = Rsa });
+
+            // the token decrypts the server's CMS EnvelopedData, adds its random and signs both
+            StsGetRandomResult random = server.GenerateEncryptRandom();
+            StsRandomClientResponse answer = Read(token, string.Empty, (c, id) =>
+            {
+                IEnvironment env = TALEnvironment.Instance;
+                IPrivateKey key = c.GetPrivateKey(id);
+                var content = new ContentInfo(Encodable.Decode(Convert.FromBase64String(random.EncryptRandomStr)));
+                string type;
+                byte[] value = CMS.Decrypt(env.Factories, key, c.GetCertificate(id), new EnvelopedData(content.Inner), out type);
+                var response = new StsRandomClientResponse(random) { Random = new StsRandom(value, new byte[32]) };
+                var sign = (ISignData)env.Factories.CreateAlgorithm(env.Culture(key.KeyFactory.Oid).SignParameters(key.KeyFactory.Oid, Rand.Instance), typeof(ISignData));
+                byte[] data = Encoding.UTF8.GetBytes(response.Random.ToString());
+                response.ClientSign = Convert.ToBase64String(Crypto.SignData(sign, key, Rand.Instance, data, 0, data.Length));
+                return response;
+            });
+            Assert.True(server.VerifyRandom(answer));
+
+            // an answer for another random is refused
+            answer.Random = new StsRandom(new byte[32], new byte[32]);
+            Assert.Throws<StsTokenAuthenticationException>(() => server.VerifyRandom(answer));
         }
     }
 }
