@@ -239,8 +239,12 @@ namespace Aladdin.CAPI
             ISignData signAlgorithm = (ISignData)factory.CreateAlgorithm(
                 signParameters, typeof(ISignData)
             ); 
+            // алгоритм подписи хэш-значения (как его называют SignHashParameters вызывающих)
+            ISignHash signHash = (signAlgorithm != null) ? null : (ISignHash)factory.CreateAlgorithm(
+                signParameters, typeof(ISignHash)
+            ); 
             // проверить наличие алгоритма
-            if (signAlgorithm == null) throw new NotSupportedException();
+            if (signAlgorithm == null && signHash == null) throw new NotSupportedException();
 
             // подписываемые атрибуты (при наличии дополняются типом и хэш-значением данных)
             byte[] signedAttrs = null; if (signedAttributes != null)
@@ -255,7 +259,8 @@ namespace Aladdin.CAPI
             byte[] tbs = (signedAttrs != null) ? signedAttrs : data; 
 
             // подписать данные
-            byte[] signature = Crypto.SignData(signAlgorithm, privateKey, rand, tbs, 0, tbs.Length); 
+            byte[] signature = (signAlgorithm != null) ? Crypto.SignData(signAlgorithm, privateKey, rand, tbs, 0, tbs.Length) : 
+                signHash.Sign(privateKey, rand, hashParameters, Crypto.HashData(CreateHash(factory, hashParameters), tbs, 0, tbs.Length)); 
 
             // закодировать информацию подписывающего
             List<IEncodable> signerInfo = new List<IEncodable>(); 
@@ -330,11 +335,16 @@ namespace Aladdin.CAPI
             IVerifyData verifyAlgorithm = (IVerifyData)factory.CreateAlgorithm(
                 signParameters, typeof(IVerifyData)
             ); 
+            // алгоритм проверки подписи хэш-значения
+            IVerifyHash verifyHash = (verifyAlgorithm != null) ? null : (IVerifyHash)factory.CreateAlgorithm(
+                signParameters, typeof(IVerifyHash)
+            ); 
             // проверить наличие алгоритма
-            if (verifyAlgorithm == null) throw new NotSupportedException();
+            if (verifyAlgorithm == null && verifyHash == null) throw new NotSupportedException();
 
             // проверить подпись
-            if (!Crypto.VerifyData(verifyAlgorithm, certificate.PublicKey, tbs, 0, tbs.Length, signature))
+            if (!((verifyAlgorithm != null) ? Crypto.VerifyData(verifyAlgorithm, certificate.PublicKey, tbs, 0, tbs.Length, signature) : 
+                verifyHash.Verify(certificate.PublicKey, hashParameters, Crypto.HashData(CreateHash(factory, hashParameters), tbs, 0, tbs.Length), signature)))
             {
                 // при ошибке выбросить исключение
                 throw new InvalidSignatureException();

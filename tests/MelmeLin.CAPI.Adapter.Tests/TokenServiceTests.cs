@@ -36,8 +36,8 @@ namespace MelmeLin.CAPI.Adapter.Tests
             Assert.ThrowsAny<Exception>(() => new TokenService().GenerateResponse("1122334455667788", key, Guid.NewGuid().ToString()));
         }
 
-        [Fact]
-        public void StubServiceGivesConfiguredTokensWithModelsAndApplets()
+        // the stub token service over a configuration of one token
+        internal static TokenServiceStub StubService()
         {
             string dir = Path.Combine(Path.GetTempPath(), "stub-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -50,7 +50,13 @@ namespace MelmeLin.CAPI.Adapter.Tests
             TokenServiceStub service;
             try { service = new TokenServiceStub(); }
             finally { Environment.CurrentDirectory = saved; }
+            return service;
+        }
 
+        [Fact]
+        public void StubServiceGivesConfiguredTokensWithModelsAndApplets()
+        {
+            TokenServiceStub service = StubService();
             IPhysicalToken token = Assert.Single(service.GetConnectedTokens());
             Assert.Equal("0102", token.TokenId);
             Assert.Equal("StubReader0", token.ReaderName);
