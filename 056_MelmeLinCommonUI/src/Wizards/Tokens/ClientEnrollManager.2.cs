@@ -36,6 +36,8 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
                 CheckAdminSession();
                 foreach (var a in m_WizardContext.EnrollAppletParams)
                     a.EnrollParamType = GetEnrollParamType(a);
+                m_WizardContext.IsValid = true;
+                m_WizardContext.PreEnrollDataLoaded = true;
                 return true;
             }
             catch (Exception ex)

@@ -122,6 +122,8 @@ namespace MelmeLin.Common.UI.Wizards.Tokens {
             // tableLayoutPanel1
             // 
             resources.ApplyResources(tableLayoutPanel1, "tableLayoutPanel1");
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
+            tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
             tableLayoutPanel1.Name = "tableLayoutPanel1";
             // 
             // OperationConfirmPageEx

@@ -27,16 +27,17 @@ namespace MelmeLin.Admin.Interfaces.Actions.Enroll
     [EnumMember]
     PINAndLabel,
 
-    // Named by the enroll wizards (056): what the manager decides per applet and the page shows.
-    [EnumMember] Create,
-    [EnumMember] InitAndCreate,
-    [EnumMember] CreateNoAdmin,
-    [EnumMember] InitAndCreateNoAdmin,
+    // Named by the enroll wizards (056): the applet parameters page shows these; the enroll
+    // manager names the same decisions by what it does to the applet.
     [EnumMember] Enroll,
     [EnumMember] EnrollWithoutPassword,
     [EnumMember] EditOnly,
     [EnumMember] EditPIN,
-    [EnumMember] PINCodesOnly
+    [EnumMember] PINCodesOnly,
+    Create = EditOnly,
+    InitAndCreate = EditPIN,
+    CreateNoAdmin = EnrollWithoutPassword,
+    InitAndCreateNoAdmin = Enroll
   }
 
   /// <summary>
