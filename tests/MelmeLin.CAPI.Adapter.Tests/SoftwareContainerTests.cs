@@ -17,8 +17,8 @@ using Xunit;
 namespace MelmeLin.CAPI.Adapter.Tests
 {
     // The adapter's in-memory crypto service on the stub token: key pairs live in software, the
-    // provider (GOST over PKCS#11, named in Env.TAL.Tests.config, SoftHSM2 as its module) gives
-    // their culture and factory.
+    // provider (GOST over PKCS#11, named in Env.TAL.Tests.config) gives their culture and factory;
+    // its module (OpenSC's, over pcscd without a reader) lists no token, so its random is software.
     public class SoftwareContainerTests
     {
         const string Gost = CryptoService.cAladdinGostProvider;
@@ -70,7 +70,7 @@ namespace MelmeLin.CAPI.Adapter.Tests
         }
 
         [Fact]
-        public void CmsToTheContainerIsAnsweredWithTheProvidersRandom()
+        public void CmsToTheContainerIsDecryptedAndTheAnswerVerified()
         {
             // the server seals its random to the container's certificate as CMS EnvelopedData
             ITokenCertificate certificate = Certificate();
@@ -80,8 +80,8 @@ namespace MelmeLin.CAPI.Adapter.Tests
             StsGetRandomResult random = server.GenerateEncryptRandom();
             var enveloped = new EnvelopedData(new ContentInfo(Encodable.Decode(Convert.FromBase64String(random.EncryptRandomStr))).Inner);
             Assert.Equal(0, CMS.FindCertificate(new[] { new Certificate(certificate.Body, TALEnvironment.Instance.Factories) }, enveloped));
-            // the answer takes its random from the provider's tokens: SoftHSM2's free slot holds none it can open
-            Assert.ThrowsAny<Aladdin.CAPI.PKCS11.PKCS11Exception>(() => service.CreateStsClientResponse(Token, random));
+            // the container decrypts it and signs the answer, which the server verifies
+            Assert.True(server.VerifyRandom(service.CreateStsClientResponse(Token, random)));
         }
     }
 }
