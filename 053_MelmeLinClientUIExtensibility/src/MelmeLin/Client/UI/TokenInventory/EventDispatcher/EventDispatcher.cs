@@ -41,6 +41,7 @@ using MelmeLin.Common.UserStoreSyncStubs;
 using MelmeLin.Transport;
 using MelmeLin.Transport.STS.Proxies;
 
+using MelmeLin.CryptoCore;
 
 using MelmeLin.Client.ControlRemoteClient;
 
@@ -160,11 +161,10 @@ namespace MelmeLin.Client.UI.TokenInventory.EventDispatcher
             _clientManager = config.ClientManager;
             _extensionManager = config.ExtensionManager;
 
-            // 057 (MelmeLin.CryptoCore) is not in the build yet: its services are taken by name.
-            _tokenService = (ITokenService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.TokenService, MelmeLin.CryptoCore", true));
+            _tokenService = new TokenService();
             logger.Debug("TokenService created ok..");
 
-            _cryptoService = (ICryptoService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.CryptoService, MelmeLin.CryptoCore", true));
+            _cryptoService = new CryptoService();
             logger.Debug("CryptoService created ok..");
 
             _talAuditor = new TALTokenAuditor(_tokenService, _cryptoService);
