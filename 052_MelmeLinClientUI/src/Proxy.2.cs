@@ -5,6 +5,8 @@ using MelmeLin.Common.Crypto;
 using MelmeLin.Common.Tokens;
 using MelmeLin.Common.Tokens.Authentication;
 using MelmeLin.Common.UI;
+using MelmeLin.CryptoCore;
+using MelmeLin.CryptoCore.TokenAuthentication;
 using MelmeLin.Transport;
 using MelmeLin.Transport.STS.ProxyConfig;
 using SYRERIX.Common.Tracing;
@@ -37,17 +39,14 @@ namespace MelmeLin.Client.UI
 
         /// <summary>
         /// Ответ токена на вызов STS; PIN запрашивает TokenAuthHelper (056) поверх окна клиента.
-        /// Сервисы токенов и криптографии и StsClientTokenAuthentication - из 057 (MelmeLin.CryptoCore),
-        /// которого пока нет в сборке: они берутся по имени, как в 053.
+        /// Сервисы токенов и криптографии и StsClientTokenAuthentication - из 057 (MelmeLin.CryptoCore).
         /// </summary>
         private static IStsClientTokenAuthentication GetTokenAuthentication(Form mainForm, TokenInfo info)
         {
-            var tokenService = (ITokenService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.TokenService, MelmeLin.CryptoCore", true));
-            var cryptoService = (ICryptoService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.CryptoService, MelmeLin.CryptoCore", true));
+            var tokenService = new TokenService();
+            var cryptoService = new CryptoService();
             _tokenAuthHelper = new TokenAuthHelper(mainForm, tokenService, info.Label ?? string.Empty);
-            return (IStsClientTokenAuthentication)Activator.CreateInstance(
-                Type.GetType("MelmeLin.CryptoCore.TokenAuthentication.StsClientTokenAuthentication, MelmeLin.CryptoCore", true),
-                tokenService, cryptoService, info.TokenId, new AuthDelegate(_tokenAuthHelper.OnAuthHandler), _tokenAuthHelper);
+            return new StsClientTokenAuthentication(tokenService, cryptoService, info.TokenId, _tokenAuthHelper.OnAuthHandler, _tokenAuthHelper);
         }
     }
 }
