@@ -80,7 +80,12 @@ namespace MelmeLin.Common.WCF
             catch (Exception ex)
             {
                 logger.Debug("Remote call failed.", ex);
-                communicationObject.Abort();
+                // A fault leaves the channel usable: it is closed (under Mono aborting a channel
+                // also disposes the factory's shared inner factory, and every later call fails).
+                if (ex is FaultException)
+                    communicationObject.Close();
+                else
+                    communicationObject.Abort();
                 throw;
             }
         }
