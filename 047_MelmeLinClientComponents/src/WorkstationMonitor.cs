@@ -120,8 +120,9 @@ namespace MelmeLin.Client.Components
 						_waitTimeout = (syncPeriod.HasValue ? TimeSpan.FromMinutes(syncPeriod.Value) : _defaultWaitTimeout);
 						if (dataToClient.Commands != null)
 						{
+							// A TokenCommandResult[] as declared: Mono's serializer refuses the covariant array.
 							dataToServer.Results = (from c in dataToClient.Commands
-													select HandleWorkstationCommand(c)).ToArray();
+													select (TokenCommandResult)HandleWorkstationCommand(c)).ToArray();
 						}
 
 						// Only the first result is checked for an error; when it is one, the whole

@@ -10,6 +10,7 @@ using System.ServiceModel.Channels;
 using System.Xml;
 using System.Xml.Linq;
 using MelmeLin.Admin.Interfaces.Actions;
+using MelmeLin.Admin.Interfaces.Actions.WorkstationSync;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Common;
@@ -132,15 +133,22 @@ namespace EAPEngine
         {
             Account caller = Caller();
             caller.ActionStep = 0;
-            return new ActionDataToClient { ActionType = actionParams.ActionType, Commands = m_Server.Data.ActionStep(actionParams.ActionType, 0) ?? new TokenCommand[0] };
+            // A workstation sync goes on in the workstation's own action data (the client casts to it).
+            ActionDataToClient data = actionParams is WorkstationSyncActionParams
+                ? new WorkstationActionDataToClient { Context = new WorkstationActionContext() } : new ActionDataToClient { ActionType = actionParams.ActionType };
+            data.Commands = m_Server.Data.ActionStep(actionParams.ActionType, 0) ?? new TokenCommand[0];
+            return data;
         }
 
         /// <summary>The next step's commands; false once the action has no more steps.</summary>
         public bool ProcessAction(ActionDataToServer dataToServer, out ActionDataToClient dataToClient)
         {
             Account caller = Caller();
+            Record(caller, "Results " + string.Join(" ", (dataToServer.Results ?? new TokenCommandResult[0]).Select(r => r.GetType().Name)));
             TokenCommand[] commands = m_Server.Data.ActionStep(dataToServer.ActionType, ++caller.ActionStep);
-            dataToClient = new ActionDataToClient { ActionType = dataToServer.ActionType, Context = dataToServer.Context, Commands = commands ?? new TokenCommand[0] };
+            dataToClient = dataToServer is WorkstationActionDataToServer ? new WorkstationActionDataToClient() : new ActionDataToClient { ActionType = dataToServer.ActionType };
+            dataToClient.Context = dataToServer.Context;
+            dataToClient.Commands = commands ?? new TokenCommand[0];
             return commands != null;
         }
 

@@ -72,7 +72,7 @@ namespace EAPEngine
         public Profile[] Profiles(string kind)
         {
             return m_Root.Elements("Profile").Where(p => (string)p.Attribute("For") == kind)
-                .Select(p => new Profile { Id = (int)p.Attribute("Id"), Code = (string)p.Attribute("Code"), Name = (string)p.Attribute("Name") })
+                .Select(p => new Profile { Id = (int)p.Attribute("Id"), Code = (string)p.Attribute("Code"), Name = (string)p.Attribute("Name"), ValuesObj = new ProfileValue[0] })
                 .ToArray();
         }
 
@@ -86,10 +86,18 @@ namespace EAPEngine
             XElement stepElement = action == null ? null : action.Elements("Step").ElementAtOrDefault(step);
             if (stepElement == null)
                 return null;
-            return stepElement.Elements("Command")
-                .Select(c => (TokenCommand)Activator.CreateInstance(typeof(TokenCommand).Assembly.GetTypes()
-                    .Single(t => t.Name == (string)c.Attribute("Type") && typeof(TokenCommand).IsAssignableFrom(t))))
-                .ToArray();
+            return stepElement.Elements("Command").Select(c =>
+            {
+                var command = (TokenCommand)Activator.CreateInstance(typeof(TokenCommand).Assembly.GetTypes()
+                    .Single(t => t.Name == (string)c.Attribute("Type") && typeof(TokenCommand).IsAssignableFrom(t)));
+                // The other attributes are the command's properties (e.g. Store="2" UserName="alice").
+                foreach (XAttribute a in c.Attributes().Where(a => a.Name != "Type"))
+                {
+                    var property = command.GetType().GetProperty(a.Name.LocalName);
+                    property.SetValue(command, Convert.ChangeType(a.Value, property.PropertyType));
+                }
+                return command;
+            }).ToArray();
         }
     }
 }

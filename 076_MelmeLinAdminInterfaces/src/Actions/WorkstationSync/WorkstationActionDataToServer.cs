@@ -20,12 +20,13 @@ namespace MelmeLin.Admin.Interfaces.Actions.WorkstationSync
 		public static WorkstationActionDataToServer FromDataToClient(WorkstationActionDataToClient dataToClient)
 		{
 			// Copies only the action type and context from the client message. Results start as an
-			// empty array, not null, so readers can enumerate it at once.
+			// empty array, not null, so readers can enumerate it at once (of the declared element
+			// type: Mono's serializer refuses a covariant array).
 			var retval = new WorkstationActionDataToServer
 			             	{
 			             		ActionType = dataToClient.ActionType,
 			             		Context = dataToClient.Context,
-			             		Results = new WorkstationCommandResult[0]
+			             		Results = new TokenCommandResult[0]
 			             	};
 			return retval;
 		}
