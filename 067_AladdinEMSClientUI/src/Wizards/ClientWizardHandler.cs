@@ -105,12 +105,11 @@ namespace Aladdin.EMS.Client.UI.Wizards
             return m_Client.GenerateResponseByChallenge(challenge, tokenId, appletId);
         }
 
-        // 057 (MelmeLin.CryptoCore) is not in the build yet: its services are taken by name, as 053 does.
         public ITokenService TokenService
         {
             get
             {
-                return m_TokenService ?? (m_TokenService = (ITokenService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.TokenService, MelmeLin.CryptoCore", true)));
+                return m_TokenService ?? (m_TokenService = new MelmeLin.CryptoCore.TokenService());
             }
         }
 
@@ -118,7 +117,7 @@ namespace Aladdin.EMS.Client.UI.Wizards
         {
             get
             {
-                return m_CryptoService ?? (m_CryptoService = (ICryptoService)Activator.CreateInstance(Type.GetType("MelmeLin.CryptoCore.CryptoService, MelmeLin.CryptoCore", true)));
+                return m_CryptoService ?? (m_CryptoService = new MelmeLin.CryptoCore.CryptoService());
             }
         }
 
