@@ -156,6 +156,8 @@ namespace MelmeLin.Client.Components
 
             // The empty relative address puts the endpoint at the base address itself.
             cmHost.AddServiceEndpoint(typeof(Interfaces.IControlManager), binding, "");
+            // Mono's WCF takes no [ServiceKnownType]: the contract's known types go to its serializers.
+            OperationKnownTypesBehavior.Apply(cmHost.Description.Endpoints[0]);
 
             // After Open the endpoint accepts calls, so every field the calls use must already be
             // set at this point.

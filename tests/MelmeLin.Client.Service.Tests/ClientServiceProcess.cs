@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using EAPEngine;
 using MelmeLin.Client.Interfaces;
 using MelmeLin.Common.WCF;
+using MelmeLin.Transport;
 using SYRERIX.Common.Host;
 
 namespace MelmeLin.Client.Service.Tests
@@ -116,6 +117,7 @@ namespace MelmeLin.Client.Service.Tests
         {
             using (var factory = new ChannelFactory<IControlManager>(RemoteClientBase.GetConfiguredNetTcpBinding(true), ControlAddress))
             {
+                OperationKnownTypesBehavior.Apply(factory.Endpoint);
                 IControlManager channel = factory.CreateChannel();
                 T result = call(channel);
                 ((IClientChannel)channel).Close();
@@ -152,9 +154,15 @@ namespace MelmeLin.Client.Service.Tests
             }
         }
 
+        /// <summary>What the program printed, and the errors and warnings of its log.</summary>
         public string Output
         {
-            get { lock (m_Output) return m_Output.ToString(); }
+            get
+            {
+                string log = string.Join("\n", Directory.GetFiles(Path.Combine(Folder, "Logs")).SelectMany(File.ReadAllLines)
+                    .Where(l => l.Contains(" ERROR ") || l.Contains(" WARN ") || l.StartsWith("System.") || l.StartsWith("MelmeLin.")));
+                lock (m_Output) return m_Output + "\nLog:\n" + log;
+            }
         }
 
         public string[] ServerCalls

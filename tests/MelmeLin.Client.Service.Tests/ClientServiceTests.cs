@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
+using MelmeLin.Admin.Interfaces.Actions.WorkstationSync;
+using MelmeLin.Admin.Interfaces.Entities.EMS;
 using MelmeLin.Common;
 using MelmeLin.Transport;
 using SYRERIX.Common.Host;
@@ -13,40 +18,145 @@ namespace MelmeLin.Client.Service.Tests
     /// The client service (050 with 046, 047, 049, 051, 075 and 069's handlers) against the
     /// stand-in EAP server, each job through the control service the tray UI calls.
     /// </summary>
-    public class ClientServiceTests : IDisposable
+    public class ClientServiceTests
     {
-        private readonly ClientServiceProcess m_Service;
+        /// <summary>
+        /// The service with the server's data (this workstation, a profile, the steps of a
+        /// workstation sync) and short monitor periods; the monitors start 5 s after the service,
+        /// when the workstation has logged on through the control service as the tray UI does.
+        /// </summary>
+        private static ClientServiceProcess Service(params XElement[] syncSteps)
+        {
+            return Service(5, syncSteps);
+        }
 
-        public ClientServiceTests()
+        private static ClientServiceProcess Service(int monitorsStartAfter, params XElement[] syncSteps)
         {
             var data = new XElement("EapServerData",
                 new XElement("Workstation", new XAttribute("Name", Helpers.GetWorkStationFullName()), new XAttribute("AccountId", 7),
                     new XAttribute("ExternalId", "S-1-5-21-1000"), new XAttribute("AccountSystem", "LOCAL")),
-                new XElement("Profile", new XAttribute("Id", 1), new XAttribute("Code", "CLIENT_POLICY"), new XAttribute("Name", "Client policy"), new XAttribute("For", "Workstation")));
-            m_Service = new ClientServiceProcess(data, new Dictionary<string, string>
+                new XElement("Profile", new XAttribute("Id", 1), new XAttribute("Code", "CLIENT_POLICY"), new XAttribute("Name", "Client policy"), new XAttribute("For", "Workstation")),
+                new XElement("Action", new XAttribute("Type", "WorkstationSync"), syncSteps));
+            var settings = new Dictionary<string, string>();
+            foreach (string monitor in new[] { "Notification", "Profile", "Workstation", "Update" })
             {
-                { "Dispatcher.NotificationMonitorWaitTimeout", "1" },
-                { "Dispatcher.NotificationMonitorPartSize", "2" },
-                { "Dispatcher.ProfileMonitorWaitTimeout", "1" },
-                { "Dispatcher.WorkstationMonitorWaitTimeout", "3600" },
-                { "Dispatcher.UpdateMonitorWaitBeforeStart", "3600" }
-            });
+                settings["Dispatcher." + monitor + "MonitorWaitBeforeStart"] = monitorsStartAfter.ToString();
+                settings["Dispatcher." + monitor + "MonitorWaitTimeout"] = "1";
+            }
+            settings["Dispatcher.NotificationMonitorPartSize"] = "3";
+            settings["Dispatcher.ProfileMonitorScheduleInterval"] = "3600";
+            return new ClientServiceProcess(data, settings);
         }
 
-        public void Dispose()
+        private static XElement Step(string command, params XAttribute[] properties)
         {
-            m_Service.Dispose();
+            return new XElement("Step", new XElement("Command", new XAttribute("Type", command), properties));
+        }
+
+        private static void StartAuthenticated(ClientServiceProcess service)
+        {
+            service.Start();
+            Assert.Equal(EAuthState.Authenticated, service.Call(c => c.WorkstationAuthState()));
         }
 
         [Fact]
         public void StartsStopsAndReportsItsStatus()
         {
-            m_Service.Start();
-            Assert.Equal("Default", m_Service.Call(c => c.GetInstanceName()));
-            m_Service.Call(c => c.Stop());
-            Assert.Equal(EComponentStatus.cesInitialized, m_Service.Call(c => c.GetStatus()));
-            m_Service.Call(c => c.Start());
-            m_Service.Assert(() => m_Service.Call(c => c.GetStatus()) == EComponentStatus.cesStarted, "not started again");
+            using (var service = Service())
+            {
+                service.Start();
+                Assert.Equal("Default", service.Call(c => c.GetInstanceName()));
+                service.Call(c => c.Stop());
+                Assert.Equal(EComponentStatus.cesInitialized, service.Call(c => c.GetStatus()));
+                service.Call(c => c.Start());
+                service.Assert(() => service.Call(c => c.GetStatus()) == EComponentStatus.cesStarted, "not started again");
+            }
+        }
+
+        [Fact]
+        public void AuthenticatesTheWorkstationOnceTheServerIsUp()
+        {
+            // The monitors stay idle: their failed calls would turn the proxy to Windows logon,
+            // which the stand-in server refuses.
+            using (var service = Service(60))
+            {
+                service.StopServer();
+                service.Start();
+                Assert.Equal(EAuthState.NotAuthenticated, service.Call(c => c.WorkstationAuthState()));
+                Assert.Null(service.Call(c => c.GetWorkstationAccountId()));
+
+                service.StartServer();
+                Assert.Equal(EAuthState.Authenticated, service.Call(c => c.WorkstationAuthState()));
+                Assert.Equal(7, service.Call(c => c.GetWorkstationAccountId()));
+            }
+        }
+
+        [Fact]
+        public void QueuesPersistsAndSendsNotificationsInBatches()
+        {
+            using (var service = Service())
+            {
+                StartAuthenticated(service);
+                string[] sent = { "first", "second", "third" };
+                service.Call(c => c.AddNotifications(sent.Select(d => new Notification { EventCategotyCode = EventCategoriesMap.CLIENT_UI, Description = d }).ToArray()));
+                // Kept in the store file until the server has them (batches of 3: the service's
+                // start notification and two of these, then the third).
+                string store = Directory.GetFiles(Path.Combine(service.Folder, "data"), "NotificationStore.xml", SearchOption.AllDirectories).Single();
+                Assert.Contains("third", File.ReadAllText(store));
+                service.Assert(() => sent.All(d => service.Server.Notifications.Any(n => n.Description == d)), "not sent");
+                Assert.Contains(service.Server.Notifications, n => n.EventCategotyCode == EventCategoriesMap.CLIENT_SERVICE);
+                service.Assert(() => !File.ReadAllText(store).Contains("third"), "not removed");
+            }
+        }
+
+        [Fact]
+        public void DownloadsTheWorkstationProfiles()
+        {
+            using (var service = Service())
+            {
+                StartAuthenticated(service);
+                service.Assert(() => service.Call(c => c.GetWorkstationProfiles()).Select(p => p.Code).SequenceEqual(new[] { "CLIENT_POLICY" }), "no profiles");
+            }
+        }
+
+        [Fact]
+        public void SynchronizesTheWorkstationThroughTheHandlersOfEachCommand()
+        {
+            using (var service = Service(
+                Step("EnumCertificateObjectsCommand", new XAttribute("Stores", (int)CertificateObjectStore.Machine)),
+                Step("EnumCryptoDeviceObjectsCommand")))
+            {
+                StartAuthenticated(service);
+                service.Assert(() => service.ServerCalls.Any(c => c.EndsWith("FinishAction WorkstationSync")), "no sync");
+                string[] calls = service.ServerCalls;
+                Assert.Contains(calls, c => c.EndsWith("Results EnumCertificateObjectsCommandResult"));
+                Assert.Contains(calls, c => c.EndsWith("Results EnumCryptoDeviceObjectsCommandResult"));
+            }
+        }
+
+        [Fact]
+        public void RelaysAWorkstationCommandToTheUserSessionAndTakesItsResult()
+        {
+            // The service waits for the user's agent up to 2 minutes; its answer ends the wait.
+            using (var service = Service(Step("ReadCertificateObjectsCommand", new XAttribute("Store", (int)CertificateObjectStore.User),
+                new XAttribute("UserName", "alice"), new XAttribute("SyncUserCertificatesAgentWaitTimeout", 2))))
+            {
+                StartAuthenticated(service);
+                WorkstationCommand command = null;
+                Guid correlationId = Guid.Empty;
+                service.Assert(() => (command = service.Call(c => c.GetWorkstationCommand("alice", out correlationId))) != null, "no command");
+                Assert.Null(service.Call(c => c.GetWorkstationCommand("bob", out _)));
+                Assert.Equal("alice", ((ReadCertificateObjectsCommand)command).UserName);
+
+                DateTime answered = DateTime.Now;
+                service.Call(c => c.SendWorkstationCommandResult(new ReadCertificateObjectsCommandResult
+                {
+                    UserName = "alice",
+                    InstalledCertificateObjectContents = new List<InstalledCertificateObjectContent>()
+                }, correlationId));
+                service.Assert(() => service.ServerCalls.Any(c => c.EndsWith("Results ReadCertificateObjectsCommandResult")), "no result");
+                Assert.True(DateTime.Now - answered < TimeSpan.FromSeconds(30));
+            }
         }
     }
 }
