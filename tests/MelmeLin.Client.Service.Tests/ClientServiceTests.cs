@@ -103,8 +103,8 @@ namespace MelmeLin.Client.Service.Tests
                 // start notification and two of these, then the third).
                 string store = Directory.GetFiles(Path.Combine(service.Folder, "data"), "NotificationStore.xml", SearchOption.AllDirectories).Single();
                 Assert.Contains("third", File.ReadAllText(store));
-                service.Assert(() => sent.All(d => service.Server.Notifications.Any(n => n.Description == d)), "not sent");
-                Assert.Contains(service.Server.Notifications, n => n.EventCategotyCode == EventCategoriesMap.CLIENT_SERVICE);
+                service.Assert(() => sent.All(d => service.Server.Notifications.Any(n => n.Description == d))
+                    && service.Server.Notifications.Any(n => n.EventCategotyCode == EventCategoriesMap.CLIENT_SERVICE), "not sent");
                 service.Assert(() => !File.ReadAllText(store).Contains("third"), "not removed");
             }
         }
