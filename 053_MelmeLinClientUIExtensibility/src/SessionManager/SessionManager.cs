@@ -40,7 +40,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
         /// <summary>
         /// Текущая сессия (открыта ли, закрыта и т.д.)
         /// </summary>
-        private ESessionState _session;
+        private ESessionState _session = ESessionState.Closed;
         
         /// <summary>
         /// Информация о последнем состоянии Connectivity layer

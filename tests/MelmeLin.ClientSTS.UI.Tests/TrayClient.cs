@@ -1,0 +1,173 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using EAPEngine;
+using MelmeLin.Client.UI;
+using MelmeLin.Common;
+
+namespace MelmeLin.ClientSTS.UI.Tests
+{
+    /// <summary>
+    /// The tray client as a user starts it: the stand-in EAP server at the client's default
+    /// addresses (with this workstation registered), the client service (050) as its own process
+    /// from this folder, and the program itself (MelmeLin.ClientSTS.UI.exe instance=..., with its
+    /// .exe.config) in an application domain of this process on its own STA thread. The jobs
+    /// below run in that domain, on the form's thread.
+    /// </summary>
+    public sealed class TrayClient : IDisposable
+    {
+        public readonly EapServer Server;
+        public readonly string Instance = "Test" + Guid.NewGuid().ToString("N");
+        private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+        private readonly string m_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "trayui-" + Guid.NewGuid().ToString("N"))).FullName;
+        private readonly Process m_Service;
+        private readonly AppDomain m_Program;
+        private readonly Thread m_Thread;
+
+        /// <summary>What the stand-in server writes (its refusals).</summary>
+        public static readonly StringWriter ServerOutput = new StringWriter();
+
+        public TrayClient()
+        {
+            Console.SetOut(ServerOutput);
+            XElement data = XElement.Load(Path.Combine(Dir, "EAPEngine.data.xml"));
+            data.Add(new XElement("Workstation", new XAttribute("Name", Helpers.GetWorkStationFullName()), new XAttribute("AccountId", 7),
+                new XAttribute("ExternalId", "S-1-5-21-1000"), new XAttribute("AccountSystem", "LOCAL")));
+            data.Save(Path.Combine(m_Folder, "data.xml"));
+            Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
+
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
+            {
+                UseShellExecute = false,
+                WorkingDirectory = m_Folder,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            info.EnvironmentVariables["ALLUSERSPROFILE"] = m_Folder;
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Folder, "registry");
+            m_Service = Process.Start(info);
+            m_Service.BeginOutputReadLine();
+            m_Service.BeginErrorReadLine();
+
+            // The program's own config, checking the connections every 3 s instead of 5 min.
+            XDocument config = XDocument.Load(Path.Combine(Dir, "MelmeLin.ClientSTS.UI.exe.config"));
+            config.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "AutoRefreshInterval"), new XAttribute("value", "3000")));
+            config.Save(Path.Combine(m_Folder, "ui.config"));
+            m_Program = AppDomain.CreateDomain("MelmeLin.ClientSTS.UI", null, new AppDomainSetup { ApplicationBase = Dir, ConfigurationFile = Path.Combine(m_Folder, "ui.config") });
+            m_Thread = new Thread(() =>
+            {
+                try
+                {
+                    m_Program.ExecuteAssembly(Path.Combine(Dir, "MelmeLin.ClientSTS.UI.exe"), new[] { "instance=" + Instance });
+                }
+                catch (DllNotFoundException)
+                {
+                    // At the end Main asks kernel32 (absent here) for its own process handle.
+                }
+            });
+            m_Thread.SetApartmentState(ApartmentState.STA);
+            m_Thread.Start();
+            try
+            {
+                WaitFor(() => Run<bool>(() => Form != null && Form.IsHandleCreated), "the main form did not start");
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>Runs the job in the program's domain (it must be a static lambda: no captured state).</summary>
+        public T Run<T>(Func<T> job, string argument = null)
+        {
+            m_Program.SetData("Argument", argument);
+            m_Program.SetData("Job", job);
+            m_Program.DoCallBack(RunJob);
+            return (T)m_Program.GetData("Result");
+        }
+
+        private static void RunJob()
+        {
+            var job = (Delegate)AppDomain.CurrentDomain.GetData("Job");
+            AppDomain.CurrentDomain.SetData("Result", job.DynamicInvoke());
+        }
+
+        // In the program's domain:
+
+        public static string Argument
+        {
+            get { return (string)AppDomain.CurrentDomain.GetData("Argument"); }
+        }
+
+        public static MainForm Form
+        {
+            get { return Application.OpenForms.OfType<MainForm>().FirstOrDefault(); }
+        }
+
+        /// <summary>A control or field of the form (its designer names), read on its thread.</summary>
+        public static T OnForm<T>(Func<T> read)
+        {
+            return (T)Form.Invoke(read);
+        }
+
+        public static T Field<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+        }
+
+        /// <summary>Runs one of the form's handlers as a click does (not waiting for the dialogs it opens).</summary>
+        public static bool Click(string handler)
+        {
+            MethodInfo method = typeof(MainForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance);
+            Form.BeginInvoke(new Action(() => method.Invoke(Form, new object[] { Form, EventArgs.Empty })));
+            return true;
+        }
+
+        /// <summary>Waits for a shown dialog of the program and answers it on its thread.</summary>
+        public static bool Answer<TForm>(Func<TForm, bool> isIt, Action<TForm> answer) where TForm : Form
+        {
+            TForm dialog = null;
+            WaitFor(() => (dialog = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible && isIt(f))) != null, "no " + typeof(TForm).Name);
+            dialog.Invoke(new Action(() => answer(dialog)));
+            return true;
+        }
+
+        public static void WaitFor(Func<bool> condition, string message)
+        {
+            DateTime end = DateTime.Now.AddSeconds(90);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException(message + "\n" + ServerOutput);
+                Thread.Sleep(300);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Run(() => Form != null))
+                Run(() => Click("toolStripMenuItemQuit_Click"));
+            m_Thread.Join(TimeSpan.FromSeconds(30));
+            if (!m_Service.HasExited)
+            {
+                Process.Start("kill", "-TERM " + m_Service.Id).WaitForExit();
+                if (!m_Service.WaitForExit(30000))
+                    m_Service.Kill();
+            }
+            Server.Dispose();
+            try
+            {
+                Directory.Delete(m_Folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
