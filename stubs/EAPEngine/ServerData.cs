@@ -72,7 +72,10 @@ namespace EAPEngine
         public Profile[] Profiles(string kind)
         {
             return m_Root.Elements("Profile").Where(p => (string)p.Attribute("For") == kind)
-                .Select(p => new Profile { Id = (int)p.Attribute("Id"), Code = (string)p.Attribute("Code"), Name = (string)p.Attribute("Name"), ValuesObj = new ProfileValue[0] })
+                .Select(p => new Profile { Id = (int)p.Attribute("Id"), Code = (string)p.Attribute("Code"), Name = (string)p.Attribute("Name"),
+                    // <Value Code=".." Type="Int32|Boolean|DateTime|String">value</Value>
+                    ValuesObj = p.Elements("Value").Select(v => new ProfileValue { Code = (string)v.Attribute("Code"),
+                        Value = Convert.ChangeType(v.Value, Type.GetType("System." + ((string)v.Attribute("Type") ?? "String")), System.Globalization.CultureInfo.InvariantCulture) }).ToArray() })
                 .ToArray();
         }
 

@@ -7,7 +7,9 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using MelmeLin.Admin.Interfaces.Actions.WorkstationSync;
 using MelmeLin.Admin.Interfaces.Entities.EMS;
+using MelmeLin.Client.Interfaces;
 using MelmeLin.Common;
+using MelmeLin.Common.Updater;
 using MelmeLin.Transport;
 using SYRERIX.Common.Host;
 using Xunit;
@@ -27,15 +29,15 @@ namespace MelmeLin.Client.Service.Tests
         /// </summary>
         private static ClientServiceProcess Service(params XElement[] syncSteps)
         {
-            return Service(5, syncSteps);
+            return Service(5, new XElement[0], syncSteps);
         }
 
-        private static ClientServiceProcess Service(int monitorsStartAfter, params XElement[] syncSteps)
+        private static ClientServiceProcess Service(int monitorsStartAfter, XElement[] profileValues, params XElement[] syncSteps)
         {
             var data = new XElement("EapServerData",
                 new XElement("Workstation", new XAttribute("Name", Helpers.GetWorkStationFullName()), new XAttribute("AccountId", 7),
                     new XAttribute("ExternalId", "S-1-5-21-1000"), new XAttribute("AccountSystem", "LOCAL")),
-                new XElement("Profile", new XAttribute("Id", 1), new XAttribute("Code", "CLIENT_POLICY"), new XAttribute("Name", "Client policy"), new XAttribute("For", "Workstation")),
+                new XElement("Profile", new XAttribute("Id", 1), new XAttribute("Code", "CLIENT_POLICY"), new XAttribute("Name", "Client policy"), new XAttribute("For", "Workstation"), profileValues),
                 new XElement("Action", new XAttribute("Type", "WorkstationSync"), syncSteps));
             var settings = new Dictionary<string, string>();
             foreach (string monitor in new[] { "Notification", "Profile", "Workstation", "Update" })
@@ -43,6 +45,9 @@ namespace MelmeLin.Client.Service.Tests
                 settings["Dispatcher." + monitor + "MonitorWaitBeforeStart"] = monitorsStartAfter.ToString();
                 settings["Dispatcher." + monitor + "MonitorWaitTimeout"] = "1";
             }
+            // A manual update check is not followed by a scheduled pass (which drops its result
+            // when the profile schedules none) before the test reads it.
+            settings["Dispatcher.UpdateMonitorWaitTimeout"] = "60";
             settings["Dispatcher.NotificationMonitorPartSize"] = "3";
             settings["Dispatcher.ProfileMonitorScheduleInterval"] = "3600";
             return new ClientServiceProcess(data, settings);
@@ -78,7 +83,7 @@ namespace MelmeLin.Client.Service.Tests
         {
             // The monitors stay idle: their failed calls would turn the proxy to Windows logon,
             // which the stand-in server refuses.
-            using (var service = Service(60))
+            using (var service = Service(60, new XElement[0]))
             {
                 service.StopServer();
                 service.Start();
@@ -157,6 +162,34 @@ namespace MelmeLin.Client.Service.Tests
                 service.Assert(() => service.ServerCalls.Any(c => c.EndsWith("Results ReadCertificateObjectsCommandResult")), "no result");
                 Assert.True(DateTime.Now - answered < TimeSpan.FromSeconds(30));
             }
+        }
+
+        [Fact]
+        public void DownloadsTheUpdateOfTheProfileAndRefusesAPackageWithAnotherCheckSum()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "packages-" + Guid.NewGuid().ToString("N"))).FullName;
+            string bad = Directory.CreateDirectory(Path.Combine(dir, "bad")).FullName, good = Directory.CreateDirectory(Path.Combine(dir, "good")).FullName;
+            File.WriteAllText(Path.Combine(bad, "client.msi"), "tampered");
+            File.WriteAllText(Path.Combine(good, "client.msi"), "package");
+            string checkSum = Helpers.CalculateCheckSum(Path.Combine(good, "client.msi"));
+            var packages = new PackageLocations(new[] { bad, good }.Select(p => new PackageLocation
+                { Path = p, Package_X64 = "client.msi", Package_X86 = "client.msi", CheckSum_X64 = checkSum, CheckSum_X86 = checkSum }));
+            using (var service = Service(5, new[]
+            {
+                new XElement("Value", new XAttribute("Code", "EnableClientUpdate"), new XAttribute("Type", "Boolean"), "true"),
+                new XElement("Value", new XAttribute("Code", "BinaryVersion"), "99.0.0.0"),
+                new XElement("Value", new XAttribute("Code", "Packages"), SerializationHelpers.Serialize(packages))
+            }))
+            {
+                StartAuthenticated(service);
+                UpdateInfo info = null;
+                service.Call(c => c.CheckUpdates());
+                service.Assert(() => (info = service.Call(c => c.GetUpdateInfo())) != null && info.UpdateRequired, "no update");
+                Assert.Equal("99.0.0.0", info.Version);
+                Assert.Equal("package", File.ReadAllText(info.Package));
+                File.Delete(info.Package);
+            }
+            Directory.Delete(dir, true);
         }
     }
 }
