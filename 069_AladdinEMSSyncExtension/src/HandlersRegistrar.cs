@@ -56,13 +56,11 @@ namespace Aladdin.EMS.SyncExtension
                 (ITokenCommandHandler)new EnumCertHandler(),
                 new ContainerControlledLifetimeManager());
 
-#if CRYPTOCORE
             //Генерация ключевой пары
             extensionManager.RegisterInstance(
                 typeof(GenerateKeyPairHandler).FullName,
                 (ITokenCommandHandler)new GenerateKeyPairHandler(),
                 new ContainerControlledLifetimeManager());
-#endif
 
             // Restores a certificate from backup. The matching message says a certificate must be
             // present after the key container is restored.

@@ -1389,6 +1389,15 @@ namespace MelmeLin.Common.UI.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to PinDialog_EmptyCurrentUserPIN.
+        /// </summary>
+        public static string PinDialog_EmptyCurrentUserPIN {
+            get {
+                return ResourceManager.GetString("PinDialog_EmptyCurrentUserPIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to PinDialog_DSPIN.
         /// </summary>
         public static string PinDialog_DSPIN {

@@ -80,20 +80,20 @@ namespace Aladdin.EMS.SyncExtension.CommandHandlers
                                     var dsPolicy = tokenApplet.GetDsPinPolicy();
 
                                     var pinMessages = new PinDlgMessages();
-                                    pinMessages.Caption = EAP.Common.UI.Localization.Messages.PinDialog_SetDSPIN_Title;
-                                    pinMessages.PinText = EAP.Common.UI.Localization.Messages.PinDialog_DSPIN;
-                                    pinMessages.PinConfirmText = EAP.Common.UI.Localization.Messages.PinDialog_PinConfirmText;
-                                    pinMessages.PinRequirementsFormat = EAP.Common.UI.Localization.Messages.PinDialog_SetQualityRules_Requirements;
-                                    pinMessages.PinRequirementsDefault = EAP.Common.UI.Localization.Messages.PinDialog_SetQualityRules_DefinedByToken;
-                                    pinMessages.PinReconfirm = EAP.Common.UI.Localization.Messages.WIZ_PIN_RECONFIRM;
-                                    pinMessages.IncorrectPin = EAP.Common.UI.Localization.Messages.PinDialog_IncorrectDSPIN;
+                                    pinMessages.Caption = MelmeLin.Common.UI.Localization.Messages.PinDialog_SetDSPIN_Title;
+                                    pinMessages.PinText = MelmeLin.Common.UI.Localization.Messages.PinDialog_DSPIN;
+                                    pinMessages.PinConfirmText = MelmeLin.Common.UI.Localization.Messages.PinDialog_PinConfirmText;
+                                    pinMessages.PinRequirementsFormat = MelmeLin.Common.UI.Localization.Messages.PinDialog_SetQualityRules_Requirements;
+                                    pinMessages.PinRequirementsDefault = MelmeLin.Common.UI.Localization.Messages.PinDialog_SetQualityRules_DefinedByToken;
+                                    pinMessages.PinReconfirm = MelmeLin.Common.UI.Localization.Messages.WIZ_PIN_RECONFIRM;
+                                    pinMessages.IncorrectPin = MelmeLin.Common.UI.Localization.Messages.PinDialog_IncorrectDSPIN;
 
                                     var currentPinDescriptors = new List<CurrentPinDescriptor>()
                                     {
                                         new CurrentPinDescriptor()
                                         {
-                                            Text = EAP.Common.UI.Localization.Messages.PinDialog_UserPIN,
-                                            EmptyValueMessage = EAP.Common.UI.Localization.Messages.PinDialog_EmptyCurrentUserPIN,
+                                            Text = MelmeLin.Common.UI.Localization.Messages.PinDialog_UserPIN,
+                                            EmptyValueMessage = MelmeLin.Common.UI.Localization.Messages.PinDialog_EmptyCurrentUserPIN,
                                         }
                                     };
 
@@ -109,7 +109,7 @@ namespace Aladdin.EMS.SyncExtension.CommandHandlers
                                         dlg.Text = Aladdin.EMS.SyncExtension.Localization.Messages.GenKeyPair_DSPINSetting;
                                         // Only an OK result records the applet name; that name is
                                         // what drives IsDsPinWasSet in the returned result.
-                                        if (dlg.ShowDialog(context.WindowHandle) == DialogResult.OK) {
+                                        if (dlg.ShowDialog((IWin32Window)context.WindowHandle) == DialogResult.OK) {
                                             dsPinAppletName = tokenApplet.DisplayName;
                                         } else {
                                             // Cancelling surfaces as an EAPException, which the
