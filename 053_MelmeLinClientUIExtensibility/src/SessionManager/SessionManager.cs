@@ -140,6 +140,7 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
             : base(settings.Timeout)
         {
             _settings = settings;
+            _credentialSelector = new CredentialSelectorDialog();
 
             // The configuration flags and delays are read once here. Later config changes are not
             // seen until a new SessionManager is built.
