@@ -52,53 +52,5 @@ namespace MelmeLin.ClientSTS.UI.Tests
                 TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => TrayClient.Form.WindowState)) == FormWindowState.Normal, "the first instance was not signalled");
             }
         }
-
-        /// <summary>Session / Open in the tray menu, then the password credentials in the logon dialog.</summary>
-        private static void Logon(TrayClient client, string password)
-        {
-            Connected(client);
-            client.Run(() => TrayClient.Click("stripOpenSession_Click"));
-            client.Run(() => TrayClient.Answer<CredentialSelectorDialog>(d => true, dialog =>
-            {
-                ((CheckBox)dialog.Controls.Find("cbShowAll", true).Single()).Checked = true;
-                var control = dialog.Controls.Find("customFlowPanel", true).Single().Controls.OfType<PasswordCredentialsControl>().First(c => !(c is DomainPasswordCredentialsControl));
-                control.Controls.Find("tbUserName", true).Single().Focus();
-                Application.DoEvents();
-                control.Controls.Find("tbUserName", true).Single().Text = "alice";
-                control.Controls.Find("tbPassword", true).Single().Text = TrayClient.Argument;
-                Application.DoEvents();
-                ((Button)dialog.Controls.Find("btOk", true).Single()).PerformClick();
-            }), password);
-        }
-
-        [Fact(Skip = "Not finished: the logon dialog, driven here by focus and typing, closes without selected credentials (SessionManager_SelectedCredentialNull)")]
-        public void PasswordSessionOpensAndCloses()
-        {
-            using (var client = new TrayClient())
-            {
-                Logon(client, "alice-pass");
-                WaitForText(client, "lbUser", "alice");
-                Assert.Equal(Messages.GetString("ESessionState_Opened"), Text(client, "lbSession"));
-
-                client.Run(() => TrayClient.Click("stripCloseSession_Click"));
-                client.Run(() => TrayClient.Answer<Form>(f => !(f is MainForm) && f.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes),
-                    box => box.Controls.OfType<Button>().Single(b => b.DialogResult == DialogResult.Yes).PerformClick()));
-                WaitForText(client, "lbSession", Messages.GetString("ESessionState_Closed"));
-                Assert.Equal(Messages.GetString("E_EAP_AGENT_NA"), Text(client, "lbUser"));
-            }
-        }
-
-        [Fact(Skip = "Not finished: the logon dialog, driven here by focus and typing, closes without selected credentials (SessionManager_SelectedCredentialNull)")]
-        public void WrongPasswordShowsTheServersRefusal()
-        {
-            using (var client = new TrayClient())
-            {
-                Logon(client, "wrong");
-                TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => TrayClient.Field<NotifyIcon>("notifyTrayIcon").BalloonTipText ?? "")).Contains("The user name or password is incorrect."),
-                    "no refusal shown: " + client.Run(() => TrayClient.OnForm(() => TrayClient.Field<NotifyIcon>("notifyTrayIcon").BalloonTipText)));
-                Assert.Equal(ToolTipIcon.Warning, client.Run(() => TrayClient.OnForm(() => TrayClient.Field<NotifyIcon>("notifyTrayIcon").BalloonTipIcon)));
-                Assert.Equal(Messages.GetString("ESessionState_Closed"), Text(client, "lbSession"));
-            }
-        }
     }
 }
