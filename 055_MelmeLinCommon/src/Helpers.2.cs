@@ -168,13 +168,13 @@ namespace MelmeLin.Common
         }
 
         /// <summary>
-        /// Runs the action on the control's thread without waiting, or here when the control has no
-        /// window yet.
+        /// Runs the action on the control's thread and waits for it (its callers read what it sets
+        /// and catch what it throws), or here when the control has no window yet.
         /// </summary>
         public static void InvokeAsync(Control control, Action action)
         {
             if (control != null && control.IsHandleCreated && !control.IsDisposed)
-                control.BeginInvoke(action);
+                control.Invoke(action);
             else
                 action();
         }

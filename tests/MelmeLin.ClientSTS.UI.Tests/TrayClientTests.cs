@@ -52,5 +52,34 @@ namespace MelmeLin.ClientSTS.UI.Tests
                 TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => TrayClient.Form.WindowState)) == FormWindowState.Normal, "the first instance was not signalled");
             }
         }
+
+        /// <summary>Session / Open in the tray menu, then the password credentials in the logon dialog.</summary>
+        private static void Logon(TrayClient client, string password)
+        {
+            Connected(client);
+            client.Run(() => TrayClient.Click("stripOpenSession_Click"));
+            client.Run(() => TrayClient.Answer<CredentialSelectorDialog>(d => true, dialog =>
+            {
+                ((CheckBox)dialog.Controls.Find("cbShowAll", true).Single()).Checked = true;
+                var control = dialog.Controls.Find("customFlowPanel", true).Single().Controls.OfType<PasswordCredentialsControl>().First(c => !(c is DomainPasswordCredentialsControl));
+                control.Controls.Find("tbUserName", true).Single().Focus();
+                Application.DoEvents();
+                control.Controls.Find("tbUserName", true).Single().Text = "alice";
+                control.Controls.Find("tbPassword", true).Single().Text = TrayClient.Argument;
+                Application.DoEvents();
+                ((Button)dialog.Controls.Find("btOk", true).Single()).PerformClick();
+            }), password);
+        }
+
+        [Fact]
+        public void PasswordSessionOpens()
+        {
+            using (var client = new TrayClient())
+            {
+                Logon(client, "alice-pass");
+                WaitForText(client, "lbUser", "alice");
+                Assert.Equal(Messages.GetString("ESessionState_Opened"), Text(client, "lbSession"));
+            }
+        }
     }
 }
