@@ -21,19 +21,19 @@ namespace MelmeLin.ClientSTS.UI.Tests
     /// </summary>
     public class TrayClientTests
     {
-        private static readonly ResourceManager Messages = new ResourceManager("MelmeLin.Client.UI.Localization.Messages", typeof(MainForm).Assembly);
+        internal static readonly ResourceManager Messages = new ResourceManager("MelmeLin.Client.UI.Localization.Messages", typeof(MainForm).Assembly);
 
-        private static string Text(TrayClient client, string label)
+        internal static string Text(TrayClient client, string label)
         {
             return client.Run(() => TrayClient.OnForm(() => TrayClient.Field<Control>(TrayClient.Argument).Text), label);
         }
 
-        private static void WaitForText(TrayClient client, string label, string text)
+        internal static void WaitForText(TrayClient client, string label, string text)
         {
             TrayClient.WaitFor(() => Text(client, label) == text, label + " does not show " + text + " but " + Text(client, label));
         }
 
-        private static void Connected(TrayClient client)
+        internal static void Connected(TrayClient client)
         {
             WaitForText(client, "lbServerConnected", Messages.GetString("E_EAP_AGENT_SERVER_CONNECTION_HAVE"));
             WaitForText(client, "lbClientServiceStatus", Messages.GetString("EComponentStatus_Running"));
@@ -54,7 +54,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         }
 
         /// <summary>Session / Open in the tray menu, then the password credentials in the logon dialog.</summary>
-        private static void Logon(TrayClient client, string password)
+        internal static void Logon(TrayClient client, string password)
         {
             Connected(client);
             client.Run(() => TrayClient.Click("stripOpenSession_Click"));
