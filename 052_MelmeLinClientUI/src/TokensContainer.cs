@@ -6,7 +6,8 @@ using MelmeLin.Client.UI.Extensibility;
 namespace MelmeLin.Client.UI
 {
     /// <summary>
-    /// Вкладка токенов: карточки токенов (TokenControl) и строка ошибки/сообщения над ними
+    /// Вкладка токенов: карточки токенов (TokenControl) с действиями из расширения меню токена и
+    /// строка ошибки/сообщения над ними
     /// </summary>
     public class TokensContainer : UserControl
     {
@@ -74,6 +75,13 @@ namespace MelmeLin.Client.UI
                     panelTokens.Controls.Add(control);
                 }
                 control.AssignToken(token);
+                // Действия карточки (ссылки и контекстное меню) даёт расширение меню токена (067)
+                var menu = Proxy.ExtensionManager.GetExtension<IClientSTSUiTokenControlMenuExtension>();
+                if (menu != null)
+                {
+                    menu.Initialize(CurrentContext.EventDispatcher.AddCommand);
+                    control.CreateContextMenu(menu.MenuItems(token, CurrentContext.EventDispatcher.GetClientSettings()));
+                }
             }
         }
     }

@@ -212,7 +212,9 @@ namespace MelmeLin.Common
                 Delegate subscriber = d;
                 Action call = () => ActionSyncAndSafe(() => subscriber.DynamicInvoke(sender, args));
                 var target = subscriber.Target as ISynchronizeInvoke;
-                if (target != null && target.InvokeRequired)
+                // A control without a window (a closed dialog) is called here, as .NET's
+                // InvokeRequired answers for it (Mono's answers by the creating thread and throws).
+                if (target != null && target.InvokeRequired && !(target is Control && !((Control)target).IsHandleCreated))
                 {
                     if (async)
                         target.BeginInvoke(call, null);

@@ -59,13 +59,20 @@ namespace EAPEngine
                 GlobalId = (string)token.Attribute("GlobalId"),
                 TokenModelId = (int)token.Attribute("TokenModelId"),
                 UserId = (int?)token.Attribute("User"),
-                Label = (string)token.Attribute("Label")
+                Label = (string)token.Attribute("Label"),
+                // The client names a server token's card by its model (TokenControl.BuildControlKey).
+                TokenModel = token.Document.Root.Elements("TokenModel").Where(m => (string)m.Attribute("Id") == (string)token.Attribute("TokenModelId")).Select(ToTokenModel).FirstOrDefault()
             };
+        }
+
+        private static TokenModel ToTokenModel(XElement m)
+        {
+            return new TokenModel { Id = (int)m.Attribute("Id"), Name = (string)m.Attribute("Name"), Description = (string)m.Attribute("Name") };
         }
 
         public TokenModel[] TokenModels()
         {
-            return m_Root.Elements("TokenModel").Select(m => new TokenModel { Id = (int)m.Attribute("Id"), Name = (string)m.Attribute("Name") }).ToArray();
+            return m_Root.Elements("TokenModel").Select(ToTokenModel).ToArray();
         }
 
         /// <summary>Profiles of one kind (User or Workstation).</summary>
