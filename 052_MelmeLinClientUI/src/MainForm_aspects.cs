@@ -76,9 +76,10 @@ namespace MelmeLin.Client.UI
 			lbUser.Text = Messages.E_EAP_AGENT_NA;
 			lblAuthType.Text = Messages.E_EAP_AGENT_NA;
 			lbStationAuthState.Text = Messages.E_EAP_AGENT_NA;
+			// The format holds four parts ({0}{1}{2}{3}); the last two stay empty.
 			TrayToolTip = string.Format(Messages.E_EAP_AGENT_TOOLTIPSTATE_FORMAT,
 			                            Messages.E_EAP_AGENT_UNKNOWN,
-			                            Messages.E_EAP_AGENT_UNKNOWN);
+			                            Messages.E_EAP_AGENT_UNKNOWN, string.Empty, string.Empty);
 			llOpenCloseSession.Enabled = false;
 		}
 

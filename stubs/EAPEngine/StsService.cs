@@ -54,7 +54,7 @@ namespace EAPEngine
                     string name = userNameToken == null ? null : (string)userNameToken.Element(wsse + "Username");
                     XElement user = m_Server.Data.FindUser(u => (string)u.Attribute("AccountName") == name);
                     if (user == null || (string)user.Attribute("Password") != (string)userNameToken.Element(wsse + "Password"))
-                        throw Refuse("The user name or password is incorrect.");
+                        return Refuse(message, "The user name or password is incorrect.");
                     account = new Account(user, false);
                     break;
                 case "Token":
@@ -65,7 +65,7 @@ namespace EAPEngine
                         rst.Properties.TryGetValue(JmsAuthInfo.JmsClientWorkstationFullName, out workstationName);
                         XElement workstation = m_Server.Data.FindWorkstation((string)workstationName);
                         if (workstation == null)
-                            throw Refuse(string.Format("Workstation '{0}' is not registered.", workstationName));
+                            return Refuse(message, string.Format("Workstation '{0}' is not registered.", workstationName));
                         account = new Account(workstation, true);
                         break;
                     }
@@ -74,7 +74,7 @@ namespace EAPEngine
                         return Reply(message, rstr);
                     break;
                 default:
-                    throw Refuse(string.Format("{0} authentication is not available on this server.", endpoint));
+                    return Refuse(message, string.Format("{0} authentication is not available on this server.", endpoint));
             }
 
             string tokenId = "_" + Guid.NewGuid().ToString("N");
@@ -158,10 +158,11 @@ namespace EAPEngine
                 return XElement.Load(reader);
         }
 
-        private static FaultException Refuse(string reason)
+        /// <summary>The refusal as a fault reply (Mono's dispatcher answers a thrown FaultException as an internal error).</summary>
+        private static Message Refuse(Message request, string reason)
         {
             Console.WriteLine("STS: refused: {0}", reason);
-            return new FaultException(new FaultReason(reason), new FaultCode("FailedAuthentication", WSTrust13Constants.NamespaceURI));
+            return Message.CreateMessage(request.Version, MessageFault.CreateFault(FaultCode.CreateSenderFaultCode("FailedAuthentication", WSTrust13Constants.NamespaceURI), new FaultReason(reason)), request.Headers.Action);
         }
 
         private static Message Reply(Message request, RequestSecurityTokenResponse rstr)

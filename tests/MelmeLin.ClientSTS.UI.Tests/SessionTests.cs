@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using MelmeLin.Client.UI.Extensibility;
@@ -28,6 +29,29 @@ namespace MelmeLin.ClientSTS.UI.Tests
                 AnswerMessageBox(client, "Yes");
                 TrayClient.WaitFor(() => client.Run(() => CurrentContext.SessionManager.Session == ESessionState.Closed), "the session did not close");
                 Assert.Equal(Messages.GetString("ESessionState_Closed"), Text(client, "lbSession"));
+            }
+        }
+
+        [Fact]
+        public void AWrongPasswordShowsTheServersRefusalAsTheLastError()
+        {
+            using (var client = new TrayClient())
+            {
+                Logon(client, "wrong");
+                TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => TrayClient.Field<Exception>("m_LastError") != null)), "no error");
+                Assert.Equal(ESessionState.Closed, client.Run(() => CurrentContext.SessionManager.Session));
+                client.Run(() => TrayClient.Click("ToolStripMenuItemLastError_Click"));
+                string shown = client.Run(() =>
+                {
+                    string text = null;
+                    TrayClient.Answer<Form>(f => f.GetType().Name == "ErrorMessageForm", box =>
+                    {
+                        text = string.Join("\n", box.Controls.OfType<Control>().Select(c => c.Text));
+                        ((Button)box.AcceptButton).PerformClick();
+                    });
+                    return text;
+                });
+                Assert.True(shown.Contains("The user name or password is incorrect."), shown);
             }
         }
     }

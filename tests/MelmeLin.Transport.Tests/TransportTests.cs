@@ -133,10 +133,11 @@ namespace MelmeLin.Transport.Tests
             AuthErrorEventArgs notAuthenticated = null;
             proxy.NotAuthenticated += (s, e) => notAuthenticated = e;
 
-            Assert.Throws<NotAuthenticateException>(() => proxy.Authenticate(EClientCredentialType.Password));
+            var refused = Assert.Throws<NotAuthenticateException>(() => proxy.Authenticate(EClientCredentialType.Password));
 
             Assert.False(proxy.IsAuthenticated);
-            Assert.Equal(EAuthErrorReason.InvalidCredential, notAuthenticated.Reason);
+            Assert.Equal("The user name or password is incorrect.", refused.InnerException.Message);
+            Assert.Null(notAuthenticated);
         }
 
         [Fact]

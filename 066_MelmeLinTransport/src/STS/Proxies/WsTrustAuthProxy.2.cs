@@ -21,10 +21,10 @@ namespace MelmeLin.Transport.STS.Proxies
             }
             catch (FaultException ex)
             {
-                // The STS answered and refused the credentials: subscribers learn of it, and the
-                // caller gets the proxy's own exception. Unreachable servers stay communication
-                // errors.
-                TurnOffAuthentication(ex, EAuthErrorReason.InvalidCredential);
+                // The STS answered and refused the credentials: the caller gets the proxy's own
+                // exception with the refusal inside. NotAuthenticated is not raised, as nothing was
+                // authenticated (053's handler reads the auth info of an opened session).
+                // Unreachable servers stay communication errors.
                 throw new NotAuthenticateException(Localization.Resource.NOT_AUTH_MESSAGE, ex);
             }
 
