@@ -59,17 +59,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
             config.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "AutoRefreshInterval"), new XAttribute("value", "3000")));
             config.Save(Path.Combine(m_Folder, "ui.config"));
             m_Program = AppDomain.CreateDomain("MelmeLin.ClientSTS.UI", null, new AppDomainSetup { ApplicationBase = Dir, ConfigurationFile = Path.Combine(m_Folder, "ui.config") });
-            m_Thread = new Thread(() =>
-            {
-                try
-                {
-                    m_Program.ExecuteAssembly(Path.Combine(Dir, "MelmeLin.ClientSTS.UI.exe"), new[] { "instance=" + Instance });
-                }
-                catch (DllNotFoundException)
-                {
-                    // At the end Main asks kernel32 (absent here) for its own process handle.
-                }
-            });
+            m_Thread = new Thread(() => m_Program.ExecuteAssembly(Path.Combine(Dir, "MelmeLin.ClientSTS.UI.exe"), new[] { "instance=" + Instance }));
             m_Thread.SetApartmentState(ApartmentState.STA);
             m_Thread.Start();
             try
