@@ -171,9 +171,9 @@ namespace Aladdin.EMS.Client.UI
             }
             else if (!token.IsCardReader)
             {
-                // Enrol, sync, block, loss and replace can only be enabled while the token is
-                // disconnected. A connected token still lists them, but greyed out.
-                if (token.ConnectedState == TokenClientState.Offline)
+                // Enrol, sync, block, loss and replace can only be enabled while the server is
+                // reached (DoCommand refuses them otherwise). Without it they are listed greyed out.
+                if (token.ConnectedState == TokenClientState.Online)
                 {
                     if (token.HasServerObject)
                     {
@@ -237,9 +237,7 @@ namespace Aladdin.EMS.Client.UI
                                         m_replace.Enabled = clientSettings.ClientProfileSettings.EnableReplace;
                                         m_sync.Enabled = true;
 
-                                        // This branch only runs for a disconnected token, so every
-                                        // applet item above was built disabled by its Connected
-                                        // check. This loop recomputes them without that check. The
+                                        // This loop recomputes the applet items above. The
                                         // rules are not the same as above: unlock by button also
                                         // needs EnablePhysicalUnlock, and the DS PIN item ignores
                                         // whether the DS PIN is already set.

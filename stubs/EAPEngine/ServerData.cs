@@ -60,6 +60,7 @@ namespace EAPEngine
                 TokenModelId = (int)token.Attribute("TokenModelId"),
                 UserId = (int?)token.Attribute("User"),
                 Label = (string)token.Attribute("Label"),
+                State = (TokenStateMask)Enum.Parse(typeof(TokenStateMask), (string)token.Attribute("State") ?? "Unknown"),
                 // The client names a server token's card by its model (TokenControl.BuildControlKey).
                 TokenModel = token.Document.Root.Elements("TokenModel").Where(m => (string)m.Attribute("Id") == (string)token.Attribute("TokenModelId")).Select(ToTokenModel).FirstOrDefault()
             };

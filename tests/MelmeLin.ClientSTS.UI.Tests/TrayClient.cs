@@ -32,12 +32,15 @@ namespace MelmeLin.ClientSTS.UI.Tests
         /// <summary>What the stand-in server writes (its refusals).</summary>
         public static readonly StringWriter ServerOutput = new StringWriter();
 
-        public TrayClient()
+        /// <param name="edit">Changes the stand-in server's data for one test.</param>
+        public TrayClient(Action<XElement> edit = null)
         {
             Console.SetOut(ServerOutput);
             XElement data = XElement.Load(Path.Combine(Dir, "EAPEngine.data.xml"));
             data.Add(new XElement("Workstation", new XAttribute("Name", Helpers.GetWorkStationFullName()), new XAttribute("AccountId", 7),
                 new XAttribute("ExternalId", "S-1-5-21-1000"), new XAttribute("AccountSystem", "LOCAL")));
+            if (edit != null)
+                edit(data);
             data.Save(Path.Combine(m_Folder, "data.xml"));
             Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
 
