@@ -113,7 +113,8 @@ namespace EAPEngine
 
         /// <summary>
         /// Keeps the notifications up to the first without an event category, which is refused
-        /// with the index of the last one kept.
+        /// with the index of the last one kept (0 also when the first is refused: the client
+        /// then drops that one).
         /// </summary>
         public void AddClientNotifications(Notification[] notifications)
         {
@@ -121,7 +122,7 @@ namespace EAPEngine
             for (int i = 0; i < notifications.Length; i++)
             {
                 if (string.IsNullOrEmpty(notifications[i].EventCategotyCode))
-                    throw new FaultException<EAPExceptionDetail>(new EAPExceptionDetail { Code = EAPException.E_EAP_ACCEPT_OPERATION_NOTIFICATION_ERROR, Message = "No event category", Arg = i - 1 },
+                    throw new FaultException<EAPExceptionDetail>(new EAPExceptionDetail { Code = EAPException.E_EAP_ACCEPT_OPERATION_NOTIFICATION_ERROR, Message = "No event category", Arg = Math.Max(i - 1, 0) },
                         new FaultReason("Notification without event category"));
                 lock (m_Server.Notifications)
                     m_Server.Notifications.Add(notifications[i]);

@@ -200,8 +200,8 @@ namespace MelmeLin.Transport.Tests
             var fault = Assert.Throws<FaultException<ClientSecurityExceptionDetail>>(() => proxy.GetWorkstationAccountId());
             Assert.Equal("E_EAP_ACCESS_DENIED", fault.Detail.Code);
             // Refused notifications come back with the index of the last one accepted.
-            proxy.AddClientNotifications(new[] { new Notification { EventCategotyCode = "A" }, new Notification() });
-            var refused = (FaultException<EAPExceptionDetail>)failed.Last();
+            var refused = Assert.Throws<FaultException<EAPExceptionDetail>>(() => proxy.AddClientNotifications(new[] { new Notification { EventCategotyCode = "A" }, new Notification() }));
+            Assert.IsType<FaultException<EAPExceptionDetail>>(failed.Last());
             Assert.Equal(EAPException.E_EAP_ACCEPT_OPERATION_NOTIFICATION_ERROR, refused.Detail.Code);
             Assert.Equal(0, refused.Detail.Arg);
         }

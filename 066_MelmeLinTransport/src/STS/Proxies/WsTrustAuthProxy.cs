@@ -232,8 +232,9 @@ namespace MelmeLin.Transport.STS.Proxies
             }
             catch (Exception exception)
             {
-                // Errors are reported through the InvokeFailed path rather than rethrown here.
+                // Reported through InvokeFailed and rethrown, as the overload with a result does.
                 InvokeMethodFailed(System.Reflection.MethodBase.GetCurrentMethod().Name, exception);
+                throw;
             }
         }
 
@@ -304,7 +305,6 @@ namespace MelmeLin.Transport.STS.Proxies
             {
                 InvokeMethodFailed(System.Reflection.MethodBase.GetCurrentMethod().Name, exception);
 
-                // Unlike the void overload, the error is rethrown after being reported.
                 throw;
             }
         }

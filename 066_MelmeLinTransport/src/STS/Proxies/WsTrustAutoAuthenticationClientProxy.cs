@@ -42,6 +42,7 @@ namespace MelmeLin.Transport.STS.Proxies
           {
             CurrentCredentialsType = EClientCredentialType.Token;
             AuthenticateIsNeed();
+            throw;
           }
         }
         else
@@ -55,6 +56,7 @@ namespace MelmeLin.Transport.STS.Proxies
           {
             CurrentCredentialsType = EClientCredentialType.Windows;
             AuthenticateIsNeed();
+            throw;
           }
         }
       }
