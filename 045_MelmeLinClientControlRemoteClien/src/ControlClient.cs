@@ -24,6 +24,9 @@ namespace MelmeLin.Client.ControlRemoteClient
 		{
 			// The control channel always starts with security enabled, whatever the url scheme.
 			InitByUrl(url, true);
+			// Mono's WCF takes no [ServiceKnownType]: the contract's known types (the commands of
+			// GetWorkstationCommand) go to its serializers, as the service's endpoint does.
+			OperationKnownTypesBehavior.Apply(m_factoryWrapper.FactoryEndpoint);
 			// Impersonation level lets the service act under the caller's Windows identity for the
 			// calls below.
 			Credential.Windows.AllowedImpersonationLevel = System.Security.Principal.TokenImpersonationLevel.Impersonation;

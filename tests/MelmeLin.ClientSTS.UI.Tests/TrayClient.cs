@@ -44,6 +44,12 @@ namespace MelmeLin.ClientSTS.UI.Tests
             data.Save(Path.Combine(m_Folder, "data.xml"));
             Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
 
+            // The service's monitors start after the program has logged the workstation on (it asks
+            // for the auth state first): a failed monitor call would turn the service to Windows
+            // logon, which the stand-in server refuses. Mono's registry (HKLM) holds the settings.
+            string settings = Directory.CreateDirectory(Path.Combine(m_Folder, "registry/LocalMachine/software/aladdin/enterprise application platform client/default/dispatcher")).FullName;
+            new XElement("values", new[] { "Notification", "Profile", "Workstation", "Update" }.Select(m => new XElement("value",
+                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "10"))).Save(Path.Combine(settings, "values.xml"));
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
             {
                 UseShellExecute = false,
