@@ -61,6 +61,7 @@ namespace EAPEngine
                 UserId = (int?)token.Attribute("User"),
                 Label = (string)token.Attribute("Label"),
                 State = (TokenStateMask)Enum.Parse(typeof(TokenStateMask), (string)token.Attribute("State") ?? "Unknown"),
+                Applets = token.Elements("Applet").Select(a => new Applet { Id = (int)a.Attribute("Id"), GlobalId = (string)a.Attribute("GlobalId"), Name = (string)a.Attribute("Name"), Label = (string)a.Attribute("Label") }).ToList(),
                 // The client names a server token's card by its model (TokenControl.BuildControlKey).
                 TokenModel = token.Document.Root.Elements("TokenModel").Where(m => (string)m.Attribute("Id") == (string)token.Attribute("TokenModelId")).Select(ToTokenModel).FirstOrDefault()
             };

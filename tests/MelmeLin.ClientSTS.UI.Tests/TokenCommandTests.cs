@@ -63,5 +63,31 @@ namespace MelmeLin.ClientSTS.UI.Tests
                 TrayClient.WaitFor(() => { lock (client.Server.Calls) return client.Server.Calls.Contains("alice: RevokeToken 10 Compromise"); }, "no revoke at the server");
             }
         }
+
+        /// <summary>
+        /// Changing the user PIN and the challenge-response unlock of an applet open a session on
+        /// the token itself (067 reads the PIN state and capabilities from it): with none attached,
+        /// the card of a server token lists both for the server's applet greyed out and links neither.
+        /// </summary>
+        [Fact]
+        public void TheServerTokensCardOffersNoPinChangeOrUnlockWithoutTheTokenAttached()
+        {
+            using (var client = new TrayClient(data =>
+            {
+                InUse(data);
+                data.Elements("Token").Single().Add(new XElement("Applet", new XAttribute("Id", 11), new XAttribute("GlobalId", "A1"), new XAttribute("Name", "PKI"), new XAttribute("Label", "alice")));
+            }))
+            {
+                TrayClientTests.Logon(client, "alice-pass");
+                TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => TrayClient.Field<TokensContainer>("tokensContainer").TokenControls.Count() == 1)), "no token card");
+                Assert.Equal("ControlMenuExtension_ChangeUserPINPattern:False:False,ControlMenuExtension_UnlockPattern:False:False,ControlMenuExtension_RevokeMsg:True:True", client.Run(() => TrayClient.OnForm(() =>
+                {
+                    var card = TrayClient.Field<TokensContainer>("tokensContainer").TokenControls.Single();
+                    var links = card.Controls.Find("panelActions", true).Single().Controls.OfType<LinkLabel>().Select(l => l.Text).ToArray();
+                    return string.Join(",", new[] { "ControlMenuExtension_ChangeUserPINPattern", "ControlMenuExtension_UnlockPattern", "ControlMenuExtension_RevokeMsg" }
+                        .Select(text => text + ":" + card.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text).Enabled + ":" + links.Contains(text)));
+                })));
+            }
+        }
     }
 }
