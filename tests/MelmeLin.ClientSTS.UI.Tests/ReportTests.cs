@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using MelmeLin.Admin.Interfaces.Entities.EMS;
+using MelmeLin.Client.UI.Extensibility;
+using Microsoft.Win32;
 using Xunit;
+using static MelmeLin.ClientSTS.UI.Tests.TrayClientTests;
 
 namespace MelmeLin.ClientSTS.UI.Tests
 {
@@ -28,6 +33,67 @@ namespace MelmeLin.ClientSTS.UI.Tests
             {
                 TrayClient.WaitFor(() => Calls(client).Any(c => c.EndsWith("FinishAction WorkstationSync")), "the sync did not finish");
                 Assert.Contains(Calls(client), c => c.EndsWith("Results ReadCertificateObjectsCommandResult"));
+            }
+        }
+
+        /// <summary>The texts of the balloons the tray icon shows from now on (in the program's domain).</summary>
+        private static List<string> Balloons()
+        {
+            var balloons = (List<string>)AppDomain.CurrentDomain.GetData("Balloons");
+            if (balloons == null)
+            {
+                var icon = TrayClient.Field<NotifyIcon>("notifyTrayIcon");
+                AppDomain.CurrentDomain.SetData("Balloons", balloons = new List<string>());
+                icon.BalloonTipShown += (s, e) => balloons.Add(icon.BalloonTipText);
+            }
+            return balloons;
+        }
+
+        private static object BaloonShowLevel()
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Config.RegistrySettingsPath))
+                return key == null ? null : key.GetValue("BaloonShowLevel");
+        }
+
+        [Fact]
+        public void TheBalloonFilterIsStoredInTheRegistryAndWithholdsTheUncheckedLevels()
+        {
+            using (var client = new TrayClient())
+            {
+                Connected(client);
+                try
+                {
+                    // As a user: the filter's drop-down opens with the stored level (all), Warning is unchecked.
+                    client.Run(() => TrayClient.OnForm(() =>
+                    {
+                        Balloons();
+                        var filter = TrayClient.Field<ToolStripMenuItem>("ToolStripMenuItemShowMessage");
+                        filter.ShowDropDown();
+                        filter.DropDownItems["ToolStripMenuItemWarning"].PerformClick();
+                        filter.HideDropDown();
+                        return true;
+                    }));
+                    Assert.Equal(5, client.Run(() => BaloonShowLevel()));
+                    Assert.Equal(new[] { true, false, true }, client.Run(() => TrayClient.OnForm(() =>
+                        new[] { "ToolStripMenuItemInfo", "ToolStripMenuItemWarning", "ToolStripMenuItemError" }.Select(n => TrayClient.Field<ToolStripMenuItem>(n).Checked).ToArray())));
+
+                    // The server's disconnection (a warning) is withheld, its return (information) is shown.
+                    client.Server.Dispose();
+                    WaitForText(client, "lbServerConnected", Messages.GetString("E_EAP_AGENT_SERVER_CONNECTION_DOESNTHAVE"));
+                    client.StartServer();
+                    WaitForText(client, "lbServerConnected", Messages.GetString("E_EAP_AGENT_SERVER_CONNECTION_HAVE"));
+                    TrayClient.WaitFor(() => client.Run(() => TrayClient.OnForm(() => Balloons().ToArray())).Contains(Messages.GetString("E_EAP_AGENT_BALLOON_SERVER_CONNECTON_RESTORED")), "no balloon");
+                    Assert.DoesNotContain(Messages.GetString("E_EAP_AGENT_BALLOON_SERVER_DISCONNECTED"), client.Run(() => TrayClient.OnForm(() => Balloons().ToArray())));
+                }
+                finally
+                {
+                    client.Run(() =>
+                    {
+                        using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Config.RegistrySettingsPath, true))
+                            key?.DeleteValue("BaloonShowLevel", false);
+                        return true;
+                    });
+                }
             }
         }
     }

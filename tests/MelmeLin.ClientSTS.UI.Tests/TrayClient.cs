@@ -21,7 +21,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
     /// </summary>
     public sealed class TrayClient : IDisposable
     {
-        public readonly EapServer Server;
+        public EapServer Server { get; private set; }
         public readonly string Instance = "Test" + Guid.NewGuid().ToString("N");
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string m_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "trayui-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -42,7 +42,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
             if (edit != null)
                 edit(data);
             data.Save(Path.Combine(m_Folder, "data.xml"));
-            Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
+            StartServer();
 
             // The service's monitors start after the program has logged the workstation on (it asks
             // for the auth state first): a failed monitor call would turn the service to Windows
@@ -80,6 +80,12 @@ namespace MelmeLin.ClientSTS.UI.Tests
                 Dispose();
                 throw;
             }
+        }
+
+        /// <summary>The stand-in server on this data (again, after Server.Dispose()).</summary>
+        public void StartServer()
+        {
+            Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
         }
 
         /// <summary>Runs the job in the program's domain (it must be a static lambda: no captured state).</summary>
