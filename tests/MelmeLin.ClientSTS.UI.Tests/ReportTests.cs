@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using MelmeLin.Admin.Interfaces.Actions.Sync;
 using MelmeLin.Admin.Interfaces.Entities.EMS;
+using MelmeLin.Client.ControlRemoteClient;
 using MelmeLin.Client.UI.Extensibility;
+using MelmeLin.Common.UI.Reports;
 using Microsoft.Win32;
 using Xunit;
 using static MelmeLin.ClientSTS.UI.Tests.TrayClientTests;
@@ -94,6 +99,48 @@ namespace MelmeLin.ClientSTS.UI.Tests
                         return true;
                     });
                 }
+            }
+        }
+
+        [Fact]
+        public void TheLastSyncReportOfThePluginIsShownByTheReportGenerator()
+        {
+            using (var client = new TrayClient())
+            {
+                Connected(client);
+                // No sync yet: the menu item says so.
+                client.Run(() => TrayClient.Click("ToolStripMenuItemLastSyncReport_Click"));
+                Assert.Equal(Messages.GetString("MainForm_NoReportsFound"), client.Run(() =>
+                {
+                    string text = null;
+                    TrayClient.Answer<Form>(f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm", box =>
+                    {
+                        text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                    });
+                    return text;
+                }));
+
+                // A token sync's report, as 067's command extension raises it, is the one the report generator shows.
+                client.Run(() =>
+                {
+                    var extension = ControlClient.ExtensionManager.GetExtension<IClientSTSCommandExecuterExtension>();
+                    var arrived = (EventHandler<SyncReportEventArgs>)extension.GetType().GetField("OnSyncReportArrived", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(extension);
+                    arrived(extension, new SyncReportEventArgs { Report = new SyncReport { UserName = "alice", TokenId = "0A1B2C3D", Items = new[] { new SyncReportItem { ProfileName = "Token enroll policy" } } } });
+                    return TrayClient.Click("ToolStripMenuItemLastSyncReport_Click");
+                });
+                string html = client.Run(() =>
+                {
+                    string text = null;
+                    TrayClient.Answer<ReportViewer>(v => true, viewer =>
+                    {
+                        text = File.ReadAllText(viewer.ReportFileName);
+                        viewer.Close();
+                    });
+                    return text;
+                });
+                Assert.Contains("0A1B2C3D", html);
+                Assert.Contains("Token enroll policy", html);
             }
         }
     }
