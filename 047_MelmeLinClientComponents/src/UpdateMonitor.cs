@@ -744,7 +744,9 @@ namespace MelmeLin.Client.Components
 
                         // Arguments: package path, version, UI culture name and user. The path and
                         // user are quoted because they may contain spaces or quotes.
-                        ProcessStartInfo processStartInfo = new ProcessStartInfo("MelmeLin.ClientSTS.Updater.exe",
+                        // The updater copied to TempPath (PrepareUpdate), by its full path: only Windows'
+                        // shell looks for a relative file name in the working directory.
+                        ProcessStartInfo processStartInfo = new ProcessStartInfo(Path.Combine(UpdateInfo.TempPath, "MelmeLin.ClientSTS.Updater.exe"),
                             string.Format("-update {0} {1} {2} {3}", QuoteArgument(updateInfo.Package), updateInfo.Version, Thread.CurrentThread.CurrentCulture.Name, QuoteArgument(userName)))
                         {
                             WorkingDirectory = UpdateInfo.TempPath

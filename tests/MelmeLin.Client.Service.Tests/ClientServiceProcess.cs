@@ -41,9 +41,12 @@ namespace MelmeLin.Client.Service.Tests
             string source = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string file in Directory.GetFiles(source))
                 File.Copy(file, Path.Combine(Folder, Path.GetFileName(file)));
-            Directory.CreateDirectory(Path.Combine(Folder, "Extensions"));
-            foreach (string file in Directory.GetFiles(Path.Combine(source, "Extensions")))
-                File.Copy(file, Path.Combine(Folder, "Extensions", Path.GetFileName(file)));
+            foreach (string folder in new[] { "Extensions", "en", "CAPI" })
+            {
+                Directory.CreateDirectory(Path.Combine(Folder, folder));
+                foreach (string file in Directory.GetFiles(Path.Combine(source, folder)))
+                    File.Copy(file, Path.Combine(Folder, folder, Path.GetFileName(file)));
+            }
 
             string server = "http://localhost:" + FreePort() + "/EAPEngine/Default/";
             m_Sts = server + "STS";
@@ -93,6 +96,9 @@ namespace MelmeLin.Client.Service.Tests
             info.EnvironmentVariables["ALLUSERSPROFILE"] = Path.Combine(Folder, "data");
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Folder, "registry");
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // A culture, as Windows always has (C gives Mono the invariant one, whose empty name
+            // the updater's arguments lose).
+            info.EnvironmentVariables["LANG"] = "en_US.UTF-8";
             m_Process = Process.Start(info);
             m_Process.OutputDataReceived += (s, e) => { lock (m_Output) m_Output.AppendLine(e.Data); };
             m_Process.ErrorDataReceived += (s, e) => { lock (m_Output) m_Output.AppendLine(e.Data); };

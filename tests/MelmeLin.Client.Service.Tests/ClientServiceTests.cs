@@ -32,7 +32,7 @@ namespace MelmeLin.Client.Service.Tests
             return Service(5, new XElement[0], syncSteps);
         }
 
-        private static ClientServiceProcess Service(int monitorsStartAfter, XElement[] profileValues, params XElement[] syncSteps)
+        internal static ClientServiceProcess Service(int monitorsStartAfter, XElement[] profileValues, params XElement[] syncSteps)
         {
             var data = new XElement("EapServerData",
                 new XElement("Workstation", new XAttribute("Name", Helpers.GetWorkStationFullName()), new XAttribute("AccountId", 7),
@@ -58,7 +58,7 @@ namespace MelmeLin.Client.Service.Tests
             return new XElement("Step", new XElement("Command", new XAttribute("Type", command), properties));
         }
 
-        private static void StartAuthenticated(ClientServiceProcess service)
+        internal static void StartAuthenticated(ClientServiceProcess service)
         {
             service.Start();
             Assert.Equal(EAuthState.Authenticated, service.Call(c => c.WorkstationAuthState()));
