@@ -49,7 +49,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
             // logon, which the stand-in server refuses. Mono's registry (HKLM) holds the settings.
             string settings = Directory.CreateDirectory(Path.Combine(m_Folder, "registry/LocalMachine/software/aladdin/enterprise application platform client/default/dispatcher")).FullName;
             new XElement("values", new[] { "Notification", "Profile", "Workstation", "Update" }.Select(m => new XElement("value",
-                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "10"))).Save(Path.Combine(settings, "values.xml"));
+                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "30"))).Save(Path.Combine(settings, "values.xml"));
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
             {
                 UseShellExecute = false,
