@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Client.UI.Extensibility.SessionManager;
+using MelmeLin.Transport;
 using Xunit;
 using static MelmeLin.ClientSTS.UI.Tests.TrayClientTests;
 
@@ -52,6 +53,16 @@ namespace MelmeLin.ClientSTS.UI.Tests
                     return text;
                 });
                 Assert.True(shown.Contains("The user name or password is incorrect."), shown);
+            }
+        }
+
+        [Fact]
+        public void TheStatusTabShowsTheWorkstationAuthenticated()
+        {
+            using (var client = new TrayClient())
+            {
+                Connected(client);
+                WaitForText(client, "lbStationAuthState", client.Run(() => MelmeLin.Common.Localization.LocalizedEnumConverter.ConvertToString(EAuthState.Authenticated)));
             }
         }
     }

@@ -36,6 +36,9 @@ namespace MelmeLin.Transport.STS.Proxies
           try
           {
             CurrentCredentialsType = EClientCredentialType.Windows;
+            // Mono has no federation binding, whose channel would fetch the token on the call
+            // (here and below): the token is fetched first, with the type of this attempt.
+            AuthenticateIsNeed();
             base.InvokeWithValidation(action);
           }
           catch(Exception)
@@ -50,6 +53,7 @@ namespace MelmeLin.Transport.STS.Proxies
           try
           {
             CurrentCredentialsType = EClientCredentialType.Token;
+            AuthenticateIsNeed();
             base.InvokeWithValidation(action);
           }
           catch(Exception)
@@ -72,6 +76,7 @@ namespace MelmeLin.Transport.STS.Proxies
           try
           {
             CurrentCredentialsType = EClientCredentialType.Windows;
+            AuthenticateIsNeed();
             return base.InvokeWithValidation(action);
           }
           catch (Exception)
@@ -85,6 +90,7 @@ namespace MelmeLin.Transport.STS.Proxies
           try
           {
             CurrentCredentialsType = EClientCredentialType.Token;
+            AuthenticateIsNeed();
             return base.InvokeWithValidation(action);
           }
           catch (Exception)
