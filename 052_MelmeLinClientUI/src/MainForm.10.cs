@@ -72,7 +72,9 @@ namespace MelmeLin.Client.UI
 
                 // The updater gets the client path in quotes so spaces survive, then the version
                 // and the current thread's culture name, separated by single spaces.
-                var processStartInfo = new ProcessStartInfo(@"MelmeLin.ClientSTS.Updater.exe",
+                // The updater the service copied to TempPath (PrepareUpdate), by its full path: only
+                // Windows' shell looks for a relative file name in the working directory.
+                var processStartInfo = new ProcessStartInfo(Path.Combine(UpdateInfo.TempPath, @"MelmeLin.ClientSTS.Updater.exe"),
                     string.Format("-progress \"{0}\" {1} {2}", currentClientExePath, updateInfo.Version, Thread.CurrentThread.CurrentCulture.Name))
                 {
                     WorkingDirectory = UpdateInfo.TempPath,

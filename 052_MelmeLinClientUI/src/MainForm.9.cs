@@ -176,6 +176,9 @@ namespace MelmeLin.Client.UI
         [EventUiHandler]
         private void EventDispatcherOnManualUpdateClient(object sender, UpdateInfoEventArgs args)
         {
+            // The update the menu offered, as the service holds it now (PerformUpdate returns on none).
+            PerformUpdate(args.UpdateInfo);
+
             if (CanShowBaloon(ToolTipIcon.Info))
             {
                 ShowBalloonTip(5000, Messages.E_EAP_AGENT_CAPTION, MelmeLin.Client.UI.Localization.Messages.UPDATE_COMPLETED, ToolTipIcon.Info, null, false, false);

@@ -26,6 +26,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string m_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "trayui-" + Guid.NewGuid().ToString("N"))).FullName;
         private readonly Process m_Service;
+        public string UpdaterFolder { get { return Path.Combine(m_Folder, "Updater"); } }
         private readonly AppDomain m_Program;
         private readonly Thread m_Thread;
 
@@ -48,8 +49,10 @@ namespace MelmeLin.ClientSTS.UI.Tests
             // for the auth state first): a failed monitor call would turn the service to Windows
             // logon, which the stand-in server refuses. Mono's registry (HKLM) holds the settings.
             string settings = Directory.CreateDirectory(Path.Combine(m_Folder, "registry/LocalMachine/software/aladdin/enterprise application platform client/default/dispatcher")).FullName;
+            // UpdateInfo.TempPath (the package, the updater's copy) in this folder, not in /usr/share.
             new XElement("values", new[] { "Notification", "Profile", "Workstation", "Update" }.Select(m => new XElement("value",
-                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "30"))).Save(Path.Combine(settings, "values.xml"));
+                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "30")),
+                new XElement("value", new XAttribute("name", "UpdateMonitorTempDirectory"), new XAttribute("type", "string"), UpdaterFolder)).Save(Path.Combine(settings, "values.xml"));
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
             {
                 UseShellExecute = false,
@@ -59,6 +62,8 @@ namespace MelmeLin.ClientSTS.UI.Tests
             };
             info.EnvironmentVariables["ALLUSERSPROFILE"] = m_Folder;
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(m_Folder, "registry");
+            // A culture, as Windows always has (C gives Mono the invariant one, which the updater's arguments lose).
+            info.EnvironmentVariables["LANG"] = "en_US.UTF-8";
             m_Service = Process.Start(info);
             m_Service.BeginOutputReadLine();
             m_Service.BeginErrorReadLine();
