@@ -59,7 +59,8 @@ namespace MelmeLin.ClientSTS.UI.Tests
         [Fact]
         public void TheStatusTabShowsTheWorkstationAuthenticated()
         {
-            using (var client = new TrayClient())
+            // The service's monitors call the server at once, before the program asks for the state.
+            using (var client = new TrayClient(monitorsWaitBeforeStart: 0))
             {
                 Connected(client);
                 WaitForText(client, "lbStationAuthState", client.Run(() => MelmeLin.Common.Localization.LocalizedEnumConverter.ConvertToString(EAuthState.Authenticated)));

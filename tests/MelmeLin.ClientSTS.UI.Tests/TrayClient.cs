@@ -34,7 +34,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         public static readonly StringWriter ServerOutput = new StringWriter();
 
         /// <param name="edit">Changes the stand-in server's data for one test.</param>
-        public TrayClient(Action<XElement> edit = null)
+        public TrayClient(Action<XElement> edit = null, int monitorsWaitBeforeStart = 30)
         {
             Console.SetOut(ServerOutput);
             XElement data = XElement.Load(Path.Combine(Dir, "EAPEngine.data.xml"));
@@ -51,7 +51,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
             string settings = Directory.CreateDirectory(Path.Combine(m_Folder, "registry/LocalMachine/software/aladdin/enterprise application platform client/default/dispatcher")).FullName;
             // UpdateInfo.TempPath (the package, the updater's copy) in this folder, not in /usr/share.
             new XElement("values", new[] { "Notification", "Profile", "Workstation", "Update" }.Select(m => new XElement("value",
-                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), "30")),
+                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), monitorsWaitBeforeStart)),
                 new XElement("value", new XAttribute("name", "UpdateMonitorTempDirectory"), new XAttribute("type", "string"), UpdaterFolder)).Save(Path.Combine(settings, "values.xml"));
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
             {
