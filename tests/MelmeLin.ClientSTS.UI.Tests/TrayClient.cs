@@ -25,7 +25,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         public readonly string Instance = "Test" + Guid.NewGuid().ToString("N");
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string m_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "trayui-" + Guid.NewGuid().ToString("N"))).FullName;
-        private readonly Process m_Service;
+        private Process m_Service;
         public string UpdaterFolder { get { return Path.Combine(m_Folder, "Updater"); } }
         private readonly AppDomain m_Program;
         private readonly Thread m_Thread;
@@ -91,6 +91,17 @@ namespace MelmeLin.ClientSTS.UI.Tests
         public void StartServer()
         {
             Server = new EapServer(Path.Combine(m_Folder, "data.xml"), "http://localhost:9011/EAPEngine/Default/STS", "http://localhost:9009/EAPEngine/Default/ClientManager", "WSHttp");
+        }
+
+        /// <summary>Stops the client service's process (TERM, as a service stop ends it) and starts it again.</summary>
+        public void RestartService(Action whileStopped)
+        {
+            Process.Start("kill", "-TERM " + m_Service.Id).WaitForExit();
+            m_Service.WaitForExit(30000);
+            whileStopped();
+            m_Service = Process.Start(m_Service.StartInfo);
+            m_Service.BeginOutputReadLine();
+            m_Service.BeginErrorReadLine();
         }
 
         /// <summary>Runs the job in the program's domain (it must be a static lambda: no captured state).</summary>

@@ -80,12 +80,16 @@ namespace MelmeLin.Common.WCF
             catch (Exception ex)
             {
                 logger.Debug("Remote call failed.", ex);
-                // A fault leaves the channel usable: it is closed (under Mono aborting a channel
-                // also disposes the factory's shared inner factory, and every later call fails).
+                // A fault leaves the channel usable: it is closed. Under Mono aborting a channel also
+                // disposes the factory's shared inner factory, so later calls (e.g. after the service
+                // restarts) go through a new factory on the same endpoint (behaviors, credentials).
                 if (ex is FaultException)
                     communicationObject.Close();
                 else
+                {
                     communicationObject.Abort();
+                    m_factoryWrapper = new ChannelFactoryWrapper(new ChannelFactory<TChannel>(m_factoryWrapper.FactoryEndpoint));
+                }
                 throw;
             }
         }
