@@ -59,8 +59,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         [Fact]
         public void TheStatusTabShowsTheWorkstationAuthenticated()
         {
-            // The service's monitors call the server at once, before the program asks for the state.
-            using (var client = new TrayClient(monitorsWaitBeforeStart: 0))
+            using (var client = new TrayClient())
             {
                 Connected(client);
                 WaitForText(client, "lbStationAuthState", client.Run(() => MelmeLin.Common.Localization.LocalizedEnumConverter.ConvertToString(EAuthState.Authenticated)));

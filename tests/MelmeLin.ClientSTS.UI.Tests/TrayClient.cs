@@ -34,7 +34,7 @@ namespace MelmeLin.ClientSTS.UI.Tests
         public static readonly StringWriter ServerOutput = new StringWriter();
 
         /// <param name="edit">Changes the stand-in server's data for one test.</param>
-        public TrayClient(Action<XElement> edit = null, int monitorsWaitBeforeStart = 30)
+        public TrayClient(Action<XElement> edit = null)
         {
             Console.SetOut(ServerOutput);
             XElement data = XElement.Load(Path.Combine(Dir, "EAPEngine.data.xml"));
@@ -45,13 +45,13 @@ namespace MelmeLin.ClientSTS.UI.Tests
             data.Save(Path.Combine(m_Folder, "data.xml"));
             StartServer();
 
-            // The service's monitors start after the program has logged the workstation on (it asks
-            // for the auth state first): a failed monitor call would turn the service to Windows
-            // logon, which the stand-in server refuses. Mono's registry (HKLM) holds the settings.
+            // The service's monitors start at once, as on a real start (066 logs the workstation on
+            // before a monitor's call); the update monitor too (60 s by default), so its check comes
+            // within a test. Mono's registry (HKLM) holds the settings.
             string settings = Directory.CreateDirectory(Path.Combine(m_Folder, "registry/LocalMachine/software/aladdin/enterprise application platform client/default/dispatcher")).FullName;
             // UpdateInfo.TempPath (the package, the updater's copy) in this folder, not in /usr/share.
             new XElement("values", new[] { "Notification", "Profile", "Workstation", "Update" }.Select(m => new XElement("value",
-                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), monitorsWaitBeforeStart)),
+                new XAttribute("name", m + "MonitorWaitBeforeStart"), new XAttribute("type", "string"), 0)),
                 new XElement("value", new XAttribute("name", "UpdateMonitorTempDirectory"), new XAttribute("type", "string"), UpdaterFolder)).Save(Path.Combine(settings, "values.xml"));
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MelmeLin.Client.Service.exe") + "\" instance=Default debug=true")
             {

@@ -69,7 +69,12 @@ namespace MelmeLin.Common.WCF
                 throw new InvalidOperationException("The client is not initialized: InitByUrl was not called.");
             }
 
-            TChannel channel = m_factoryWrapper.Factory.CreateChannel();
+            TChannel channel;
+            // Mono's CreateChannel opens a new factory unguarded: a second thread's call while it
+            // opens failed ("not at created state but at Opening state").
+            ChannelFactoryWrapper wrapper = m_factoryWrapper;
+            lock (wrapper)
+                channel = wrapper.Factory.CreateChannel();
             var communicationObject = (ICommunicationObject)channel;
             try
             {
