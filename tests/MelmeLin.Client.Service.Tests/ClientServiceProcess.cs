@@ -125,6 +125,20 @@ namespace MelmeLin.Client.Service.Tests
             {
                 OperationKnownTypesBehavior.Apply(factory.Endpoint);
                 IControlManager channel = factory.CreateChannel();
+                // Mono's net.tcp listener now and then resets a connection at its preamble: opened again.
+                for (int attempt = 1; ; attempt++)
+                {
+                    try
+                    {
+                        ((IClientChannel)channel).Open();
+                        break;
+                    }
+                    catch (Exception) when (attempt < 3)
+                    {
+                        Thread.Sleep(500);
+                        channel = factory.CreateChannel();
+                    }
+                }
                 T result = call(channel);
                 ((IClientChannel)channel).Close();
                 return result;
