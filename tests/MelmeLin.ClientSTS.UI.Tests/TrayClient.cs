@@ -3,12 +3,17 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ServiceModel;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using EAPEngine;
+using MelmeLin.Client.Interfaces;
 using MelmeLin.Client.UI;
 using MelmeLin.Common;
+using MelmeLin.Common.WCF;
+using MelmeLin.Transport;
 
 namespace MelmeLin.ClientSTS.UI.Tests
 {
@@ -67,6 +72,8 @@ namespace MelmeLin.ClientSTS.UI.Tests
             m_Service = Process.Start(info);
             m_Service.BeginOutputReadLine();
             m_Service.BeginErrorReadLine();
+            // The service is up before the user's tray starts, as at a logon.
+            WaitFor(ServiceAnswers, "the service did not answer");
 
             // The program's own config, checking the connections every 3 s instead of 5 min.
             XDocument config = XDocument.Load(Path.Combine(Dir, "MelmeLin.ClientSTS.UI.exe.config"));
@@ -84,6 +91,30 @@ namespace MelmeLin.ClientSTS.UI.Tests
             {
                 Dispose();
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// Whether the client service answers a control call within 10 s. Mono's net.tcp host now and
+        /// then leaves the first request after it opened unanswered, and Mono's client then waits for
+        /// ever (the tray's first status call did, and it showed N/A for good): such a call is left.
+        /// </summary>
+        private static bool ServiceAnswers()
+        {
+            var factory = new ChannelFactory<IControlManager>(RemoteClientBase.GetConfiguredNetTcpBinding(true), "net.tcp://localhost:8736/EAPClient/");
+            OperationKnownTypesBehavior.Apply(factory.Endpoint);
+            Task call = Task.Run(() => factory.CreateChannel().GetStatus());
+            try
+            {
+                return call.Wait(10000);
+            }
+            catch (AggregateException)
+            {
+                return false;
+            }
+            finally
+            {
+                factory.Abort();
             }
         }
 
