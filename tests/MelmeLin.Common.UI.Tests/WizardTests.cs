@@ -39,11 +39,14 @@ namespace MelmeLin.Common.UI.Tests
             Ui.WaitForm(f => f == wizard);
 
             Ui.Do(wizard, () => wizard.NextPage());
+            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
             Ui.Do(wizard, () => ((ComboBox)Ui.Find(wizard, "cmbRevokeReason")).SelectedItem = TokenRevokeReason.Termination);
             Ui.Do(wizard, () => wizard.NextPage());
+            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
             Ui.Do(wizard, () => wizard.NextPage());
 
             Assert.Equal(Messages.RevokeTokenWizard_FinishDescription, FinishText(wizard));
+            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
             Assert.Equal(TokenRevokeReason.Termination, executed.RevokeReason);
             Assert.Equal("T-1", executed.RevokedToken.GlobalId);
             Ui.Do(wizard, () => wizard.Close());
