@@ -31,7 +31,7 @@ static class WindowLayout
             for (int j = i + 1; j < shown.Length; j++)
             {
                 if (shown[i].Bounds.IntersectsWith(shown[j].Bounds))
-                    faults.Add(string.Format("{0}.{1} {2} covers {3} {4}", parent.Name, shown[i].Name, shown[i].Bounds, shown[j].Name, shown[j].Bounds));
+                    faults.Add(string.Format("{0}.{1}:{5} {2} covers {3} {4}", parent.Name, shown[i].Name, shown[i].Bounds, shown[j].Name, shown[j].Bounds, shown[i].GetType().Name));
             }
             Collect(shown[i], faults);
         }

@@ -36,6 +36,7 @@ namespace MelmeLin.Common.UI.Tests
             Ui.Do(wizard, () => Ui.Find(wizard, "textBoxFileName").Text = pfx);
             Ui.Do(wizard, () => wizard.NextPage());
             Ui.Do(wizard, () => Ui.Find(wizard, "textBoxPassword").Text = password);
+            Ui.AssertLaidOut(wizard);
             Ui.Do(wizard, () => wizard.NextPage());
             Ui.Do(wizard, () => wizard.NextPage());
             Ui.WaitFor(wizard, () => Ui.All(wizard).OfType<OperationFinishPage>().Any(p => p.Visible));

@@ -48,7 +48,10 @@ namespace MelmeLin.Common.UI.Tests
         {
             Ui.WaitFor(wizard, () => wizard.TokenWizardContext.IsValid);
             for (int i = 0; i < pages; i++)
+            {
+                Ui.AssertLaidOut(wizard);
                 Ui.Do(wizard, () => wizard.NextPage());
+            }
             Ui.WaitFor(wizard, () => Ui.All(wizard).OfType<OperationFinishPage>().Any(p => p.Visible));
             string text = Ui.On(wizard, () => Ui.Find(wizard, "labelCompletedText").Text);
             Ui.Do(wizard, () => wizard.Close());

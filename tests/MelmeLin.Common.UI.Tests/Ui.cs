@@ -119,6 +119,13 @@ namespace MelmeLin.Common.UI.Tests
                 .Invoke(label, new object[] { new LinkLabelLinkClickedEventArgs(label.Links.Count > 0 ? label.Links[0] : null) });
         }
 
+        /// <summary>Fails with the window's layout faults: shown controls that cover one another or stand outside their parent.</summary>
+        public static void AssertLaidOut(Control window)
+        {
+            string faults = On(window, () => WindowLayout.Faults(window));
+            Xunit.Assert.True(faults == "", faults);
+        }
+
         /// <summary>The visible control of that name in the form.</summary>
         public static Control Find(Control form, string name)
         {

@@ -39,14 +39,14 @@ namespace MelmeLin.Common.UI.Tests
             Ui.WaitForm(f => f == wizard);
 
             Ui.Do(wizard, () => wizard.NextPage());
-            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
+            Ui.AssertLaidOut(wizard);
             Ui.Do(wizard, () => ((ComboBox)Ui.Find(wizard, "cmbRevokeReason")).SelectedItem = TokenRevokeReason.Termination);
             Ui.Do(wizard, () => wizard.NextPage());
-            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
+            Ui.AssertLaidOut(wizard);
             Ui.Do(wizard, () => wizard.NextPage());
 
             Assert.Equal(Messages.RevokeTokenWizard_FinishDescription, FinishText(wizard));
-            Assert.Equal("", Ui.On(wizard, () => WindowLayout.Faults(wizard)));
+            Ui.AssertLaidOut(wizard);
             Assert.Equal(TokenRevokeReason.Termination, executed.RevokeReason);
             Assert.Equal("T-1", executed.RevokedToken.GlobalId);
             Ui.Do(wizard, () => wizard.Close());
@@ -71,7 +71,10 @@ namespace MelmeLin.Common.UI.Tests
             Ui.Run(() => wizard = new ChallengeResponseWizard(physical, server, handler.Object, true, "A1"));
             Ui.WaitForm(f => f == wizard);
             for (int i = 0; i < 3; i++)
+            {
+                Ui.AssertLaidOut(wizard);
                 Ui.Do(wizard, () => wizard.NextPage());
+            }
             Ui.WaitFor(wizard, () => Ui.All(wizard).OfType<CRTokenPINPage>().Any(p => p.Visible));
             Ui.Do(wizard, () => { Ui.Find(wizard, "textBoxPassword").Text = "12345678"; Ui.Find(wizard, "textBoxConfirm").Text = "12345678"; });
             Ui.Do(wizard, () => wizard.NextPage());
