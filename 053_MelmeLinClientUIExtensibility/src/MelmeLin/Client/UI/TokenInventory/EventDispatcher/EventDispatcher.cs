@@ -1522,8 +1522,9 @@ namespace MelmeLin.Client.UI.TokenInventory.EventDispatcher
                     return;                    
                 }
 
-                // check of current executing command with the same code and token id
-                if (CurrentExecutingCommand != null &&
+                // check of current executing command with the same code and token id (a refresh is queued
+                // even so: the running one may have read ConnectedToServer before the session opened)
+                if (CurrentExecutingCommand != null && command.Code != "CODE_REFRESH" &&
                     String.Equals(command.Code, CurrentExecutingCommand.Code, StringComparison.CurrentCultureIgnoreCase) &&
                     String.Equals(command.TokenId, CurrentExecutingCommand.TokenId, StringComparison.InvariantCultureIgnoreCase))
                 {
