@@ -61,6 +61,10 @@ namespace MelmeLin.ClientSTS.UI.Tests
             client.Run(() => TrayClient.Answer<CredentialSelectorDialog>(d => true, dialog =>
             {
                 ((CheckBox)dialog.Controls.Find("cbShowAll", true).Single()).Checked = true;
+                Application.DoEvents();
+                string faults = WindowLayout.Faults(dialog);
+                if (faults != "")
+                    throw new InvalidOperationException("the logon dialog's layout: " + faults);
                 var control = dialog.Controls.Find("customFlowPanel", true).Single().Controls.OfType<PasswordCredentialsControl>().First(c => !(c is DomainPasswordCredentialsControl));
                 control.Controls.Find("tbUserName", true).Single().Focus();
                 Application.DoEvents();
