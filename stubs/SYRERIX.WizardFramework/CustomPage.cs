@@ -48,7 +48,9 @@ namespace SYRERIX.WizardFramework
             Controls.Add(pictureBoxImage);
             Size = new Size(503, 314);
             ((ISupportInitialize)pictureBoxImage).EndInit();
-            ResumeLayout(false);
+            // laid out now, so that the placeholder has its page size before the page's designer
+            // anchors its controls in it
+            ResumeLayout(true);
         }
 
         /// <summary>The wizard that shows the page (set by Wizard.AddPage).</summary>

@@ -101,7 +101,10 @@ namespace MelmeLin.Tools.Tests
 
             Func<string, Button> button = text => (Button)wizard.Invoke(new Func<Button>(() => Descendants(wizard).OfType<Button>().Single(b => b.Text == text)));
             Func<InstalledAppPage> page = () => Descendants(wizard).OfType<InstalledAppPage>().Single();
+            Func<string> faults = () => (string)wizard.Invoke(new Func<string>(() => WindowLayout.Faults(wizard)));
+            { string f = faults(); Assert.True(f == "", f); }
             wizard.Invoke(new Action(() => button("Next >").PerformClick()));
+            { string f = faults(); Assert.True(f == "", f); }
 
             string caption = (string)wizard.Invoke(new Func<string>(() => page().Controls.Find("lblSearchInstalledProductsCaption", true)[0].Text));
             Assert.Equal("Продукты не найдены", caption);
