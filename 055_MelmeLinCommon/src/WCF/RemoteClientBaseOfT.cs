@@ -78,6 +78,13 @@ namespace MelmeLin.Common.WCF
             var communicationObject = (ICommunicationObject)channel;
             try
             {
+                // Mono's net.tcp channel waits for the service's preamble answer without the binding's
+                // OpenTimeout, and now and then that answer never comes: the open gets that time, and
+                // fails after it as on Windows.
+                IAsyncResult opening = communicationObject.BeginOpen(null, null);
+                if (!opening.AsyncWaitHandle.WaitOne(wrapper.Factory.Endpoint.Binding.OpenTimeout))
+                    throw new TimeoutException("The channel to " + wrapper.FactoryEndpoint.Address + " was not opened within " + wrapper.Factory.Endpoint.Binding.OpenTimeout + ".");
+                communicationObject.EndOpen(opening);
                 TResult result = action(channel);
                 communicationObject.Close();
                 return result;
