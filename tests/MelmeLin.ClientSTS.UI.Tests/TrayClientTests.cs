@@ -61,7 +61,6 @@ namespace MelmeLin.ClientSTS.UI.Tests
             client.Run(() => TrayClient.Answer<CredentialSelectorDialog>(d => true, dialog =>
             {
                 ((CheckBox)dialog.Controls.Find("cbShowAll", true).Single()).Checked = true;
-                Application.DoEvents();
                 string faults = WindowLayout.Faults(dialog);
                 if (faults != "")
                     throw new InvalidOperationException("the logon dialog's layout: " + faults);
