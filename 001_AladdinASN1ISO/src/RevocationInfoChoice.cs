@@ -9,7 +9,7 @@ namespace Aladdin.ASN1.ISO
             /// <summary>Выбор.</summary>
 		private static readonly Item[] info = new Item[] { 
             new Item(ObjectCreator<Aladdin.ASN1.ISO.PKIX.CertificateList>.Factory(),     TypeUse.Explicit, Tag.Any),
-            new Item(ObjectCreator<OtherRevocationInfoFormat>.Factory(), TypeUse.Explicit, Tag.Context(0))
+            new Item(ObjectCreator<OtherRevocationInfoFormat>.Factory(), TypeUse.Explicit, Tag.Context(1))
         };
     }
 }
