@@ -58,6 +58,7 @@ namespace Aladdin.CAPI
 
             // Use auto-scope.
             if (scope.Equals(CAPI.Scope.System)) scope = scopeSystem;
+            if (scope == null) return new string[0];
             // System and User are remapped to the scopes given at construction, so after these two
             // lines only a RegistryScope passes the type check below.
             if (scope.Equals(CAPI.Scope.User)) scope = scopeUser;
