@@ -203,8 +203,8 @@ namespace Aladdin.CAPI
                 // Open key.
                 if (key == null) throw new IOException();
 
-                // Delete value.
-                key.DeleteValue(info.Name);
+                // Delete value (a creation cancelled before any write left none).
+                key.DeleteValue(info.Name, false);
             }
         }
 

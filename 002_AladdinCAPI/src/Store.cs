@@ -207,7 +207,14 @@ namespace Aladdin.CAPI
             };
 
             // call container function
-            return (Container)callback(info, function);
+            Container result = null;
+            try { result = (Container)callback(info, function); }
+            finally
+            {
+                // release and remove the reserved storage if no container was created
+                if (result == null) { DisposeStream(stream); DeleteStream(info); }
+            }
+            return result;
         }
 
         /// <summary>
