@@ -374,11 +374,11 @@ public class Culture : CAPI.Culture
             // Параметры алгоритма
             var hashParameters = AlgorithmParameters("1.3.14.3.2.26", rand);
             // PSS defaults are SHA-1 with MGF1 over SHA-1 and a salt of 20 bytes, equal to the
-            // SHA-1 output length. The fourth field is passed as 188, so a change to the hash
-            // should revisit both integers.
+            // SHA-1 output length. The fourth field is the standard trailer field 1, so a change
+            // to the hash should revisit the salt length.
             var maskParameters = AlgorithmParameters("1.2.840.113549.1.1.8", rand);
             IEncodable encodable = new RSASSAPSSParams(hashParameters, maskParameters, 
-                new Integer(20), new Integer(188));
+                new Integer(20), new Integer(1));
 
             return new AlgorithmIdentifier(oid, encodable);
         }
