@@ -47,6 +47,13 @@ namespace Aladdin.CAPI.ANSI.DH
             // получить параметры
             IParameters parameters = (IParameters)key.KeyFactory.Parameters;
 
+            // проверить диапазон открытого ключа
+            if (shared.Y.CompareTo(BigInteger.One) <= 0 || 
+                shared.Y.CompareTo(parameters.P.Subtract(BigInteger.One)) >= 0)
+            {
+                throw new System.ArgumentException();
+            }
+
             // вычислить разделенный секрет
             BigInteger Z = shared.Y.ModPow(key.X, parameters.P);
 
