@@ -224,12 +224,12 @@ namespace Aladdin.CAPI.ANSI
 		{
 			byte[] kek = new byte[cbKEK];
 			byte[] counter = new byte[4];
-			// The counter field holds cbKEK in big-endian order. It is the length of the key, not
-			// a block index.
-			counter[0] = (byte)((int)(cbKEK >> 24) & 0xFF);
-			counter[1] = (byte)((int)(cbKEK >> 16) & 0xFF);
-			counter[2] = (byte)((int)(cbKEK >>  8) & 0xFF);
-			counter[3] = (byte)((int)(cbKEK) & 0xFF);
+			// The counter field holds cbKEK * 8 in big-endian order. It is the length of the key
+			// in bits, not a block index.
+			counter[0] = (byte)((int)((cbKEK * 8) >> 24) & 0xFF);
+			counter[1] = (byte)((int)((cbKEK * 8) >> 16) & 0xFF);
+			counter[2] = (byte)((int)((cbKEK * 8) >>  8) & 0xFF);
+			counter[3] = (byte)((int)(cbKEK * 8) & 0xFF);
 			// One hash block is computed per 20 octets of key, rounding up; e.g. cbKEK = 24 needs
 			// 2 blocks. The fixed 20 assumes a 20-octet hash output.
 			for (int i = 0; i < (cbKEK + 20 - 1) / 20; i++)
