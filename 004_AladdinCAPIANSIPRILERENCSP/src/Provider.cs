@@ -161,11 +161,11 @@ namespace Aladdin.CAPI.ANSI.PRILEREN.CSP
                 if (algOid == "1.2.840.113549.1.1.5") return new Microsoft.CSP.RSA.SignData(this,
 					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.3.14.3.2.26", Aladdin.ASN1.Null.Instance)); // sha1WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.11") return new Microsoft.CSP.RSA.SignData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.9", Aladdin.ASN1.Null.Instance)); // sha256WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Aladdin.ASN1.Null.Instance)); // sha256WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.12") return new Microsoft.CSP.RSA.SignData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.10", Aladdin.ASN1.Null.Instance)); // sha384WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Aladdin.ASN1.Null.Instance)); // sha384WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.13") return new Microsoft.CSP.RSA.SignData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.11", Aladdin.ASN1.Null.Instance)); // sha512WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Aladdin.ASN1.Null.Instance)); // sha512WithRSAEncryption
             } // end if
 
             // проверка подписанных данных
@@ -179,11 +179,11 @@ namespace Aladdin.CAPI.ANSI.PRILEREN.CSP
                 if (algOid == "1.2.840.113549.1.1.5") return new Microsoft.CSP.RSA.VerifyData(this,
 					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.3.14.3.2.26", Aladdin.ASN1.Null.Instance)); // sha1WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.11") return new Microsoft.CSP.RSA.VerifyData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.9", Aladdin.ASN1.Null.Instance)); // sha256WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Aladdin.ASN1.Null.Instance)); // sha256WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.12") return new Microsoft.CSP.RSA.VerifyData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.10", Aladdin.ASN1.Null.Instance)); // sha384WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Aladdin.ASN1.Null.Instance)); // sha384WithRSAEncryption
                 if (algOid == "1.2.840.113549.1.1.13") return new Microsoft.CSP.RSA.VerifyData(this,
-					new Aladdin.ASN1.ISO.AlgorithmIdentifier("1.2.840.113549.2.11", Aladdin.ASN1.Null.Instance)); // sha512WithRSAEncryption
+					new Aladdin.ASN1.ISO.AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Aladdin.ASN1.Null.Instance)); // sha512WithRSAEncryption
             } // end if
 
 			// обмен ключами
