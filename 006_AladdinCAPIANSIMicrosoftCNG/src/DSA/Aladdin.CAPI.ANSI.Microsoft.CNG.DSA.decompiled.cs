@@ -253,7 +253,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 		public void Invoke(IHandle hKey)
 		{
 			nint t = ptrBlob;
-			hKey.SetParam("DSAPRIVATEBLOB", t, cbBlob, 0u);
+			hKey.SetParam("DSAParameters", t, cbBlob, 0u);
 		}
 	}
 }
