@@ -302,7 +302,7 @@ public class VerifyHash : Aladdin.CAPI.CSP.VerifyHash
         Array.Reverse(sBytes);
 
         // The array is zero-filled, so an r shorter than qlen is padded with high-order zeros.
-        byte[] blob = new byte[sBytes.Length + qlen];
+        byte[] blob = new byte[System.Math.Max(sBytes.Length, qlen) + qlen];
 
         Array.Copy(rBytes, 0, blob,  0, rBytes.Length);
         Array.Copy(sBytes, 0, blob, qlen, sBytes.Length);
