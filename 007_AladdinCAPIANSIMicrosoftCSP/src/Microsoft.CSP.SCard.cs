@@ -115,15 +115,15 @@ public class ProviderSCard : ProviderRSA
             }
             if (oid == "1.2.840.113549.1.1.11")
             {
-                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("1.2.840.113549.2.9", Null.Instance));
+                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Null.Instance));
             }
             if (oid == "1.2.840.113549.1.1.12")
             {
-                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("1.2.840.113549.2.10", Null.Instance));
+                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Null.Instance));
             }
             if (oid == "1.2.840.113549.1.1.13")
             {
-                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("1.2.840.113549.2.11", Null.Instance));
+                return new Microsoft.CSP.RSA.SignData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Null.Instance));
             }
         }
 
@@ -143,15 +143,15 @@ public class ProviderSCard : ProviderRSA
             }
             if (oid == "1.2.840.113549.1.1.11")
             {
-                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("1.2.840.113549.2.9", Null.Instance));
+                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Null.Instance));
             }
             if (oid == "1.2.840.113549.1.1.12")
             {
-                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("1.2.840.113549.2.10", Null.Instance));
+                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Null.Instance));
             }
             if (oid == "1.2.840.113549.1.1.13")
             {
-                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("1.2.840.113549.2.11", Null.Instance));
+                return new Microsoft.CSP.RSA.VerifyData(this, new AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Null.Instance));
             }
         }                
         // Key transport is offered only for plain rsaEncryption keys.
