@@ -218,19 +218,19 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CSP
             if (type == typeof(ISignData) && oid == "1.2.840.113549.1.1.11")
                 return new RSA.SignData(this,
                     
-                    new AlgorithmIdentifier("1.2.840.113549.2.9", Null.Instance));
+                    new AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Null.Instance));
 
             // алгоритм RSA с SHA384
             if (type == typeof(ISignData) && oid == "1.2.840.113549.1.1.12")
                 return new RSA.SignData(this,
                     
-                    new AlgorithmIdentifier("1.2.840.113549.2.10", Null.Instance));
+                    new AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Null.Instance));
 
             // алгоритм RSA с SHA512
             if (type == typeof(ISignData) && oid == "1.2.840.113549.1.1.13") 
                 return new RSA.SignData(this,
                     
-                    new AlgorithmIdentifier("1.2.840.113549.2.11", Null.Instance));
+                    new AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Null.Instance));
 			
             /////////////////////////////////
             // стандарт PKCS #1            //
@@ -254,17 +254,17 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CSP
 			// проверить цифровую подпись с SHA256
 			if (type == typeof(IVerifyData) && oid == "1.2.840.113549.1.1.11")
 				return new RSA.VerifyData(this,
-					new AlgorithmIdentifier("1.2.840.113549.2.9", Null.Instance));
+					new AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Null.Instance));
 
 			// проверить цифровую подпись с SHA384
 			if (type == typeof(IVerifyData) && oid == "1.2.840.113549.1.1.12")
 				return new RSA.VerifyData(this,
-					new AlgorithmIdentifier("1.2.840.113549.2.10", Null.Instance));
+					new AlgorithmIdentifier("2.16.840.1.101.3.4.2.2", Null.Instance));
 
 			// проверить цифровую подпись с SHA512
 			if (type == typeof(IVerifyData) && oid == "1.2.840.113549.1.1.13") 
 				return new RSA.VerifyData(this,
-					new AlgorithmIdentifier("1.2.840.113549.2.11", Null.Instance));
+					new AlgorithmIdentifier("2.16.840.1.101.3.4.2.3", Null.Instance));
 
             ///////////////////////////////////
             // передача ключей по протоколу  //
