@@ -107,8 +107,8 @@ namespace Aladdin.CAPI.Biometric.Obmelor
                     #region Free previously captured image if any
                     // Buffers from the previous pass are freed before the next grab reuses the
                     // same pointers; the last pair is freed in the finally block.
-                    if (IntPtr.Zero != imageHeader) DLL.ABSFree(imageHeader);
-                    if (IntPtr.Zero != imageData) DLL.ABSFree(imageData);
+                    if (IntPtr.Zero != imageHeader) { DLL.ABSFree(imageHeader); imageHeader = IntPtr.Zero; }
+                    if (IntPtr.Zero != imageData) { DLL.ABSFree(imageData); imageData = IntPtr.Zero; }
                     #endregion Free previously captured image if any
 
                     // Check user cancel flag 
