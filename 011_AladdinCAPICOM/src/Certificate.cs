@@ -192,13 +192,13 @@ namespace Aladdin.CAPI.COM
                     byte[] output = VerifySign(Convert.FromBase64String(inputs[i]));
 
                     // Разделить результат запятыми
-                    if (builder.Length != 0) builder.Append(','); 
+                    if (i != 0) builder.Append(','); 
 
                     // Сохранить результат
                     builder.Append(Convert.ToBase64String(output));
                 }
 
-                // A comma is added only once the builder already holds text. One verified message
+                // A comma is added before every message but the first. One verified message
                 // therefore gives its content with no separator.
                 return builder.ToString();
 
