@@ -88,7 +88,7 @@ namespace Aladdin.CAPI
         private readonly IEnvironment m_tal_environment;
 
         //plugins
-        private Dictionary<String, PluginRef> m_plugins = new Dictionary<string, PluginRef>();
+        private Dictionary<String, PluginRef> m_plugins = new Dictionary<string, PluginRef>(StringComparer.OrdinalIgnoreCase);
 
         #region Ctors and inits
         //ctor
