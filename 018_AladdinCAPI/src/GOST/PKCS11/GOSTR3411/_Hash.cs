@@ -68,8 +68,8 @@ namespace Aladdin.CAPI.GOST.PKCS11.GOSTR3411
         // размер блока сообщения
         public override Int32 BlockSize
         {
-            // The message block for this hash is 32 bytes.
-            get { return 32; }
+            // The message block for this hash is 64 bytes.
+            get { return 64; }
         }
     }
 }
