@@ -228,17 +228,18 @@ namespace Aladdin.CAPI.PKCS11
     public override IPublicKey GetPublicKey(byte[] keyID)
     {
       // открыть сессию только для чтения
-      Session session = new Session(token, 0);
+      using (Session session = new Session(token, 0))
+      {
+        // найти открытый ключ
+        SessionObject publicKey = session.FindTokenObject(
+          Info.Name, new IAttribute[] { new Attribute(CKA.CLASS, CKO.PUBLIC_KEY), new Attribute(CKA.ID, keyID) });
 
-      // найти открытый ключ
-      SessionObject publicKey = session.FindTokenObject(
-        Info.Name, new IAttribute[] { new Attribute(CKA.CLASS, CKO.PUBLIC_KEY), new Attribute(CKA.ID, keyID) });
+        // проверить наличие контейнера
+        if (publicKey == null) throw new PKCS11Exception(CKR.TEMPLATE_INCONSISTENT);
 
-      // проверить наличие контейнера
-      if (publicKey == null) throw new PKCS11Exception(CKR.TEMPLATE_INCONSISTENT);
-
-      // вернуть открытый ключ контейнера
-      return token.Provider.ConvertPublicKey(publicKey, false);
+        // вернуть открытый ключ контейнера
+        return token.Provider.ConvertPublicKey(publicKey, false);
+      }
     }
 
     // закрытый ключ
@@ -248,17 +249,18 @@ namespace Aladdin.CAPI.PKCS11
       Authenticate();
 
       // открыть сессию только для чтения
-      Session session = new Session(token, 0);
+      using (Session session = new Session(token, 0))
+      {
+        // найти закрытый ключ
+        SessionObject privateKey = session.FindTokenObject(
+          Info.Name, new IAttribute[] { new Attribute(CKA.CLASS, CKO.PRIVATE_KEY), new Attribute(CKA.ID, keyID) });
 
-      // найти закрытый ключ
-      SessionObject privateKey = session.FindTokenObject(
-        Info.Name, new IAttribute[] { new Attribute(CKA.CLASS, CKO.PRIVATE_KEY), new Attribute(CKA.ID, keyID) });
+        // проверить наличие контейнера
+        if (privateKey == null) throw new PKCS11Exception(CKR.TEMPLATE_INCONSISTENT);
 
-      // проверить наличие контейнера
-      if (privateKey == null) throw new PKCS11Exception(CKR.TEMPLATE_INCONSISTENT);
-
-      // вернуть закрытый ключ контейнера
-      return token.Provider.ConvertPrivateKey(privateKey, false, this);
+        // вернуть закрытый ключ контейнера
+        return token.Provider.ConvertPrivateKey(privateKey, false, this);
+      }
     }
 
     // записать сертификат в контейнер
