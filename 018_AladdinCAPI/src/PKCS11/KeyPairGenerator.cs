@@ -96,7 +96,9 @@ namespace Aladdin.CAPI.PKCS11
       privateAttributes.Add(new Attribute(CKA.SIGN,   Constants.TRUE));
 
       // сгенерировать пару ключей
-      SessionObject[] objects = new Session(token, PKCS11.CKF.RW_SESSION).GenerateKeyPair(
+      using (Session session = new Session(token, PKCS11.CKF.RW_SESSION))
+      {
+      SessionObject[] objects = session.GenerateKeyPair(
         algID, parameters, publicAttributes.ToArray(), privateAttributes.ToArray(), 0);
 
       // признак ключа без метки
@@ -110,6 +112,7 @@ namespace Aladdin.CAPI.PKCS11
 
       // преобразовать закрытый ключ
       privateKey = token.Provider.ConvertPrivateKey(objects[1], privateLabeled != Constants.FALSE, container);
+      }
     }
     // сгенерировать согласованную пару ключей
     public virtual void Generate(KeyUsage keyUsage, out IPublicKey publicKey, out IPrivateKey privateKey)
