@@ -89,8 +89,8 @@ namespace Aladdin.CAPI.PKCS11
   // Открыть ключевой контейнер
   public override Aladdin.CAPI.Container OpenContainer(ContainerInfo info, FileAccess mode, Authentication authentication) 
   { 
-   // Read and Write modes both get a read-only session; only ReadWrite requests CKF_RW_SESSION.
-   uint mask = (mode != FileAccess.ReadWrite) ? 0 : PKCS11.CKF_RW_SESSION;
+   // Read mode gets a read-only session; Write and ReadWrite request CKF_RW_SESSION.
+   uint mask = (mode == FileAccess.Read) ? 0 : PKCS11.CKF_RW_SESSION;
 
    // Создать контейнер
    return new Container(info, mask, authentication);  
