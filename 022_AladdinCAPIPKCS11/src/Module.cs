@@ -99,9 +99,13 @@ namespace Aladdin.CAPI.PKCS11
             if (system_fvi == null)
                 return local_path;
 
-            // The local copy wins only when its FileVersion string compares strictly greater than
+            // The local copy wins only when its file version is numerically strictly greater than
             // the system one, so equal versions resolve to the system folder.
-            return (local_fvi.FileVersion.CompareTo(system_fvi.FileVersion) > 0) ? local_path : system_path;
+            System.Version local_ver = new System.Version(local_fvi.FileMajorPart, local_fvi.FileMinorPart,
+                local_fvi.FileBuildPart, local_fvi.FilePrivatePart);
+            System.Version system_ver = new System.Version(system_fvi.FileMajorPart, system_fvi.FileMinorPart,
+                system_fvi.FileBuildPart, system_fvi.FilePrivatePart);
+            return (local_ver.CompareTo(system_ver) > 0) ? local_path : system_path;
         }
 
         /// <summary>
