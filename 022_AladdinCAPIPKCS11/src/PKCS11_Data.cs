@@ -77,9 +77,9 @@ namespace Aladdin.CAPI.PKCS11
 
             Pkcs11Object    prototype   )
         {
-            // This reads through the getters, so a prototype built without a handle throws
-            // InvalidOperationException here. A null prototype throws NullReferenceException.
-            m_uHandle       = prototype.Handle;
+            // The handle is copied from the field, so a prototype built without a handle gives
+            // a copy whose handle is also undefined. A null prototype throws NullReferenceException.
+            m_uHandle       = prototype.m_uHandle;
 
             m_Class         = prototype.Class;
 
