@@ -121,7 +121,8 @@ namespace Aladdin.CAPI.PKCS12
         if (encryptionType == typeof(EncryptedData)) 
         {
             // зашифровать данные
-            AlgorithmIdentifier cipherParameters = culture.AlgorithmParameters("1.2.840.113549.1.5.13", rand);
+            AlgorithmIdentifier cipherParameters = (parameters != null) ? parameters : 
+                culture.AlgorithmParameters("1.2.840.113549.1.5.13", rand);
             string dataType = "1.2.840.113549.1.7.1";
             return CMS.Encrypt(factory, password, cipherParameters, dataType, data).Encoded;
         }
