@@ -70,12 +70,12 @@ namespace Aladdin.CAPI
         
         public bool writeValue(ref byte val)
         {
-            // A Byte type matches no case below, so val is left unchanged yet true is still
-            // returned.
+            // A Byte type is written from its integer value, the same as an Int type.
             if (hasValue() || hasDefaultValue())
             {
                 switch (ParamType)
                 {
+                    case AppletFormatParamType.Byte:
                     case AppletFormatParamType.Int:
                         // Convert.ToByte throws OverflowException for numbers outside 0 to 255,
                         // such as 256 or -1.
