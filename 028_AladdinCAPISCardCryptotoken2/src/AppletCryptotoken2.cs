@@ -81,7 +81,7 @@ namespace Aladdin.CAPI.SCard.Cryptotoken2
             {
                 // Constructed only to prove the module can be loaded; the instance itself is
                 // discarded.
-                JcModule jcModule = new JcModule();
+                using (JcModule jcModule = new JcModule()) { }
             }
             catch (Exception ex)
             {

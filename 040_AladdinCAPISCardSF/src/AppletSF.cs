@@ -83,7 +83,7 @@ namespace Aladdin.CAPI.SCard.SF
             try
             {
                 // The instance is not used; creating it only tests that the PKCS#11 module loads.
-                var m = new JcModule();
+                using (var m = new JcModule()) { }
             }
             catch (Exception ex)
             {
