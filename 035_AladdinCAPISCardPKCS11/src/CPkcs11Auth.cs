@@ -82,9 +82,9 @@ namespace Aladdin.CAPI.SCard.PKCS11
 
         #region Constructor
 
-        public CPkcs11Auth(string strDllName) : base(strDllName, (ReaderSession)null) { }
+        public CPkcs11Auth(string strDllName) : this(strDllName, (ReaderSession)null) { }
 
-        public CPkcs11Auth(Module module) : base(module, (ReaderSession)null) { }
+        public CPkcs11Auth(Module module) : this(module, (ReaderSession)null) { }
 
         public CPkcs11Auth(string strDllName, ReaderSession readerSession) : 
             base(strDllName, readerSession) 
