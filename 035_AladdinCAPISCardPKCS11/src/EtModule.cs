@@ -186,31 +186,34 @@ namespace Aladdin.CAPI.SCard.PKCS11
                     pinPolicy.HistorySize = BitConverter.ToUInt32(
                                              Array.Find(policyAttrs, a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_HISTORY_SIZE).Value, 0);
 
-                    pinPolicy.MaxRepeated = BitConverter.ToUInt32(
-                                             Array.Find(policyAttrs, a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_MAX_REPEATED).Value, 0);
+                    IAttribute maxRepeatedAttr = Array.Find(policyAttrs, a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_MAX_REPEATED);
+                    if (maxRepeatedAttr != null)
+                        pinPolicy.MaxRepeated = BitConverter.ToUInt32(maxRepeatedAttr.Value, 0);
 
                     pinPolicy.MixChars = BitConverter.ToBoolean(
                                           Array.Find(policyAttrs, a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_MIX_CHARS).Value, 0);
-                    // With only 6 or 11 attributes read, the Array.Find below can return null for
-                    // a type the token did not report. Value is then read from null.
+                    // With only 6 or 11 attributes read, a type the token did not report is not
+                    // found and its value stays at the default.
                     if (pinPolicy.MixChars == false)
                     {
-                        pinPolicy.Numbers = (PinPolicyRestrictionType)Array.Find(policyAttrs,
-                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_NUMBERS).Value[0];
-                        pinPolicy.UpperCase = (PinPolicyRestrictionType)Array.Find(policyAttrs,
-                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_UPPER_CASE).Value[0];
-                        pinPolicy.LowerCase = (PinPolicyRestrictionType)Array.Find(policyAttrs,
-                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_LOWER_CASE).Value[0];
-                        pinPolicy.Special = (PinPolicyRestrictionType)Array.Find(policyAttrs,
-                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_SPECIAL).Value[0];
+                        pinPolicy.Numbers = (PinPolicyRestrictionType)(Array.Find(policyAttrs,
+                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_NUMBERS)?.Value[0] ?? 0);
+                        pinPolicy.UpperCase = (PinPolicyRestrictionType)(Array.Find(policyAttrs,
+                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_UPPER_CASE)?.Value[0] ?? 0);
+                        pinPolicy.LowerCase = (PinPolicyRestrictionType)(Array.Find(policyAttrs,
+                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_LOWER_CASE)?.Value[0] ?? 0);
+                        pinPolicy.Special = (PinPolicyRestrictionType)(Array.Find(policyAttrs,
+                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_SPECIAL)?.Value[0] ?? 0);
                         pinPolicy.MixLevel = PinPolicyMixLevel.DONOTCARE;
                     }
                     else
                     {
                         // The mix level is read as a 4-byte value, while the per-class
                         // restrictions above take only the first byte of each attribute.
-                        pinPolicy.MixLevel = (PinPolicyMixLevel)BitConverter.ToUInt32(Array.Find(policyAttrs,
-                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_MIX_LEVEL).Value, 0);
+                        IAttribute mixLevelAttr = Array.Find(policyAttrs,
+                            a => a.Type == (uint)AttributeTypeEnum.ETCKA_PIN_MIX_LEVEL);
+                        if (mixLevelAttr != null)
+                            pinPolicy.MixLevel = (PinPolicyMixLevel)BitConverter.ToUInt32(mixLevelAttr.Value, 0);
                         pinPolicy.Numbers = PinPolicyRestrictionType.NOT_USED;
                         pinPolicy.UpperCase = PinPolicyRestrictionType.NOT_USED;
                         pinPolicy.LowerCase = PinPolicyRestrictionType.NOT_USED;
