@@ -27,7 +27,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
         public uint ulUserPinLen;
         public uint ulUserMaxTriesCount;
         public System.Byte toBeChanged;
-        public System.IntPtr? askData;
+        public System.IntPtr askData;
         public uint askDataLen;
         /// <summary>
         /// Embedded by value, contributing its 44 bytes inline.

@@ -68,7 +68,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
             {
                 // The ask-data fields are always cleared, so any value the caller set is dropped
                 // before the call. info is a copy, so the caller's struct is not changed.
-                info.askData = null;
+                info.askData = System.IntPtr.Zero;
                 info.askDataLen = 0;
 
                 // Загружаем функцию создания токена
