@@ -364,7 +364,7 @@ namespace Aladdin.CAPI.SCard.SF
         {
             var executeScenario = GetScenarioFunc(mDeinitScenarioGuid);
             byte[] readerName = Encoding.ASCII.GetBytes(m_ReaderSession.Reader.Name);
-            byte[] soKey = StringToByteArray(formatParams["soPIN"].Value);
+            byte[] soKey = StringToByteArray(formatParams["currentSOPIN"].Value);
             GCHandle pinned_readerName = new GCHandle();
             IntPtr paramsRef = IntPtr.Zero;
 
