@@ -20,9 +20,9 @@ namespace Aladdin.CAPI.SCard.SF
         }
 
         /// <summary>
-        /// Each event's Position and Offset are offset + i, a record index, while endOffset
-        /// advances by bytes; e.g. offset 0 with 3 records of size S gives positions 0,1,2 and
-        /// endOffset 3*S.
+        /// Each event's Position and Offset are offset + i, a record index, and endOffset
+        /// advances by records; e.g. offset 0 with 3 records gives positions 0,1,2 and
+        /// endOffset 3.
         /// </summary>
         public override EventNsdLog[] Read(uint offset, uint count, out uint endOffset)
         {
@@ -33,7 +33,7 @@ namespace Aladdin.CAPI.SCard.SF
 			for (uint i = 0; i < records.Length; ++i)
                 res[i] = ConvertRecord(records[i], offset + i);
 
-            endOffset = offset + (UInt32)records.Length * (UInt32)Marshal.SizeOf(typeof(JC_F2_NSD_RECORD));
+            endOffset = offset + (UInt32)records.Length;
             return res;
         }
 
