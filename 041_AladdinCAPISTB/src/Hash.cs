@@ -363,6 +363,7 @@ public class Hash : BlockHash, IHashTransform
             vec[i] = StartV[i];
         }
         // извлечение из start
+        Array.Clear(hash, 0, hash.Length);
         for (int i = 0; i < start.Length / 4; i++)
         {
             hash[i] =
