@@ -30,7 +30,7 @@ namespace Aladdin.CAPI.STB.STB11762
 
 			// s may use up to n bits, one more than the e produced when signing.
 			if (e.SignValue == 0 ||
-				s.SignValue == 0 || s.BitLength > n)
+				s.SignValue == 0 || s.BitLength > n || s.CompareTo(q) >= 0)
 			    throw new InvalidSignatureException();
 
 			arrU = e.ToByteArrayU(); Array.Reverse(arrU);
