@@ -88,9 +88,10 @@ namespace Aladdin.CAPI.STB.Elbezo
             }
             else if (type == typeof(ICipher))
             {
-                // Cipher parameters are decoded before the OID is checked, so any cipher OID
-                // reaching this branch must carry parameters in this form.
-                CipherParameters p = new CipherParameters(parameters.Parameters);
+                // Cipher parameters are decoded only for the two cipher OIDs handled below;
+                // other cipher OIDs go on to the base factory.
+                CipherParameters p = (oid == "1.3.6.1.4.1.12656.1.34.1.1" || oid == "1.3.6.1.4.1.12656.1.34.1.2") ?
+                    new CipherParameters(parameters.Parameters) : null;
 
                 if (oid == "1.3.6.1.4.1.12656.1.34.1.1") 
                     return new GOST28147.BlockCipher(
