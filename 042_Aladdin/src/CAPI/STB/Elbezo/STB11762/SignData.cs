@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		///////////////////////////////////////////////////////////////////////
 		// Алгоритм подписи данных
 		///////////////////////////////////////////////////////////////////////
-		private static readonly ISignData signAlgorithm = new T();
+		private readonly ISignData signAlgorithm = new T();
 
 		///////////////////////////////////////////////////////////////////////
 		// инициализировать подпись данных
@@ -26,7 +26,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 				((IPrivateKey)privateKey).Sign;
 
 			// инициализировать алгоритм
-			SignData<T>.signAlgorithm.Init(signKey, rand);
+			signAlgorithm.Init(signKey, rand);
 		}
 
 		///////////////////////////////////////////////////////////////////////
@@ -35,7 +35,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		public void Update(byte[] data, int dataOff, int dataLen)
 		{
 			// обработать блок данных
-			SignData<T>.signAlgorithm.Update(data, dataOff, dataLen);
+			signAlgorithm.Update(data, dataOff, dataLen);
 		}
 
 		///////////////////////////////////////////////////////////////////////
@@ -44,7 +44,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		public byte[] Finish(IRand rand)
 		{
 			// подписать данные
-			return SignData<T>.signAlgorithm.Finish(rand);
+			return signAlgorithm.Finish(rand);
 		}
 	}
 }
