@@ -14,7 +14,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		///////////////////////////////////////////////////////////////////////
 		// Алгоритм проверки подписи данных
 		///////////////////////////////////////////////////////////////////////
-		private static readonly IVerifyData verifyAlgorithm = new T();
+		private readonly IVerifyData verifyAlgorithm = new T();
 
 		///////////////////////////////////////////////////////////////////////
 		// инициализировать проверку подписи
@@ -26,7 +26,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 				((IPublicKey)publicKey).Sign;
 
 			// инициализировать алгоритм
-			VerifyData<T>.verifyAlgorithm.Init(signKey, signature);
+			this.verifyAlgorithm.Init(signKey, signature);
 		}
 
 		///////////////////////////////////////////////////////////////////////
@@ -35,7 +35,7 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		public void Update(byte[] data, int dataOff, int dataLen)
 		{
 			// обработать блок данных
-			VerifyData<T>.verifyAlgorithm.Update(data, dataOff, dataLen);
+			this.verifyAlgorithm.Update(data, dataOff, dataLen);
 		}
 
 		///////////////////////////////////////////////////////////////////////
@@ -43,10 +43,9 @@ namespace Aladdin.CAPI.STB.Elbezo.STB11762
 		///////////////////////////////////////////////////////////////////////
 		public bool Finish()
 		{
-			// verifyAlgorithm is static, so every VerifyData<T> with the same T shares one
-			// instance. Any Init or Update made through another object of that type between this
-			// object's Init and Finish changes the result returned here.
-			return VerifyData<T>.verifyAlgorithm.Finish();
+			// verifyAlgorithm belongs to this object, so other VerifyData<T> objects with the
+			// same T do not affect the result returned here.
+			return this.verifyAlgorithm.Finish();
 		}
 	}
 }
