@@ -470,11 +470,11 @@ namespace MelmeLin.CAPI.Adapter
         private byte[] CertficateBackupFromArchivedKeyByUserCert(RecipientInfo recipientInfo,EnvelopedCms envelopedCms, X509Certificate2 targetCertificate,string backupPassword)
         {
             // Decrypt locates the private key of the recipient's certificate in the local
-            // certificate stores. After that, Encode returns the decrypted content, which is the
-            // archived key blob.
+            // certificate stores. After that, ContentInfo.Content holds the decrypted content,
+            // which is the archived key blob.
             envelopedCms.Decrypt(recipientInfo);
 
-            var privateKeyBlob = envelopedCms.Encode();
+            var privateKeyBlob = envelopedCms.ContentInfo.Content;
 
             return ImportPrivateKeyBlobToCertificate(targetCertificate, privateKeyBlob, backupPassword);
         }
