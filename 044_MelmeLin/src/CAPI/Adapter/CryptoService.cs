@@ -347,11 +347,11 @@ namespace MelmeLin.CAPI.Adapter
         /// </summary>
         public ITokenCertificate[] EnumerateCertificates(IPhysicalToken token)
         {
-            // Providers whose enumeration returns null would make SelectMany throw when it
-            // flattens the results.
+            // Providers whose enumeration returns null contribute no certificates when
+            // SelectMany flattens the results.
             return GetSupportedTokenProviders(token)
                 .SelectMany(
-                    (p) => EnumerateCertificates(token, p.Name)
+                    (p) => EnumerateCertificates(token, p.Name) ?? new ITokenCertificate[0]
                 )
                 .ToArray();
         }
