@@ -223,8 +223,13 @@ namespace MelmeLin.CAPI.Adapter
 
                     logger.DebugFormat("Applet type: '{0}'", applet != null ? applet.Description.DisplayName(null) : "Null");
 
-                    // The selected applet may be null here; the log above accepts that, but
-                    // GetAuthData dereferences it.
+                    // The selected applet may be null here; the log above accepts that, and a
+                    // missing applet is reported like a wrongly plugged token.
+                    if (applet == null)
+                    {
+                        throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_TOKEN_INCORRECT_PLUGGED);
+                    }
+
                     return GetAuthData(rdrSession, applet, info, function);
                 }
             }
