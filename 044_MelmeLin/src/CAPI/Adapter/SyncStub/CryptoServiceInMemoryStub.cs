@@ -444,16 +444,16 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
                 {
 
 
-                    // The match uses keyId exactly as given, including its case, and does not
-                    // check keySpec. A null keyId matches only records whose KeyId is null.
-                    InternalKeyPair internalKeyPair = m_InternalKeyPairs.FirstOrDefault(p => p.TokenKeyPair.ReaderName == token.ReaderName && p.TokenKeyPair.ContainerName == containerName && p.TokenKeyPair.KeyId == keyId);
+                    // When keyId is given, the match uses it exactly as given, including its case,
+                    // and does not check keySpec. With no keyId, keySpec is matched instead.
+                    InternalKeyPair internalKeyPair = m_InternalKeyPairs.FirstOrDefault(p => p.TokenKeyPair.ReaderName == token.ReaderName && p.TokenKeyPair.ContainerName == containerName && (String.IsNullOrEmpty(keyId) ? p.TokenKeyPair.KeySpecs == keySpec : p.TokenKeyPair.KeyId == keyId));
                     if (internalKeyPair == null)
                         throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_KEY_CONTAINER_NOT_FOUND, containerName);
                     Certificate certificate = new Certificate(Convert.FromBase64String(certResponse), Config.Factories);
                     // If the certificate cannot be parsed, GetCertificate logs the error and
                     // returns null. The pair then ends up with a null certificate and no exception
                     // is raised.
-                    var tokenCertificate = GetCertificate(certificate, keyUsage, token.ReaderName, containerName, keyId,
+                    var tokenCertificate = GetCertificate(certificate, keyUsage, token.ReaderName, containerName, internalKeyPair.TokenKeyPair.KeyId,
                                                           GetNortaVioviders().FirstOrDefault(
                                                               p => p.Name.Equals(providerName)));
 
@@ -720,10 +720,9 @@ namespace MelmeLin.CAPI.Adapter.SyncStub
             
                 }
                 Byte[] result;
-                // GetBuffer returns the whole underlying buffer, which can be longer than the
-                // written data, so the result may carry trailing zero bytes past the end of the
-                // store's content.
-                result = ms.GetBuffer();
+                // ToArray copies only the written data, so the result carries no bytes past the
+                // end of the store's content.
+                result = ms.ToArray();
 
                 // The result array is taken before the container is deleted from the store, so the
                 // deletion does not change the bytes that are returned.
