@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Linq;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -37,6 +38,9 @@ namespace MelmeLin.CAPI.Adapter.TokenAuthentication
         readonly IFactory m_factory;
 
         private static readonly ILog logger = LogManager.GetLogger(typeof(StsServerTokenAuthentication));
+
+        // Challenges already accepted once; a sealed context is valid for a single verification.
+        private static readonly HashSet<string> s_usedRandoms = new HashSet<string>();
 
         public StsServerTokenAuthentication(X509Certificate2 certificate, StsAuthenticatorInfo authenticatorInfo)
         {
@@ -116,7 +120,12 @@ namespace MelmeLin.CAPI.Adapter.TokenAuthentication
                 StsContext stsContext = this.DecryptContext(clientResponse.ServerContext);
                 // Returns false, not an exception, when the signature is valid but the echoed
                 // random differs from the sealed one.
-                return stsContext.SourceRandomStr == clientResponse.Random.Random;
+                if (stsContext.SourceRandomStr != clientResponse.Random.Random)
+                    return false;
+                lock (s_usedRandoms)
+                {
+                    return s_usedRandoms.Add(stsContext.SourceRandomStr);
+                }
             }
             catch (Exception ex)
             {
