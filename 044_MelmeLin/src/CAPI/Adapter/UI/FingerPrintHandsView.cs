@@ -260,6 +260,8 @@ namespace MelmeLin.CAPI.Adapter.UI
         {
             // Uses the same one-based mapping as SetAuthFingerInfo. Returns null when no enrolled
             // finger matches the current number.
+            if (_fingers == null)
+                return null;
             return _fingers.FirstOrDefault(f => (int)f.FingerIndex + 1 == _selectedFingerNumber);
         }
         #endregion
