@@ -213,7 +213,7 @@ namespace MelmeLin.CAPI.Adapter.UI
         /// <summary> Обновление активного считывателя </summary>
         private void UpdateReader(IFingerInfo fingerInfo)
         {
-            if (handsView.SelectedReader == null)
+            if (handsView.SelectedReader == null || fingerInfo == null)
                 return;
             // The finger is passed on only to readers that implement ISelectFingerBehavior.
             if (!(handsView.SelectedReader as ISelectFingerBehavior is ISelectFingerBehavior behavior))
