@@ -88,6 +88,7 @@ namespace MelmeLin.CAPI.Adapter.UI
         /// </summary>
         protected virtual void Enroll()
         {
+            var templateDone = false;
             try
             {
                 var result = ExecuteForReader();
@@ -101,6 +102,7 @@ namespace MelmeLin.CAPI.Adapter.UI
                 // a mismatch reports an alert and hands a null template to OnTemplateDone.
                 var tmpTemplateValidateResult = result.Item1.Validate(result.Item2);
                 FireProcessInfo(tmpTemplateValidateResult ? Messages.FingerPrintsEnrollController_TemplateIsReady : Messages.FingerPrintsEnrollController_TemplateIsInvalid_Rescan, !tmpTemplateValidateResult);
+                templateDone = true;
                 FireTemplateDone(tmpTemplateValidateResult ? result.Item1 : null);
 
                 // The bitmap is written only for a template that passed validation and only when a
@@ -111,6 +113,13 @@ namespace MelmeLin.CAPI.Adapter.UI
             catch (Exception ex)
             {
                 Logger.Debug("Enroll", ex);
+                // As in ExecuteForReader, a capture ended by Stop may throw before Stop sets the
+                // event, so it is given the same second before the failure is reported.
+                if (!templateDone && !StopEvent.WaitOne(1000))
+                {
+                    FireProcessInfo(Messages.FingerPrintsEnrollController_TemplateIsInvalid_Rescan, true);
+                    FireTemplateDone(null);
+                }
             }
         }
 
