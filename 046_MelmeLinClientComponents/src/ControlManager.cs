@@ -24,6 +24,7 @@ namespace MelmeLin.Client.Components
         private readonly ICommandContext m_Context;
         private readonly ITransportManager m_TransportManager;
         private readonly ControlManagerConfig m_Config;
+        private readonly IConfigManager m_ConfigManager;
         private ServiceHost cmHost;
 
         public static string c_Name = "ControlManager";
@@ -37,6 +38,7 @@ namespace MelmeLin.Client.Components
 		public ControlManager(ICommandContext context, IConfigManager configManager, ISettingsStorage storage)
 		{
 			m_Context = context;
+			m_ConfigManager = configManager;
 			m_Config = new ControlManagerConfig(configManager);
 			configManager.AddConfig(m_Config, storage);
 			m_TransportManager = m_Context.GetComponent<ITransportManager>();
@@ -231,9 +233,9 @@ namespace MelmeLin.Client.Components
         {
             return DoWithValidation(() =>
             {
-                // This casts m_Config, a ControlManagerConfig, to IConfigManager. If the cast
-                // gives null, the call throws, and DoWithValidation turns that into a fault.
-                return ((m_Config as IConfigManager).GetConfig("ClientService") as IServiceConfig).ID;
+                // This reads the service config from the config manager given to the constructor. If
+                // the lookup fails, the call throws, and DoWithValidation turns that into a fault.
+                return (m_ConfigManager.GetConfig("ClientService") as IServiceConfig).ID;
             });
         }
 
