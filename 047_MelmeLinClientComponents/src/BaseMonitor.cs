@@ -60,7 +60,7 @@ namespace MelmeLin.Client.Components
 				{
 					Logger.Debug("Lets wait before thread stop throw the Join() method");
 					// Join returns false on timeout without throwing, so the thread may still be
-					// running when _thread is cleared below.
+					// running when _thread is cleared below; its loop then ends at the next check.
 					_thread.Join(timeout);
 					Logger.Debug("Join exited successfully");
 				}
@@ -101,7 +101,9 @@ namespace MelmeLin.Client.Components
 				WaitBeforeStart();
 				while (true)
 				{
-					if (_needStop)
+					// A worker left running by a timed-out Stop is no longer _thread, so it ends here
+					// even when Start has cleared the flag for a new worker.
+					if (_needStop || _thread != Thread.CurrentThread)
 						break;
 
 					try
