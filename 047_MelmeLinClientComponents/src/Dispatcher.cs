@@ -340,9 +340,12 @@ namespace MelmeLin.Client.Components
             // overwritten mid-exchange.
             lock (_lockServerSide)
             {
-                _command = command;
-                _correlationId = Guid.NewGuid();
-                _result = null;
+                lock (_lockClientSide)
+                {
+                    _command = command;
+                    _correlationId = Guid.NewGuid();
+                    _result = null;
+                }
 
                 // Enumeration goes to every user session, so no single reply ends it: the call
                 // always waits the full timeout while each session's results are merged in. Other
@@ -351,10 +354,13 @@ namespace MelmeLin.Client.Components
                 if (command is EnumCertificateObjectsCommand) Thread.Sleep(timeout);
                 else RetryUntilSuccessOrTimeout(() => _result != null, timeout);
 
-                _command = null;
-                _correlationId = Guid.Empty;
+                lock (_lockClientSide)
+                {
+                    _command = null;
+                    _correlationId = Guid.Empty;
 
-                return _result;
+                    return _result;
+                }
             }
         }
 
@@ -373,6 +379,7 @@ namespace MelmeLin.Client.Components
                 // enumeration wait runs.
                 if (_command is EnumCertificateObjectsCommand && _result != null &&
                     _result is EnumCertificateObjectsCommandResult &&
+                    ((EnumCertificateObjectsCommandResult) _result).UserNames != null &&
                     ((EnumCertificateObjectsCommandResult) _result).UserNames.Contains(userName))
                 {
                     correlationId = Guid.Empty;
@@ -428,13 +435,8 @@ namespace MelmeLin.Client.Components
                         _correlationId = Guid.Empty;
                     }
                 }
-                else
-                {
-                    // A result with a stale or unknown correlation id also clears the pending
-                    // command and id.
-                    _command = null;
-                    _correlationId = Guid.Empty;
-                }
+                // A result with a stale or unknown correlation id is dropped and leaves the
+                // pending command in place.
             }
         }
 
