@@ -368,10 +368,10 @@ namespace MelmeLin.Client.Components
             m_Notifications = new List<Notification>();
             _context = context;
             string directory = NotificationStoreDirectoryPath;
-            // The directory must exist before the first save. Only the base directory is created
-            // here, not the per-instance subfolder that BuildFileName may add.
-            CreateDirectoryIfNotExsist(directory);
+            // The directory must exist before the first save. The folder holding the store file
+            // is created here, including the per-instance subfolder that BuildFileName may add.
             store_original = BuildFileName(directory, "NotificationStore.xml");
+            CreateDirectoryIfNotExsist(Path.GetDirectoryName(store_original));
             // The saver is given SerializeNotificationsToFile as its write callback, and Save
             // passes it store_original as the target path.
             _fileSaver = new ReliableFileSaver(SerializeNotificationsToFile);
