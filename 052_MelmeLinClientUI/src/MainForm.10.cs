@@ -115,7 +115,11 @@ namespace MelmeLin.Client.UI
 
 	    private void UpdateManagerOnNoUpdates(object sender, EventArgs args)
 	    {
-	        Invoke(new Action(() => ToggleContextMenuItems(true)));
+	        Invoke(new Action(() =>
+	        {
+	            _manualUpdateCheckInProgress = false;
+	            ToggleContextMenuItems(true);
+	        }));
 	    }
 
 		#endregion
@@ -145,7 +149,16 @@ namespace MelmeLin.Client.UI
         {
             Logger.Debug("Finished manual updates check");
 
-            Invoke(new Action(() => ToggleContextMenuItems(true)));
+            Invoke(new Action(() =>
+            {
+                // The update manager's finish ends the check; the form's own call when the
+                // service is lost keeps the flag, so the service error balloon shows.
+                if (sender != this)
+                {
+                    _manualUpdateCheckInProgress = false;
+                }
+                ToggleContextMenuItems(true);
+            }));
         }
 
         #endregion
