@@ -237,6 +237,7 @@ namespace MelmeLin.Client.UI.Extensibility.Controls {
                                 if ((control as SimpleTokenControl).Token.TokenId.ToUpper() == (tokenCredentials).Token.TokenId.ToUpper()) {
                                     break;
                                 }
+                                controlForFocus = null;
                             }
                         }
                     }
