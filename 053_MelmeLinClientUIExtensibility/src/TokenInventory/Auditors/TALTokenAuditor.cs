@@ -48,7 +48,10 @@ namespace MelmeLin.Client.UI.Extensibility.TokenInventory.Auditors
         /// dictionary through it.
         /// </summary>
         public IPhysicalToken[] GetTokens() {
-            var result = m_Tokens.Values.ToArray();
+            IPhysicalToken[] result;
+            lock (TokensSyncRoot) {
+                result = m_Tokens.Values.ToArray();
+            }
             logger.DebugFormat("returned {0} tokens", result.Length);
             return result;
         }

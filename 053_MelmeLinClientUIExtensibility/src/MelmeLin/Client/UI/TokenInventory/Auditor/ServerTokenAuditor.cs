@@ -27,7 +27,11 @@ namespace MelmeLin.Client.UI.TokenInventory.Auditor
 
 		public ITokenEntity[] GetTokens()
 		{
-			ITokenEntity[] array = m_Tokens.Values.ToArray();
+			ITokenEntity[] array;
+			lock (base.TokensSyncRoot)
+			{
+				array = m_Tokens.Values.ToArray();
+			}
 			logger.DebugFormat("returned {0} tokens", array.Length);
 			return array;
 		}
