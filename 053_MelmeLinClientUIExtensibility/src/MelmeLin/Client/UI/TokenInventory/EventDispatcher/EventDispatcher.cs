@@ -1389,8 +1389,8 @@ namespace MelmeLin.Client.UI.TokenInventory.EventDispatcher
                 throw;
             }
 
-            _normalTimerWaitPeriod = _clientSettings.ClientProfileSettings.TimerEventTimeoutSec * 1 * 1000 * 60;
-            _fastTimerWaitPeriod = _clientSettings.ClientProfileSettings.TimerEventFastTimeoutSec * 1 * 1000 * 60;
+            _normalTimerWaitPeriod = _clientSettings.ClientProfileSettings.TimerEventTimeoutSec * 1 * 1000;
+            _fastTimerWaitPeriod = _clientSettings.ClientProfileSettings.TimerEventFastTimeoutSec * 1 * 1000;
 
             if (_periodicExecutor != null)
             {
