@@ -65,7 +65,7 @@ namespace MelmeLin.Client.UI.Extensibility
                 MetaToken[] tokensRequired = allTokens.Where(
                     token => token.HasServerObject && token.HasTalObject && token.Linked &&
                     token.ServerToken.State == TokenStateMask.InUsage &&
-                    token.ServerToken.Applets.Any(a => a.NeedCredentialsChange)).ToArray();
+                    token.ServerToken.Applets != null && token.ServerToken.Applets.Any(a => a.NeedCredentialsChange)).ToArray();
                 Logger.DebugFormat("We only have {0} tokens after filtering", tokensRequired.Length);
 
                 // An empty result skips the delegate, so the check never receives an empty array.

@@ -243,6 +243,7 @@ namespace MelmeLin.Client.UI.Extensibility
                 {
                     // The server record carries no lock, PIN or capability data, so those fields
                     // keep their defaults here.
+                    if (ServerToken.Applets != null)
                     foreach (var serverApplet in ServerToken.Applets)
                     {
                         var appletInfo = new TokenAppletInfo(serverApplet.GlobalId)
