@@ -37,7 +37,10 @@ namespace MelmeLin.Client.UI.Extensibility
                // The old value is read from the same open key just before it is overwritten, so
                // the comparison below sees exactly the value that was replaced.
                value_old = key.GetValue (Property);                  // Клубы: запоминание существующего значения
-               key.SetValue (Property, value);                       // Клубы: запись значения в ключ
+               if (value == null)
+                  key.DeleteValue (Property, false);
+               else
+                  key.SetValue (Property, value);                    // Клубы: запись значения в ключ
             }
 
             bool           changed = false;
