@@ -461,8 +461,8 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
         {
             if (state.AvaliableForOpenSession)
             {
-                if (_lastState.ConnectedToServer == EConnectionState.No
-                    || _lastState.ConnectedToService == EConnectionState.No)
+                if (_lastState != null && (_lastState.ConnectedToServer == EConnectionState.No
+                    || _lastState.ConnectedToService == EConnectionState.No))
                 {
                     Logger.DebugFormat("Switch to online detected. OpenSessionOnSwitchOnline trigger is {0}",
                                                     _openSessionOnSwitchOnline);
@@ -639,16 +639,17 @@ namespace MelmeLin.Client.UI.Extensibility.SessionManager
                 NeedCloseSession(args.Error);
             }
 
-            var tokenInfo = (_authenticateInfo.CredentialType == EClientCredentialType.Token && _lastSelectedTokenInfo != null) 
+            var authInfo = _authenticateInfo;
+            var tokenInfo = (authInfo != null && authInfo.CredentialType == EClientCredentialType.Token && _lastSelectedTokenInfo != null) 
                                 ? "TokenId=" + _lastSelectedTokenInfo.TokenId 
                                 : null;
 
             var evargs = new SessionNotifyEventArgs(Messages.E_EAP_AGENT_ONSESSIONCLOSED, ESessionAction.Closed)
             {
                 IconType = args.Error == null ? ToolTipIcon.Info : ToolTipIcon.Warning,
-                Arg1 = _authenticateInfo.FullName,
-                Arg2 = _authenticateInfo.CredentialTypeStr,
-                Arg3 = _authenticateInfo.AccountSystemName,
+                Arg1 = authInfo != null ? authInfo.FullName : Messages.E_EAP_AGENT_NA,
+                Arg2 = authInfo != null ? authInfo.CredentialTypeStr : Messages.E_EAP_AGENT_NA,
+                Arg3 = authInfo != null ? authInfo.AccountSystemName : Messages.E_EAP_AGENT_NA,
                 Arg4 = tokenInfo == null ? Messages.E_EAP_AGENT_NA : tokenInfo,
                 Arg5 = args.Error != null ? args.Error.Message : Messages.E_EAP_AGENT_NA,
                 Error = ExceptionHelper.GetExceptionMessage(args.Error)
