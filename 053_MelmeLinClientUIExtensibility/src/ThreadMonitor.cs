@@ -15,7 +15,7 @@ namespace MelmeLin.Client.UI.Extensibility
     {
         private int _timeout;
         private bool _started;
-        private readonly Thread _thread;
+        private Thread _thread;
         private bool _initialized;
 
         protected abstract ILog Logger { get; }
@@ -26,8 +26,8 @@ namespace MelmeLin.Client.UI.Extensibility
             _timeout = timeout;
             _thread = new Thread(MonitorProc);
             _thread.IsBackground = true;
-            // The handler is attached in the constructor, so power events reach Suspend and Resume
-            // even before Start; those calls throw if the monitor has not started.
+            // The handler is attached in the constructor, so power events arrive even before Start;
+            // the handler ignores them while the monitor is not started.
             SystemEvents.PowerModeChanged += SystemEventsOnPowerModeChanged;
         }
 
@@ -50,8 +50,13 @@ namespace MelmeLin.Client.UI.Extensibility
                 Initialize();
                 _initialized = true;
             }
-            // A Thread object can be started only once, so calling Start again after Stop throws
-            // from the thread.
+            // A Thread object can be started only once, so a new one is created when the previous
+            // one has already been started.
+            if ((_thread.ThreadState & ThreadState.Unstarted) == 0)
+            {
+                _thread = new Thread(MonitorProc);
+                _thread.IsBackground = true;
+            }
             _thread.Start();
             Logger.Debug("Thread started");
             _started = true;
@@ -142,12 +147,18 @@ namespace MelmeLin.Client.UI.Extensibility
             switch (args.Mode)
             {
                 case PowerModes.Suspend:
-                    Suspend();
+                    if (_started)
+                    {
+                        Suspend();
+                    }
                     break;
                 case PowerModes.Resume:
                     // Waits 3 seconds after wake-up before the thread resumes.
                     Thread.Sleep(3000);
-                    Resume();
+                    if (_started && (_thread.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+                    {
+                        Resume();
+                    }
                     break;
             }
         }
