@@ -64,26 +64,30 @@ namespace MelmeLin.Client.UI.Extensibility.TokenInventory.PeriodicExecutor
         }
 
         /// <summary>
-        /// The flag is set after the task starts and without a lock, so two callers at once can
-        /// both start a loop. A null action is ignored.
+        /// The flag is set under the lock before the task starts, so only one loop runs at a
+        /// time. A null action is ignored.
         /// </summary>
         public void Run(Action action)
         {
-            if (IsRunning || action == null)
+            lock (SyncObject)
             {
-                return;
+                if (IsRunning || action == null)
+                {
+                    return;
+                }
+
+                // The finally block below clears the flag when the loop ends, so Run can start it
+                // again after Stop.
+                IsRunning = true;
             }
 
             Task.Factory.StartNew(() => RunImpl(action), TaskCreationOptions.LongRunning);
-            // The finally block below clears the flag when the loop ends, so Run can start it
-            // again after Stop.
-            IsRunning = true;
         }
 
         public void Stop()
         {
             // The loop only notices this between waits. During Thread.Sleep it notices only after
-            // the sleep ends, and with a timeout of -1 the sleep never ends.
+            // the sleep ends.
             StopEvent.Set();
         }
 
@@ -116,22 +120,30 @@ namespace MelmeLin.Client.UI.Extensibility.TokenInventory.PeriodicExecutor
                     // Reset before sleeping, so each round needs its own Resume; a Resume sent
                     // during the action still counts.
                     PauseEvent.Reset();
-                    Thread.Sleep(GetTimeout());
+                    var timeout = GetTimeout();
+                    if (timeout != Timeout.Infinite)
+                    {
+                        Thread.Sleep(timeout);
+                    }
                 }
             }
             finally
             {
                 // Every event is reset on exit so a later Run starts out disabled and not stopped.
-                // The mode may still say enabled even though EnableEvent is reset.
-                EnableEvent.Reset();
-                PauseEvent.Reset();
-                StopEvent.Reset();
-                IsRunning = false;
+                // The mode is set to Disabled to match the reset EnableEvent.
+                lock (SyncObject)
+                {
+                    EnableEvent.Reset();
+                    Mode = PeriodicMode.Disabled;
+                    PauseEvent.Reset();
+                    StopEvent.Reset();
+                    IsRunning = false;
+                }
             }
         }
 
         /// <summary>
-        /// -1 is Timeout.Infinite: in any mode but Normal the thread sleeps forever.
+        /// -1 is Timeout.Infinite: in any mode but Normal the loop skips the sleep.
         /// </summary>
         protected virtual int GetTimeout()
         {
