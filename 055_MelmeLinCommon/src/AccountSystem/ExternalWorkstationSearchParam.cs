@@ -17,7 +17,7 @@ namespace MelmeLin.Common.AccountSystem
                                               string parentObjectId, 
                                               bool showAllChildren,
                                               bool excludeRegistered, 
-                                              string searchString)
+                                              string searchString) : this()
         {
             AccountSystemId = accountSystemId;
             ParentObjectId = parentObjectId;
