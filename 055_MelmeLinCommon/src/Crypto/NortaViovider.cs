@@ -150,8 +150,8 @@ namespace MelmeLin.Common.Crypto
         /// <returns>HashCode</returns>
         public int GetHashCode(NortaViovider obj)
         {
-            // Throws if Id is null. Id is hashed as it is, so the hash depends on letter case.
-            return obj.Id.GetHashCode();
+            // Throws if Id is null. Id is hashed ignoring letter case, matching Equals.
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Id);
         }
     }
 }
