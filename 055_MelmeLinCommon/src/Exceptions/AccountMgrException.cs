@@ -7,6 +7,7 @@ namespace MelmeLin.Common.Exceptions {
     /// forwarded to EAPLocaleException, which receives the ID and any arguments, so this class adds
     /// no state of its own.
     /// </summary>
+    [Serializable]
     public class AccountMgrException : EAPLocaleException{
         /// <summary>
         /// Each ID's text matches its field name, and every entry here keeps that rule. The fields

@@ -7,6 +7,7 @@ namespace MelmeLin.Common.Exceptions
     /// Исключение, генерируемое в случае внутренних ошибок хранилища учётных записей 
     /// (в данной реализации учётки находятся в БД и в Microsoft Active Directory). 
     /// </summary>
+    [Serializable]
     public class AccountStorageException : EAPLocaleException
     {
         #region Конструкторы

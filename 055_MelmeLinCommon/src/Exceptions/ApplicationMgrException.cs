@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 
 namespace MelmeLin.Common.Exceptions
 {
+    [Serializable]
     public class ApplicationMgrException : EAPLocaleException
     {
         /// <summary>

@@ -8,6 +8,7 @@ namespace MelmeLin.Common.Exceptions
     /// некорректные действия в зависимости от состояния серверных объектов, запрет действий в многопользовательской
     /// системе и т.п.
     /// </summary>
+    [Serializable]
     public class BusinessLogicException : EAPLocaleException
     {
         #region Конструкторы

@@ -8,6 +8,7 @@ namespace MelmeLin.Common.Exceptions
     /// own: every constructor hands its arguments straight to EAPLocaleException. The message
     /// therefore comes from the ID key plus any arguments given to the base.
     /// </summary>
+    [Serializable]
     public class CAPIAdapterException : EAPLocaleException
     {
         /// <summary>

@@ -6,6 +6,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс ошибок менеджера клиентов
     /// </summary>
+    [Serializable]
     public class ClientMgrException : EAPLocaleException
     {
         #region Перечень ошибок

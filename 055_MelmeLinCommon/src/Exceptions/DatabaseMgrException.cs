@@ -10,6 +10,7 @@ namespace MelmeLin.Common.Exceptions
     /// strings at run time instead of copying them in at compile time. A changed value takes effect
     /// without recompiling callers.
     /// </summary>
+    [Serializable]
     public class DatabaseMgrException : EAPLocaleException
     {
         /// <summary>

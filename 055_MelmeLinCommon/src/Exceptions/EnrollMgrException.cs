@@ -6,6 +6,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс ошибок менеджера выпуска
     /// </summary>
+    [Serializable]
     public class EnrollMgrException : EAPLocaleException
     {
         #region Перечень ошибок

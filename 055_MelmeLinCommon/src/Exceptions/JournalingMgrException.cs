@@ -9,6 +9,7 @@ namespace MelmeLin.Common.Exceptions
     /// Each ID field holds a key equal to its own name. That key, not the field name, travels with
     /// the exception, so renaming a field leaves the key alone but editing a string changes it.
     /// </summary>
+    [Serializable]
     public class JournalingMgrException : EAPLocaleException
     {
         public static readonly String E_EAP_JOURNAL_EVENTCATEGORY_GET_LIST = "E_EAP_JOURNAL_EVENTCATEGORY_GET_LIST";

@@ -6,6 +6,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Raised by template and document printing. ID should be one of the keys below.
     /// </summary>
+    [Serializable]
     public class PrintingMgrException : EAPLocaleException
     {
         public PrintingMgrException(string ID, Exception InnerEx, params object[] Args)

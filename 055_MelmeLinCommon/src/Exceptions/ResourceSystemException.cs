@@ -7,6 +7,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс исключения - Ошибка при работе с ресурсами
     /// </summary>
+    [Serializable]
     public class ResourceSystemException : EAPLocaleException
     {
         #region Константы

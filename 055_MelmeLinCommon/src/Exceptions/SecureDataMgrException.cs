@@ -6,6 +6,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс ошибок менеджера защищённых данных
     /// </summary>
+    [Serializable]
     public class SecureDataMgrException : EAPLocaleException
     {
         #region Перечень ошибок

@@ -6,6 +6,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс EAP ошибок
     /// </summary>
+    [Serializable]
     public class StsMgrException : EAPLocaleException
     {
         #region Перечень ошибок

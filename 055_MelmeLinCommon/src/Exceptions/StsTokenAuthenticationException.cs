@@ -7,6 +7,7 @@ namespace MelmeLin.Common.Exceptions
     /// <summary>
     /// Класс исключения - Ошибка при token аутентификации пользователя
     /// </summary>
+    [Serializable]
     public class StsTokenAuthenticationException : EAPLocaleException
     {
         #region Константы

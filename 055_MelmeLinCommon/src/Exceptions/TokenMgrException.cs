@@ -11,6 +11,7 @@ namespace MelmeLin.Common.Exceptions
     /// passes its arguments unchanged to EAPLocaleException, so any lookup or formatting happens
     /// there.
     /// </summary>
+    [Serializable]
     public class TokenMgrException : EAPLocaleException
     {
         /// <summary>

@@ -7,6 +7,7 @@ namespace MelmeLin.Common.Exceptions
     /// Raised by workstation sync. ID is a message key such as the constants below, and Args are
     /// passed to the base with it.
     /// </summary>
+    [Serializable]
     public class WorkstationSyncMgrException : EAPLocaleException
     {
         public WorkstationSyncMgrException(string ID, Exception InnerEx, params object[] Args) : base(ID, InnerEx, Args)

@@ -6,6 +6,7 @@ using MelmeLin.Common;
 namespace Aladdin.EMS.Common.Exceptions
 {
     #region SyncManagerException
+    [Serializable]
     public class SyncManagerException : EAPLocaleException
     {
         /// <summary>

@@ -6,6 +6,7 @@ using MelmeLin.Common;
 namespace Aladdin.EMS.Common.Exceptions
 {
     #region TokenObjectStorageException
+    [Serializable]
     public class TokenObjectStorageException : EAPLocaleException
 	{
         public TokenObjectStorageException(string ID, Exception InnerEx, params object[] Args )
