@@ -81,9 +81,11 @@ namespace MelmeLin.Common.Localization
 
         public static T LocalizeCopy<T>(T instance, string instanceCode, params Expression<Func<string>>[] expressions) where T : class, new()
         {
-            // The result starts from a new default T; values already in instance are not carried
-            // over.
-            T t = new T();
+            // The result starts as a shallow copy of instance, or from a new default T when
+            // instance is null.
+            T t = (instance == null)
+                ? new T()
+                : (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(instance, null);
 
             LocalizeInplace(t, instanceCode, expressions);
 
