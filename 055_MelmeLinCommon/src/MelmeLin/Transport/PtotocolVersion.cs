@@ -227,7 +227,7 @@ namespace MelmeLin.Transport
       {
         return true;
       }
-      return Equals(other.m_DigitatVersion, m_DigitatVersion);
+      return CompareVersions(other.m_DigitatVersion, m_DigitatVersion) == ComparisonResult.LeftEqualRight;
     }
 
     public override bool Equals(object obj)
@@ -253,7 +253,18 @@ namespace MelmeLin.Transport
       {
         return 0;
       }
-      return m_DigitatVersion.GetHashCode();
+      // Trailing zero parts are skipped so that versions which compare equal hash alike.
+      int last = m_DigitatVersion.Count - 1;
+      while (last >= 0 && m_DigitatVersion[last] == 0)
+      {
+        last--;
+      }
+      int hash = 17;
+      for (int i = 0; i <= last; i++)
+      {
+        hash = unchecked(hash * 31 + (int)m_DigitatVersion[i]);
+      }
+      return hash;
     }
 
     /// <summary>
