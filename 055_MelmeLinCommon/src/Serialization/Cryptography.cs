@@ -65,8 +65,8 @@ namespace MelmeLin.Common.Serialization{
             int size = Marshal.SizeOf(str);
             byte[] bytes = new byte[size];
             IntPtr ptr = Marshal.AllocHGlobal(size);
-            // The third argument, fDeleteOld, is true and frees old contents in the buffer.
-            Marshal.StructureToPtr(str, ptr, true);
+            // The third argument, fDeleteOld, is false because the buffer holds no old contents.
+            Marshal.StructureToPtr(str, ptr, false);
             Marshal.Copy(ptr, bytes, 0, size);
             // This line is skipped when an exception is thrown, and the buffer is then not freed.
             Marshal.FreeHGlobal(ptr);
