@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace MelmeLin.Common.Tokens {
     /// <summary>
@@ -60,7 +61,22 @@ namespace MelmeLin.Common.Tokens {
         public static Icon GetTokenIcon(string tokenModelId) {
             // GetHicon creates an unmanaged handle, and Icon.FromHandle does not take ownership of
             // it.
-            return Icon.FromHandle(GetTokenImage(tokenModelId).GetHicon());
+            using (Bitmap bitmap = GetTokenImage(tokenModelId)) {
+                IntPtr hIcon = bitmap.GetHicon();
+                try {
+                    using (Icon icon = Icon.FromHandle(hIcon)) {
+                        return (Icon)icon.Clone();
+                    }
+                }
+                finally {
+                    // Off Windows, Mono's System.Drawing gives no user32 icon handle to destroy.
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        DestroyIcon(hIcon);
+                }
+            }
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
     }//public class TokenModelResourceConverter...
 }
