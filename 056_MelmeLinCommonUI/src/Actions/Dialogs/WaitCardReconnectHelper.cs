@@ -46,7 +46,7 @@ namespace MelmeLin.Common.UI.Actions.Dialogs
 		{
 			// Insertion only counts after a removal has been seen and the wizard token is
 			// connected again, so an unrelated card does not close the dialog.
-			if (_cardWasRemoved && _context.IsTokenConnected(_tokenService)) 
+			if (_cardWasRemoved && waitCardReconnectDialog != null && _context.IsTokenConnected(_tokenService)) 
 			{
 				_cardWasInserted = true;
 				waitCardReconnectDialog.ShowActionInfo(string.Format(Messages.WaitCardReconnectHelper_CardInserted, _context.Token.GlobalId));
@@ -66,7 +66,11 @@ namespace MelmeLin.Common.UI.Actions.Dialogs
 			if (!_cardWasInserted && !_context.IsTokenConnected(_tokenService))
 			{
 				_cardWasRemoved = true;
-				waitCardReconnectDialog.ShowActionInfo(string.Format(Messages.WaitCardReconnectHelper_CardRemoved, _context.Token.GlobalId));
+				WaitCardReconnectDialog dialog = waitCardReconnectDialog;
+				if (dialog != null)
+				{
+					dialog.ShowActionInfo(string.Format(Messages.WaitCardReconnectHelper_CardRemoved, _context.Token.GlobalId));
+				}
 			}
 		}
 
