@@ -135,8 +135,9 @@ namespace MelmeLin.Common.UI.Controls
             set
             {
                 _currentPosition = value;
+                _currentPage = ((value - 1) / ((_pageSize > 0) ? _pageSize : 1)) + 1;
 
-                CurrentPageNumericUpDown.Value = value;
+                CurrentPageNumericUpDown.Value = _currentPage;
             }
         }
 
@@ -199,14 +200,13 @@ namespace MelmeLin.Common.UI.Controls
         public T[] LoadData<T>(Func<T[]> dataLoadAction)
         {
             // The retry differs from the first call only if dataLoadAction reads the pager's page
-            // or position. Those are reset through the fields, so the number box and labels keep
-            // their old values and NavigateChanged is not raised.
+            // or position. Those are reset through CurrentPage, which updates the number box and
+            // labels, and NavigateChanged is not raised.
             T[] data = dataLoadAction();
             if (data.Length == 0 && this.CurrentPosition > 1)
             {
                 // Так как загружена пустая страница и она не первая, то загружаем данные на первой странице и выводим их
-                this._currentPosition = 1;
-                this._currentPage = 1;
+                this.CurrentPage = 1;
                 data = dataLoadAction();
             }
             return data;
