@@ -59,6 +59,7 @@ namespace MelmeLin.Common.UI.Controls
                     .OrderBy(c => Controls.IndexOf(c))
                     .Take(maxVisibleControlsCount)
                     .Sum(c => c.Height + c.Margin.Top);
+            Height = newHeight;
         }
     }
 }
