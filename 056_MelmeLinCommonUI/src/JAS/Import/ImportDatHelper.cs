@@ -117,7 +117,7 @@ namespace MelmeLin.Common.UI.JAS.Import
             }
             catch (System.Exception ex)
             {
-                new System.InvalidOperationException(Messages.ImportDatHelper_ParseImportFile_Error, ex);
+                throw new System.InvalidOperationException(Messages.ImportDatHelper_ParseImportFile_Error, ex);
             }
         }
 
