@@ -153,9 +153,10 @@ namespace MelmeLin.Common.UI.JAS.Import
                         {
                             MessagingToken mt = (MessagingToken)target;
                             string number = ConvertTelephoneNumberString(stringValue);
-                            var ph = mt.PhoneNumbers;
+                            var ph = mt.PhoneNumbers ?? new string[0];
                             Array.Resize(ref ph, ph.Length + 1);
                             ph[ph.Length - 1] = number;
+                            mt.PhoneNumbers = ph;
                         }
                         break;
                     default:
