@@ -13,6 +13,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens {
         private Label lblConfirmParams;
         private ToolTip toolTip1;
         public TableLayoutPanelSmoothigScroll tableLayoutPanel1;
+        private bool scrollBarWidthApplied;
 
         public OperationConfirmPageEx() {
             InitializeComponent();
@@ -73,8 +74,11 @@ namespace MelmeLin.Common.UI.Wizards.Tokens {
 
                 tableLayoutPanel1.ResumeLayout();
                 // Narrows the last column by the vertical scroll bar width so the bar does not
-                // cover the values. This runs on each activation.
-                tableLayoutPanel1.ColumnStyles[tableLayoutPanel1.ColumnStyles.Count - 1].Width -= SystemInformation.VerticalScrollBarWidth;
+                // cover the values. This runs on the first activation only.
+                if (!scrollBarWidthApplied) {
+                    tableLayoutPanel1.ColumnStyles[tableLayoutPanel1.ColumnStyles.Count - 1].Width -= SystemInformation.VerticalScrollBarWidth;
+                    scrollBarWidthApplied = true;
+                }
             } catch (Exception ex) {
                 WizardContext.Exception = ex;
                 Wizard.NextPage();
