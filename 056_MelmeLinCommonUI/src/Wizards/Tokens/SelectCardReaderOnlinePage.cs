@@ -50,13 +50,13 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 		bool _firstActivate = true;
 
 		/// <summary>
-		/// This may be raised off the UI thread; RefreshListCardReaders only marshals the control
-		/// updates made through UpdateOnlineDeviceUIControls, while the list filling that follows
-		/// runs on the calling thread.
+		/// This may be raised off the UI thread; the whole refresh, including the list filling,
+		/// is marshalled to the UI thread through Sync.
 		/// </summary>
 		void OnlineDeviceDispatcher_StatusChanged(object sender, EventArgs e)
 		{
-			RefreshListCardReaders();
+			if (IsDisposed == false)
+				Sync(RefreshListCardReaders);
 		}
 
 		IOnlineDeviceDispatcher _onlineDeviceDispatcher;

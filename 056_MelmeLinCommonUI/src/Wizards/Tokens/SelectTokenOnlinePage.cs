@@ -48,7 +48,8 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 
         private void OnlineDeviceDispatcher_StatusChanged(object sender, EventArgs e)
         {
-            RefreshListTokens();
+            if (IsDisposed == false)
+                Sync(RefreshListTokens);
         }
 
         /// <summary>
