@@ -211,6 +211,7 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 
             // Runs after the switch so that it overrides the panel visibility chosen there: the
             // PUK panel replaces the PIN panel and the reset checkbox.
+            pnlPuk.Visible = isLocked;
             if (isLocked)
             {
                 pnlPuk.Visible = true;
