@@ -60,10 +60,11 @@ namespace MelmeLin.Common.UI.Wizards.Tokens
 		{
 		  if (_cancelled)
 			 return;
-		  TokenModel tokenModel;
+		  TokenModel tokenModel = null;
 		  // An unknown model leaves tokenModel null, so the token is skipped with a message
 		  // instead of throwing.
-		  tokenModels.TryGetValue(xmlToken.Model, out tokenModel);
+		  if (xmlToken.Model != null)
+			 tokenModels.TryGetValue(xmlToken.Model, out tokenModel);
 		  if (tokenModel == null)
 		  {
 			 OnAction(xmlToken.Model, xmlToken.Usnp, 
