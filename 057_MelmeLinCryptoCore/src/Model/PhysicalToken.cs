@@ -216,10 +216,8 @@ namespace MelmeLin.CryptoCore.Model
 
         public override int GetHashCode()
         {
-            // Hashes TokenId case-sensitively while Equals ignores case and also uses ModelId, so
-            // tokens that are equal but differ in TokenId case get different hashes; throws if
-            // TokenId is null.
-            return TokenId.GetHashCode();
+            // Hashes UniqueTokenID case-insensitively, matching Equals.
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(UniqueTokenID);
         }
 
         public override string ToString()
