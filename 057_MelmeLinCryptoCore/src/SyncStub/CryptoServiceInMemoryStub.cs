@@ -48,10 +48,10 @@ namespace MelmeLin.CryptoCore.SyncStub
         }
 
         /// <summary>
-        /// This constructor leaves m_InternalCryptoService unset, so ExportCertificateBackup only
-        /// works on instances built with the parameterless constructor.
+        /// This constructor also sets m_InternalCryptoService through the parameterless
+        /// constructor, so ExportCertificateBackup works on instances built with either one.
         /// </summary>
-        public CryptoServiceInMemoryStub(InternalKeyPair[] keyPairs)
+        public CryptoServiceInMemoryStub(InternalKeyPair[] keyPairs) : this()
         {
             SYRERIX.Common.Helpers.CheckNull(keyPairs, "KeyPairs");
             m_InternalKeyPairs.AddRange(keyPairs);
@@ -554,15 +554,14 @@ namespace MelmeLin.CryptoCore.SyncStub
 
                 lock (m_InternalKeyPairs)
                 {
-                    // Unlike the request methods, this lookup ignores keySpec and compares keyId
-                    // exactly, so a null or empty keyId matches only pairs stored with that same
-                    // id.
+                    // A given keyId is compared exactly and keySpec is not checked; with no keyId,
+                    // keySpec is matched instead, as in the request methods.
                     var keyChainKeyPair = m_InternalKeyPairs.FirstOrDefault(p =>
                                                                         p.TokenKeyPair.ReaderName == token.ReaderName
                                                                         &&
                                                                         p.TokenKeyPair.ContainerName == containerName
                                                                         &&
-                                                                        p.TokenKeyPair.KeyId == keyId);
+                                                                        (string.IsNullOrEmpty(keyId) ? p.TokenKeyPair.KeySpecs == keySpec : p.TokenKeyPair.KeyId == keyId));
 
                     if (keyChainKeyPair == null)
                         throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_KEY_CONTAINER_NOT_FOUND, new object[] { containerName });
@@ -573,7 +572,7 @@ namespace MelmeLin.CryptoCore.SyncStub
                     // and returned, leaving the pair without a certificate.
                     var tokenCert = GetCertificate(cert,
                                                    keyUsage, token.ReaderName,
-                                                   containerName, keyId,
+                                                   containerName, keyChainKeyPair.TokenKeyPair.KeyId,
                         GetNortaVioviders().FirstOrDefault(p => p.Name.Equals(providerName)));
 
                     (keyChainKeyPair.TokenKeyPair as TokenKeyPair).Certificate = tokenCert;
@@ -862,10 +861,9 @@ namespace MelmeLin.CryptoCore.SyncStub
                     container.SetCertificate(certID, cert);
                 }
 
-                // GetBuffer returns the whole internal buffer, which can be longer than the data
-                // written, so trailing zero bytes may follow the image. It is read before the
+                // ToArray copies only the data written, so the image is not affected by the
                 // delete below.
-                var buffer = ms.GetBuffer();
+                var buffer = ms.ToArray();
 
                 store.DeleteContainer(info, auth);
 
