@@ -315,8 +315,11 @@ namespace MelmeLin.Cryptography
                     // it without an exception. The exported bytes themselves are not inspected.
                     data = cliKey.ExportKey(cert);
                     ((IDisposable)cliKey).Dispose();
+                    cliKey = null;
                     ((IDisposable)alg).Dispose();
+                    alg = null;
                     ((IDisposable)cert).Dispose();
+                    cert = null;
                     Logger.Log.Debug("Certificate is valid");
                     Logger.Log.Debug("Validate certificate key <<<");
                     return true;
@@ -341,6 +344,21 @@ namespace MelmeLin.Cryptography
                     throw;
                 }
             }            
+            finally
+            {
+                if (cliKey != null)
+                {
+                    ((IDisposable)cliKey).Dispose();
+                }
+                if (alg != null)
+                {
+                    ((IDisposable)alg).Dispose();
+                }
+                if (cert != null)
+                {
+                    ((IDisposable)cert).Dispose();
+                }
+            }
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
