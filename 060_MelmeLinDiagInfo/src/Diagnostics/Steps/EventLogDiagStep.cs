@@ -112,7 +112,8 @@ namespace MelmeLin.DiagInfo.Diagnostics.Steps
 
 			var destinationDirectory = this.CreateDestinationDir();
 			// The output file is named after the log, e.g. "Application" becomes Application.evtx.
-			var destinationFileName = Path.Combine(destinationDirectory, item.LogName + ".evtx");
+			// Slashes in channel names are replaced so the file stays in the destination folder.
+			var destinationFileName = Path.Combine(destinationDirectory, item.LogName.Replace('/', '_') + ".evtx");
 
 			Logger.DebugFormat("Destinationfile name: '{0}'", destinationFileName);
 
