@@ -115,7 +115,7 @@ namespace MelmeLin.Common
             Thread.CurrentThread.CurrentUICulture = currentUICulture ?? GetCultureNameFromCommonRegistry();
 
             // А это для нового потока
-            SetDefaultThreadCurrentUICulture(currentUICulture);
+            SetDefaultThreadCurrentUICulture(Thread.CurrentThread.CurrentUICulture);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace MelmeLin.Common
             Thread.CurrentThread.CurrentCulture = currentCulture ?? GetCultureNameFromCommonRegistry();
 
             // А это для нового потока
-            SetDefaultThreadCurrentCulture(currentCulture);
+            SetDefaultThreadCurrentCulture(Thread.CurrentThread.CurrentCulture);
         }
 
         /// <summary>
