@@ -85,10 +85,10 @@ namespace MelmeLin.Interfaces
         Profile GetProfileByInternalId(int id);
 
         /// <summary>
-        /// Overloads share one operation name in WCF unless each is given a Name, and this overload
-        /// has none, so hosting fails until one is added.
+        /// Overloads share one operation name in WCF unless each is given a Name, so this overload
+        /// carries its own.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name="GetProfileByInternalIdWithOptions")]
         [EamActionAttribute( AdminAction = Constants.Actions.V2.ProfileView)]
         Profile GetProfileByInternalId(int id, bool includeDeleted, bool includeProfileValues);
 
@@ -177,10 +177,10 @@ namespace MelmeLin.Interfaces
         void DetachProfile(int resSystId, Container container, Profile profile); 
 
         /// <summary>
-        /// Only viewing rights are required, even though this call changes state.
+        /// This call changes state, so attach rights are required.
         /// </summary>
         [OperationContract]
-        [EamActionAttribute(AdminAction = Constants.Actions.V2.ProfileView)]
+        [EamActionAttribute(AdminAction = Constants.Actions.V2.ProfileAttach)]
         void SwitchPropagate(Container container, bool Propagate);
 
         [OperationContract]
