@@ -60,7 +60,7 @@ namespace MelmeLin.Interfaces
         /// <summary>
         /// Paged overload: totalCount gives the full count for the pager.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "GetTokenModelsPaged")]
         [EamActionAttribute(AdminAction = Constants.Actions.V2.TokenModelView)]
         TokenModel[] GetTokenModels(TokenModelSearchParameter searchParameter, 
                                     SortParameter sortParameter, 
@@ -167,10 +167,10 @@ namespace MelmeLin.Interfaces
         void LockToken(Token token, bool isLocked);
 
         /// <summary>
-        /// The obsolete overload shares its operation name with the one below, so one of them needs
+        /// The obsolete overload shares its method name with the one below, so it carries
         /// a distinct Name for WCF to host the contract.
         /// </summary>
-        [OperationContract]
+        [OperationContract(Name = "EnrollTokenObsolete")]
         [EamActionAttribute(AdminAction = Constants.Actions.V2.TokenEnroll)]
         [Obsolete]
         void EnrollToken(Token token, string adminPIN, bool initialize);
