@@ -68,7 +68,7 @@ namespace MelmeLin.Transport.STS.Proxies
             // Нужно ли отслеживать аннулирование аутентификации
             var faultString = fault.Code.Name;
 
-            if (faultString == "SecurityException" )
+            if (faultString == "SecurityException" || faultString == "UnknownDurableException")
             {
                 return true;
             }
@@ -110,10 +110,9 @@ namespace MelmeLin.Transport.STS.Proxies
                     {
                         case "UnknownDurableException":
                             reason = EAuthErrorReason.InvalidCredential;
-                            // A durable fault turns off authentication only when the fault code is
-                            // "SecurityException". Inside this branch the code is
-                            // "UnknownDurableException", so IsNeedToCancelAuth returns false and
-                            // authentication stays on.
+                            // IsNeedToCancelAuth accepts the "SecurityException" and
+                            // "UnknownDurableException" fault codes, so a durable fault turns off
+                            // authentication.
                             needToTurnOffAuth = IsNeedToCancelAuth(faultEx);
                             break;
 
