@@ -85,10 +85,10 @@ namespace Aladdin.EMS.Client.UI.Extensions
                         })
                 .ToArray();
 
-            // Every crypto-capable, non-biometric applet on the token is looked up in the server
-            // list with Single(). An applet the server does not flag for a credentials change has
-            // no match there, so Single() throws for it.
-            var cryptoApplets = fullTalAppletsId.Select(x => new ChangeTokenAppletCredentialsInfo
+            // Every crypto-capable, non-biometric applet on the token that the server flags for a
+            // credentials change is looked up in the server list with Single(). Applets the server
+            // does not flag are skipped.
+            var cryptoApplets = fullTalAppletsId.Intersect(actualAppletsId).Select(x => new ChangeTokenAppletCredentialsInfo
             {
                 ServerApplet = applets.Single(a => a.GlobalId == x),
                 TokenId = tokenInfo.TokenId,
