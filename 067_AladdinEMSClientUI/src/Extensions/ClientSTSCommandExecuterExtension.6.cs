@@ -31,6 +31,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 	    private void SyncToken(MetaToken token, ECommandSource source, string correaltionId)
 	    {
 		        bool syncFault = false;
+		        bool ownsProcess = false;
 		        try
 		        {
 			        Logger.DebugFormat("Source: {0}, Token: {1}", source, token);
@@ -65,6 +66,7 @@ namespace Aladdin.EMS.Client.UI.Extensions
 			        // Marks the token busy before the update event so that listeners and later
 			        // calls see it in progress, and so the InProcess check above rejects re-entry.
 			        token.InProcess = true;
+			        ownsProcess = true;
 			        Helpers.RaiseEventSyncAndSafe(OnTokenUpdate, this, new TokenUpdateEventArgs { Token = token });
 
 			        try
@@ -195,9 +197,12 @@ namespace Aladdin.EMS.Client.UI.Extensions
 		        finally
 		        {
 			        // Runs on every path, including the early returns above, so a token rejected
-			        // before line 62 still has InProcess reset, its batch or correlation completed
-			        // and its update event raised.
-			        token.InProcess = false;
+			        // before line 62 still has its batch or correlation completed and its update
+			        // event raised. InProcess is reset only by the call that set it.
+			        if (ownsProcess)
+			        {
+				        token.InProcess = false;
+			        }
 
 			        // A correlated command reports its own fault flag; without a correlation id
 			        // the batch must be closed here, or the batch never finishes.
