@@ -102,6 +102,10 @@ namespace Aladdin.EMS.SyncExtension.Workstation.CryptoDevices.VipNet
             {
                 Log.Debug("Couldn't find find file with the registration info");
             }
+            catch (DirectoryNotFoundException)
+            {
+                Log.Debug("Couldn't find the folder with the registration info");
+            }
 
             var cryptoDevice = new InstalledCryptoDevice
             {
