@@ -162,6 +162,9 @@ namespace Aladdin.Math
 
         public bool Equals(Polynom other)
         {
+            if ((object)other == null)
+                return false;
+
             if (this.magnitude.Length != other.magnitude.Length)
                 return false;
 
