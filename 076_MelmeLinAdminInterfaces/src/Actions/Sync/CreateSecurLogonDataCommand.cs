@@ -47,11 +47,11 @@ namespace MelmeLin.Admin.Interfaces.Actions.Sync
 		/// <returns></returns>
 		public override string ToString()
 		{
-			// EncryptPassword is logged as hyphen-separated hex, so anything written from ToString
-			// exposes those bytes.
+			// EncryptPassword is shown only as present or NULL; its bytes are not written
+			// from ToString.
 			var toString = string.Format(" Sid: '{0}', UserName: '{1}', Domain: '{2}' IsDefault: '{3}', ProfileType: '{4}', EncryptPassword: '{5}'",
 				Sid, UserName, Domain, IsDefault, 
-				ProfileType, EncryptPassword == null ? "NULL" : Helpers.ByteArrayToHexString(EncryptPassword, "-"));
+				ProfileType, EncryptPassword == null ? "NULL" : "***");
 			return base.ToString() + toString;
 		}
 	}
