@@ -54,12 +54,12 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		#region Equals & GetHashCode
 
 		/// <summary>
-		/// Adds IncludeDeleted and ShowAllChildren to the base comparison. GetHashCode mixes the
-		/// same two flags.
+		/// Adds AccountSystemId, ParentObjectId, IncludeDeleted and ShowAllChildren to the base
+		/// comparison. GetHashCode mixes the same four values.
 		/// </summary>
 		protected bool Equals(AllUserSearchParam other)
 		{
-			return base.Equals(other) && IncludeDeleted == other.IncludeDeleted && ShowAllChildren == other.ShowAllChildren;
+			return base.Equals(other) && AccountSystemId == other.AccountSystemId && string.Equals(ParentObjectId, other.ParentObjectId) && IncludeDeleted == other.IncludeDeleted && ShowAllChildren == other.ShowAllChildren;
 		}
 
 		public override bool Equals(object obj)
@@ -78,6 +78,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			unchecked
 			{
 				var result = base.GetHashCode();
+				result = (result * 397) ^ AccountSystemId.GetHashCode();
+				result = (result * 397) ^ (ParentObjectId != null ? ParentObjectId.GetHashCode() : 0);
 				result = (result * 397) ^ IncludeDeleted.GetHashCode();
 				result = (result * 397) ^ ShowAllChildren.GetHashCode();
 				return result;
