@@ -19,8 +19,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		/// </summary>
 		public BaseSearchParam()
 		{
-			// Empty arrays let Equals call OrderBy without a null check. A null assigned later
-			// makes Equals throw.
+			// Empty arrays by default. Equals treats a null array assigned later
+			// as empty.
 			VisibleColumns = new string[0];
 			FilterParameter = new FilterParameter[0];
 		}
@@ -61,8 +61,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			// {"A","B"}. Sorting filters with the default comparer requires FilterParameter to be
 			// comparable.
 			return string.Equals(SearchString, other.SearchString) &&
-				   VisibleColumns.OrderBy(x => x).SequenceEqual(other.VisibleColumns.OrderBy(x => x)) &&
-				   FilterParameter.OrderBy(x => x).SequenceEqual(other.FilterParameter.OrderBy(x => x));
+				   (VisibleColumns ?? new string[0]).OrderBy(x => x).SequenceEqual((other.VisibleColumns ?? new string[0]).OrderBy(x => x)) &&
+				   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x));
 		}
 
 		public override bool Equals(object obj)
@@ -83,8 +83,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			unchecked
 			{
 				var result = (SearchString != null ? SearchString.GetHashCode() : 0);
-				result = (result * 397) ^ (VisibleColumns != null ? VisibleColumns.GetHashCode() : 0);
-				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.GetHashCode() : 0);
+				result = (result * 397) ^ (VisibleColumns != null ? VisibleColumns.Aggregate(0, (h, x) => h ^ (x != null ? x.GetHashCode() : 0)) : 0);
+				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, x) => h ^ (x != null ? x.GetHashCode() : 0)) : 0);
 				return result;
 			}
 		}
