@@ -19,7 +19,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 
 		public GlobalGroupItemsSearchParam()
 		{
-			// An empty array lets Equals sort filters without a null check.
+			// Starts with an empty array; Equals treats a missing array as empty.
 			FilterParameter = new FilterParameter[0];
 		}
 
@@ -49,7 +49,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		protected bool Equals(GlobalGroupItemsSearchParam other)
 		{
 			return GlobalGroupId == other.GlobalGroupId &&
-				   FilterParameter.OrderBy(x => x).SequenceEqual(other.FilterParameter.OrderBy(x => x)) &&
+				   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x)) &&
 				   Search == other.Search;
 		}
 
@@ -69,7 +69,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			unchecked
 			{
 				var result = GlobalGroupId;
-				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.GetHashCode() : 0);
+				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h + (f != null ? f.GetHashCode() : 0)) : 0);
 				result = (result * 397) ^ (Search != null ? Search.GetHashCode() : 0);
 				return result;
 			}
