@@ -8,7 +8,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
     public class RoleUsersSearchParam : IFilterSearchParam, IEmptySearchParam
     {
         /// <summary>
-        /// Starts with an empty array, so Equals can sort it without a null check.
+        /// Starts with an empty array; Equals treats a missing array as empty.
         /// </summary>
         public RoleUsersSearchParam()
         {
@@ -32,7 +32,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
         protected bool Equals(RoleUsersSearchParam other)
         {
             return RoleId == other.RoleId &&
-                   FilterParameter.OrderBy(x => x).SequenceEqual(other.FilterParameter.OrderBy(x => x)) &&
+                   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x)) &&
                    Search == other.Search;
         }
         public override bool Equals(object obj)
@@ -62,7 +62,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
             {
                 var hashCode = RoleId;
 
-                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h ^ (f != null ? f.GetHashCode() : 0)) : 0);
 
                 hashCode = (hashCode * 397) ^ (Search != null ? Search.GetHashCode() : 0);
 
