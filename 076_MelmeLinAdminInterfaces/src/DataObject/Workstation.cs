@@ -564,8 +564,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		}
 
 		/// <summary>
-		/// Unlike most properties, this setter neither compares values nor raises PropertyChanging
-		/// or PropertyChanged. The same holds for ActualClientVersion and InactivityDaysCount.
+		/// Like most properties, this setter compares values and raises PropertyChanging and
+		/// PropertyChanged. The same holds for ActualClientVersion and InactivityDaysCount.
 		/// </summary>
 		[Column(Storage = "_ActualAuthenticate", DbType = "Int NOT NULL", UpdateCheck = UpdateCheck.Never)]
 		[DataMember(Order = 27)]
@@ -577,7 +577,12 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			}
 			set
 			{
-				_ActualAuthenticate = value;
+				if ((this._ActualAuthenticate != value))
+				{
+					this.SendPropertyChanging();
+					this._ActualAuthenticate = value;
+					this.SendPropertyChanged("ActualAuthenticate");
+				}
 			}
 		}
 
@@ -591,7 +596,12 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			}
 			set
 			{
-				_ActualClientVersion = value;
+				if ((this._ActualClientVersion != value))
+				{
+					this.SendPropertyChanging();
+					this._ActualClientVersion = value;
+					this.SendPropertyChanged("ActualClientVersion");
+				}
 			}
 		}
 	    
@@ -608,7 +618,12 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 	        }
 	        set
 	        {
-	            _InactivityDaysCount = value;
+	            if ((this._InactivityDaysCount != value))
+	            {
+	                this.SendPropertyChanging();
+	                this._InactivityDaysCount = value;
+	                this.SendPropertyChanged("InactivityDaysCount");
+	            }
 	        }
 	    }
 
