@@ -63,8 +63,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 
         /// <summary>
         /// Every field must match. VisibleColumns and FilterParameter are compared ignoring order,
-        /// so {"B", "A"} equals {"A", "B"}. Both arrays must be non-null on both sides, as the
-        /// constructor leaves them.
+        /// so {"B", "A"} equals {"A", "B"}. A missing array counts as empty.
         /// </summary>
         public bool Equals(WorkstationSearchParam other)
         {
@@ -86,10 +85,10 @@ namespace MelmeLin.Admin.Interfaces.DataObject
                 {
                     if ((LastAdded.Equals(other.LastAdded)))
                     {
-                        if ((VisibleColumns.OrderBy(x => x).
-                                                           SequenceEqual(other.VisibleColumns.OrderBy(x => x))))
+                        if (((VisibleColumns ?? new string[0]).OrderBy(x => x).
+                                                           SequenceEqual((other.VisibleColumns ?? new string[0]).OrderBy(x => x))))
                         {
-                            return FilterParameter.OrderBy(x => x).SequenceEqual(other.FilterParameter.OrderBy(x => x));
+                            return (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x));
                         }
                     }
                 }
@@ -132,11 +131,11 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 
                 hashCode = (hashCode*397) ^ (SearchString != null ? SearchString.GetHashCode() : 0);
 
-                hashCode = (hashCode*397) ^ (VisibleColumns != null ? VisibleColumns.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (VisibleColumns != null ? VisibleColumns.Aggregate(0, (h, c) => h + (c != null ? c.GetHashCode() : 0)) : 0);
 
                 hashCode = (hashCode*397) ^ LastAdded.GetHashCode();
 
-                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h + (f != null ? f.GetHashCode() : 0)) : 0);
 
                 return hashCode;
             }
