@@ -59,7 +59,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         /// </summary>
         protected bool Equals(CardReaderSearchParam other)
         {
-            return base.Equals(other) && AccountSystemId == other.AccountSystemId && string.Equals(ParentObjectId, other.ParentObjectId) && ShowAllChildren == other.ShowAllChildren && UserId == other.UserId;
+            return base.Equals(other) && AccountSystemId == other.AccountSystemId && string.Equals(ParentObjectId, other.ParentObjectId) && ShowAllChildren == other.ShowAllChildren && IncludeDeleted == other.IncludeDeleted && UserId == other.UserId;
         }
 
         public override bool Equals(object obj)
@@ -83,6 +83,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
                 hashCode = (hashCode * 397) ^ AccountSystemId;
                 hashCode = (hashCode * 397) ^ (ParentObjectId != null ? ParentObjectId.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ ShowAllChildren.GetHashCode();
+                hashCode = (hashCode * 397) ^ IncludeDeleted.GetHashCode();
                 // A null UserId contributes 0.
                 hashCode = (hashCode * 397) ^ UserId.GetHashCode();
                 return hashCode;
