@@ -163,7 +163,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 				w.Application = this.Application.Wrap();
 			if (this.EventCategory != null)
 				w.EventCategory = this.EventCategory.Wrap();
-			this.Workstation = null;
+			w.Workstation = null;
 			return w;
 		}
 
