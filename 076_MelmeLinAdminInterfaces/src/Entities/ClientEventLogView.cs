@@ -159,6 +159,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 				EventCategoryCode = EventCategoryCode,
 				EventCategoryName = EventCategoryName,
 				Hostname = Hostname,
+				Id = Id,
 				EventData = EventData,
 				Arg1 = Arg1,
 				Arg2 = Arg2,
