@@ -222,9 +222,9 @@ namespace MelmeLin.Admin.Interfaces.Entities
 
 			// Both Added and Modified entries have their version incremented in SaveChanges, and
 			// the stored value is checked on update.
-			modelBuilder.Entity<IObjectVersion>()
-				.Property(x => x.ObjectVersion)
-				.IsConcurrencyToken();
+			modelBuilder.Properties()
+				.Where(p => p.Name == "ObjectVersion" && typeof(IObjectVersion).IsAssignableFrom(p.ReflectedType))
+				.Configure(c => c.IsConcurrencyToken());
 		}
 
 		private static EntityConnection GetEntityConnection(string connectionString, Type contextType, string modelName)
@@ -555,7 +555,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
 			{
 				conn.Close();
 			}
-			return (T)result;
+			return (result == null || result is DBNull) ? default(T) : (T)result;
 		}
 
 		private int ExecuteNonQuery(StringBuilder sqlQuery, params object[] args)
