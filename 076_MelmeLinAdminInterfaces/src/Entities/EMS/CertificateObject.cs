@@ -98,7 +98,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS
             SerialNumber = ((CertificateObject)source).SerialNumber;
             KeysBackupSecureId = ((CertificateObject)source).KeysBackupSecureId;
             ExportableState = ((CertificateObject)source).ExportableState;
-            Store = ((CertificateObject)source).Store;
+            WorkstationId = ((CertificateObject)source).WorkstationId;
             Subject = ((CertificateObject)source).Subject;
             HasPrivateKey = ((CertificateObject)source).HasPrivateKey;
             UserName = ((CertificateObject)source).UserName;
