@@ -245,7 +245,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
                 WorkstationId = WorkstationId,
                 ReceivedFrom = ReceivedFrom,
                 TokenId = TokenId,
-                CryptoDeviceType = CryptoDeviceType.Wrap()         
+                CryptoDeviceType = CryptoDeviceType != null ? CryptoDeviceType.Wrap() : null
             };
         }
 

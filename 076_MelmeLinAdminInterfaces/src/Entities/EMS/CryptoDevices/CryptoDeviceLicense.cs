@@ -157,9 +157,9 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
             if (m_Wrapped)
                 return this;
 
-            // CryptoDeviceType must not be null here. Unlike a wrapped package, the copy sets
-            // CryptoDevices to null instead of an empty set, so callers must check it before
-            // enumerating.
+            // A CryptoDeviceType that was not loaded stays null. Unlike a wrapped package, the
+            // copy sets CryptoDevices to null instead of an empty set, so callers must check it
+            // before enumerating.
             return new CryptoDeviceLicense
                        {
                            m_Wrapped = true,
@@ -179,7 +179,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
                            CreatedDate = CreatedDate,
                            DeletedDate = DeletedDate,
                            ModifiedDate = ModifiedDate,
-                           CryptoDeviceType = CryptoDeviceType.Wrap(),
+                           CryptoDeviceType = CryptoDeviceType != null ? CryptoDeviceType.Wrap() : null,
                            CryptoDevices = null,
                        };
         }

@@ -197,7 +197,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS.CryptoDevices
                                 ModifiedDate = ModifiedDate,
                                 ReceivedFrom = ReceivedFrom,
                                 MediaType = MediaType,
-                                CryptoDeviceType = CryptoDeviceType.Wrap()
+                                CryptoDeviceType = CryptoDeviceType != null ? CryptoDeviceType.Wrap() : null
                    };
         }
 
