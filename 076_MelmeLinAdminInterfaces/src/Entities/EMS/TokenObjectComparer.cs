@@ -29,7 +29,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS
         public int GetHashCode(TokenObject obj)
         {
             if (!String.IsNullOrEmpty(obj.ExternalId))
-                return obj.ExternalId.GetHashCode();
+                return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.ExternalId);
             else
                 return obj.Id.GetHashCode();
         }
