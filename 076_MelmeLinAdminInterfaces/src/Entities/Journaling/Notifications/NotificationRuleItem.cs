@@ -37,7 +37,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications
         #region IWrapping
 
         /// <summary>
-        /// The copy leaves StateMask at 0, so afterwards it only lets eventType 0 through.
+        /// The copy keeps StateMask, so it lets through the same event types as the original.
         /// </summary>
         public NotificationRuleItem Wrap()
         {
@@ -50,7 +50,8 @@ namespace MelmeLin.Admin.Interfaces.Entities.Journaling.Notifications
 
                 NotificationRuleId = NotificationRuleId,
                 EventMessageId = EventMessageId,
-                EventMessageTypeId = EventMessageTypeId
+                EventMessageTypeId = EventMessageTypeId,
+                StateMask = StateMask
             };
             
             return w;
