@@ -172,12 +172,12 @@ namespace MelmeLin.Admin.Interfaces.Entities
         {
             get
             {
-                // When only the string is set and the cache is empty, the cache is serialized as
-                // it stands rather than parsed from the string first.
+                // When only the string is set and the cache is empty, the cache is filled by
+                // parsing the string before it is serialized.
                 if (_values == null && String.IsNullOrEmpty(ProfileValues))
                     return null; // ha mindkettő null akkor null-t kapunk cache-ből os xml-ből is
 
-                var result = ProfileHelper.SerializeToXelement(_values);
+                var result = ProfileHelper.SerializeToXelement(ValuesObj);
                 if (result != null)
                     ProfileValues = result.ToString(); // xml string Frissítése
 
