@@ -109,6 +109,9 @@ namespace MelmeLin.Admin.Interfaces.Entities
                 if (_valuesMetadataObj == null && String.IsNullOrEmpty(ValuesMetadata))
                     return null;
 
+                if (!String.IsNullOrEmpty(ValuesMetadata))
+                    return XElement.Parse(ValuesMetadata);
+
                 var result = ProfileHelper.SerializeToXelement(_valuesMetadataObj);
                 if (result != null)
                     ValuesMetadata = result.ToString();
