@@ -88,7 +88,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
             unchecked
             {
                 return
-                    (x.AppletTypeGlobalId == null ? 0 : x.AppletTypeGlobalId.GetHashCode()) ^
+                    (x.AppletTypeGlobalId == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(x.AppletTypeGlobalId)) ^
                     (x.Label == null ? 0 : x.Label.GetHashCode()) ^
                     (x.Usage == null ? 0 : x.Usage.GetHashCode()) ^
                     x.AdminInitType.GetHashCode() ^
