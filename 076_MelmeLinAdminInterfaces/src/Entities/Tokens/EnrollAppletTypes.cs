@@ -98,7 +98,7 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
                 return false;
             }
 
-            return enrollAppletTypes.Parameters.OrderBy(a => a.AppletTypeGlobalId.ToLower()).SequenceEqual(outer.Parameters.OrderBy(a => a.AppletTypeGlobalId.ToLower()), new EnrollAppletTypeInfoComparer());
+            return enrollAppletTypes.Parameters.OrderBy(a => a.AppletTypeGlobalId == null ? null : a.AppletTypeGlobalId.ToLower()).SequenceEqual(outer.Parameters.OrderBy(a => a.AppletTypeGlobalId == null ? null : a.AppletTypeGlobalId.ToLower()), new EnrollAppletTypeInfoComparer());
         }
 
     }
