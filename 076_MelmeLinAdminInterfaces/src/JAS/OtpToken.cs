@@ -81,7 +81,7 @@ namespace MelmeLin.Admin.Interfaces.JAS
                 }
                 else
                 {
-                    return ManufactureDate.Value.ToString(DATETIME_FORMAT);
+                    return ManufactureDate.Value.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture);
                 }
             }
             set
