@@ -173,7 +173,7 @@ namespace MelmeLin.Admin.Interfaces.Maintenance
         xParameter.Value = Value.ToString();
         xParameter.Add(new XAttribute("DefaultValue", DefaultValue.ToString()));
         xParameter.Add(new XAttribute("Type", "string"));
-        xParameter.Add(new XAttribute("EditMask", EditMask));
+        xParameter.Add(new XAttribute("EditMask", EditMask ?? ""));
       }
       else
       {
