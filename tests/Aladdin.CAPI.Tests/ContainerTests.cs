@@ -39,6 +39,28 @@ namespace Aladdin.CAPI.Tests
         }
 
         [Fact]
+        public void CancelledCreationLeavesNoStorageBehind()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "capi-" + Guid.NewGuid().ToString("N"));
+            string path = Path.Combine(Directory.CreateDirectory(directory).FullName, "key1.p12");
+            string name = @"HKEY_CURRENT_USER\Software\capi-" + Guid.NewGuid().ToString("N") + @"\key1";
+            var cancel = new PasswordAuthentication((info, function) => { throw new OperationCanceledException(); });
+
+            foreach (string container in new[] { path, name })
+            {
+                var store = (SoftwareStore)Provider.GetStore(container);
+                ContainerInfo info = store.GetContainerInfo(container);
+                Assert.Throws<OperationCanceledException>(() => store.CreateContainer(info, cancel));
+                Assert.Empty(store.EnumerateContainers(info.Scope));
+
+                // the name stays free for the next try
+                store.CreateContainer(info, new PasswordAuthentication("secret")).Dispose();
+                store.DeleteContainer(info, null);
+            }
+            Directory.Delete(directory, true);
+        }
+
+        [Fact]
         public void MemoryStoreRewritesTheStreamToItsNewLength()
         {
             IPublicKey publicKey; IPrivateKey privateKey;
