@@ -101,6 +101,10 @@ namespace Aladdin.CAPI.COM.Tests
             Assert.Equal(1, factory.FindPrivateKey(signed, new[] { other, key }));
             Assert.ThrowsAny<Exception>(() => other.Certificate.VerifySign(signed));
 
+            // an empty first message keeps its place among several
+            string empty = "," + Base64("data");
+            Assert.Equal(empty, key.Certificate.VerifySign(key.SignData(empty, false)));
+
         }
 
         // the key's encoding (provider, container, certificate), read back from the certificates of the folder
