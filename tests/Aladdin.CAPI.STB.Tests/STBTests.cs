@@ -66,6 +66,24 @@ namespace Aladdin.CAPI.STB.Tests
         }
 
         [Fact]
+        public void InterleavedSignersAndVerifiersKeepTheirOwnData()
+        {
+            IPublicKey publicKey; IPrivateKey privateKey; GenerateKeyPair(out publicKey, out privateKey);
+            const string oid = "1.3.6.1.4.1.12656.1.40";
+
+            ISignData sign1 = Env.Create<ISignData>(oid), sign2 = Env.Create<ISignData>(oid);
+            sign1.Init(privateKey, Env.Rand); sign2.Init(privateKey, Env.Rand);
+            sign1.Update(Data, 0, 50); sign2.Update(Data, 50, 50);
+            byte[] signature1 = sign1.Finish(Env.Rand), signature2 = sign2.Finish(Env.Rand);
+
+            IVerifyData verify1 = Env.Create<IVerifyData>(oid), verify2 = Env.Create<IVerifyData>(oid);
+            verify1.Init(publicKey, signature1); verify2.Init(publicKey, signature2);
+            verify1.Update(Data, 0, 50); verify2.Update(Data, 50, 50);
+            Assert.True(verify1.Finish());
+            Assert.True(verify2.Finish());
+        }
+
+        [Fact]
         public void KeyTransportRecoversKeyAndRejectsTamperedWrap()
         {
             IPublicKey publicKey; IPrivateKey privateKey; GenerateKeyPair(out publicKey, out privateKey);
