@@ -32,5 +32,12 @@ namespace Aladdin.Math.Tests
             Polynom g = (Polynom.One << 3) + Polynom.Two;
             Assert.Throws<ArithmeticException>(() => PZ.Instance.ModInverse((Polynom.One << 2) + Polynom.One, g));
         }
+
+        [Fact]
+        public void ComparesWithNull()
+        {
+            Assert.False(Polynom.One == null);
+            Assert.True(Polynom.One != null);
+        }
     }
 }
