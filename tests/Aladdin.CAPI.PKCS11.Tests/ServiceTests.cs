@@ -93,6 +93,14 @@ namespace Aladdin.CAPI.PKCS11.Tests
         }
     
         [Fact]
+        public void AuthWithoutReaderOffersBothLoginsAndResets()
+        {
+            CPkcs11Auth auth = new CPkcs11Auth(SoftHsm.Module);
+            Assert.All(auth.GetAuthenticators(), Assert.NotNull);
+            auth.AuthReset();
+        }
+
+        [Fact]
         public void JaCartaSlotCacheFindsNoJaCartaAppletOnAnotherToken()
         {
             using (JcModule module = new JcModule())
