@@ -68,6 +68,14 @@ namespace MelmeLin.CryptoCore.Tests
         }
 
         [Fact]
+        public void CertificateSetWithoutKeyIdGoesToTheKeyOfItsSpec()
+        {
+            byte[] body = service.CreateAuthenticator(Token, Gost);
+            ITokenCertificate certificate = service.SetCertificate(Token, Gost, CryptoService.AuthenticatorContainerName, KeySpecs.KeyExchange, null, false, Convert.ToBase64String(body));
+            Assert.Equal(Assert.Single(service.EnumerateKeyPairs(Token)).KeyId, certificate.KeyId);
+        }
+
+        [Fact]
         public void CmsSignedInTheContainerVerifies()
         {
             byte[] data = { 1, 2, 3 };
