@@ -116,6 +116,22 @@ namespace MelmeLin.Client.UI.Tests
                 Assert.Equal("Alice token", credentials.Token.Label);
             });
         }
+
+        [Fact]
+        public void CredentialsOfAnUnlistedTokenLeaveTheFocusAlone()
+        {
+            var tokens = new[] { "T-1", "T-2" }.Select(id => new MetaToken(Fake<IPhysicalTokenWithTokenModel>.Of(new Dictionary<string, object> { { "TokenId", id }, { "ModelId", "M-1" },
+                { "Applets", new[] { Fake<ITokenApplet>.Of(new Dictionary<string, object> { { "AppletId", "A1" }, { "Label", id } }) } } })) { HasAuthentificator = true }).ToArray();
+            Run(tokens, false, (panel, selected) =>
+            {
+                panel.Controls.OfType<SimpleTokenControl>().First().Controls.Find("lTokenLabel", true).Single().Focus();
+                Application.DoEvents();
+                selected.Clear();
+                panel.SetSelectCredetials(new SelectedTokenCredentials(new MelmeLin.Transport.STS.ProxyConfig.TokenInfo { TokenId = "T-3" }));
+                Application.DoEvents();
+                Assert.Empty(selected);
+            });
+        }
     }
 
     // An interface whose getters answer from a table (the token the test gives).
