@@ -51,6 +51,19 @@ namespace MelmeLin.Common.Tests
 
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(path);
         }
+
+        [Fact]
+        public void AssigningNullClearsTheSetting()
+        {
+            string path = @"Software\MelmeLin.Common.Tests\" + Guid.NewGuid().ToString("N");
+            var storage = new RegistrySettingsStorageHKCU(path);
+            storage["SessionManager", "LastCredentialsType"] = "Password";
+
+            storage["SessionManager", "LastCredentialsType"] = null;
+
+            Assert.Equal("none", storage["SessionManager", "LastCredentialsType", "none"]);
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(path);
+        }
     }
 
     public class ServerUrlDiscoveryTests
