@@ -1,0 +1,47 @@
+using System.Linq;
+using System.ServiceModel.Description;
+using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces.Entities;
+using MelmeLin.Common.SmartList;
+using MelmeLin.Interfaces;
+using Xunit;
+
+namespace MelmeLin.Contracts.Tests
+{
+    public class AdminInterfacesTests
+    {
+        [Fact]
+        public void ProfileAndTokenManagerContractsCanBeHosted()
+        {
+            Assert.Contains(ContractDescription.GetContract(typeof(IProfileManager)).Operations, o => o.Name == "GetProfileByInternalId");
+            Assert.Contains(ContractDescription.GetContract(typeof(ITokenManager)).Operations, o => o.Name == "EnrollToken");
+        }
+
+        [Fact]
+        public void StoredProfileValuesGiveTheirXml()
+        {
+            var stored = new Profile { ValuesObj = new[] { new ProfileValue { Code = "EnableLock", Value = true } } };
+            var profile = new Profile { ProfileValues = stored.ProfileValues };
+            var storedMetadata = new ProfileMetadata { ValuesMetadataObj = new[] { new ProfileValueMetadata { Code = "EnableLock" } } };
+            var metadata = new ProfileMetadata { ValuesMetadata = storedMetadata.ValuesMetadata };
+
+            Assert.Equal(stored.ValuesXml.ToString(), profile.ValuesXml.ToString());
+            Assert.Equal("EnableLock", profile.ValuesObj.Single().Code);
+            Assert.Equal(storedMetadata.ValuesMetadataXml.ToString(), metadata.ValuesMetadataXml.ToString());
+            Assert.Equal("EnableLock", metadata.ValuesMetadataObj.Single().Code);
+        }
+
+        [Fact]
+        public void SearchParamsThatCompareEqualHashAlike()
+        {
+            var filter = new FilterParameter();
+            var first = new AllUserSearchParam(1, "ou", false, "a", false) { VisibleColumns = new[] { "Name" }, FilterParameter = new[] { filter } };
+            var second = new AllUserSearchParam(1, "ou", false, "a", false) { VisibleColumns = new[] { "Name" }, FilterParameter = new[] { filter } };
+
+            Assert.Equal(first, second);
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+            Assert.NotEqual(first, new AllUserSearchParam(2, "ou", false, "a", false) { VisibleColumns = new[] { "Name" }, FilterParameter = new[] { filter } });
+            Assert.Equal(new RoleUsersSearchParam { RoleId = 3, FilterParameter = null }, new RoleUsersSearchParam { RoleId = 3 });
+        }
+    }
+}
