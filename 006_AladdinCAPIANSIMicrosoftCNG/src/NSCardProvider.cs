@@ -11,7 +11,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
     public class NSCardProvider : Provider
     {
         // кэш паролей
-        private static PasswordCache Сache = new PasswordCache();
+        private static PasswordCache Cache = new PasswordCache();
 
         // хранилище смарт-карт
         ProviderStore store;
@@ -28,7 +28,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
             try
             {
                 // открыть хранилище ключей
-                store = new SCardStore(this, KeyFlags.None, Сache);
+                store = new SCardStore(this, KeyFlags.None, Cache);
 
                 // О-кей !!!
                 free = true;

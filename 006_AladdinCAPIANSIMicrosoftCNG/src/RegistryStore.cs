@@ -16,11 +16,11 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
     public class RegistryStore : CAPI.CNG.ProviderStore
     {
         // кэш паролей
-        private static PasswordCache Сache = new PasswordCache();
+        private static PasswordCache Cache = new PasswordCache();
 
         // конструктор
         public RegistryStore(CAPI.CNG.NProvider provider) :
-            base(provider, KeyFlags.None, Сache) {}
+            base(provider, KeyFlags.None, Cache) {}
 
         // перечислить ключи
         override protected string[] EnumerateKeys(IScope scope)
