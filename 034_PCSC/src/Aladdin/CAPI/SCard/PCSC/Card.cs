@@ -24,14 +24,14 @@ namespace Aladdin.CAPI.SCard.PCSC
             {
                 CardContext context = new CardContext(); UIntPtr length = UIntPtr.Zero;
 
-                Module1.InitializeContext(&context, Scope.Any);
+                PcscNative.InitializeContext(&context, Scope.Any);
                 try
                 {
-                    UIntPtr hContext = (UIntPtr)Module1.GetHandle(&context); int ret;
+                    UIntPtr hContext = (UIntPtr)PcscNative.GetHandle(&context); int ret;
 
                     fixed (byte* atr = m_atr)
                     {
-                        try { ret = Module1.SCardListCards(hContext, atr, null, UIntPtr.Zero, null, &length); }
+                        try { ret = PcscNative.SCardListCards(hContext, atr, null, UIntPtr.Zero, null, &length); }
 
                         // функции нет (pcsc-lite)
                         catch (EntryPointNotFoundException e) { throw new NotSupportedException(e.Message, e); }
@@ -40,7 +40,7 @@ namespace Aladdin.CAPI.SCard.PCSC
 
                         byte[] buffer = new byte[(int)(uint)length];
 
-                        fixed (byte* ptr = buffer) ret = Module1.SCardListCards(hContext, atr, null, UIntPtr.Zero, ptr, &length);
+                        fixed (byte* ptr = buffer) ret = PcscNative.SCardListCards(hContext, atr, null, UIntPtr.Zero, ptr, &length);
 
                         if (ret != 0) throw new SCardListCardsException(ret);
 
@@ -49,7 +49,7 @@ namespace Aladdin.CAPI.SCard.PCSC
                         return (names.Length == 0) ? null : new CardType(names[0]);
                     }
                 }
-                finally { Module1.ReleaseContext(&context); }
+                finally { PcscNative.ReleaseContext(&context); }
             }
         }
 

@@ -1,7 +1,7 @@
 namespace Aladdin.CAPI.SCard.PCSC
 {
     /// <summary>
-    /// Контекст PC/SC: Module1 держит описатель в первых восьми байтах (InitializeContext,
+    /// Контекст PC/SC: PcscNative держит описатель в первых восьми байтах (InitializeContext,
     /// GetHandle, DetachContext, ReleaseContext).
     /// </summary>
     internal struct CardContext

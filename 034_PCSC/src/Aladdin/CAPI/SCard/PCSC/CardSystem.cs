@@ -46,13 +46,13 @@ namespace Aladdin.CAPI.SCard.PCSC
             CardContext context = new CardContext();
 
             // установить контекст
-            Module1.InitializeContext(&context, scope);
+            PcscNative.InitializeContext(&context, scope);
             try
             {
-                UIntPtr hContext = (UIntPtr)Module1.GetHandle(&context); UIntPtr length = UIntPtr.Zero;
+                UIntPtr hContext = (UIntPtr)PcscNative.GetHandle(&context); UIntPtr length = UIntPtr.Zero;
 
                 // определить размер списка
-                int ret = Module1.SCardListReaders(hContext, null, null, &length);
+                int ret = PcscNative.SCardListReaders(hContext, null, null, &length);
 
                 // считывателей нет
                 if (ret == NoReaders) return new string[0];
@@ -61,14 +61,14 @@ namespace Aladdin.CAPI.SCard.PCSC
                 byte[] buffer = new byte[(int)(uint)length];
 
                 // получить список
-                fixed (byte* ptr = buffer) ret = Module1.SCardListReaders(hContext, null, ptr, &length);
+                fixed (byte* ptr = buffer) ret = PcscNative.SCardListReaders(hContext, null, ptr, &length);
 
                 if (ret == NoReaders) return new string[0];
                 if (ret != 0) throw new SCardListReadersException(ret);
 
                 return SplitNames(buffer, (int)(uint)length);
             }
-            finally { Module1.ReleaseContext(&context); }
+            finally { PcscNative.ReleaseContext(&context); }
         }
 
         #endregion

@@ -28,10 +28,10 @@ namespace Aladdin.CAPI.SCard.PCSC
             uint state; byte[] atr; int ret;
 
             // установить контекст
-            Module1.InitializeContext(&context, m_scope);
+            PcscNative.InitializeContext(&context, m_scope);
             try
             {
-                UIntPtr hContext = (UIntPtr)Module1.GetHandle(&context);
+                UIntPtr hContext = (UIntPtr)PcscNative.GetHandle(&context);
 
                 // получить текущее состояние считывателя без ожидания
                 fixed (byte* ptr = name)
@@ -39,20 +39,20 @@ namespace Aladdin.CAPI.SCard.PCSC
                     if (CardSystem.PcscLite)
                     {
                         SCARD_READERSTATE rs = new SCARD_READERSTATE(); rs.szReader = (IntPtr)ptr;
-                        ret = Module1.SCardGetStatusChange(hContext, UIntPtr.Zero, &rs, (UIntPtr)1u);
+                        ret = PcscNative.SCardGetStatusChange(hContext, UIntPtr.Zero, &rs, (UIntPtr)1u);
                         state = (uint)rs.dwEventState; atr = new byte[System.Math.Min((int)(uint)rs.cbAtr, 33)];
                         for (int i = 0; i < atr.Length; i++) atr[i] = rs.rgbAtr[i];
                     }
                     else
                     {
                         SCARD_READERSTATEW rs = new SCARD_READERSTATEW(); rs.szReader = (IntPtr)ptr;
-                        ret = Module1.SCardGetStatusChange(hContext, UIntPtr.Zero, &rs, (UIntPtr)1u);
+                        ret = PcscNative.SCardGetStatusChange(hContext, UIntPtr.Zero, &rs, (UIntPtr)1u);
                         state = rs.dwEventState; atr = new byte[System.Math.Min((int)rs.cbAtr, 36)];
                         for (int i = 0; i < atr.Length; i++) atr[i] = rs.rgbAtr[i];
                     }
                 }
             }
-            finally { Module1.ReleaseContext(&context); }
+            finally { PcscNative.ReleaseContext(&context); }
 
             if (ret != 0) throw new SCardGetStatusChangeException(ret);
 
@@ -67,17 +67,17 @@ namespace Aladdin.CAPI.SCard.PCSC
             UIntPtr hSession = UIntPtr.Zero; UIntPtr active = UIntPtr.Zero; int ret;
 
             // установить контекст
-            Module1.InitializeContext(&context, m_scope);
+            PcscNative.InitializeContext(&context, m_scope);
 
             // подключиться к карте
-            fixed (byte* ptr = name) ret = Module1.SCardConnect((UIntPtr)Module1.GetHandle(&context),
+            fixed (byte* ptr = name) ret = PcscNative.SCardConnect((UIntPtr)PcscNative.GetHandle(&context),
                 ptr, (UIntPtr)(uint)mode, (UIntPtr)(uint)protocol, &hSession, &active);
 
-            if (ret != 0) { Module1.ReleaseContext(&context); throw new SCardConnectException(ret); }
+            if (ret != 0) { PcscNative.ReleaseContext(&context); throw new SCardConnectException(ret); }
 
             // сеанс владеет контекстом и описателем карты; отключение оставляет карту (SCARD_LEAVE_CARD)
             ReaderSession session = new ReaderSession(m_system, this,
-                Module1.DetachContext(&context), (ulong)hSession, (CardProtocol)(uint)active, 0u);
+                PcscNative.DetachContext(&context), (ulong)hSession, (CardProtocol)(uint)active, 0u);
 
             session.m_mode = mode; return session;
         }

@@ -10,7 +10,7 @@ namespace Aladdin.CAPI.SCard.PCSC
         // Исполнение APDU-команды: max - наибольший размер ответа
         public virtual unsafe byte[] SendCommand(byte[] data, int max)
         {
-            Module1.TraceApdu(this.m_system, "Send", data);
+            PcscNative.TraceApdu(this.m_system, "Send", data);
 
             byte[] reply = new byte[max]; UIntPtr length = (UIntPtr)(uint)max; int ret;
 
@@ -22,21 +22,21 @@ namespace Aladdin.CAPI.SCard.PCSC
                     SCARD_IO_REQUEST pci; pci.dwProtocol = (UIntPtr)(uint)this.m_protocol;
                     pci.cbPciLength = (UIntPtr)(uint)sizeof(SCARD_IO_REQUEST);
 
-                    ret = Module1.SCardTransmit((UIntPtr)this.m_hSession, &pci, pData, (UIntPtr)(uint)data.Length, null, pReply, &length);
+                    ret = PcscNative.SCardTransmit((UIntPtr)this.m_hSession, &pci, pData, (UIntPtr)(uint)data.Length, null, pReply, &length);
                 }
                 else
                 {
                     _SCARD_IO_REQUEST pci; pci.dwProtocol = (uint)this.m_protocol;
                     pci.cbPciLength = (uint)sizeof(_SCARD_IO_REQUEST);
 
-                    ret = Module1.SCardTransmit((UIntPtr)this.m_hSession, &pci, pData, (UIntPtr)(uint)data.Length, null, pReply, &length);
+                    ret = PcscNative.SCardTransmit((UIntPtr)this.m_hSession, &pci, pData, (UIntPtr)(uint)data.Length, null, pReply, &length);
                 }
             }
             if (ret != 0) throw new SCardTransmitException(ret);
 
             Array.Resize(ref reply, (int)(uint)length);
 
-            Module1.TraceApdu(this.m_system, "Receive", reply); return reply;
+            PcscNative.TraceApdu(this.m_system, "Receive", reply); return reply;
         }
 
         // Управляющая команда считывателю
@@ -46,7 +46,7 @@ namespace Aladdin.CAPI.SCard.PCSC
 
             fixed (byte* pData = data) fixed (byte* pReply = reply)
             {
-                ret = Module1.SCardControl((UIntPtr)this.m_hSession, (UIntPtr)(uint)code, pData,
+                ret = PcscNative.SCardControl((UIntPtr)this.m_hSession, (UIntPtr)(uint)code, pData,
                     (UIntPtr)(uint)(data == null ? 0 : data.Length), pReply, (UIntPtr)(uint)max, &length);
             }
             if (ret != 0) throw new SCardControlException(ret);
@@ -61,7 +61,7 @@ namespace Aladdin.CAPI.SCard.PCSC
 
             UIntPtr active = UIntPtr.Zero;
 
-            int ret = Module1.SCardReconnect((UIntPtr)this.m_hSession,
+            int ret = PcscNative.SCardReconnect((UIntPtr)this.m_hSession,
                 (UIntPtr)(uint)this.m_mode, (UIntPtr)(uint)this.m_protocol, UIntPtr.Zero, &active);
 
             if (ret == 0) this.m_protocol = (CardProtocol)(uint)active; return ret;
@@ -75,7 +75,7 @@ namespace Aladdin.CAPI.SCard.PCSC
                 byte[] atr = new byte[36]; UIntPtr atrLength = (UIntPtr)36u;
                 UIntPtr nameLength = UIntPtr.Zero; UIntPtr state = UIntPtr.Zero; UIntPtr protocol = UIntPtr.Zero; int ret;
 
-                fixed (byte* ptr = atr) ret = Module1.SCardStatus((UIntPtr)this.m_hSession,
+                fixed (byte* ptr = atr) ret = PcscNative.SCardStatus((UIntPtr)this.m_hSession,
                     null, &nameLength, &state, &protocol, ptr, &atrLength);
 
                 if (ret != 0) throw new SCardStatusException(ret);

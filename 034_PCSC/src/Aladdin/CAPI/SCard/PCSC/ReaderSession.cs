@@ -34,7 +34,7 @@ namespace Aladdin.CAPI.SCard.PCSC
             // Otherwise m_code is passed as the disconnect disposition.
             if (this.m_code != uint.MaxValue)
             {
-                num4 = (uint)Module1.SCardDisconnect((UIntPtr)this.m_hSession, (UIntPtr)this.m_code);
+                num4 = (uint)PcscNative.SCardDisconnect((UIntPtr)this.m_hSession, (UIntPtr)this.m_code);
                 if (num4 != 0)
                 {
                     // A failed disconnect throws before the context release is reached.
@@ -43,7 +43,7 @@ namespace Aladdin.CAPI.SCard.PCSC
             }
             if (this.m_code != uint.MaxValue)
             {
-                num4 = (uint)Module1.SCardReleaseContext((UIntPtr)this.m_hContext);
+                num4 = (uint)PcscNative.SCardReleaseContext((UIntPtr)this.m_hContext);
                 if (num4 != 0)
                 {
                     throw new SCardReleaseContextException((int)num4);
@@ -71,7 +71,7 @@ namespace Aladdin.CAPI.SCard.PCSC
         {
             object[] args = new object[0];
             this.m_system.WriteLog("ServicesLogging", LogLevel.Debug, "Lock", args);
-            int ret = Module1.SCardBeginTransaction((UIntPtr)this.m_hSession);
+            int ret = PcscNative.SCardBeginTransaction((UIntPtr)this.m_hSession);
             // 0x80100068 means the card was reset. The session reconnects and retries the
             // transaction once, and throws if the reconnect or the retry fails.
             if (ret == -2146434968)
@@ -83,7 +83,7 @@ namespace Aladdin.CAPI.SCard.PCSC
                 {
                     throw new SCardBeginTransactionException(ret);
                 }
-                ret = Module1.SCardBeginTransaction((UIntPtr)this.m_hSession);
+                ret = PcscNative.SCardBeginTransaction((UIntPtr)this.m_hSession);
             }
             if (ret != 0)
             {
@@ -98,7 +98,7 @@ namespace Aladdin.CAPI.SCard.PCSC
             object[] args = new object[0];
             this.m_system.WriteLog("ServicesLogging", LogLevel.Debug, "Unlock", args);
             // Disposition 0 (SCARD_LEAVE_CARD) ends the transaction without resetting the card.
-            int ret = Module1.SCardEndTransaction((UIntPtr)this.m_hSession, UIntPtr.Zero);
+            int ret = PcscNative.SCardEndTransaction((UIntPtr)this.m_hSession, UIntPtr.Zero);
             // A call made outside a transaction (0x80100016) is only logged, and the lock flag is
             // still cleared.
             if (ret == -2146435050)
