@@ -8,11 +8,11 @@ namespace MelmeLin.Transport
   /// A dotted version whose parts are each 0..100. Missing trailing parts compare as zero, so "1.2"
   /// equals "1.2.0". The ++ and -- operators change the instance in place.
   /// </summary>
-  public sealed class PtotocolVersion : ICloneable
+  public sealed class ProtocolVersion : ICloneable
   {
     private readonly List<UInt32> m_DigitatVersion = new List<UInt32>();
 
-    public PtotocolVersion(string StringView)
+    public ProtocolVersion(string StringView)
     {
       if (string.IsNullOrEmpty(StringView))
       {
@@ -49,7 +49,7 @@ namespace MelmeLin.Transport
       return string.Join(".", DigitatVersion.Select(m => m.ToString()).ToArray());
     }
 
-    public static bool operator >(PtotocolVersion left, PtotocolVersion right)
+    public static bool operator >(ProtocolVersion left, ProtocolVersion right)
     {
       // Static object.Equals is used instead of == so the null check does not re-enter this
       // operator.
@@ -67,7 +67,7 @@ namespace MelmeLin.Transport
       return false;
     }
 
-    public static bool operator <(PtotocolVersion left, PtotocolVersion right)
+    public static bool operator <(ProtocolVersion left, ProtocolVersion right)
     {
       List<UInt32> Left = Equals(left, null) ? null : left.m_DigitatVersion;
       IList<UInt32> Right = Equals(right, null) ? null : right.m_DigitatVersion;
@@ -83,7 +83,7 @@ namespace MelmeLin.Transport
       return false;
     }
 
-    public static bool operator ==(PtotocolVersion left, PtotocolVersion right)
+    public static bool operator ==(ProtocolVersion left, ProtocolVersion right)
     {
       List<UInt32> Left = Equals(left, null) ? null : left.m_DigitatVersion;
       IList<UInt32> Right = Equals(right, null) ? null : right.m_DigitatVersion;
@@ -91,7 +91,7 @@ namespace MelmeLin.Transport
       return CompareVersions(Left, Right) == ComparisonResult.LeftEqualRight;
     }
 
-    public static bool operator !=(PtotocolVersion left, PtotocolVersion right)
+    public static bool operator !=(ProtocolVersion left, ProtocolVersion right)
     {
       return !(left == right);
     }
@@ -101,7 +101,7 @@ namespace MelmeLin.Transport
     /// incremented object. Clone first to keep the old value. A null operand or an empty list is
     /// returned unchanged.
     /// </summary>
-    public static PtotocolVersion operator ++(PtotocolVersion obj)
+    public static ProtocolVersion operator ++(ProtocolVersion obj)
     {
       if (!Equals(obj, null))
       {
@@ -132,7 +132,7 @@ namespace MelmeLin.Transport
       return obj;
     }
 
-    public static PtotocolVersion operator --(PtotocolVersion obj)
+    public static ProtocolVersion operator --(ProtocolVersion obj)
     {
       if (!Equals(obj, null))
       {
@@ -217,7 +217,7 @@ namespace MelmeLin.Transport
       return ComparisonResult.LeftEqualRight;
     }
 
-    public bool Equals(PtotocolVersion other)
+    public bool Equals(ProtocolVersion other)
     {
       if (ReferenceEquals(other, null))
       {
@@ -240,11 +240,11 @@ namespace MelmeLin.Transport
       {
         return true;
       }
-      if (obj.GetType() != typeof(PtotocolVersion))
+      if (obj.GetType() != typeof(ProtocolVersion))
       {
         return false;
       }
-      return Equals((PtotocolVersion)obj);
+      return Equals((ProtocolVersion)obj);
     }
 
     public override int GetHashCode()
@@ -273,7 +273,7 @@ namespace MelmeLin.Transport
     /// </summary>
     public object Clone()
     {
-      return new PtotocolVersion(ToString());
+      return new ProtocolVersion(ToString());
     }
   }
 }
