@@ -23,7 +23,7 @@ public class ProviderSCard : ProviderRSA
         try
         {
             // Завершаем инициализацию провайдера
-            this.store = new MsBaseSCardStore(this, KeyFlags.Exportable, Сache);
+            this.store = new MsBaseSCardStore(this, KeyFlags.Exportable, Cache);
             // Set only after the store is assigned, so the finally block cleans up only on
             // failure.
             success = true;
@@ -207,7 +207,7 @@ public class ProviderSCard : ProviderRSA
     /// <summary>
     /// Static, so one password cache is shared by every ProviderSCard in the process.
     /// </summary>
-    static PasswordCache Сache = new PasswordCache();
+    static PasswordCache Cache = new PasswordCache();
     #endregion
 }
 }
