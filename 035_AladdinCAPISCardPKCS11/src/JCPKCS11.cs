@@ -319,7 +319,7 @@ namespace Aladdin.CAPI.SCard.PKCS11
         [FieldOffset(126)]
         public UInt32 SecureMessagingMode;
 
-        //Смена Администратроского PIN-кода при персонализации(Issue #250873)
+        //Смена Администратроского PIN-кода при персонализации
         [FieldOffset(130)]
         public byte NewAdminPinLength;
         [FieldOffset(131)]
