@@ -173,10 +173,10 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG
 ///////////////////////////////////////////////////////////////////////////////
 // Преобразование подписи DSA между форматом CNG (r || s) и DssSigValue
 ///////////////////////////////////////////////////////////////////////////////
-internal static class Module1
+internal static class DsaSignatureFormat
 {
     // r || s -> DssSigValue
-    internal static byte[] aak(Aladdin.CAPI.ANSI.DSA.IParameters parameters, byte[] signature)
+    internal static byte[] ToDssSigValue(Aladdin.CAPI.ANSI.DSA.IParameters parameters, byte[] signature)
     {
         int length = signature.Length / 2; 
         Aladdin.Math.BigInteger r = new Aladdin.Math.BigInteger(1, signature,      0, length); 
@@ -184,7 +184,7 @@ internal static class Module1
         return new DssSigValue(new Integer(r), new Integer(s)).Encoded; 
     }
     // DssSigValue -> r || s
-    internal static byte[] aal(Aladdin.CAPI.ANSI.DSA.IParameters parameters, byte[] signature)
+    internal static byte[] ToRS(Aladdin.CAPI.ANSI.DSA.IParameters parameters, byte[] signature)
     {
         DssSigValue value = new DssSigValue(Encodable.Decode(signature)); 
         int length = (parameters.Q.BitLength + 7) / 8; byte[] result = new byte[2 * length]; 

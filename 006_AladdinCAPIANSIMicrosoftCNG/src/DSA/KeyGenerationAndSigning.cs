@@ -73,9 +73,9 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 		{
 			byte[] t = base.Sign(keyFactory, hPrivateKey, hashAgorithm, hash);
 			// The cast fails with InvalidCastException unless the key factory's parameters
-			// implement the DSA IParameters. The provider's signature goes through aak with those
+			// implement the DSA IParameters. The provider's signature goes through ToDssSigValue with those
 			// parameters before it is returned.
-			return global::Module1.aak((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
+			return global::DsaSignatureFormat.ToDssSigValue((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
 		}
 	}
 
@@ -94,9 +94,9 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 
 		protected override void Verify(IKeyFactory keyFactory, BKeyHandle hPublicKey, AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
 		{
-			// The signature is rewritten by aal before the base check runs, so the base class only
+			// The signature is rewritten by ToRS before the base check runs, so the base class only
 			// ever sees the converted value.
-			signature = global::Module1.aal((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
+			signature = global::DsaSignatureFormat.ToRS((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
 			base.Verify(keyFactory, hPublicKey, hashAgorithm, hash, signature);
 		}
 	}
@@ -106,7 +106,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 		protected override byte[] Sign(IKeyFactory keyFactory, Aladdin.CAPI.CNG.Container container, NKeyHandle hPrivateKey, AlgorithmIdentifier hashAgorithm, byte[] hash)
 		{
 			byte[] t = base.Sign(keyFactory, container, hPrivateKey, hashAgorithm, hash);
-			return global::Module1.aak((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
+			return global::DsaSignatureFormat.ToDssSigValue((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, t);
 		}
 	}
 
@@ -119,7 +119,7 @@ namespace Aladdin.CAPI.ANSI.Microsoft.CNG.DSA
 
 		protected override void Verify(IKeyFactory keyFactory, NKeyHandle hPublicKey, AlgorithmIdentifier hashAgorithm, byte[] hash, byte[] signature)
 		{
-			signature = global::Module1.aal((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
+			signature = global::DsaSignatureFormat.ToRS((Aladdin.CAPI.ANSI.DSA.IParameters)keyFactory.Parameters, signature);
 			base.Verify(keyFactory, hPublicKey, hashAgorithm, hash, signature);
 		}
 	}
