@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace MelmeLin.Common
 {
     public static class ArrayExtensions
@@ -14,6 +16,23 @@ namespace MelmeLin.Common
                 if (!Equals(a[i], b[i])) return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Comparison ignoring order, of sorted copies; a null array counts as empty.
+        /// </summary>
+        public static bool SameItems<T>(T[] a, T[] b)
+        {
+            return (a ?? new T[0]).OrderBy(x => x).SequenceEqual((b ?? new T[0]).OrderBy(x => x));
+        }
+
+        /// <summary>
+        /// A hash that ignores order, so arrays that SameItems or ArraysEqual calls equal hash alike;
+        /// null and empty give 0.
+        /// </summary>
+        public static int ItemsHashCode<T>(T[] a)
+        {
+            return a == null ? 0 : a.Aggregate(0, (h, x) => unchecked(h + (x != null ? x.GetHashCode() : 0)));
         }
     }
 }

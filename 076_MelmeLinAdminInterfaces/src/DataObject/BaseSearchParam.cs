@@ -2,6 +2,7 @@
 
 using System.Linq;
 using System.Runtime.Serialization;
+using MelmeLin.Common;
 using MelmeLin.Common.SmartList;
 
 #endregion
@@ -61,8 +62,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			// {"A","B"}. Sorting filters with the default comparer requires FilterParameter to be
 			// comparable.
 			return string.Equals(SearchString, other.SearchString) &&
-				   (VisibleColumns ?? new string[0]).OrderBy(x => x).SequenceEqual((other.VisibleColumns ?? new string[0]).OrderBy(x => x)) &&
-				   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x));
+				   ArrayExtensions.SameItems(VisibleColumns, other.VisibleColumns) &&
+				   ArrayExtensions.SameItems(FilterParameter, other.FilterParameter);
 		}
 
 		public override bool Equals(object obj)
@@ -83,8 +84,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			unchecked
 			{
 				var result = (SearchString != null ? SearchString.GetHashCode() : 0);
-				result = (result * 397) ^ (VisibleColumns != null ? VisibleColumns.Aggregate(0, (h, x) => h ^ (x != null ? x.GetHashCode() : 0)) : 0);
-				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, x) => h ^ (x != null ? x.GetHashCode() : 0)) : 0);
+				result = (result * 397) ^ ArrayExtensions.ItemsHashCode(VisibleColumns);
+				result = (result * 397) ^ ArrayExtensions.ItemsHashCode(FilterParameter);
 				return result;
 			}
 		}

@@ -2,6 +2,7 @@
 
 using System.Linq;
 using System.Runtime.Serialization;
+using MelmeLin.Common;
 using MelmeLin.Common.SmartList;
 
 #endregion
@@ -49,7 +50,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 		protected bool Equals(GlobalGroupItemsSearchParam other)
 		{
 			return GlobalGroupId == other.GlobalGroupId &&
-				   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x)) &&
+				   ArrayExtensions.SameItems(FilterParameter, other.FilterParameter) &&
 				   Search == other.Search;
 		}
 
@@ -69,7 +70,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 			unchecked
 			{
 				var result = GlobalGroupId;
-				result = (result * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h + (f != null ? f.GetHashCode() : 0)) : 0);
+				result = (result * 397) ^ ArrayExtensions.ItemsHashCode(FilterParameter);
 				result = (result * 397) ^ (Search != null ? Search.GetHashCode() : 0);
 				return result;
 			}

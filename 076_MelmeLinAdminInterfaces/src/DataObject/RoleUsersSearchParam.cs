@@ -2,6 +2,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 {
     using System.Linq;
     using System.Runtime.Serialization;
+    using MelmeLin.Common;
     using MelmeLin.Common.SmartList;
 
     [DataContract]
@@ -32,7 +33,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
         protected bool Equals(RoleUsersSearchParam other)
         {
             return RoleId == other.RoleId &&
-                   (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x)) &&
+                   ArrayExtensions.SameItems(FilterParameter, other.FilterParameter) &&
                    Search == other.Search;
         }
         public override bool Equals(object obj)
@@ -62,7 +63,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
             {
                 var hashCode = RoleId;
 
-                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h ^ (f != null ? f.GetHashCode() : 0)) : 0);
+                hashCode = (hashCode * 397) ^ ArrayExtensions.ItemsHashCode(FilterParameter);
 
                 hashCode = (hashCode * 397) ^ (Search != null ? Search.GetHashCode() : 0);
 

@@ -3,6 +3,7 @@ namespace MelmeLin.Admin.Interfaces.DataObject
     using System;
     using System.Linq;
     using System.Runtime.Serialization;
+    using MelmeLin.Common;
     using MelmeLin.Common.AccountSystem;
     using MelmeLin.Common.SmartList;
 
@@ -85,10 +86,9 @@ namespace MelmeLin.Admin.Interfaces.DataObject
                 {
                     if ((LastAdded.Equals(other.LastAdded)))
                     {
-                        if (((VisibleColumns ?? new string[0]).OrderBy(x => x).
-                                                           SequenceEqual((other.VisibleColumns ?? new string[0]).OrderBy(x => x))))
+                        if (ArrayExtensions.SameItems(VisibleColumns, other.VisibleColumns))
                         {
-                            return (FilterParameter ?? new FilterParameter[0]).OrderBy(x => x).SequenceEqual((other.FilterParameter ?? new FilterParameter[0]).OrderBy(x => x));
+                            return ArrayExtensions.SameItems(FilterParameter, other.FilterParameter);
                         }
                     }
                 }
@@ -131,11 +131,11 @@ namespace MelmeLin.Admin.Interfaces.DataObject
 
                 hashCode = (hashCode*397) ^ (SearchString != null ? SearchString.GetHashCode() : 0);
 
-                hashCode = (hashCode*397) ^ (VisibleColumns != null ? VisibleColumns.Aggregate(0, (h, c) => h + (c != null ? c.GetHashCode() : 0)) : 0);
+                hashCode = (hashCode*397) ^ ArrayExtensions.ItemsHashCode(VisibleColumns);
 
                 hashCode = (hashCode*397) ^ LastAdded.GetHashCode();
 
-                hashCode = (hashCode * 397) ^ (FilterParameter != null ? FilterParameter.Aggregate(0, (h, f) => h + (f != null ? f.GetHashCode() : 0)) : 0);
+                hashCode = (hashCode * 397) ^ ArrayExtensions.ItemsHashCode(FilterParameter);
 
                 return hashCode;
             }

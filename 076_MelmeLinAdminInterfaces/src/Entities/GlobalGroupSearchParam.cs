@@ -43,7 +43,7 @@ namespace MelmeLin.Admin.Interfaces.Entities
         {
             unchecked
             {
-                int hashCode = (ObjectIds != null ? ObjectIds.Aggregate(0, (h, id) => h + (id != null ? id.GetHashCode() : 0)) : 0);
+                int hashCode = ArrayExtensions.ItemsHashCode(ObjectIds);
                 hashCode = (hashCode*397) ^ (Filter != null ? Filter.GetHashCode() : 0);
                 hashCode = (hashCode*397) ^ (Name != null ? Name.GetHashCode() : 0);
                 hashCode = (hashCode*397) ^ (Description != null ? Description.GetHashCode() : 0);
