@@ -80,6 +80,16 @@ namespace Aladdin.CAPI.GOST.Tests
             Assert.True(Create<IVerifyHash>(signHash.Algorithm.Value, signHash.Parameters).Verify(decoded, null, hash, sig));
         }
 
+        [Fact] // a 512-bit signing key names the culture's 512-bit hash in its SubjectPublicKeyInfo
+        public void SigningKey_2012_512_NamesTheCultureHash()
+        {
+            IPublicKey publicKey; IPrivateKey privateKey; ICulture c = CultureGost2012_512.Instance;
+            GenerateKeyPair(c.KeyParameters("1.2.643.7.1.1.1.2", KeyUsage.digitalSignature), Rand.Instance, out publicKey, out privateKey);
+
+            SubjectPublicKeyInfo info = PKI.EncodePublicKey(publicKey);
+            Assert.Equal(c.HashParameters(Rand.Instance).Algorithm.Value, new PublicKeyParameters(info.Algorithm.Parameters).DigestParamSet.Value);
+        }
+
         [Fact] // GOST R 34.10-2001 over the GOST R 34.11-94 hash of the data
         public void SignData_2001_SignsAndVerifies()
         {

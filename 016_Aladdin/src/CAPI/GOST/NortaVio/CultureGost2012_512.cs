@@ -95,10 +95,9 @@ namespace Aladdin.CAPI.GOST.NortaVio
             {
                 // указать параметры открытого ключа (с фиксированным для шифрования хэшем)
                 ASN1.ObjectIdentifier curveID  = new ASN1.ObjectIdentifier("1.2.643.7.1.2.1.2.1");
-                // The signing branch stores this digest identifier in the key parameters, while
-                // the key-exchange branch uses a different one; keep each branch's choice distinct
-                // when editing.
-                ASN1.ObjectIdentifier digestID = new ASN1.ObjectIdentifier("1.2.643.7.1.1.2.2");
+                // The signing branch stores the same 512-bit digest identifier as the key-exchange
+                // branch and HashOID.
+                ASN1.ObjectIdentifier digestID = new ASN1.ObjectIdentifier("1.2.643.7.1.1.2.3");
                 // cipherID is built here but not passed on: PublicKeyParameters receives null in
                 // its place, so only the curve and digest reach the encoding.
                 ASN1.ObjectIdentifier cipherID = new ASN1.ObjectIdentifier("1.2.643.7.1.2.5.1.1");
