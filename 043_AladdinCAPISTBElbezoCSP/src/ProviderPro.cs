@@ -102,7 +102,7 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP
 
                     // создать алгоритм шифрования
                     ProviderHandle provider = Handle; return new GOST28147.BlockCipher(provider.Context, 
-                        cipher.ParamSet.Value, CipherMode.ECB, PaddingMode.None, cipher.IV.Value);                    
+                        cipher.ParamSet.Value, CipherMode.CFB, PaddingMode.None, cipher.IV.Value);                    
                 }              
                 // для алгоритма необходимо PKCS7-паддинга
                 if (oid == "1.3.6.1.4.1.12656.1.34.1.2") { 
@@ -112,7 +112,7 @@ namespace Aladdin.CAPI.STB.Elbezo.CSP
 
                     // создать алгоритм шифрования
                     ProviderHandle provider = Handle; return new GOST28147.BlockCipher(provider.Context, 
-                        cipher.ParamSet.Value, CipherMode.ECB, PaddingMode.PKCS7, cipher.IV.Value);                    
+                        cipher.ParamSet.Value, CipherMode.CFB, PaddingMode.PKCS7, cipher.IV.Value);                    
                 }              
             }
             else
