@@ -115,6 +115,30 @@ namespace MelmeLin.Tools.Tests
             Assert.True(ui.Join(10000));
         }
 
+        [Fact]
+        public void Wizard_FilePage_WarnsOnAMalformedFileName_AndStays()
+        {
+            DiagInfoWizard wizard = null;
+            var ui = Ui.Run(() => { wizard = new DiagInfoWizard(); Application.Run(wizard); });
+            Ui.WaitForm(f => f is DiagInfoWizard);
+
+            Func<string, Button> button = text => Descendants(wizard).OfType<Button>().Single(b => b.Text == text);
+            Func<bool> onFilePage = () => (bool)wizard.Invoke(new Func<bool>(() => Descendants(wizard).OfType<FileSelectionPage>().Single().Visible));
+            wizard.Invoke(new Action(() => button("Next >").PerformClick()));
+            // What discovery does on finding an installed product, which needs Windows Installer.
+            wizard.Invoke(new Action(() => { wizard.EnableButton(SYRERIX.WizardFramework.Wizard.EButtons.Next); button("Next >").PerformClick(); }));
+            Assert.True(onFilePage());
+
+            // A UNC name without a share is no path that Path.GetFullPath accepts.
+            wizard.Invoke(new Action(() => wizard.Controls.Find("textBoxFilename", true)[0].Text = "//diag.zip"));
+            wizard.BeginInvoke(new Action(() => button("Next >").PerformClick()));
+            Ui.Answer(f => f.GetType().Name.Contains("MessageBox"), DialogResult.OK);
+            Assert.True(onFilePage());
+
+            wizard.Invoke(new Action(() => button("Cancel").PerformClick()));
+            Assert.True(ui.Join(10000));
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)

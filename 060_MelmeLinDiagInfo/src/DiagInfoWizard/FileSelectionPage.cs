@@ -47,9 +47,17 @@ namespace MelmeLin.DiagInfo.DiagInfoWizard
                 return false;
             }
 
-            // Relative input resolves against the current directory; invalid path characters make
-            // this throw.
-            fileNameFull = Path.GetFullPath(fileNameFull);
+            // Relative input resolves against the current directory; invalid path characters or a
+            // malformed path are rejected with the reason the framework gives.
+            try
+            {
+                fileNameFull = Path.GetFullPath(fileNameFull);
+            }
+            catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException || ex is PathTooLongException)
+            {
+                MessageBox.Show(this, ex.Message, Wizard.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
             string dir = Path.GetDirectoryName(fileNameFull);
             // A root path gives a null directory, which skips the existence check.
             if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
