@@ -37,17 +37,17 @@ namespace Aladdin.CAPI.PKCS12
         public void SetSignedKey(
             IPrivateKey privateKey, Certificate certificate)
         {
-            // сохранить ключ
-            this.privateKey  = privateKey;
-            // OnChange signs with this pair, so this certificate is also the one the existing
-            // signature is checked against below.
-            this.certificate = certificate;
-
             // проверить целостность
             SignedData signedData = new SignedData(content.AuthSafe.Inner);
 
             // проверить сертификат
             CMS.VerifySign(Factory, certificate, signedData);
+
+            // сохранить ключ
+            this.privateKey  = privateKey;
+            // OnChange signs with this pair, so this certificate is also the one the existing
+            // signature was checked against above; a failed check keeps neither.
+            this.certificate = certificate;
         }
 
 

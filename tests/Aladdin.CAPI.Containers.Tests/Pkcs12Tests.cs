@@ -1,5 +1,9 @@
 using System;
 using System.Diagnostics;
+using Aladdin.ASN1;
+using Aladdin.ASN1.ISO.PKCS;
+using Aladdin.ASN1.ISO.PKCS.PKCS12;
+using Aladdin.CAPI.PKCS12;
 using Xunit;
 
 namespace Aladdin.CAPI.Containers.Tests
@@ -81,6 +85,34 @@ namespace Aladdin.CAPI.Containers.Tests
             }
             string output = OpensslRead(info, "test");
             Assert.Contains("subject=CN = Test", output); Assert.DoesNotContain("CN = openssl", output);
+        }
+
+        [Fact]
+        public void SignedContainerRefusesChangesAfterFailedKeyCheck()
+        {
+            ContainerInfo signer = NewContainer(null), other = NewContainer(null);
+            Env.Generate(signer, "secret", Usage); Env.Generate(other, "secret", Usage);
+
+            using (Container signerContainer = Env.Open(signer, "secret"))
+            using (Container otherContainer = Env.Open(other, "secret"))
+            {
+                byte[] signerID = signerContainer.GetKeyIDs(KeyUsage.none)[0], otherID = otherContainer.GetKeyIDs(KeyUsage.none)[0];
+                IPrivateKey signerKey = signerContainer.GetPrivateKey(signerID), otherKey = otherContainer.GetPrivateKey(otherID);
+                Certificate signerCertificate = signerContainer.GetCertificate(signerID), otherCertificate = otherContainer.GetCertificate(otherID);
+                ICulture culture = Env.Environment.Culture(Env.RSA);
+
+                PFX pfx = PKCS12.Tools.CreateSignedContainer(Env.Factories, new Integer(1), new AuthenticatedSafe(new ContentInfo[0]),
+                    Rand.Instance, signerKey, signerCertificate, culture.HashParameters(Rand.Instance),
+                    culture.SignParameters(Env.RSA, Rand.Instance), null, null, null, null);
+
+                // the other key's certificate is not the signer's: the key is not taken and changes stay refused
+                PfxSignedEncryptedContainer encrypted = new PfxSignedEncryptedContainer(pfx, Env.Factories, culture, Rand.Instance);
+                Assert.ThrowsAny<Exception>(() => encrypted.SetSignedKey(otherKey, otherCertificate));
+                Assert.Throws<UnauthorizedAccessException>(() => encrypted.AddObjects(new SafeBag[0], new bool[0]));
+
+                // the signer's own pair is taken and signs the change
+                encrypted.SetSignedKey(signerKey, signerCertificate); encrypted.AddObjects(new SafeBag[0], new bool[0]);
+            }
         }
     }
 }
