@@ -33,20 +33,20 @@ namespace Aladdin.CAPI.PKCS12
         public void SetSignedKey(
             IPrivateKey privateKey, Certificate certificate)
         {
-            // задать ключ и сертификат
-            this.privateKey  = privateKey;
-            // OnChange signs with the pair kept here, and every change throws
-            // UnauthorizedAccessException until both are non-null. The existing signature is then
-            // checked against this certificate. Re-signing keeps the digest and signature
-            // algorithms and the attributes of the first signer info, along with the certificates
-            // and CRLs already in the content.
-            this.certificate = certificate;
-
             // проверить целостность
             SignedData signedData = new SignedData(content.AuthSafe.Inner);
 
             // проверить сертификат
             CMS.VerifySign(Factory, certificate, signedData);
+
+            // задать ключ и сертификат
+            this.privateKey  = privateKey;
+            // OnChange signs with the pair kept here, and every change throws
+            // UnauthorizedAccessException until both are non-null. The existing signature has
+            // been checked against this certificate first; a failed check keeps neither. Re-signing
+            // keeps the digest and signature algorithms and the attributes of the first signer
+            // info, along with the certificates and CRLs already in the content.
+            this.certificate = certificate;
         }
 
 

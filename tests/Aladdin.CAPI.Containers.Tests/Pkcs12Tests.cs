@@ -107,11 +107,15 @@ namespace Aladdin.CAPI.Containers.Tests
 
                 // the other key's certificate is not the signer's: the key is not taken and changes stay refused
                 PfxSignedEncryptedContainer encrypted = new PfxSignedEncryptedContainer(pfx, Env.Factories, culture, Rand.Instance);
+                PfxSignedEnvelopedContainer enveloped = new PfxSignedEnvelopedContainer(pfx, Env.Factories, culture, Rand.Instance);
                 Assert.ThrowsAny<Exception>(() => encrypted.SetSignedKey(otherKey, otherCertificate));
+                Assert.ThrowsAny<Exception>(() => enveloped.SetSignedKey(otherKey, otherCertificate));
                 Assert.Throws<UnauthorizedAccessException>(() => encrypted.AddObjects(new SafeBag[0], new bool[0]));
+                Assert.Throws<UnauthorizedAccessException>(() => enveloped.AddObjects(new SafeBag[0], new bool[0]));
 
                 // the signer's own pair is taken and signs the change
                 encrypted.SetSignedKey(signerKey, signerCertificate); encrypted.AddObjects(new SafeBag[0], new bool[0]);
+                enveloped.SetSignedKey(signerKey, signerCertificate); enveloped.AddObjects(new SafeBag[0], new bool[0]);
             }
         }
     }
