@@ -74,6 +74,24 @@ namespace Aladdin.ASN1.Tests
         }
 
         [Fact]
+        public void TargetCertKeepsItsTargetName()
+        {
+            // targetCertificate (issuer dNSName, serial 5) and targetName dNSName, as RFC 5755 gives them
+            IEncodable issuer = Encodable.Encode(Tag.Context(2), PC.Primitive, Encoding.ASCII.GetBytes("ca.example"));
+            IEncodable name = Encodable.Encode(Tag.Context(2), PC.Primitive, Encoding.ASCII.GetBytes("target.example"));
+            IssuerSerial issuerSerial = new IssuerSerial(Encodable.Decode(
+                new Sequence(ImplicitCreator.Factory, new GeneralNames(new IEncodable[] { issuer }), new Integer(5)).Encoded));
+
+            TargetCert built = new TargetCert(issuerSerial, name, null);
+            TargetCert decoded = new TargetCert(Encodable.Decode(built.Encoded));
+
+            Assert.Equal("target.example", ((IA5String)decoded.TargetName).Value);
+            Assert.Equal(issuerSerial.Encoded, decoded.TargetCertificate.Encoded);
+            Assert.Null(decoded.CertDigestInfo);
+            Assert.Equal(built.Encoded, decoded.Encoded);
+        }
+
+        [Fact]
         public void CrlInSignedDataDecodesAndEncodesBack()
         {
             // the path of the client's revocation list reader: ContentInfo, SignedData, CRLs

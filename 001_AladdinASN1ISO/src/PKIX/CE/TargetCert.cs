@@ -16,7 +16,7 @@ namespace Aladdin.ASN1.ISO.PKIX.CE
         public TargetCert(IEncodable encodable) : base(encodable, info) { }
         // convenience
         [DebugAspect]
-        public TargetCert(IssuerSerial targetCertificate, GeneralNames targetName, ObjectDigestInfo certDigestInfo)
+        public TargetCert(IssuerSerial targetCertificate, IEncodable targetName, ObjectDigestInfo certDigestInfo)
             : base(info, new IEncodable[] { targetCertificate, targetName, certDigestInfo }) { }
         /// <summary>
         /// Position 0 is the required issuer and serial, the first entry in info.
@@ -25,7 +25,7 @@ namespace Aladdin.ASN1.ISO.PKIX.CE
         /// <summary>
         /// Positions 1 and 2 hold the optional fields.
         /// </summary>
-        public GeneralName TargetName { get { return (GeneralName)(this[1]); } }
+        public IEncodable TargetName { get { return this[1]; } }
         public ObjectDigestInfo CertDigestInfo { get { return (ObjectDigestInfo)(this[2]); } }
 
         // class initializer
