@@ -123,17 +123,18 @@ namespace Aladdin.CAPI.COM
 
 
         /// <summary>
-        /// A null password means a PIN dialog with no owner window is shown on every open; once the
+        /// A null password means a PIN dialog with no owner window is shown on every open, or,
+        /// with GUI false, only a password already cached for the container is tried; once the
         /// Password property is set, no dialog is shown. An empty password is passed on as a
         /// password, not treated as null.
         /// </summary>
-        private Authentication Authentication(String password)
+        private Authentication Authentication(String password, bool GUI)
         {
             // проверить способ аутентификации
             if (password == null)
             {
-                // запросить пароль
-                return PinDialog.GetAuthentication(IntPtr.Zero);
+                // запросить пароль (без диалога - только из кэша)
+                return GUI ? PinDialog.GetAuthentication(IntPtr.Zero) : new PasswordAuthentication((PasswordCallback)null);
             }
             else
             {
@@ -174,7 +175,7 @@ namespace Aladdin.CAPI.COM
         public Byte[] Decrypt(Byte[] data, bool GUI)
         {
             // получить нужный доступ
-            Authentication authentication = Authentication(password);
+            Authentication authentication = Authentication(password, GUI);
 
             // расшифровать данные
 
@@ -202,7 +203,7 @@ namespace Aladdin.CAPI.COM
         public virtual String Decrypt(String data, bool GUI)
         {
             // получить нужный доступ
-            Authentication authentication = Authentication(password);
+            Authentication authentication = Authentication(password, GUI);
 
             // установить культуру для ресурсов
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
@@ -286,7 +287,7 @@ namespace Aladdin.CAPI.COM
         public Byte[] SignData(Byte[] data, bool GUI)
         {
             // получить нужный доступ
-            Authentication authentication = Authentication(password);
+            Authentication authentication = Authentication(password, GUI);
 
             // The container is opened with read access only and disposed before returning, so the
             // key cannot be used after this call; only the first key ID matching the certificate's
@@ -315,7 +316,7 @@ namespace Aladdin.CAPI.COM
         public virtual String SignData(String data, bool GUI)
         {
             // получить нужный доступ
-            Authentication authentication = Authentication(password);
+            Authentication authentication = Authentication(password, GUI);
 
             // установить культуру для ресурсов
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;

@@ -107,6 +107,37 @@ namespace Aladdin.CAPI.COM.Tests
 
         }
 
+        // with GUI false and no password given, no PIN dialog comes up: the call fails instead
+        [Fact]
+        public void NoPasswordWithoutGuiFailsWithoutDialog()
+        {
+            // a container whose password no earlier open has left in the process's password cache
+            string file = Container("Silent"), moved = Path.Combine(dir, "Moved.pfx"), encoding = KeyEncoding(file);
+            File.Move(file, moved);
+            IPrivateKey key = factory.DecodePrivateKey(encoding.Replace(file, moved));
+            string encrypted = key.Certificate.Encrypt(Base64("one"));
+            bool shown = false; Exception decrypt = null, sign = null;
+
+            var thread = new Thread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    PinDialog dialog = Application.OpenForms.OfType<PinDialog>().FirstOrDefault(f => f.Visible);
+                    if (dialog != null) { shown = true; ((Button)dialog.CancelButton).PerformClick(); }
+                };
+                timer.Start();
+                try { key.Decrypt(encrypted, false); } catch (Exception e) { decrypt = e; }
+                try { key.SignData(Base64("data"), false); } catch (Exception e) { sign = e; }
+                timer.Dispose();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start(); Assert.True(thread.Join(TimeSpan.FromMinutes(2)));
+
+            Assert.False(shown);
+            Assert.IsType<UnauthorizedAccessException>(decrypt); Assert.IsType<UnauthorizedAccessException>(sign);
+        }
+
         // the key's encoding (provider, container, certificate), read back from the certificates of the folder
         string KeyEncoding(string file)
         {
