@@ -1633,7 +1633,9 @@ namespace MelmeLin.CAPI.Adapter
                     diag.Stage("Token found");
 
                     var reader = GetNonEmptyReaders().FirstOrDefault(r => r.Name == token.ReaderName) as Reader;
-                    using (var session = reader.CreateSession(ReaderMode.Shared, CardProtocol.T0 | CardProtocol.T1))
+                    var session = reader.CreateSession(ReaderMode.Shared, CardProtocol.T0 | CardProtocol.T1);
+                    System.Threading.Thread formatThread = null;
+                    try
                     {
                         diag.Stage("Session opened");
 
@@ -1674,7 +1676,8 @@ namespace MelmeLin.CAPI.Adapter
                             {
                                 // The synchronous path runs through TokenInitializationContext.
                                 // The async path hands progress straight to the caller's callback,
-                                // and this method returns before formatting finishes.
+                                // and this method returns before formatting finishes; the reader
+                                // session is closed when the formatting thread ends.
                                 if (!isAsync)
                                 {
                                     diag.Stage("Formatting...");
@@ -1684,14 +1687,25 @@ namespace MelmeLin.CAPI.Adapter
                                 else
                                 {
                                     diag.Stage("Starting async formatting");
-                                    appletFormat.ExecuteAsync(
+                                    formatThread = appletFormat.ExecuteAsync(
                                         formatParams,
                                         (source, status, message) => progressCallback(status, message));
+                                    new System.Threading.Thread(() =>
+                                    {
+                                        formatThread.Join();
+                                        try { session.Dispose(); }
+                                        catch (Exception ex) { logger.Error("Error at InitApplet", ex); }
+                                    }).Start();
                                 }
                             }
                             else
                                 throw new CAPIAdapterException(CAPIAdapterException.E_EAP_CAPI_APPLET_INIT_NOT_SUPPORTED, appletDescr.DisplayName(CultureInfo.CurrentUICulture));
                         }
+                    }
+                    finally
+                    {
+                        if (formatThread == null)
+                            session.Dispose();
                     }
                 }
                 catch (Exception ex)
