@@ -173,9 +173,9 @@ namespace Aladdin.CAPI.SCard.Dorsario
 
         public uint memoryFree()
         {            
-            // The reported free memory is the token's TotalPublicMemory field as returned by the
+            // The reported free memory is the token's FreePublicMemory field as returned by the
             // module.
-            return m_Pkcs11Module.GetTokenInfo(m_ReaderName, Slot).TotalPublicMemory;
+            return m_Pkcs11Module.GetTokenInfo(m_ReaderName, Slot).FreePublicMemory;
         }
 
         public uint memoryTotal()
