@@ -22,7 +22,7 @@ namespace Aladdin.CAPI.SCard.Laser
         public CFormatParamsLaser() : base()
         {
             Add(new AppletFormatParam("soPIN", AppletFormatParamType.String, "00000000", null, "Admin pin", 4, 16));
-            Add(new AppletFormatParam("currentSOPIN", AppletFormatParamType.String, "", null, "Current admin pin. Should be set, if token already initialized with PIN SO authentication type", 6, 16));
+            Add(new AppletFormatParam("currentSOPIN", AppletFormatParamType.String, "", null, "Current admin pin. Should be set, if token already initialized with PIN SO authentication type", 4, 16));
             Add(new AppletFormatParam("label", AppletFormatParamType.String, "JaCarta PKI", null, "Token label", 1, 32));
             Add(new AppletFormatParam("initUserPIN", AppletFormatParamType.Boolean, "true", null, "Whether to Set user pin"));
             // With setComplexity on, the default PINs "00000000" and "11111111" are each one digit

@@ -32,6 +32,15 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             Assert.Equal(0u, applet.MinOperationAllowebleMemorySpace);
         }
 
+        // Laser: a token whose admin PIN was set at the shortest length the admin PIN takes can
+        // be formatted again with that PIN as the current one
+        [Fact]
+        public void LaserCurrentAdminPinTakesTheShortestAdminPin()
+        {
+            FormatParams formatParams = Assert.Single(Provider("7F258209-7691-4B2C-A5E9-33CFCAE47023").SupportedApplets).GetFormatParams();
+            Assert.Equal(formatParams["soPIN"].Min, formatParams["currentSOPIN"].Min);
+        }
+
         // FKC: found by SELECT of its AID; version and serial from the answer to 80 0A 10 00,
         // a status word other than 9000 is the card's error
         [Fact]
