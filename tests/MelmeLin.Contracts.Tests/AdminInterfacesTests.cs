@@ -1,3 +1,4 @@
+using System.Data;
 using System.Linq;
 using System.ServiceModel.Description;
 using MelmeLin.Admin.Interfaces.DataObject;
@@ -42,6 +43,25 @@ namespace MelmeLin.Contracts.Tests
             Assert.Equal(first.GetHashCode(), second.GetHashCode());
             Assert.NotEqual(first, new AllUserSearchParam(2, "ou", false, "a", false) { VisibleColumns = new[] { "Name" }, FilterParameter = new[] { filter } });
             Assert.Equal(new RoleUsersSearchParam { RoleId = 3, FilterParameter = null }, new RoleUsersSearchParam { RoleId = 3 });
+        }
+
+        [Fact]
+        public void AWorkstationBoundFromAQueryRowKeepsItsCacheColumns()
+        {
+            var table = new DataTable();
+            table.Columns.Add("CacheEnabled", typeof(bool));
+            table.Columns.Add("CacheVersion", typeof(long));
+            table.Columns.Add("Version", typeof(byte[]));
+            table.Rows.Add(true, 42L, new byte[] { 1 });
+            var workstation = new Workstation();
+            using (var reader = table.CreateDataReader())
+            {
+                reader.Read();
+                ((IDbDataReaderBindable)workstation).Bind(reader);
+            }
+
+            Assert.True(workstation.CacheEnabled);
+            Assert.Equal(42L, workstation.CacheVersion);
         }
     }
 }

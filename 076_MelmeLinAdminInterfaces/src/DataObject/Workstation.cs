@@ -790,6 +790,8 @@ namespace MelmeLin.Admin.Interfaces.DataObject
             Configuration = XElement.Parse(conf);
             ConfigurationDate = SqlReaderBindingHelper.GetNullableT<DateTime>(rec, "ConfigurationDate");
             ParentObjectId = SqlReaderBindingHelper.GetT<String>(rec, "ParentObjectId");
+            CacheEnabled = SqlReaderBindingHelper.GetT<Boolean>(rec, "CacheEnabled");
+            CacheVersion = SqlReaderBindingHelper.GetT<Int64>(rec, "CacheVersion");
             ServerId = SqlReaderBindingHelper.GetNullableT<Int32>(rec, "ServerId");
             CreatedDate = SqlReaderBindingHelper.GetNullableT<DateTime>(rec, "CreatedDate");
             ModifiedDate = SqlReaderBindingHelper.GetNullableT<DateTime>(rec, "ModifiedDate");
