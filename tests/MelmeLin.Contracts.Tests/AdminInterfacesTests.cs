@@ -2,10 +2,13 @@ using System.Data;
 using System.Linq;
 using System.ServiceModel.Description;
 using MelmeLin.Admin.Interfaces.DataObject;
+using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Entities;
+using MelmeLin.Admin.Interfaces.Maintenance;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Interfaces;
 using Xunit;
+using PlanResult = MelmeLin.Admin.Interfaces.Entities.MaintenancePlanResult;
 
 namespace MelmeLin.Contracts.Tests
 {
@@ -62,6 +65,14 @@ namespace MelmeLin.Contracts.Tests
 
             Assert.True(workstation.CacheEnabled);
             Assert.Equal(42L, workstation.CacheVersion);
+        }
+
+        [Fact]
+        public void APlanRunGivesTheEventTypeOfItsEndState()
+        {
+            Assert.Equal(EventType.Info, new PlanResult { RunResult = (int)MaintenancePlanStateMask.Finished }.EventType);
+            Assert.Equal(EventType.Warning, new PlanResult { RunResult = (int)MaintenancePlanStateMask.Canceled }.EventType);
+            Assert.Equal(EventType.Error, new PlanResult { RunResult = (int)MaintenancePlanStateMask.Failed }.EventType);
         }
     }
 }

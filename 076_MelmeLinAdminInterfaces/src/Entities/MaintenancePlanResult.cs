@@ -4,6 +4,7 @@ using MelmeLin.Common;
 using MelmeLin.Common.Interfaces;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Admin.Interfaces.Localization;
+using MelmeLin.Admin.Interfaces.Maintenance;
 
 namespace MelmeLin.Admin.Interfaces.Entities
 {
@@ -167,12 +168,12 @@ namespace MelmeLin.Admin.Interfaces.Entities
             get
             {
                 // Any fatal error outranks RunResult, so a run with one fatal error counts as an
-                // error even when it is marked Success.
-                if (FatalErrorCount > 0 || RunResult == (int)PlanRunResult.Error)
+                // error even when it is marked Finished.
+                if (FatalErrorCount > 0 || RunResult == (int)MaintenancePlanStateMask.Failed)
                     return EventType.Error;
-                // A Success run is also reported as a warning, so Info is left for any other
-                // RunResult value.
-                if (RunResult == (int)PlanRunResult.Warning || RunResult == (int)PlanRunResult.Success)
+                // RunResult holds the run's end state. A cancelled or unknown one is reported as a
+                // warning, so Info is left for a finished run and any other value.
+                if (RunResult == (int)MaintenancePlanStateMask.Canceled || RunResult == (int)MaintenancePlanStateMask.Unknown)
                     return EventType.Warning;
                 return EventType.Info;
             }
