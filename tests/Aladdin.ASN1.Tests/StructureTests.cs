@@ -13,6 +13,7 @@ using Aladdin.ASN1.ISO.PKCS.PKCS7;
 using Aladdin.ASN1.ISO.PKCS.PKCS8;
 using Aladdin.ASN1.ISO.PKIX;
 using Aladdin.ASN1.ISO.PKIX.CE;
+using Aladdin.ASN1.ISO.PKIX.POPO;
 using Xunit;
 
 namespace Aladdin.ASN1.Tests
@@ -165,6 +166,27 @@ namespace Aladdin.ASN1.Tests
             Assert.Equal(0x01L | 0x04L, new BitFlags(extensions["2.5.29.15"]).Value);
 
             Assert.Equal(Load("req.der"), request.Encoded);
+        }
+
+        [Fact]
+        public void CrmfSignatureProofWithoutInputDecodesAndEncodesBack()
+        {
+            // RFC 4211 CertReqMsg: certReq { certReqId 1, empty certTemplate }, popo signature [1]
+            // POPOSigningKey without poposkInput (the usual case): algorithmIdentifier, signature
+            AlgorithmIdentifier algorithm = new AlgorithmIdentifier("1.2.840.113549.1.1.11", Null.Instance);
+            BitString signature = new BitString(Enumerable.Range(1, 16).Select(i => (byte)i).ToArray());
+            IEncodable popo = Encodable.Encode(Tag.Context(1), PC.Constructed, algorithm.Encoded.Concat(signature.Encoded).ToArray());
+            IEncodable certReq = new Sequence(ImplicitCreator.Factory, new Integer(1), new Sequence(ImplicitCreator.Factory));
+            byte[] encoded = new Sequence(ImplicitCreator.Factory, certReq, popo).Encoded;
+
+            CertReqMsg message = new CertReqMsg(Encodable.Decode(encoded));
+            Assert.Equal(1, message.CertReq.CertReqId.IntValue);
+
+            SigningKey proof = Assert.IsType<SigningKey>(message.POPO);
+            Assert.Null(proof.SigningKeyInput);
+            Assert.Equal(algorithm.Encoded, proof.AlgorithmIdentifier.Encoded);
+            Assert.Equal(signature.Value, proof.Signature.Value);
+            Assert.Equal(encoded, message.Encoded);
         }
 
         [Fact]

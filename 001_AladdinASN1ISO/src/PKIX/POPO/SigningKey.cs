@@ -11,7 +11,7 @@ namespace Aladdin.ASN1.ISO.PKIX.POPO
                 
                 new Item(
                     ObjectCreator<SigningKeyInput>.Factory(),
-                    TypeUse.Named, Tag.Context(0)
+                    TypeUse.Optional, Tag.Context(0)
                     ),
 
                 new Item(
