@@ -48,7 +48,8 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP.GOSTR3411
         }
 
         /// <summary>
-        /// A 32-byte key is returned unchanged; other lengths are hashed to 32 bytes.
+        /// A 32-byte key is returned unchanged, a shorter one is only zero-padded to 32 bytes (as
+        /// HMAC pads a key no longer than its block); a longer key is hashed to 32 bytes.
         /// </summary>
         private byte[] DeriveKey(byte[] keyData)
         {
@@ -61,9 +62,9 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP.GOSTR3411
             // в зависимости от длины
             if (keyData.Length <= keyBits.Length)
             {
-                // A shorter key is zero-padded to 32 bytes before hashing, e.g. 20 bytes become 20
+                // A shorter key is only zero-padded to 32 bytes, not hashed, e.g. 20 bytes become 20
                 // key bytes and 12 zeros.
-                Buffer.BlockCopy(keyData, 0, keyBits, 0, keyData.Length);
+                Buffer.BlockCopy(keyData, 0, keyBits, 0, keyData.Length); return keyBits;
             }
             else keyBits = (byte[])keyData.Clone();
 
