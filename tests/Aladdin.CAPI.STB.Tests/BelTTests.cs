@@ -55,7 +55,9 @@ namespace Aladdin.CAPI.STB.Tests
             Assert.Equal(expected, Env.Hex(Crypto.MacData(new BELT.Imito(), Key1, Env.H, 0, length)));
         }
 
+        // the empty message has no message block, only the final one (length 0, S = 0) over the start value
         [Theory]
+        [InlineData(0, "EB6BA8BDE3821909B63E14764485530FD8E875A23834D41D6C100AC446828C7E")]
         [InlineData(13, "ABEF9725D4C5A83597A367D14494CC2542F20F659DDFECC961A3EC550CBA8C75")]
         [InlineData(32, "749E4C3653AECE5E48DB4761227742EB6DBE13F4A80F7BEFF1A9CF8D10EE7786")]
         [InlineData(48, "9D02EE446FB6A29FE5C982D4B13AF9D3E90861BC4CEF27CF306BFB0B174A154A")]

@@ -70,13 +70,13 @@ namespace Aladdin.CAPI.STB.BELT
         {
             // выполнить дополнение
             byte[] last = new byte[32];
-            // The tail is zero-padded to 32 bytes and always processed, even when dataLen is 0.
+            // The tail is zero-padded to 32 bytes and processed; an empty message has no block.
             Array.Copy(data, dataOff, last, 0, dataLen);
             for (int i = dataLen; i < 32; i++) last[i] = 0;
-            Transform(last, 0);
+            if (dataLen != 0) Transform(last, 0);
 
             // задать длину сообщения
-            L -= (ulong)((32 - dataLen) * 8);
+            if (dataLen != 0) L -= (ulong)((32 - dataLen) * 8);
             // L is written little-endian into bytes 0 to 7. Bytes 16 to 31 carry S.
             last[0] = (byte)(L >> 0); last[1] = (byte)(L >> 8);
             last[2] = (byte)(L >> 16); last[3] = (byte)(L >> 24);
