@@ -64,7 +64,8 @@ namespace Aladdin.CAPI.GOST.NortaVio.CSP.GOSTR3411
             {
                 // A shorter key is only zero-padded to 32 bytes, not hashed, e.g. 20 bytes become 20
                 // key bytes and 12 zeros.
-                Buffer.BlockCopy(keyData, 0, keyBits, 0, keyData.Length); return keyBits;
+                Buffer.BlockCopy(keyData, 0, keyBits, 0, keyData.Length);
+                return keyBits;
             }
             else keyBits = (byte[])keyData.Clone();
 
