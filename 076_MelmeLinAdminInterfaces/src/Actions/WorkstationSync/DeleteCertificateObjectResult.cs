@@ -44,7 +44,7 @@ namespace MelmeLin.Admin.Interfaces.Actions.WorkstationSync
         /// Имя файла, из которого был удален сертификат.
         /// </summary>
         [DataMember]
-        public string File { get; set; }
+        public new string File { get { return base.File; } set { base.File = value; } }
 
         [DataMember]
         public string UserName { get; set; }
