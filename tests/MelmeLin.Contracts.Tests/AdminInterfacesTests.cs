@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.ServiceModel.Description;
 using MelmeLin.Admin.Interfaces.DataObject;
 using MelmeLin.Admin.Interfaces;
 using MelmeLin.Admin.Interfaces.Entities;
+using MelmeLin.Admin.Interfaces.Entities.EMS;
 using MelmeLin.Admin.Interfaces.Maintenance;
 using MelmeLin.Common.SmartList;
 using MelmeLin.Interfaces;
@@ -46,6 +48,16 @@ namespace MelmeLin.Contracts.Tests
             Assert.Equal(first.GetHashCode(), second.GetHashCode());
             Assert.NotEqual(first, new AllUserSearchParam(2, "ou", false, "a", false) { VisibleColumns = new[] { "Name" }, FilterParameter = new[] { filter } });
             Assert.Equal(new RoleUsersSearchParam { RoleId = 3, FilterParameter = null }, new RoleUsersSearchParam { RoleId = 3 });
+        }
+
+        [Fact]
+        public void TokenObjectsThatCompareEqualAreOneInAHashSet()
+        {
+            var tokenObjects = new HashSet<TokenObject>(new TokenObjectComparer()) { new FileObject { Id = 7, ExternalId = "A1" } };
+
+            Assert.Contains(new FileObject { Id = 7 }, tokenObjects);
+            Assert.Contains(new FileObject { Id = 8, ExternalId = "a1" }, tokenObjects);
+            Assert.DoesNotContain(new FileObject { Id = 8 }, tokenObjects);
         }
 
         [Fact]

@@ -24,14 +24,13 @@ namespace MelmeLin.Admin.Interfaces.Entities.EMS
         }
 
         /// <summary>
-        /// Tokens with an ExternalId hash by it, and tokens without one hash by Id.
+        /// A token with an ExternalId equals one without it that has the same Id, and tokens with
+        /// the same ExternalId are equal whatever their Ids, so no field hashes alike for every
+        /// equal pair: all tokens share one hash code and Equals tells them apart.
         /// </summary>
         public int GetHashCode(TokenObject obj)
         {
-            if (!String.IsNullOrEmpty(obj.ExternalId))
-                return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.ExternalId);
-            else
-                return obj.Id.GetHashCode();
+            return 0;
         }
 
         #endregion
