@@ -70,11 +70,11 @@ namespace Aladdin.CAPI.SCard.RuToken
             ProgressCallback formatStatusCallback = (r, b, s) => { }; 
             try
             {
-                // Container removal runs before the caller's callback is attached, so it reports
-                // no progress. It logs and absorbs its own errors, so formatting goes ahead even
-                // if deletion fails.
-                RemoveAllContainers(formatParams["userPIN"].Value);
+                // The caller's callback is attached first, so a failure anywhere below reaches it.
+                // Container removal reports no progress; it logs and absorbs the errors of the
+                // store and its containers, so formatting goes ahead even if deletion fails.
                 formatStatusCallback += formatStatus;
+                RemoveAllContainers(formatParams["userPIN"].Value);
                 formatStatusCallback(null, true, "Search slot id by reader name");
                 slot = m_rtpkcs11_module.GetSlotIdByReaderName(m_reader_session.Reader.Name);
                 // PKCS#11 refuses to initialise a token while sessions are open on its slot, so

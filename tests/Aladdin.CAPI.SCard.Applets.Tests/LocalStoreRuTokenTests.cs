@@ -99,6 +99,23 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             Assert.Empty(s.Description.AvailableServices);
         }
 
+        // the format service that the applet lists among its available services has neither the
+        // reader session nor the environment: its format fails, and the caller is told so
+        [Fact]
+        public void RuTokenListedFormatServiceReportsItsFailure()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "rt-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "softhsm2.conf"), "directories.tokendir = " + folder + "\nlog.level = ERROR\n");
+            System.Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(folder, "softhsm2.conf"));
+
+            IApplet ecp = Assert.Single(Provider(Ecp).GetSCardApplets(new Reader("Belromex Rutoken ECP 0", true)));
+            List<string> steps = new List<string>();
+            Assert.Single(ecp.Description.AvailableServices.OfType<IAppletFormat>()).Execute(ecp.Description.GetFormatParams(),
+                (session, ok, text) => steps.Add(ok + " " + text));
+            Assert.StartsWith("False ", Assert.Single(steps));
+        }
+
         // eToken PRO / PRO Java: etPKCS11 is absent, and the JaCarta module (absent, or SoftHSM2
         // here) has no slot of the applets for the reader
         [Fact]
