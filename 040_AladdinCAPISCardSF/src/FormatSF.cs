@@ -261,12 +261,12 @@ namespace Aladdin.CAPI.SCard.SF
         {
             var executeScenario = GetScenarioFunc(mSetInfoScenarioGuid);
             byte[] readerName = Encoding.ASCII.GetBytes(m_ReaderSession.Reader.Name);
-            byte[] fullName = Encoding.ASCII.GetBytes(formatParams["fullName"].Value);
-            byte[] militaryUnit = Encoding.ASCII.GetBytes(formatParams["militaryUnit"].Value);
-            byte[] militaryRank = Encoding.ASCII.GetBytes(formatParams["militaryRank"].Value);
-            byte[] positionHeld = Encoding.ASCII.GetBytes(formatParams["positionHeld"].Value);
-            byte[] personalNumber = Encoding.ASCII.GetBytes(formatParams["personalNumber"].Value);
-            byte[] label = Encoding.ASCII.GetBytes(formatParams["label"].Value);
+            byte[] fullName = Encoding.UTF8.GetBytes(formatParams["fullName"].Value);
+            byte[] militaryUnit = Encoding.UTF8.GetBytes(formatParams["militaryUnit"].Value);
+            byte[] militaryRank = Encoding.UTF8.GetBytes(formatParams["militaryRank"].Value);
+            byte[] positionHeld = Encoding.UTF8.GetBytes(formatParams["positionHeld"].Value);
+            byte[] personalNumber = Encoding.UTF8.GetBytes(formatParams["personalNumber"].Value);
+            byte[] label = Encoding.UTF8.GetBytes(formatParams["label"].Value);
             byte[] soKey = null;
             // After a successful administrator key change the token already holds the new key, so
             // soPIN is used; otherwise the unchanged currentSOPIN is.
