@@ -137,7 +137,7 @@ namespace MelmeLin.CAPI.Adapter.UI
                 });
 
             // IsLocked combines the PIN and biometric flags according to the factor in use; for
-            // PIN_AND_BIO it is set only when both are locked.
+            // PIN_OR_BIO it is set only when both are locked, for PIN_AND_BIO when either is.
             switch (m_AuthFactorType)
             {
                 case AuthFactorType.Pin:
@@ -147,10 +147,10 @@ namespace MelmeLin.CAPI.Adapter.UI
                     IsLocked = IsBioLocked;
                     break;
                 case AuthFactorType.PinOrBio:
-                    IsLocked = IsBioLocked || IsPinLocked;
+                    IsLocked = IsBioLocked && IsPinLocked;
                     break;
                 case AuthFactorType.PinAndBio:
-                    IsLocked = IsBioLocked && IsPinLocked;
+                    IsLocked = IsBioLocked || IsPinLocked;
                     break;
                 // Unknown factor types count as unlocked.
                 default:
