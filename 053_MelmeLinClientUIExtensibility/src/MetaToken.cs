@@ -272,8 +272,8 @@ namespace MelmeLin.Client.UI.Extensibility
 
         /// <summary>
         /// Null means unknown (no device or no applets). True as soon as any applet is locked under
-        /// its own factor rule; a "password and bio" applet needs both locks, an "or" applet needs
-        /// either. Other factor types never lock.
+        /// its own factor rule; a "password and bio" applet needs either lock, an "or" applet needs
+        /// both. Other factor types never lock.
         /// </summary>
         public bool? PhysicalLocked
         {
@@ -295,11 +295,11 @@ namespace MelmeLin.Client.UI.Extensibility
                                 return true;
                             break;
                         case AuthFactorType.PinAndBio:
-                            if (applet.UserIsLocked == true && applet.UserBioIsLocked == true)
+                            if (applet.UserIsLocked == true || applet.UserBioIsLocked == true)
                                 return true;
                             break;
                         case AuthFactorType.PinOrBio:
-                            if (applet.UserIsLocked == true || applet.UserBioIsLocked == true)
+                            if (applet.UserIsLocked == true && applet.UserBioIsLocked == true)
                                 return true;
                             break;
                     }

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Threading;
 using MelmeLin.Admin.Interfaces.Entities;
 using MelmeLin.Client.UI.Extensibility;
 using MelmeLin.Client.UI.Extensibility.TokenInventory.PeriodicExecutor;
+using MelmeLin.Common.Tokens;
 using Xunit;
 
 namespace MelmeLin.Client.UI.Tests
@@ -36,6 +38,17 @@ namespace MelmeLin.Client.UI.Tests
             var token = new Token { GlobalId = "T-1", TokenModel = new TokenModel { GlobalId = "M-1" }, Applets = null };
 
             Assert.Empty(new MetaToken(token).Applets);
+        }
+
+        [Fact]
+        public void OneLockedFactorLocksAPinAndBioTokenButNotAPinOrBioToken()
+        {
+            // The PIN is locked, the fingerprints are not.
+            MetaToken pinLocked(AuthFactorType factor) => new MetaToken(Fake<IPhysicalTokenWithTokenModel>.Of(new Dictionary<string, object> { { "TokenId", "T-1" }, { "ModelId", "M-1" },
+                { "Applets", new[] { Fake<ITokenApplet>.Of(new Dictionary<string, object> { { "AppletId", "A1" }, { "AuthFactorType", factor }, { "UserIsLocked", true }, { "UserBioIsLocked", false } }) } } }));
+
+            Assert.False(pinLocked(AuthFactorType.PinOrBio).PhysicalLocked);
+            Assert.True(pinLocked(AuthFactorType.PinAndBio).PhysicalLocked);
         }
     }
 }
