@@ -142,8 +142,8 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
         }
 
         /// <summary>
-        /// Whether the user is locked out given how the token authenticates: with "And" both
-        /// factors must be locked, with "Or" one is enough.
+        /// Whether the user is locked out given how the token authenticates: with "Or" both
+        /// factors must be locked, with "And" one is enough.
         /// </summary>
         public bool IsPhysicalLocked
         {
@@ -166,9 +166,9 @@ namespace MelmeLin.Admin.Interfaces.Entities.Tokens
                     case MelmeLin.Common.Tokens.AuthFactorType.Bio:
                         return bioLocked;
                     case MelmeLin.Common.Tokens.AuthFactorType.PinOrBio:
-                        return pinLocked || bioLocked;
-                    case MelmeLin.Common.Tokens.AuthFactorType.PinAndBio:
                         return pinLocked && bioLocked;
+                    case MelmeLin.Common.Tokens.AuthFactorType.PinAndBio:
+                        return pinLocked || bioLocked;
                     default:
                         return false;
                 }
