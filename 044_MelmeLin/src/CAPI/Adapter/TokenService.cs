@@ -2480,7 +2480,7 @@ namespace MelmeLin.CAPI.Adapter
                                     // callback, keyed by that access type.
                                     if (file.ReadAccess != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.User,
+                                        authService.SelectAuthObject((TAuthType)file.ReadAccess,
                                              new PasswordAuthentication((info, function) => passwordCallback(file.ReadAccess)));
 
                                         authService.Authenticate();
@@ -2556,7 +2556,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                     if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.User,
+                                        authService.SelectAuthObject((TAuthType)resultAuth,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2631,9 +2631,9 @@ namespace MelmeLin.CAPI.Adapter
                                     TokenAuthType resultAuth = TokenAuthType.NotDefined;
                                     // Admin outranks User, which outranks None. Either the
                                     // parent's or the item's write right can raise the level, for
-                                    // example parent User and file Admin gives Admin. This only
-                                    // chooses the value passed to the callback; the user auth
-                                    // object is always selected.
+                                    // example parent User and file Admin gives Admin. The auth
+                                    // object of that level is selected, and the callback is asked
+                                    // for its password.
                                     if (parentWriteAccess == TokenAuthType.Admin || currentWriteAccess == TokenAuthType.Admin)
                                         resultAuth = TokenAuthType.Admin;
                                     else if (parentWriteAccess == TokenAuthType.User || currentWriteAccess == TokenAuthType.User)
@@ -2643,7 +2643,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                     if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.User,
+                                        authService.SelectAuthObject((TAuthType)resultAuth,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2731,7 +2731,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                     if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.User,
+                                        authService.SelectAuthObject((TAuthType)resultAuth,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
@@ -2803,7 +2803,7 @@ namespace MelmeLin.CAPI.Adapter
 
                                     if (resultAuth != TokenAuthType.NotDefined)
                                     {
-                                        authService.SelectAuthObject(TAuthType.User,
+                                        authService.SelectAuthObject((TAuthType)resultAuth,
                                              new PasswordAuthentication((info, function) => passwordCallback(resultAuth)));
 
                                         authService.Authenticate();
