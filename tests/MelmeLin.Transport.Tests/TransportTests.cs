@@ -141,6 +141,21 @@ namespace MelmeLin.Transport.Tests
         }
 
         [Fact]
+        public void LogonWithTheServerDownReportsTheServerNotAvailable()
+        {
+            var proxy = User("alice", "alice-pass");
+            AuthErrorEventArgs notAuthenticated = null;
+            proxy.NotAuthenticated += (s, e) => notAuthenticated = e;
+            m_Server.Dispose();
+
+            proxy.Authenticate(EClientCredentialType.Password);
+
+            Assert.False(proxy.IsAuthenticated);
+            Assert.Equal(EAuthErrorReason.ServerIsNotAvailable, notAuthenticated.Reason);
+            Assert.IsType<EndpointNotFoundException>(notAuthenticated.Error);
+        }
+
+        [Fact]
         public void WorkstationLogsOnAndGetsItsAccountProfilesAndHeartbeat()
         {
             var proxy = Workstation("ws1.example.local");

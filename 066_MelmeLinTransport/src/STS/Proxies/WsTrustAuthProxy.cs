@@ -128,11 +128,13 @@ namespace MelmeLin.Transport.STS.Proxies
             {
                 this.Logger.Error(ex.Message);
                 _isAuthenticated = false;
+                TurnOffAuthentication(ex, EAuthErrorReason.ServerIsNotAvailable);
             }
             catch (CommunicationException ex)
             {
                 this.Logger.Error(ex.Message);
                 _isAuthenticated = false;
+                TurnOffAuthentication(ex, EAuthErrorReason.TransportFail);
             }
             catch (Exception ex)
             {
