@@ -256,11 +256,12 @@ namespace MelmeLin.Transport.STS.Proxies
                 var detail = fault.Detail;
 
                 // Only the unknown-method fault becomes a WebException; other server faults are
-                // swallowed.
+                // passed on as they are.
                 if (detail.ExceptionType == ServerFaultContract.UnknownMethodExceptionType)
                 {
                     throw new WebException(detail.CustomMessage);
                 }
+                throw;
             }
             catch (Exception ex)
             {
