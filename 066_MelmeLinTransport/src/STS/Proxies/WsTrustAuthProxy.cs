@@ -333,14 +333,15 @@ namespace MelmeLin.Transport.STS.Proxies
                 {
                     throw new WebException(detail.CustomMessage);
                 }
+                throw;
             }
             catch (Exception ex)
             {
                 TurnOffAuthentication(ex, EAuthErrorReason.GeneralException);
             }
 
-            // Reached only after a swallowed error, so default(TResult) tells the caller the call
-            // failed.
+            // Reached only after a failed call that NotAuthenticated has reported with its
+            // exception (authentication is cancelled), so default(TResult) is no service result.
             return default(TResult);
         }
 
