@@ -92,28 +92,17 @@ namespace Aladdin.CAPI.SCard.Applets.Tests
             ((IAppletFormat)ecp.GetAppletService(typeof(IAppletFormat))).Execute(ecp.Description.GetFormatParams(),
                 (session, ok, text) => steps.Add(ok + " " + text));
             Assert.Equal(new[] { "True Search slot id by reader name", "False E_COULD_NOT_FIND_SLOT_BY_READER_NAME" }, steps);
+            // the format service listed among the available services has neither the reader session
+            // nor the environment: its format fails, and the caller is told so
+            steps.Clear();
+            Assert.Single(ecp.Description.AvailableServices.OfType<IAppletFormat>()).Execute(ecp.Description.GetFormatParams(),
+                (session, ok, text) => steps.Add(ok + " " + text));
+            Assert.StartsWith("False ", Assert.Single(steps));
             Assert.Throws<ObjectNotFoundException>(() => ((IAppletInfo)ecp.GetAppletService(typeof(IAppletInfo))).label());
 
             IApplet s = Assert.Single(Provider(RtS).GetSCardApplets(new Reader("Belromex Rutoken S 0", true)));
             Assert.Equal(EnviromentIssueType.PKCS11LoadFailed, Assert.Single(s.Description.checkEnviroment()).IssueType);
             Assert.Empty(s.Description.AvailableServices);
-        }
-
-        // the format service that the applet lists among its available services has neither the
-        // reader session nor the environment: its format fails, and the caller is told so
-        [Fact]
-        public void RuTokenListedFormatServiceReportsItsFailure()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "rt-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "softhsm2.conf"), "directories.tokendir = " + folder + "\nlog.level = ERROR\n");
-            System.Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(folder, "softhsm2.conf"));
-
-            IApplet ecp = Assert.Single(Provider(Ecp).GetSCardApplets(new Reader("Belromex Rutoken ECP 0", true)));
-            List<string> steps = new List<string>();
-            Assert.Single(ecp.Description.AvailableServices.OfType<IAppletFormat>()).Execute(ecp.Description.GetFormatParams(),
-                (session, ok, text) => steps.Add(ok + " " + text));
-            Assert.StartsWith("False ", Assert.Single(steps));
         }
 
         // eToken PRO / PRO Java: etPKCS11 is absent, and the JaCarta module (absent, or SoftHSM2
